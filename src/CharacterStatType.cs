@@ -1,0 +1,9 @@
+/// <summary>
+/// Implicit values: Balance 0, Boost 1, Special 2.
+/// </summary>
+public enum CharacterStatType
+{
+	Balance,
+	Boost,
+	Special
+}

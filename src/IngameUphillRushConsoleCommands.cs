@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members, so attaching this component adds no behaviour.
+/// </summary>
+public class IngameUphillRushConsoleCommands : MonoBehaviour {
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Request that carries player data as a JSON string.
+/// </summary>
+public class PlayerDataUpdateRequest : BaseRequest
+{
+	public string json;
+}

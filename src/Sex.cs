@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Female is 0 here, whereas Male is 0 in SexSpecificType.
+/// </summary>
+public enum Sex 
+{
+    [Identifier("female")] Female,
+    [Identifier("male")] Male,
+    [Identifier("unknown")] Unknown
+}

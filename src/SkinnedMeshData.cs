@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// The attribute ensures a SkinnedMeshRenderer sits on the same object as these bones.
+/// </summary>
+[RequireComponent(typeof(SkinnedMeshRenderer))]
+public class SkinnedMeshData : MonoBehaviour
+{
+	public Transform[] bones;
+}
