@@ -1,5 +1,5 @@
 using System;
-using RawDataSheet;
+using static RawDataSheet;
 using UnityEngine;
 
 /// <summary>

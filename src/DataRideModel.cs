@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using RawDataSheet;
+using static RawDataSheet;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
-using RawDataSheet;
+using static RawDataSheet;
 
 /// <summary>
 /// Base for entries shown for selection. Costs and the IAP id are Anti-Cheat Toolkit obscured

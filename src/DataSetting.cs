@@ -1,5 +1,5 @@
 using System;
-using RawDataSheet;
+using static RawDataSheet;
 
 /// <summary>
 /// One key/value row of the settings sheet. The value stays text and is parsed on read by

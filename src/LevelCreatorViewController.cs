@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
+using TSGUI;
 
 /// <summary>
 /// Each tab screen sets this value, and tabBarMenuHandler.Select and the tab switch below cast it

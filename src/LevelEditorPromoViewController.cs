@@ -2,6 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using TSGUI;
 
 public sealed class LevelEditorPromoViewController : TSViewController
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using EnhancedUI.EnhancedScroller;
 using ExtensionMethods;
+using RoadPass;
 using TSGUI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,121 @@
+// Engine stand-in: Application. persistentDataPath is the folder that GAME_DATA_DIR names (by
+// default a game-data folder in the system's temp folder).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum NetworkReachability
+	{
+		NotReachable,
+		ReachableViaCarrierDataNetwork,
+		ReachableViaLocalAreaNetwork
+	}
+
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13,
+		LinuxEditor = 16
+	}
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		public static event LogCallback logMessageReceived;
+
+		/// <summary>
+		/// Read at each call, so a test can point it elsewhere.
+		/// </summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+				if (string.IsNullOrEmpty(dir))
+				{
+					dir = Path.Combine(Path.GetTempPath(), "game-data");
+				}
+				Directory.CreateDirectory(dir);
+				return dir;
+			}
+		}
+
+		public static string temporaryCachePath
+		{
+			get { return Path.Combine(persistentDataPath, "cache"); }
+		}
+
+		public static string dataPath
+		{
+			get { return AppContext.BaseDirectory; }
+		}
+
+		public static string version
+		{
+			get { return "2.0.0"; }
+		}
+
+		public static string identifier
+		{
+			get { return "com.example.racinggame"; }
+		}
+
+		public static bool isEditor
+		{
+			get { return false; }
+		}
+
+		public static bool isPlaying
+		{
+			get { return true; }
+		}
+
+		public static bool isMobilePlatform
+		{
+			get { return true; }
+		}
+
+		public static RuntimePlatform platform
+		{
+			get { return RuntimePlatform.Android; }
+		}
+
+		public static NetworkReachability internetReachability
+		{
+			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+		}
+
+		public static int targetFrameRate { get; set; } = -1;
+
+		public static bool runInBackground { get; set; }
+
+		/// <summary>
+		/// No browser or store here: the address is logged.
+		/// </summary>
+		public static void OpenURL(string url)
+		{
+			Debug.Log("Application.OpenURL: " + url);
+		}
+
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+		}
+
+		internal static void RaiseLog(string condition, string stackTrace, LogType type)
+		{
+			LogCallback handler = logMessageReceived;
+			if (handler != null)
+			{
+				handler(condition, stackTrace, type);
+			}
+		}
+	}
+}
