@@ -1,0 +1,38 @@
+/// <summary>
+/// A value owned by source that raises onValueChange(oldValue, newValue) when it is set to a
+/// different value, or on every set when triggerSameValue is true.
+/// </summary>
+public class EventVariable<TSource, TValue>
+{
+	public delegate void ValueChange(TValue oldValue, TValue newValue);
+
+	public event ValueChange onValueChange;
+
+	private readonly TSource source;
+
+	private readonly bool triggerSameValue;
+
+	private TValue currentValue;
+
+	public EventVariable(TSource source, TValue startValue, bool triggerSameValue = false)
+	{
+		this.source = source;
+		this.triggerSameValue = triggerSameValue;
+		currentValue = startValue;
+	}
+
+	public virtual TValue value
+	{
+		get { return currentValue; }
+		set
+		{
+			TValue oldValue = currentValue;
+			currentValue = value;
+			bool changed = !System.Collections.Generic.EqualityComparer<TValue>.Default.Equals(oldValue, value);
+			if ((changed || triggerSameValue) && onValueChange != null)
+			{
+				onValueChange(oldValue, value);
+			}
+		}
+	}
+}
