@@ -39,9 +39,6 @@ public class Gizmos { }
 public class GUI { }
 public class GUIStyle { }
 public class StaticBatchingUtility { }
-public class RemoteSettings { }
-public class WWW { }
-public class Social { }
 public class Light : Behaviour { }
 public class CanvasGroup : Behaviour { }
 public class LightProbes : Object { }
@@ -102,12 +99,6 @@ public interface IMoveHandler { }
 public interface ISubmitHandler { }
 }
 namespace UnityEngine.Networking {
-public class UnityWebRequest { }
-public class UnityWebRequestAsyncOperation : UnityEngine.AsyncOperation { }
-public class UploadHandlerRaw { }
-public class UploadHandler { }
-public class DownloadHandlerBuffer { }
-public class DownloadHandler { }
 }
 namespace UnityEngine.Audio {
 public class AudioMixer : UnityEngine.Object { }
@@ -123,15 +114,6 @@ public enum ReflectionProbeUsage { }
 public enum LightProbeUsage { }
 }
 namespace UnityEngine.Assertions {
-public class Assert { }
 }
 namespace UnityEngine.SocialPlatforms {
-public interface IAchievement { }
-public interface ILeaderboard { }
-public interface IUserProfile { }
-public interface ILocalUser : IUserProfile { }
-public interface IScore { }
-public enum UserScope { }
-public enum TimeScope { }
-public struct Range { }
 }

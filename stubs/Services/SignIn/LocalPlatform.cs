@@ -1,0 +1,246 @@
+// Stand-in for the sign-in service behind Social: one local user and the achievements and scores
+// it reports, kept in memory.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SocialPlatforms
+{
+	internal sealed class LocalUserProfile : IUserProfile
+	{
+		public string userName { get; internal set; }
+
+		public string id { get; internal set; }
+	}
+
+	/// <summary>
+	/// The user of this machine. Signing in succeeds while sign-in is available.
+	/// </summary>
+	internal sealed class LocalUser : ILocalUser
+	{
+		private bool signedIn;
+
+		public string userName
+		{
+			get { return signedIn ? LocalName() : string.Empty; }
+		}
+
+		public string id
+		{
+			get { return signedIn ? "local-" + LocalName() : string.Empty; }
+		}
+
+		public bool authenticated
+		{
+			get { return signedIn; }
+		}
+
+		public void Authenticate(Action<bool> callback)
+		{
+			Authenticate((success, message) =>
+			{
+				if (callback != null)
+				{
+					callback(success);
+				}
+			});
+		}
+
+		public void Authenticate(Action<bool, string> callback)
+		{
+			signedIn = LocalPlatform.signInAvailable;
+			if (callback != null)
+			{
+				callback(signedIn, signedIn ? null : "Sign-in is not available");
+			}
+		}
+
+		internal void SignOut()
+		{
+			signedIn = false;
+		}
+
+		internal IUserProfile Profile()
+		{
+			return new LocalUserProfile { id = id, userName = userName };
+		}
+
+		private static string LocalName()
+		{
+			return string.IsNullOrEmpty(Environment.UserName) ? "Player" : Environment.UserName;
+		}
+	}
+
+	internal sealed class LocalAchievement : IAchievement
+	{
+		public string id { get; set; }
+
+		public double percentCompleted { get; set; }
+
+		public bool completed
+		{
+			get { return percentCompleted >= 100.0; }
+		}
+
+		public DateTime lastReportedDate { get; internal set; }
+
+		internal LocalAchievement Copy()
+		{
+			return new LocalAchievement { id = id, percentCompleted = percentCompleted, lastReportedDate = lastReportedDate };
+		}
+	}
+
+	internal sealed class LocalScore : IScore
+	{
+		internal long order;
+
+		public string leaderboardID { get; set; }
+
+		public long value { get; set; }
+
+		public DateTime date { get; internal set; }
+
+		public string formattedValue
+		{
+			get { return value.ToString(); }
+		}
+
+		public string userID { get; internal set; }
+
+		public int rank { get; internal set; }
+
+		internal LocalScore Ranked(int newRank)
+		{
+			return new LocalScore { order = order, leaderboardID = leaderboardID, value = value, date = date, userID = userID, rank = newRank };
+		}
+	}
+
+	internal sealed class LocalLeaderboard : ILeaderboard
+	{
+		private IScore[] loadedScores = new IScore[0];
+
+		private IScore loadedLocalScore;
+
+		private uint loadedMaxRange;
+
+		public LocalLeaderboard()
+		{
+			range = new Range(1, 10);
+			userScope = UserScope.Global;
+			timeScope = TimeScope.AllTime;
+		}
+
+		public string id { get; set; }
+
+		public UserScope userScope { get; set; }
+
+		public Range range { get; set; }
+
+		public TimeScope timeScope { get; set; }
+
+		public bool loading { get; private set; }
+
+		public IScore localUserScore
+		{
+			get { return loadedLocalScore ?? new LocalScore { leaderboardID = id, userID = LocalPlatform.user.id }; }
+		}
+
+		public uint maxRange
+		{
+			get { return loadedMaxRange; }
+		}
+
+		public IScore[] scores
+		{
+			get { return loadedScores; }
+		}
+
+		/// <summary>
+		/// The board has no other name than its id here.
+		/// </summary>
+		public string title
+		{
+			get { return id; }
+		}
+
+		/// <summary>
+		/// Fills scores with the ranks in range (rank 1 is the highest value), in the chosen time
+		/// and user scope, and localUserScore with the local user's entry.
+		/// </summary>
+		public void LoadScores(Action<bool> callback)
+		{
+			if (!LocalPlatform.user.authenticated || string.IsNullOrEmpty(id))
+			{
+				if (!LocalPlatform.user.authenticated)
+				{
+					Debug.LogError("Leaderboard.LoadScores: the local user must sign in first");
+				}
+				if (callback != null)
+				{
+					callback(false);
+				}
+				return;
+			}
+			loading = true;
+			List<LocalScore> ranked = LocalPlatform.Ranked(id, timeScope, userScope);
+			int first = Math.Max(range.from, 1);
+			int count = range.count > 0 ? range.count : ranked.Count;
+			loadedScores = ranked.Where(s => s.rank >= first && s.rank < first + count).Cast<IScore>().ToArray();
+			loadedLocalScore = ranked.FirstOrDefault(s => s.userID == LocalPlatform.user.id);
+			loadedMaxRange = (uint)ranked.Count;
+			loading = false;
+			if (callback != null)
+			{
+				callback(true);
+			}
+		}
+	}
+
+	/// <summary>
+	/// What the service keeps: the local user, its achievements and every score it reported.
+	/// </summary>
+	internal static class LocalPlatform
+	{
+		internal static readonly LocalUser user = new LocalUser();
+
+		internal static bool signInAvailable = true;
+
+		internal static readonly List<LocalAchievement> achievements = new List<LocalAchievement>();
+
+		internal static readonly List<LocalScore> scores = new List<LocalScore>();
+
+		/// <summary>
+		/// Each user's best score on the board within the time scope, highest first; equal values
+		/// keep the order they were reported in.
+		/// </summary>
+		internal static List<LocalScore> Ranked(string board, TimeScope timeScope, UserScope userScope)
+		{
+			DateTime now = DateTime.Now;
+			IEnumerable<LocalScore> entries = scores.Where(s => s.leaderboardID == board);
+			if (timeScope == TimeScope.Today)
+			{
+				entries = entries.Where(s => s.date > now.AddDays(-1));
+			}
+			else if (timeScope == TimeScope.Week)
+			{
+				entries = entries.Where(s => s.date > now.AddDays(-7));
+			}
+			if (userScope == UserScope.FriendsOnly)
+			{
+				entries = entries.Where(s => s.userID == user.id);
+			}
+			List<LocalScore> best = entries
+				.GroupBy(s => s.userID)
+				.Select(g => g.OrderByDescending(s => s.value).ThenBy(s => s.order).First())
+				.OrderByDescending(s => s.value)
+				.ThenBy(s => s.order)
+				.ToList();
+			List<LocalScore> ranked = new List<LocalScore>();
+			for (int i = 0; i < best.Count; i++)
+			{
+				ranked.Add(best[i].Ranked(i + 1));
+			}
+			return ranked;
+		}
+	}
+}

@@ -1,0 +1,108 @@
+// Stand-in for the social platform types (UnityEngine.SocialPlatforms) that the sign-in service answers with.
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+	public enum UserScope
+	{
+		Global,
+		FriendsOnly
+	}
+
+	public enum TimeScope
+	{
+		Today,
+		Week,
+		AllTime
+	}
+
+	/// <summary>
+	/// Ranks from 'from' (1 is the top), 'count' of them.
+	/// </summary>
+	public struct Range
+	{
+		public int from;
+
+		public int count;
+
+		public Range(int fromValue, int valueCount)
+		{
+			from = fromValue;
+			count = valueCount;
+		}
+	}
+
+	public interface IUserProfile
+	{
+		string userName { get; }
+
+		string id { get; }
+	}
+
+	public interface ILocalUser : IUserProfile
+	{
+		bool authenticated { get; }
+
+		void Authenticate(Action<bool> callback);
+
+		void Authenticate(Action<bool, string> callback);
+	}
+
+	public interface IAchievement
+	{
+		string id { get; set; }
+
+		/// <summary>
+		/// 0 to 100.
+		/// </summary>
+		double percentCompleted { get; set; }
+
+		bool completed { get; }
+
+		DateTime lastReportedDate { get; }
+	}
+
+	public interface IScore
+	{
+		string leaderboardID { get; set; }
+
+		long value { get; set; }
+
+		DateTime date { get; }
+
+		string formattedValue { get; }
+
+		string userID { get; }
+
+		int rank { get; }
+	}
+
+	public interface ILeaderboard
+	{
+		string id { get; set; }
+
+		UserScope userScope { get; set; }
+
+		Range range { get; set; }
+
+		TimeScope timeScope { get; set; }
+
+		bool loading { get; }
+
+		/// <summary>
+		/// The local user's entry; rank 0 when the user has no score on the board.
+		/// </summary>
+		IScore localUserScore { get; }
+
+		/// <summary>
+		/// How many entries the board has in the chosen scopes.
+		/// </summary>
+		uint maxRange { get; }
+
+		IScore[] scores { get; }
+
+		string title { get; }
+
+		void LoadScores(Action<bool> callback);
+	}
+}
