@@ -216,6 +216,10 @@ namespace UnityEngine
 				}
 				if (watch.Elapsed.TotalSeconds > MaxBlockingSeconds)
 				{
+					lock (blockers)
+					{
+						blockers.Clear();
+					}
 					return;
 				}
 				Thread.Sleep(1);
