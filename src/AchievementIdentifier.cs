@@ -28,6 +28,9 @@ public enum AchievementIdentifier : short
 	[Identifier("First Character")]
 	PurchaseACharacter			= 7,
 
+	[Identifier("Guacamole Master")]
+	Special_GuacamoleMaster		= 8,
+
 	[Identifier("Max Out A Ride")]
 	MaxOutARide					= 8,
 

@@ -189,13 +189,13 @@ public class DataRewardsModel
   }
   
   /// <summary>
-  /// Counts thresholds met in order and stops at the first miss. For Basic and UserCreated a lower
+  /// Counts thresholds met in order and stops at the first miss. For Normal and UserCreated a lower
   /// value is better: thresholds 60, 45, 30 with value 50 give 1 star.
   /// </summary>
   public int GetStarsRewarded(GameMode levelType, float value)
   {
     long[] starThresholds = null;
-    if (levelType == GameMode.Basic)
+    if (levelType == GameMode.Normal)
     {
       starThresholds = DataSheet.Levels.GetStarScoreRequirements((int)PlayerData.selectedLevelIndex);
     }
@@ -217,12 +217,12 @@ public class DataRewardsModel
   }
 
   /// <summary>
-  /// Basic and UserCreated treat the value as lower-is-better. Other modes need a value at or above
+  /// Normal and UserCreated treat the value as lower-is-better. Other modes need a value at or above
   /// the requirement.
   /// </summary>
   private bool CheckStarAwarded(GameMode levelType, float value, long requirement)
   {
-    if (levelType == GameMode.Basic || levelType == GameMode.UserCreated)
+    if (levelType == GameMode.Normal || levelType == GameMode.UserCreated)
     {
       return value <= requirement;
     }

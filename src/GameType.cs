@@ -7,5 +7,10 @@ public enum GameType
 {
     Original,
     USA,
-    ThrillRush
+    ThrillRush,
+    REGULAR,
+    PRO,
+    OG,
+    MULTIVERSE,
+    CHN
 }

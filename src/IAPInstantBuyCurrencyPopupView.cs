@@ -544,7 +544,7 @@ public class IAPInstantBuyCurrencyPopupView : MonoBehaviour
         // The overlay is dismissed whatever the result, and the popup hides after both outcomes.
         HidePurchaseOverlay();
 
-        if (transactionResult == TransactionResult.Successful)
+        if (transactionResult == TransactionResult.Succesfull)
         {
             // Grants the pack's sheet value as diamonds.
             var rewardData = new DataReward { diamondAmount = diamondProduct.value };
@@ -563,7 +563,7 @@ public class IAPInstantBuyCurrencyPopupView : MonoBehaviour
     {
         HidePurchaseOverlay();
 
-        if (transactionResult == TransactionResult.Successful)
+        if (transactionResult == TransactionResult.Succesfull)
         {
             var rewardData = new DataReward { otherPrizes = URIAPIds.NoAdsProduct };
             UREvents.TrackIAPPurchase(URIAPIds.NoAdsProduct, "Add Currency Via Popup", "Add Currency Via Popup");

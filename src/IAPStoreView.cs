@@ -356,7 +356,7 @@ public class IAPStoreView : MonoBehaviour
     {
         objectPurchasingOverlay.SetActive ( false );
 
-        if ( transactionResult != TransactionResult.Success )
+        if ( transactionResult != TransactionResult.Succesfull )
         {
             UnityIAP.ShowErrorPopupForMessage ( transactionResult );
             OnCloseRequest ( );

@@ -235,7 +235,7 @@ public sealed class LevelSelectionViewController : TSViewController {
 
         if(this.PlayerData.CooldownTimes.GetTimeLeftInSecondsOnCooldown("worldmap_pack_tease") <= 0) {
             int packIDToShow;
-            if(this.PlayerData.CharacterSkinSelections.GetSelectedSex() == Sex.FEMALE) {
+            if(this.PlayerData.CharacterSkinSelections.GetSelectedSex() == Sex.Female) {
                 packIDToShow = this.DataSheet.Settings.GetInt("worldmap_girls_pack_id");
             }
             else {

@@ -7,5 +7,8 @@ using UnityEngine;
 public enum OperatingType
 {
     Android,
-    IOS
+    IOS,
+    ZalriDor,
+    STANDALONE,
+    Beta
 }

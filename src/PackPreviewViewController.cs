@@ -558,7 +558,7 @@ public class PackPreviewViewController : TSViewController
     private void OnIAPPurchaseCallback(TransactionResult transactionResult)
     {
         objectPurchasingOverlay.SetActive(false);
-        if (transactionResult != TransactionResult.Success)
+        if (transactionResult != TransactionResult.Succesfull)
         {
             UnityIAP.ShowErrorPopupForMessage(transactionResult);
             return;

@@ -198,7 +198,7 @@ public class PackPurchasePanel : DataDrivenUI<string>
     }
     private void OnIAPPurchaseCallback(TransactionResult transactionResult)
     {
-        if (transactionResult != TransactionResult.Success)
+        if (transactionResult != TransactionResult.Succesfull)
         {
             UnityIAP.ShowErrorPopupForMessage(transactionResult);
             return;

@@ -6,5 +6,7 @@ public enum PackType
     Character,
     Ride,
     CharacterRide,
-    Other
+    Other,
+    StarterPackM,
+    StarterPackF
 }

@@ -247,7 +247,7 @@ public class PowerupContainer : MonoBehaviour
 	private void Callback_IAPPurchase(TransactionResult transactionResult)
 	{
 		// Any result other than Success shows an error and grants nothing.
-		if (transactionResult != TransactionResult.Success)
+		if (transactionResult != TransactionResult.Succesfull)
 		{
 			UnityIAP.ShowErrorPopupForMessage(transactionResult);
 			return;
@@ -280,7 +280,7 @@ public class PowerupContainer : MonoBehaviour
 		purchased = SingleSceneSingleton<LevelManager>.Instance.OnPowerupUsed(powerupType.GetIdentifier(), false);
 		SetContainers();
 
-		if (GameController.Instance.GameMode == GameMode.NormalGame)
+		if (GameController.Instance.GameMode == GameMode.Normal)
 		{
 			// A game time of exactly 0 marks the powerup as used before the race clock moved.
 			// Exists is checked before Instance.

@@ -112,7 +112,7 @@ public sealed class RankingsDisplayViewController : TSViewController
 			objectFacebookInFrontOfRankingsContainer.SetActive(!flag);
 		}
 		// Scores are fetched only in Default mode. The range 0..5 requests the first five.
-		if (GameController.GameMode == GameMode.Default)
+		if (GameController.GameMode == GameMode.Normal)
 		{
 			Singleton<LeaderboardController>.Instance.RetrieveScores((int)PlayerData.selectedLevelIndex, 0, 5, multiserverEnabled: true, OnLeaderboardRetrieved);
 		}

@@ -10,7 +10,7 @@ public static class ResourceTypeExtensions
     {
         switch (type)
         {
-            case ResourceType.COMMON:
+            case ResourceType.SHARED:
                 return "CommonResources/";
 
             case ResourceType.IP_SPECIFIC:

@@ -1885,7 +1885,7 @@ public sealed class SelectionViewController : TSViewController
     private void OnIAPPurchaseCallback(TransactionResult transactionResult)
     {
         objectPurchasingOverlay.SetActive(false);
-        if (transactionResult == TransactionResult.Success)
+        if (transactionResult == TransactionResult.Succesfull)
         {
             DataReward reward = new DataReward
             {

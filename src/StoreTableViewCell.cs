@@ -484,7 +484,7 @@ public sealed class StoreTableViewCell : EnhancedScrollerCellView {
     owner.HidePurchasingOverlay();
     isPurchasing = false;
 
-    if (transactionResult != TransactionResult.Completed) {
+    if (transactionResult != TransactionResult.Succesfull) {
       UnityIAP.ShowErrorPopupForMessage(transactionResult);
 
       return;

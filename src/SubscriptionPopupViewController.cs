@@ -158,7 +158,7 @@ public class SubscriptionPopupViewController : PopupViewController
 	{
         this.purchasingOverlayGameObject.SetActive(false);
 
-		if (transactionResult == TransactionResult.Success)
+		if (transactionResult == TransactionResult.Succesfull)
 		{
 			//purchase succeeded, save data
 			this.PlayerData.vipVersion = VIPVersionHelper.VIPVersionToInt(VIPVersion.IAP_RIDES_AND_WORLDS);

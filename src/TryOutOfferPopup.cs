@@ -325,7 +325,7 @@ public sealed class TryOutOfferPopup : MonoBehaviour
     private void OnIAPPurchaseCallback(TransactionResult transactionResult)
     {
         // A failed or cancelled transaction shows an error and grants nothing.
-        if (transactionResult != TransactionResult.SUCCESS)
+        if (transactionResult != TransactionResult.Succesfull)
         {
             UnityIAP.ShowErrorPopupForMessage(transactionResult);
             return;

@@ -8,5 +8,6 @@ public enum VIPVersion
 {
     UNKNOWN = -1,
     ALL_RIDES_CHARACTERS = 0,
-    IAP_RIDES_AND_WORLDS = 1
+    IAP_RIDES_AND_WORLDS = 1,
+    VIP_CHARACTER_AND_RIDES = 2
 }

@@ -159,14 +159,26 @@ public class WebRequest<T> : CustomYieldInstruction where T : class
       return null;
    }
 
+   /// <summary>
+   /// GAME_SERVER_URL, when set, takes the place of the fixed server address.
+   /// </summary>
+   private static string ServerUrl
+   {
+      get
+      {
+         string url = Environment.GetEnvironmentVariable ("GAME_SERVER_URL");
+         return string.IsNullOrEmpty (url) ? WebRequest<T>.server_url : url.TrimEnd ('/');
+      }
+   }
+
    private string ConstructURL(HttpRequestMethod requestMethod, string subUrlPath, string urlParams)
    {
       if (requestMethod == HttpRequestMethod.GET)
       {
          // urlParams is appended directly, with no separator added here.
-         return string.Format ("{0}/{1}{2}", WebRequest<T>.server_url, subUrlPath, urlParams);
+         return string.Format ("{0}/{1}{2}", ServerUrl, subUrlPath, urlParams);
       }
-      return string.Format ("{0}/{1}", WebRequest<T>.server_url, subUrlPath);
+      return string.Format ("{0}/{1}", ServerUrl, subUrlPath);
    }
 
    /// <summary>

@@ -130,10 +130,23 @@ namespace UnityEngine
 			protected override JsonObjectContract CreateObjectContract(Type objectType)
 			{
 				JsonObjectContract contract = base.CreateObjectContract(objectType);
-				if (contract.DefaultCreator == null && !objectType.IsAbstract && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				if (objectType.IsAbstract || objectType.IsInterface)
+				{
+					return contract;
+				}
+				// Like the engine: the parameterless constructor when there is one, else an object
+				// whose constructor does not run.
+				if (objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				{
 					contract.DefaultCreator = () => Activator.CreateInstance(objectType, true);
 				}
+				else
+				{
+					contract.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+				}
+				contract.DefaultCreatorNonPublic = false;
+				contract.OverrideCreator = null;
+				contract.CreatorParameters.Clear();
 				return contract;
 			}
 
