@@ -1,0 +1,68 @@
+using System;
+using System.Reflection;
+using SelriNex.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Does the engine's part for the game's first scene and no more: loads the launch scene, creates
+/// its two objects (URSingletonCreator with its SDK component, SplashScreenShower with the main
+/// menu as its next scene, a CanvasGroup and no logos) with their serialized fields set, then runs
+/// the frame loop until the splash is done or the frame limit is reached.
+/// Usage: Start [frame-limit]. GAME_DATA_DIR and GAME_SERVER_URL point the game at this machine.
+/// </summary>
+public static class Program
+{
+	private const int DefaultFrameLimit = 3000;
+
+	public static int Main(string[] args)
+	{
+		int frameLimit = DefaultFrameLimit;
+		if (args.Length > 0 && !int.TryParse(args[0], out frameLimit))
+		{
+			Console.Error.WriteLine("Usage: Start [frame-limit]");
+			return 2;
+		}
+		Console.WriteLine("GAME_DATA_DIR=" + Application.persistentDataPath);
+		Console.WriteLine("GAME_SERVER_URL=" + (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "(the game's own server address)"));
+
+		SceneManager.LoadScene(Constants.C_SCENE_LAUNCHSCENE);
+		EngineLoop.Step();
+
+		GameObject sdkObject = new GameObject("DaltavikSDK");
+		sdkObject.SetActive(false);
+		Daltavik sdk = sdkObject.AddComponent<Daltavik>();
+
+		GameObject creatorObject = new GameObject("URSingletonCreator");
+		creatorObject.SetActive(false);
+		URSingletonCreator creator = creatorObject.AddComponent<URSingletonCreator>();
+		SetField(creator, "DaltavikSDK", sdk);
+
+		GameObject splashObject = new GameObject("SplashScreenShower");
+		splashObject.SetActive(false);
+		CanvasGroup canvasGroup = splashObject.AddComponent<CanvasGroup>();
+		SplashScreenShower splash = splashObject.AddComponent<SplashScreenShower>();
+		SetField(splash, "nextScene", Constants.C_SCENE_MAINMENU);
+		SetField(splash, "splashScreenGroup", canvasGroup);
+		SetField(splash, "logoImages", new SplashScreenShower.SplashScreenObject[0]);
+
+		sdkObject.SetActive(true);
+		creatorObject.SetActive(true);
+		splashObject.SetActive(true);
+
+		bool done = EngineLoop.RunUntil(() => SplashScreenShower.IsDoneWithSplashScreens, frameLimit);
+		Console.WriteLine(done
+			? "Splash screens done after " + Time.frameCount + " frames; active scene: " + SceneManager.GetActiveScene().name
+			: "Frame limit of " + frameLimit + " reached before the splash screens were done");
+		return done ? 0 : 1;
+	}
+
+	/// <summary>
+	/// Sets a serialized field as the scene file would.
+	/// </summary>
+	private static void SetField(object target, string name, object value)
+	{
+		FieldInfo field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+		field.SetValue(target, value);
+	}
+}
