@@ -7,54 +7,24 @@ public class SphereCollider : Collider { }
 public class MeshCollider : Collider { }
 public class BoxCollider : Collider { }
 public class Collision { }
-public class Camera : Behaviour { }
-public class Renderer : Component { }
-public class MeshRenderer : Renderer { }
-public class SkinnedMeshRenderer : Renderer { }
-public class MeshFilter : Component { }
-public class Mesh : Object { }
-public class Material : Object { }
-public class MaterialPropertyBlock { }
-public class Shader : Object { }
-public class Texture : Object { }
-public class Texture2D : Texture { }
-public class RenderTexture : Texture { }
-public class Sprite : Object { }
 public class Animator : Behaviour { }
 public class Animation : Behaviour { }
 public class AnimationCurve { }
-public class ParticleSystem : Component { public struct EmitParams {} }
-public class AudioListener : Behaviour { }
-public class AudioSource : Behaviour { }
-public class AudioClip : Object { }
 public class Gyroscope { }
 public class Input { }
 public class Screen { }
-public class ScreenCapture { }
 public class SleepTimeout { }
-public class RenderSettings { }
-public class GL { }
-public class Graphics { }
-public class Gizmos { }
-public class GUI { }
-public class GUIStyle { }
-public class StaticBatchingUtility { }
 public class RemoteSettings { }
 public class WWW { }
 public class Social { }
-public class Light : Behaviour { }
 public class CanvasGroup : Behaviour { }
 public class LightProbes : Object { }
 public struct RaycastHit { }
 public struct LayerMask { }
 public struct ContactPoint { }
-public struct CombineInstance { }
 public struct Keyframe { }
 public enum ForceMode { }
 public enum KeyCode { }
-public enum FogMode { }
-public enum FilterMode { }
-public enum TextureFormat { }
 }
 namespace UnityEngine.UI {
 public class Graphic : UnityEngine.EventSystems.UIBehaviour { public virtual bool Raycast(Vector2 sp, Camera c){return true;} protected virtual void OnPopulateMesh(VertexHelper vh){} }
@@ -110,17 +80,10 @@ public class DownloadHandlerBuffer { }
 public class DownloadHandler { }
 }
 namespace UnityEngine.Audio {
-public class AudioMixer : UnityEngine.Object { }
 }
 namespace UnityEngine.Video {
-public class VideoPlayer : UnityEngine.Behaviour { }
-public class VideoClip : UnityEngine.Object { }
-public enum VideoSource { }
 }
 namespace UnityEngine.Rendering {
-public enum ShadowCastingMode { }
-public enum ReflectionProbeUsage { }
-public enum LightProbeUsage { }
 }
 namespace UnityEngine.Assertions {
 public class Assert { }

@@ -1,0 +1,55 @@
+// Engine stand-in: UnityEngine.Audio's AudioMixer and AudioMixerGroup. Nothing is mixed; the
+// exposed parameters set on a mixer are kept by name.
+using System.Collections.Generic;
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+
+		internal AudioMixer()
+		{
+		}
+
+		/// <summary>
+		/// Sets an exposed parameter (volumes in decibels, for example).
+		/// </summary>
+		public bool SetFloat(string name, float value)
+		{
+			if (name == null)
+			{
+				return false;
+			}
+			parameters[name] = value;
+			return true;
+		}
+
+		/// <summary>
+		/// False (value 0) for a parameter that was never set.
+		/// </summary>
+		public bool GetFloat(string name, out float value)
+		{
+			if (name != null && parameters.TryGetValue(name, out value))
+			{
+				return true;
+			}
+			value = 0f;
+			return false;
+		}
+
+		public bool ClearFloat(string name)
+		{
+			return name != null && parameters.Remove(name);
+		}
+	}
+
+	public class AudioMixerGroup : Object
+	{
+		internal AudioMixerGroup()
+		{
+		}
+
+		public AudioMixer audioMixer { get; internal set; }
+	}
+}

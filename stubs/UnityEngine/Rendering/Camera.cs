@@ -1,0 +1,480 @@
+// Engine stand-in: Camera. Nothing is drawn, but the projection is real: perspective or
+// orthographic matrices, the view matrix from the transform, and the screen/viewport/world
+// conversions over a 1920x1080 screen (or the target texture's size).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		Color = 2,
+		SolidColor = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+
+	public sealed class Camera : Behaviour
+	{
+		/// <summary>
+		/// The screen's size in pixels.
+		/// </summary>
+		internal const int ScreenWidth = 1920;
+
+		internal const int ScreenHeight = 1080;
+
+		/// <summary>
+		/// Enabled cameras on active objects, in the order they were enabled.
+		/// </summary>
+		private static readonly List<Camera> enabledCameras = new List<Camera>();
+
+		[SerializeField]
+		private float fieldOfViewValue = 60f;
+
+		[SerializeField]
+		private bool orthographicValue;
+
+		[SerializeField]
+		private float orthographicSizeValue = 5f;
+
+		[SerializeField]
+		private float nearClipPlaneValue = 0.3f;
+
+		[SerializeField]
+		private float farClipPlaneValue = 1000f;
+
+		[SerializeField]
+		private Rect rectValue = new Rect(0f, 0f, 1f, 1f);
+
+		[SerializeField]
+		private Color backgroundColorValue = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0.0196078438f);
+
+		[SerializeField]
+		private CameraClearFlags clearFlagsValue = CameraClearFlags.Skybox;
+
+		[SerializeField]
+		private int cullingMaskValue = -1;
+
+		[SerializeField]
+		private float depthValue;
+
+		[SerializeField]
+		private RenderTexture targetTextureValue;
+
+		private float aspectValue;
+
+		private bool hasCustomAspect;
+
+		private Matrix4x4 customProjection;
+
+		private bool hasCustomProjection;
+
+		private Matrix4x4 customWorldToCamera;
+
+		private bool hasCustomWorldToCamera;
+
+		/// <summary>
+		/// The first enabled camera tagged "MainCamera", or null.
+		/// </summary>
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in enabledCameras)
+				{
+					if (c.isActiveAndEnabled && c.CompareTag("MainCamera"))
+					{
+						return c;
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// The camera rendering now; nothing renders here outside Render, so null.
+		/// </summary>
+		public static Camera current { get; private set; }
+
+		public static Camera[] allCameras
+		{
+			get { return enabledCameras.Where(c => c.isActiveAndEnabled).ToArray(); }
+		}
+
+		public static int allCamerasCount
+		{
+			get { return allCameras.Length; }
+		}
+
+		internal override void OnEnabledByEngine()
+		{
+			if (!enabledCameras.Contains(this))
+			{
+				enabledCameras.Add(this);
+			}
+		}
+
+		internal override void OnDisabledByEngine()
+		{
+			enabledCameras.Remove(this);
+		}
+
+		/// <summary>
+		/// Whether any enabled camera's view volume holds part of the box.
+		/// </summary>
+		internal static bool AnySees(Bounds box)
+		{
+			foreach (Camera c in allCameras)
+			{
+				if (c.Sees(box))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private bool Sees(Bounds box)
+		{
+			Matrix4x4 m = projectionMatrix * worldToCameraMatrix;
+			Vector4 r0 = m.GetRow(0);
+			Vector4 r1 = m.GetRow(1);
+			Vector4 r2 = m.GetRow(2);
+			Vector4 r3 = m.GetRow(3);
+			Vector4[] planes = { r3 + r0, r3 - r0, r3 + r1, r3 - r1, r3 + r2, r3 - r2 };
+			Vector3 lo = box.min;
+			Vector3 hi = box.max;
+			foreach (Vector4 p in planes)
+			{
+				Vector3 far = new Vector3(p.x >= 0f ? hi.x : lo.x, p.y >= 0f ? hi.y : lo.y, p.z >= 0f ? hi.z : lo.z);
+				if (p.x * far.x + p.y * far.y + p.z * far.z + p.w < 0f)
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Vertical field of view in degrees, kept within (0, 179].
+		/// </summary>
+		public float fieldOfView
+		{
+			get { return fieldOfViewValue; }
+			set { fieldOfViewValue = Mathf.Clamp(value, 1e-05f, 179f); }
+		}
+
+		public bool orthographic
+		{
+			get { return orthographicValue; }
+			set { orthographicValue = value; }
+		}
+
+		/// <summary>
+		/// Half the view's height in world units, when orthographic.
+		/// </summary>
+		public float orthographicSize
+		{
+			get { return orthographicSizeValue; }
+			set { orthographicSizeValue = value; }
+		}
+
+		public float nearClipPlane
+		{
+			get { return nearClipPlaneValue; }
+			set { nearClipPlaneValue = value; }
+		}
+
+		public float farClipPlane
+		{
+			get { return farClipPlaneValue; }
+			set { farClipPlaneValue = value; }
+		}
+
+		/// <summary>
+		/// The part of the target drawn to, normalized (0..1).
+		/// </summary>
+		public Rect rect
+		{
+			get { return rectValue; }
+			set { rectValue = value; }
+		}
+
+		public Rect pixelRect
+		{
+			get
+			{
+				float w = TargetWidth;
+				float h = TargetHeight;
+				return new Rect(rectValue.x * w, rectValue.y * h, rectValue.width * w, rectValue.height * h);
+			}
+			set
+			{
+				float w = TargetWidth;
+				float h = TargetHeight;
+				rectValue = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+			}
+		}
+
+		public int pixelWidth
+		{
+			get { return (int)pixelRect.width; }
+		}
+
+		public int pixelHeight
+		{
+			get { return (int)pixelRect.height; }
+		}
+
+		private int TargetWidth
+		{
+			get { return targetTextureValue != null ? targetTextureValue.width : ScreenWidth; }
+		}
+
+		private int TargetHeight
+		{
+			get { return targetTextureValue != null ? targetTextureValue.height : ScreenHeight; }
+		}
+
+		/// <summary>
+		/// Width over height: of the pixel rect unless set.
+		/// </summary>
+		public float aspect
+		{
+			get
+			{
+				if (hasCustomAspect)
+				{
+					return aspectValue;
+				}
+				Rect r = pixelRect;
+				return r.height > 0f ? r.width / r.height : 1f;
+			}
+			set
+			{
+				aspectValue = value;
+				hasCustomAspect = true;
+			}
+		}
+
+		public void ResetAspect()
+		{
+			hasCustomAspect = false;
+		}
+
+		public Color backgroundColor
+		{
+			get { return backgroundColorValue; }
+			set { backgroundColorValue = value; }
+		}
+
+		public CameraClearFlags clearFlags
+		{
+			get { return clearFlagsValue; }
+			set { clearFlagsValue = value; }
+		}
+
+		public int cullingMask
+		{
+			get { return cullingMaskValue; }
+			set { cullingMaskValue = value; }
+		}
+
+		/// <summary>
+		/// Drawing order among cameras (higher draws later).
+		/// </summary>
+		public float depth
+		{
+			get { return depthValue; }
+			set { depthValue = value; }
+		}
+
+		/// <summary>
+		/// The texture drawn into instead of the screen; its size is the target's size.
+		/// </summary>
+		public RenderTexture targetTexture
+		{
+			get { return targetTextureValue; }
+			set { targetTextureValue = value; }
+		}
+
+		/// <summary>
+		/// The set matrix, else the perspective or orthographic one from the camera's settings.
+		/// </summary>
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				if (hasCustomProjection)
+				{
+					return customProjection;
+				}
+				if (orthographicValue)
+				{
+					float halfHeight = orthographicSizeValue;
+					float halfWidth = halfHeight * aspect;
+					return Matrix4x4.Ortho(-halfWidth, halfWidth, -halfHeight, halfHeight, nearClipPlaneValue, farClipPlaneValue);
+				}
+				return Matrix4x4.Perspective(fieldOfViewValue, aspect, nearClipPlaneValue, farClipPlaneValue);
+			}
+			set
+			{
+				customProjection = value;
+				hasCustomProjection = true;
+			}
+		}
+
+		/// <summary>
+		/// Goes back to the matrix from the camera's settings.
+		/// </summary>
+		public void ResetProjectionMatrix()
+		{
+			hasCustomProjection = false;
+		}
+
+		/// <summary>
+		/// World to camera space, which looks down its negative z (the set matrix, else the
+		/// inverse of the transform's position and rotation with z flipped).
+		/// </summary>
+		public Matrix4x4 worldToCameraMatrix
+		{
+			get
+			{
+				if (hasCustomWorldToCamera)
+				{
+					return customWorldToCamera;
+				}
+				Matrix4x4 cameraToWorld = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one);
+				return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * cameraToWorld.inverse;
+			}
+			set
+			{
+				customWorldToCamera = value;
+				hasCustomWorldToCamera = true;
+			}
+		}
+
+		public Matrix4x4 cameraToWorldMatrix
+		{
+			get { return worldToCameraMatrix.inverse; }
+		}
+
+		public void ResetWorldToCameraMatrix()
+		{
+			hasCustomWorldToCamera = false;
+		}
+
+		/// <summary>
+		/// Viewport position (0..1 over the camera's rect) and, in z, the distance in world units
+		/// in front of the camera.
+		/// </summary>
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 view = worldToCameraMatrix.MultiplyPoint3x4(position);
+			Vector4 clip = projectionMatrix * new Vector4(view.x, view.y, view.z, 1f);
+			float w = clip.w != 0f ? clip.w : 1e-7f;
+			return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -view.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			return ViewportToScreenPoint(WorldToViewportPoint(position));
+		}
+
+		public Vector3 ViewportToScreenPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
+		}
+
+		public Vector3 ScreenToViewportPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
+		}
+
+		/// <summary>
+		/// The world point at the viewport position, z world units in front of the camera.
+		/// </summary>
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			Vector3 near;
+			Vector3 far;
+			ViewportLine(position, out near, out far);
+			float depthDelta = far.z - near.z;
+			float t = depthDelta != 0f ? (-position.z - near.z) / depthDelta : 0f;
+			Vector3 view = near + (far - near) * t;
+			return cameraToWorldMatrix.MultiplyPoint3x4(view);
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			return ViewportToWorldPoint(ScreenToViewportPoint(position));
+		}
+
+		/// <summary>
+		/// The ray from the near plane through the viewport position.
+		/// </summary>
+		public Ray ViewportPointToRay(Vector3 position)
+		{
+			Vector3 near;
+			Vector3 far;
+			ViewportLine(position, out near, out far);
+			Matrix4x4 toWorld = cameraToWorldMatrix;
+			Vector3 origin = toWorld.MultiplyPoint3x4(near);
+			return new Ray(origin, toWorld.MultiplyPoint3x4(far) - origin);
+		}
+
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			return ViewportPointToRay(ScreenToViewportPoint(position));
+		}
+
+		/// <summary>
+		/// The camera-space points on the near and far planes that project to the viewport
+		/// position.
+		/// </summary>
+		private void ViewportLine(Vector3 viewport, out Vector3 near, out Vector3 far)
+		{
+			Matrix4x4 inverse = projectionMatrix.inverse;
+			float x = viewport.x * 2f - 1f;
+			float y = viewport.y * 2f - 1f;
+			near = inverse.MultiplyPoint(new Vector3(x, y, -1f));
+			far = inverse.MultiplyPoint(new Vector3(x, y, 1f));
+		}
+
+		/// <summary>
+		/// Renders once by hand: nothing is drawn, but the camera's scripts get OnPreCull,
+		/// OnPreRender, OnRenderObject and OnPostRender, as the engine sends them.
+		/// </summary>
+		public void Render()
+		{
+			Camera previous = current;
+			current = this;
+			try
+			{
+				SendRenderMessage("OnPreCull");
+				SendRenderMessage("OnPreRender");
+				SendRenderMessage("OnRenderObject");
+				SendRenderMessage("OnPostRender");
+			}
+			finally
+			{
+				current = previous;
+			}
+		}
+
+		private void SendRenderMessage(string message)
+		{
+			foreach (MonoBehaviour b in GetComponents<MonoBehaviour>())
+			{
+				if (b.isActiveAndEnabled)
+				{
+					Messages.Send(b, message, new object[0]);
+				}
+			}
+		}
+	}
+}

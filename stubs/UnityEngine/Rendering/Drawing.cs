@@ -1,0 +1,179 @@
+// Engine stand-in: Graphics, GL, ScreenCapture and StaticBatchingUtility. Nothing is drawn and no
+// screen image is kept: Blit copies pixels between textures that hold them, GL keeps its matrices,
+// and a screenshot is a blank (black) PNG file of the screen's size.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Graphics
+	{
+		/// <summary>
+		/// Copies the source's pixels, scaled with its filter mode, into dest. A null dest is the
+		/// screen, which keeps nothing.
+		/// </summary>
+		public static void Blit(Texture source, RenderTexture dest)
+		{
+			Copy(source, dest);
+		}
+
+		/// <summary>
+		/// Shaders are not run here, so the material does not change the copied pixels.
+		/// </summary>
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
+		{
+			Copy(source, dest);
+		}
+
+		private static void Copy(Texture source, RenderTexture dest)
+		{
+			if (source == null || dest == null)
+			{
+				return;
+			}
+			Color[] from = source.PixelStore;
+			Color[] to = dest.PixelStore;
+			if (from == null || to == null || ReferenceEquals(from, to))
+			{
+				return;
+			}
+			int w = dest.width;
+			int h = dest.height;
+			for (int y = 0; y < h; y++)
+			{
+				for (int x = 0; x < w; x++)
+				{
+					to[y * w + x] = source.SampleFiltered(from, (x + 0.5f) / w, (y + 0.5f) / h);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Draws on the screen in the engine; nothing is drawn here.
+		/// </summary>
+		public static void DrawTexture(Rect screenRect, Texture texture)
+		{
+		}
+
+		public static void DrawTexture(Rect screenRect, Texture texture, Material mat)
+		{
+		}
+	}
+
+	/// <summary>
+	/// The immediate-mode drawing state: the model-view and projection matrices and their stack.
+	/// </summary>
+	public static class GL
+	{
+		private static readonly Stack<KeyValuePair<Matrix4x4, Matrix4x4>> stack = new Stack<KeyValuePair<Matrix4x4, Matrix4x4>>();
+
+		private static Matrix4x4 projection = Matrix4x4.identity;
+
+		public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
+
+		internal static Matrix4x4 Projection
+		{
+			get { return projection; }
+		}
+
+		public static void PushMatrix()
+		{
+			stack.Push(new KeyValuePair<Matrix4x4, Matrix4x4>(modelview, projection));
+		}
+
+		public static void PopMatrix()
+		{
+			if (stack.Count == 0)
+			{
+				Debug.LogError("GL.PopMatrix: matrix stack is empty");
+				return;
+			}
+			KeyValuePair<Matrix4x4, Matrix4x4> top = stack.Pop();
+			modelview = top.Key;
+			projection = top.Value;
+		}
+
+		public static void LoadIdentity()
+		{
+			modelview = Matrix4x4.identity;
+		}
+
+		/// <summary>
+		/// Pixel coordinates over the screen, (0, 0) at the bottom-left.
+		/// </summary>
+		public static void LoadPixelMatrix()
+		{
+			LoadPixelMatrix(0f, Camera.ScreenWidth, 0f, Camera.ScreenHeight);
+		}
+
+		public static void LoadPixelMatrix(float left, float right, float bottom, float top)
+		{
+			modelview = Matrix4x4.identity;
+			projection = Matrix4x4.Ortho(left, right, bottom, top, -1f, 100f);
+		}
+
+		/// <summary>
+		/// Coordinates 0..1 over the screen.
+		/// </summary>
+		public static void LoadOrtho()
+		{
+			modelview = Matrix4x4.identity;
+			projection = Matrix4x4.Ortho(0f, 1f, 0f, 1f, -1f, 100f);
+		}
+	}
+
+	public static class ScreenCapture
+	{
+		public static void CaptureScreenshot(string filename)
+		{
+			CaptureScreenshot(filename, 1);
+		}
+
+		/// <summary>
+		/// Writes a PNG of the screen's size times superSize. Nothing is drawn, so it is blank
+		/// (opaque black). A relative file name goes under Application.persistentDataPath, as on
+		/// mobile.
+		/// </summary>
+		public static void CaptureScreenshot(string filename, int superSize)
+		{
+			if (string.IsNullOrEmpty(filename))
+			{
+				throw new ArgumentException("filename is empty");
+			}
+			int scale = Math.Max(1, superSize);
+			string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
+			try
+			{
+				string dir = Path.GetDirectoryName(path);
+				if (!string.IsNullOrEmpty(dir))
+				{
+					Directory.CreateDirectory(dir);
+				}
+				File.WriteAllBytes(path, PngEncoder.EncodeBlank(Camera.ScreenWidth * scale, Camera.ScreenHeight * scale));
+			}
+			catch (IOException e)
+			{
+				Debug.LogError("Failed to store screen shot (" + path + "): " + e.Message);
+			}
+			catch (UnauthorizedAccessException e)
+			{
+				Debug.LogError("Failed to store screen shot (" + path + "): " + e.Message);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Joins static meshes for drawing in the engine; nothing is drawn here, so nothing changes.
+	/// </summary>
+	public static class StaticBatchingUtility
+	{
+		public static void Combine(GameObject staticBatchRoot)
+		{
+		}
+
+		public static void Combine(GameObject[] gos, GameObject staticBatchRoot)
+		{
+		}
+	}
+}
