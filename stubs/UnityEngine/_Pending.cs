@@ -1,12 +1,5 @@
 // Engine stand-in: engine types that are declared here but not written yet (each moves to its own file when it is).
 namespace UnityEngine {
-public class Physics { }
-public class Rigidbody : Component { }
-public class Collider : Component { }
-public class SphereCollider : Collider { }
-public class MeshCollider : Collider { }
-public class BoxCollider : Collider { }
-public class Collision { }
 public class Camera : Behaviour { }
 public class Renderer : Component { }
 public class MeshRenderer : Renderer { }
@@ -20,18 +13,11 @@ public class Texture : Object { }
 public class Texture2D : Texture { }
 public class RenderTexture : Texture { }
 public class Sprite : Object { }
-public class Animator : Behaviour { }
-public class Animation : Behaviour { }
-public class AnimationCurve { }
 public class ParticleSystem : Component { public struct EmitParams {} }
 public class AudioListener : Behaviour { }
 public class AudioSource : Behaviour { }
 public class AudioClip : Object { }
-public class Gyroscope { }
-public class Input { }
-public class Screen { }
 public class ScreenCapture { }
-public class SleepTimeout { }
 public class RenderSettings { }
 public class GL { }
 public class Graphics { }
@@ -45,13 +31,7 @@ public class Social { }
 public class Light : Behaviour { }
 public class CanvasGroup : Behaviour { }
 public class LightProbes : Object { }
-public struct RaycastHit { }
-public struct LayerMask { }
-public struct ContactPoint { }
 public struct CombineInstance { }
-public struct Keyframe { }
-public enum ForceMode { }
-public enum KeyCode { }
 public enum FogMode { }
 public enum FilterMode { }
 public enum TextureFormat { }

@@ -1,0 +1,434 @@
+// Engine stand-in: Rigidbody, a body that the physics step moves by its velocity, with gravity,
+// added forces and drag, and ForceMode / RigidbodyConstraints.
+using System;
+
+namespace UnityEngine
+{
+	public enum ForceMode
+	{
+		Force = 0,
+		Impulse = 1,
+		VelocityChange = 2,
+		Acceleration = 5
+	}
+
+	[Flags]
+	public enum RigidbodyConstraints
+	{
+		None = 0,
+		FreezePositionX = 2,
+		FreezePositionY = 4,
+		FreezePositionZ = 8,
+		FreezeRotationX = 16,
+		FreezeRotationY = 32,
+		FreezeRotationZ = 64,
+		FreezePosition = 14,
+		FreezeRotation = 112,
+		FreezeAll = 126
+	}
+
+	public class Rigidbody : Component
+	{
+		/// <summary>
+		/// The fastest a body turns, in radians a second.
+		/// </summary>
+		private const float MaxAngularSpeed = 7f;
+
+		[SerializeField]
+		private float m_Mass = 1f;
+
+		[SerializeField]
+		private float m_Drag;
+
+		[SerializeField]
+		private float m_AngularDrag = 0.05f;
+
+		[SerializeField]
+		private bool m_UseGravity = true;
+
+		[SerializeField]
+		private bool m_IsKinematic;
+
+		[SerializeField]
+		private RigidbodyConstraints m_Constraints;
+
+		private Vector3 velocityValue;
+
+		private Vector3 angularVelocityValue;
+
+		private Vector3 centerOfMassValue;
+
+		private bool sleeping;
+
+		// What was added since the last step: continuous forces and accelerations act over the
+		// step, impulses and velocity changes at once.
+		private Vector3 forceSum;
+
+		private Vector3 accelerationSum;
+
+		private Vector3 velocityChangeSum;
+
+		private Vector3 torqueSum;
+
+		private Vector3 angularAccelerationSum;
+
+		private Vector3 angularVelocityChangeSum;
+
+		private bool hasTargetPosition;
+
+		private Vector3 targetPosition;
+
+		private bool hasTargetRotation;
+
+		private Quaternion targetRotation;
+
+		public Rigidbody()
+		{
+			PhysicsWorld.Register(this);
+		}
+
+		public Vector3 velocity
+		{
+			get { return velocityValue; }
+			set
+			{
+				velocityValue = value;
+				sleeping = false;
+			}
+		}
+
+		public Vector3 angularVelocity
+		{
+			get { return angularVelocityValue; }
+			set
+			{
+				angularVelocityValue = value;
+				sleeping = false;
+			}
+		}
+
+		public float mass
+		{
+			get { return m_Mass; }
+			set { m_Mass = Mathf.Max(value, 1E-07f); }
+		}
+
+		public float drag
+		{
+			get { return m_Drag; }
+			set { m_Drag = Mathf.Max(value, 0f); }
+		}
+
+		public float angularDrag
+		{
+			get { return m_AngularDrag; }
+			set { m_AngularDrag = Mathf.Max(value, 0f); }
+		}
+
+		public bool useGravity
+		{
+			get { return m_UseGravity; }
+			set { m_UseGravity = value; }
+		}
+
+		/// <summary>
+		/// A kinematic body is not moved by the physics step (only by MovePosition / MoveRotation or
+		/// its transform) and ignores forces.
+		/// </summary>
+		public bool isKinematic
+		{
+			get { return m_IsKinematic; }
+			set { m_IsKinematic = value; }
+		}
+
+		public RigidbodyConstraints constraints
+		{
+			get { return m_Constraints; }
+			set { m_Constraints = value; }
+		}
+
+		/// <summary>
+		/// The center of mass in the body's local space.
+		/// </summary>
+		public Vector3 centerOfMass
+		{
+			get { return centerOfMassValue; }
+			set { centerOfMassValue = value; }
+		}
+
+		public Vector3 worldCenterOfMass
+		{
+			get { return transform.TransformPoint(centerOfMassValue); }
+		}
+
+		/// <summary>
+		/// The body's position; setting it moves the body there at once.
+		/// </summary>
+		public Vector3 position
+		{
+			get { return transform.position; }
+			set { transform.position = value; }
+		}
+
+		public Quaternion rotation
+		{
+			get { return transform.rotation; }
+			set { transform.rotation = value; }
+		}
+
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		{
+			if (m_IsKinematic)
+			{
+				return;
+			}
+			switch (mode)
+			{
+				case ForceMode.Force:
+					forceSum += force;
+					break;
+				case ForceMode.Acceleration:
+					accelerationSum += force;
+					break;
+				case ForceMode.Impulse:
+					velocityChangeSum += force / m_Mass;
+					break;
+				default:
+					velocityChangeSum += force;
+					break;
+			}
+			if (force != Vector3.zero)
+			{
+				sleeping = false;
+			}
+		}
+
+		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
+		{
+			AddForce(new Vector3(x, y, z), mode);
+		}
+
+		/// <summary>
+		/// The body is treated as having a unit radius of gyration: the torque's angular acceleration
+		/// is torque / mass.
+		/// </summary>
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+		{
+			if (m_IsKinematic)
+			{
+				return;
+			}
+			switch (mode)
+			{
+				case ForceMode.Force:
+					torqueSum += torque;
+					break;
+				case ForceMode.Acceleration:
+					angularAccelerationSum += torque;
+					break;
+				case ForceMode.Impulse:
+					angularVelocityChangeSum += torque / m_Mass;
+					break;
+				default:
+					angularVelocityChangeSum += torque;
+					break;
+			}
+			if (torque != Vector3.zero)
+			{
+				sleeping = false;
+			}
+		}
+
+		public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
+		{
+			AddTorque(new Vector3(x, y, z), mode);
+		}
+
+		/// <summary>
+		/// The force, plus the torque it makes about the center of mass when applied at position.
+		/// </summary>
+		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
+		{
+			AddForce(force, mode);
+			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+		}
+
+		/// <summary>
+		/// Moves the body to the position at the next physics step.
+		/// </summary>
+		public void MovePosition(Vector3 position)
+		{
+			hasTargetPosition = true;
+			targetPosition = position;
+			sleeping = false;
+		}
+
+		public void MoveRotation(Quaternion rot)
+		{
+			hasTargetRotation = true;
+			targetRotation = rot;
+			sleeping = false;
+		}
+
+		/// <summary>
+		/// Stops the body (its velocities and pending forces are cleared) until something wakes it:
+		/// WakeUp, a new velocity or a force.
+		/// </summary>
+		public void Sleep()
+		{
+			sleeping = true;
+			velocityValue = Vector3.zero;
+			angularVelocityValue = Vector3.zero;
+			ClearSums();
+		}
+
+		public void WakeUp()
+		{
+			sleeping = false;
+		}
+
+		public bool IsSleeping()
+		{
+			return sleeping;
+		}
+
+		internal bool isActive
+		{
+			get { return !isDestroyed && gameObject != null && gameObject.activeInHierarchy; }
+		}
+
+		/// <summary>
+		/// Whether the physics step moves the body (collisions push it).
+		/// </summary>
+		internal bool isMoving
+		{
+			get { return !m_IsKinematic && !sleeping; }
+		}
+
+		/// <summary>
+		/// One physics step: the velocities change by gravity, the added forces and drag, then the
+		/// body moves and turns by them.
+		/// </summary>
+		internal void Integrate(float dt)
+		{
+			if (hasTargetPosition)
+			{
+				transform.position = targetPosition;
+			}
+			if (hasTargetRotation)
+			{
+				transform.rotation = targetRotation;
+			}
+			if (m_IsKinematic || sleeping)
+			{
+				ClearSums();
+				hasTargetPosition = false;
+				hasTargetRotation = false;
+				return;
+			}
+
+			Vector3 acceleration = forceSum / m_Mass + accelerationSum;
+			if (m_UseGravity)
+			{
+				acceleration += Physics.gravity;
+			}
+			velocityValue += acceleration * dt + velocityChangeSum;
+			velocityValue *= 1f / (1f + m_Drag * dt);
+
+			angularVelocityValue += (torqueSum / m_Mass + angularAccelerationSum) * dt + angularVelocityChangeSum;
+			angularVelocityValue *= 1f / (1f + m_AngularDrag * dt);
+			if (angularVelocityValue.magnitude > MaxAngularSpeed)
+			{
+				angularVelocityValue = angularVelocityValue.normalized * MaxAngularSpeed;
+			}
+			ClearSums();
+			ApplyConstraints();
+
+			if (!hasTargetPosition)
+			{
+				transform.position += velocityValue * dt;
+			}
+			float speed = angularVelocityValue.magnitude;
+			if (!hasTargetRotation && speed > 0f)
+			{
+				Quaternion turn = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, angularVelocityValue / speed);
+				transform.rotation = turn * transform.rotation;
+			}
+			hasTargetPosition = false;
+			hasTargetRotation = false;
+		}
+
+		/// <summary>
+		/// Position constraints hold world axes, rotation constraints the body's local axes.
+		/// </summary>
+		private void ApplyConstraints()
+		{
+			if (m_Constraints == RigidbodyConstraints.None)
+			{
+				return;
+			}
+			if ((m_Constraints & RigidbodyConstraints.FreezePositionX) != 0)
+			{
+				velocityValue.x = 0f;
+			}
+			if ((m_Constraints & RigidbodyConstraints.FreezePositionY) != 0)
+			{
+				velocityValue.y = 0f;
+			}
+			if ((m_Constraints & RigidbodyConstraints.FreezePositionZ) != 0)
+			{
+				velocityValue.z = 0f;
+			}
+			if ((m_Constraints & RigidbodyConstraints.FreezeRotation) != 0)
+			{
+				Quaternion rot = transform.rotation;
+				Vector3 local = Quaternion.Inverse(rot) * angularVelocityValue;
+				if ((m_Constraints & RigidbodyConstraints.FreezeRotationX) != 0)
+				{
+					local.x = 0f;
+				}
+				if ((m_Constraints & RigidbodyConstraints.FreezeRotationY) != 0)
+				{
+					local.y = 0f;
+				}
+				if ((m_Constraints & RigidbodyConstraints.FreezeRotationZ) != 0)
+				{
+					local.z = 0f;
+				}
+				angularVelocityValue = rot * local;
+			}
+		}
+
+		/// <summary>
+		/// Moves the body out of a contact and takes away its velocity into the surface.
+		/// </summary>
+		internal void Push(Vector3 offset, Vector3 velocityChange)
+		{
+			if ((m_Constraints & RigidbodyConstraints.FreezePositionX) != 0)
+			{
+				offset.x = 0f;
+			}
+			if ((m_Constraints & RigidbodyConstraints.FreezePositionY) != 0)
+			{
+				offset.y = 0f;
+			}
+			if ((m_Constraints & RigidbodyConstraints.FreezePositionZ) != 0)
+			{
+				offset.z = 0f;
+			}
+			transform.position += offset;
+			velocityValue += velocityChange;
+			ApplyConstraints();
+		}
+
+		private void ClearSums()
+		{
+			forceSum = Vector3.zero;
+			accelerationSum = Vector3.zero;
+			velocityChangeSum = Vector3.zero;
+			torqueSum = Vector3.zero;
+			angularAccelerationSum = Vector3.zero;
+			angularVelocityChangeSum = Vector3.zero;
+		}
+	}
+}
