@@ -1,27 +1,7 @@
 // Engine stand-in: engine types that are declared here but not written yet (each moves to its own file when it is).
 namespace UnityEngine {
-public class Physics { }
-public class Rigidbody : Component { }
-public class Collider : Component { }
-public class SphereCollider : Collider { }
-public class MeshCollider : Collider { }
-public class BoxCollider : Collider { }
-public class Collision { }
-public class Animator : Behaviour { }
-public class Animation : Behaviour { }
-public class AnimationCurve { }
-public class Gyroscope { }
-public class Input { }
-public class Screen { }
-public class SleepTimeout { }
 public class CanvasGroup : Behaviour { }
 public class LightProbes : Object { }
-public struct RaycastHit { }
-public struct LayerMask { }
-public struct ContactPoint { }
-public struct Keyframe { }
-public enum ForceMode { }
-public enum KeyCode { }
 }
 namespace UnityEngine.UI {
 public class Graphic : UnityEngine.EventSystems.UIBehaviour { public virtual bool Raycast(Vector2 sp, Camera c){return true;} protected virtual void OnPopulateMesh(VertexHelper vh){} }
