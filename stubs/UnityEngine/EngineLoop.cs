@@ -58,6 +58,11 @@ namespace UnityEngine
 		/// </summary>
 		internal static event Action FrameStart;
 
+		/// <summary>
+		/// Raised after LateUpdate, when the engine renders its cameras.
+		/// </summary>
+		internal static event Action FrameRender;
+
 		internal static void Register(MonoBehaviour behaviour)
 		{
 			behaviours.Add(behaviour);
@@ -143,6 +148,11 @@ namespace UnityEngine
 				{
 					Messages.Send(b, "LateUpdate", new object[0]);
 				}
+			}
+
+			if (FrameRender != null)
+			{
+				FrameRender();
 			}
 
 			inEndOfFrame = true;

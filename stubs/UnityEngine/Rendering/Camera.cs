@@ -108,6 +108,17 @@ namespace UnityEngine
 			get { return allCameras.Length; }
 		}
 
+		static Camera()
+		{
+			EngineLoop.FrameRender += () =>
+			{
+				foreach (Camera camera in allCameras.OrderBy(c => c.depth))
+				{
+					camera.Render();
+				}
+			};
+		}
+
 		internal override void OnEnabledByEngine()
 		{
 			if (!enabledCameras.Contains(this))
