@@ -65,6 +65,7 @@ public class GameController : Singleton<GameController>
 	/// </summary>
 	public void SavePlayerData(bool immediately = false, Action<bool> callback = null)
 	{
+		SaveQuestManagerData();
 		bool saved = Singleton<DataManager>.Instance.SavePlayerDataLocally();
 		if (!immediately)
 		{
@@ -105,6 +106,91 @@ public class GameController : Singleton<GameController>
 				}, identifier);
 			}
 		});
+	}
+
+	#endregion
+
+	#region Quests
+
+	private static URQuestManager questManager;
+
+	/// <summary>
+	/// The player data the quest manager was loaded from.
+	/// </summary>
+	private static PlayerData questManagerPlayerData;
+
+	/// <summary>
+	/// The daily quests of the loaded player; null until the data sheet and the player data are
+	/// loaded. Made on first use, and again when the player data has been replaced (a reset or a
+	/// sync): loaded from the player data's quest save, or, for a player whose quests were never
+	/// renewed, given its first quests. Each use on a new quest day starts that day: its counters
+	/// are reset and the free quest slots get new quests.
+	/// </summary>
+	public static URQuestManager QuestManager
+	{
+		get
+		{
+			PlayerData playerData = PlayerData;
+			if (DataSheet == null || playerData == null)
+			{
+				return null;
+			}
+
+			if (questManager == null || !ReferenceEquals(questManagerPlayerData, playerData))
+			{
+				questManager = new URQuestManager();
+				questManagerPlayerData = playerData;
+				URQuestManagerSaveData saveData = playerData.QuestManagerSaveData;
+				if (saveData != null && saveData.questsRenewedTimestamp != 0)
+				{
+					questManager.Load(saveData);
+				}
+				else
+				{
+					// A new quester keeps the manager's defaults (quests seen for today).
+					questManager.RenewQuests();
+				}
+			}
+
+			if (questManager.IsNewQuestDay())
+			{
+				questManager.SetNewDayValuesAndRenewQuests();
+			}
+			return questManager;
+		}
+	}
+
+	/// <summary>
+	/// Puts the quest manager's state into the player data's quest save, which is saved with the
+	/// player data.
+	/// </summary>
+	private static void SaveQuestManagerData()
+	{
+		PlayerData playerData = PlayerData;
+		if (questManager != null && playerData != null && ReferenceEquals(questManagerPlayerData, playerData))
+		{
+			playerData.QuestManagerSaveData = questManager.Save();
+		}
+	}
+
+	#endregion
+
+	#region Services
+
+	/// <summary>
+	/// Whether banner ads are shown to the player.
+	/// </summary>
+	public static bool ShouldShowBanners
+	{
+		get { return CoreSystems.AdVisibility.ShouldShowBanners(PlayerData); }
+	}
+
+	/// <summary>
+	/// Whether rewarded ads are offered to the player.
+	/// </summary>
+	public static bool ShouldShowRewardAds
+	{
+		get { return CoreSystems.AdVisibility.ShouldShowRewardAds(PlayerData); }
 	}
 
 	#endregion

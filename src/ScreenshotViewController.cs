@@ -1,3 +1,6 @@
+using System;
+using System.Collections;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using TSGUI;
@@ -104,7 +107,27 @@ public sealed class ScreenshotViewController : TSViewController {
     }
 
     public void OnPictureButtonClick() {
+        StartCoroutine(TakeScreenshot());
+    }
 
+    /// <summary>
+    /// Writes a screenshot into the game's data folder, with this view's controls hidden for the
+    /// captured frame.
+    /// </summary>
+    private IEnumerator TakeScreenshot() {
+        string path = Path.Combine(Application.persistentDataPath, string.Format("Screenshot_{0:yyyyMMdd_HHmmss_fff}.png", DateTime.Now));
+        float previousAlpha = CanvasGroup != null ? CanvasGroup.alpha : 1.0f;
+        if(CanvasGroup != null) {
+            CanvasGroup.alpha = 0.0f;
+        }
+
+        ScreenCapture.CaptureScreenshot(path);
+        yield return new WaitForEndOfFrame();
+
+        if(CanvasGroup != null) {
+            CanvasGroup.alpha = previousAlpha;
+        }
+        LogFormat("Screenshot saved to {0}", path);
     }
 
     public void OnUploadButtonClick() {
