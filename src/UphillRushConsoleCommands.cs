@@ -85,16 +85,6 @@ public class UphillRushConsoleCommands : MonoBehaviour
         }
     }
 
-    [CommandHandler(Description = "Adds experience and saves")]
-    void AddXP(int xp)
-    {
-        if (HasPlayerData())
-        {
-            GameController.PlayerData.Experience.AddExperience(xp);
-            GameController.Instance.SavePlayerData();
-        }
-    }
-
     [CommandHandler(Description = "Stars counted on top of the earned ones (0 to stop)")]
     void SetStarCount(int stars)
     {
