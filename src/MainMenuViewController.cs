@@ -618,7 +618,7 @@ public sealed class MainMenuViewController : TSViewController
                 }
                 else
                 {
-                    SocialNetwork.LoginToNetwork(TSSocialNetwork.Facebook);
+                    SocialNetwork.LoginToNetwork(TSSocialNetwork.Facebook, delegate { });
                 }
 			},
 			delegate {

@@ -190,7 +190,7 @@ public sealed class RankingsDisplayViewController : TSViewController
 		{
 			for (int k = 0; k < worldRankings.Count && k < rankingGroup.ranksInGroup.Length; k++)
 			{
-				rankingGroup.ranksInGroup[k].SetRanking(k.ToString(), string.Empty, 0f, soloMode: false);
+				rankingGroup.ranksInGroup[k].SetRanking(k.ToString(), string.Empty, 0f, isUser: false);
 			}
 		}
 	}

@@ -50,6 +50,7 @@ public class SocialAuth : Singleton<SocialAuth>
 		authenticateRoutineResult = null;
 		// Clearing first keeps an earlier result from ending this wait; polls each frame until
 		// OnAuthenticate stores one.
+		Social.localUser.Authenticate(OnAuthenticate);
 		while (!authenticateRoutineResult.HasValue)
 		{
 			yield return null;

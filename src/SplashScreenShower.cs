@@ -155,7 +155,7 @@ public class SplashScreenShower : MonoBehaviour
 			}
 			// Authentication does not block here. The state jumps to FadedOut and falls through to
 			// the load check in this same call.
-			Singleton<SocialAuth>.Instance.Authenticate(facebook: false, OnSocialAuthenticateComplete);
+			Singleton<SocialAuth>.Instance.Authenticate(forced: false, OnSocialAuthenticateComplete);
 			showingLogoState = ShowingLogoState.SplashScreenFadedOut;
 		}
 		// Progress reaches 1 only once the load has finished with scene activation allowed.
