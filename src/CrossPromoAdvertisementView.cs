@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The button of the cross-promotion screen that advertises another game. Clicking it opens the
-/// game's store page and records that the player has looked at that game.
+/// The button of the cross-promotion screen that advertises another game. Showing it for a game
+/// records that the player has seen that game; clicking it opens the game's store page.
 /// </summary>
 public class CrossPromoAdvertisementView : MonoBehaviour
 {
@@ -11,6 +11,12 @@ public class CrossPromoAdvertisementView : MonoBehaviour
 	public void SetData(CrossGameType gameType)
 	{
 		this.crossGameType = gameType;
+		PlayerData playerData = GameController.PlayerData;
+		if (gameType != CrossGameType.None && playerData != null && !playerData.DidUserSeeAppList.Contains(gameType))
+		{
+			playerData.DidUserSeeAppList.Add(gameType);
+			Singleton<GameController>.Instance.SavePlayerData();
+		}
 	}
 
 	/// <summary>
@@ -25,14 +31,6 @@ public class CrossPromoAdvertisementView : MonoBehaviour
 			Debug.LogWarning("No store address for cross promotion of " + this.crossGameType);
 			return;
 		}
-
-		PlayerData playerData = GameController.PlayerData;
-		if (playerData != null && !playerData.DidUserSeeAppList.Contains(this.crossGameType))
-		{
-			playerData.DidUserSeeAppList.Add(this.crossGameType);
-			Singleton<GameController>.Instance.SavePlayerData();
-		}
-
 		Application.OpenURL(url);
 	}
 }
