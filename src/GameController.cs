@@ -108,4 +108,223 @@ public class GameController : Singleton<GameController>
 	}
 
 	#endregion
+
+	#region Game
+
+	public const string GAME_SCENE_NAME = "Game";
+	public const string MAIN_MENU_SCENE_NAME = "MainMenu";
+
+	private GameMode gameMode = GameMode.Normal;
+	private bool isObserving;
+	private bool doStartGameAction = true;
+	private string[] endlessTrackData = new string[0];
+	private int randomSeed;
+
+	/// <summary>
+	/// The kind of race being played or about to be played.
+	/// </summary>
+	public GameMode GameMode
+	{
+		get { return gameMode; }
+	}
+
+	/// <summary>
+	/// True while a daily challenge ghost is watched instead of raced.
+	/// </summary>
+	public bool IsObserving
+	{
+		get { return isObserving; }
+	}
+
+	/// <summary>
+	/// True between PauseGame and ResumeGame; time stands still meanwhile.
+	/// </summary>
+	public static bool IsPaused { get; private set; }
+
+	/// <summary>
+	/// Devices with two cores or fewer get the light backgrounds.
+	/// </summary>
+	public static bool IsLowEndDevice
+	{
+		get { return Environment.ProcessorCount <= 2; }
+	}
+
+	/// <summary>
+	/// Whether the level opens with its start action (the powerup screen) or starts the race at
+	/// once, as the last LoadGameScene asked.
+	/// </summary>
+	public bool DoStartGameAction
+	{
+		get { return doStartGameAction; }
+	}
+
+	/// <summary>
+	/// The track names a daily challenge race chains, in their pool order.
+	/// </summary>
+	public string[] EndlessTrackData
+	{
+		get { return endlessTrackData; }
+	}
+
+	public void InitializeNormalGameMode()
+	{
+		gameMode = GameMode.Normal;
+		isObserving = false;
+	}
+
+	/// <summary>
+	/// The daily challenge is a distance race or a score race, as the build's challenge type says.
+	/// </summary>
+	public void InitializeDailyChallengeGameMode()
+	{
+		gameMode = Constants.DAILYCHALLENGE_TYPE == DailyChallengeType.ScoreChallenge ? GameMode.DailyScoreChallenge : GameMode.DailyChallenge;
+		isObserving = false;
+	}
+
+	public void InitializeUserCreatedGameMode()
+	{
+		gameMode = GameMode.UserCreated;
+		isObserving = false;
+	}
+
+	public void SetEndlessTrackData(string[] trackNames)
+	{
+		endlessTrackData = trackNames ?? new string[0];
+	}
+
+	/// <summary>
+	/// Starts the race chosen in the menu in the current game mode: counts the start in the player
+	/// data and loads the race scene.
+	/// </summary>
+	public void StartCampaignGameFromMenu()
+	{
+		isObserving = false;
+
+		PlayerData playerData = PlayerData;
+		if (playerData != null)
+		{
+			playerData.NumberOfTimesStartedAnyRace++;
+			if (gameMode == GameMode.DailyChallenge || gameMode == GameMode.DailyScoreChallenge)
+			{
+				playerData.NumberOfTimesStartedDailyChallenge++;
+			}
+			else if (gameMode == GameMode.Normal)
+			{
+				playerData.NumberOfTimesStartedNormalRace++;
+			}
+		}
+
+		LoadGameScene(true, true, true);
+	}
+
+	/// <summary>
+	/// Loads the race scene in the given mode to watch the opponent's ghost; the player does not
+	/// race.
+	/// </summary>
+	public void StartObserverWithGameMode(GameMode mode)
+	{
+		gameMode = mode;
+		isObserving = true;
+		LoadGameScene(true, true, false);
+	}
+
+	/// <summary>
+	/// Loads the race for the player's selection. A dynamic game is the race scene that builds the
+	/// selected track from its data; otherwise the scene named after the track is loaded. With
+	/// showLoading the scene loads over the following frames (behind the loading screen), otherwise
+	/// at once. doStartGameAction tells the level whether to open with its start action.
+	/// </summary>
+	public void LoadGameScene(bool dynamicGame, bool showLoading, bool doStartGameAction)
+	{
+		this.doStartGameAction = doStartGameAction;
+
+		PlayerData playerData = PlayerData;
+		if (playerData != null && DataSheet != null && gameMode == GameMode.Normal)
+		{
+			int worldIndex = DataSheet.Levels.GetWorldIndexForLevelIndex((int)playerData.selectedLevelIndex);
+			if (worldIndex > 0)
+			{
+				playerData.SelectedWorldIndex = worldIndex;
+			}
+		}
+
+		randomSeed = URUtils.HashUtil.StableHash(gameMode == GameMode.DailyChallenge || gameMode == GameMode.DailyScoreChallenge
+			? string.Join(",", endlessTrackData)
+			: GetPlayerSelectedTrackResourceName());
+
+		ResumeGame();
+
+		string sceneName = dynamicGame ? GAME_SCENE_NAME : GetPlayerSelectedTrackResourceName();
+		if (debugMessagesActive)
+		{
+			Debug.LogFormat("Loading game scene {0} ({1}, observing {2})", sceneName, gameMode, isObserving);
+		}
+
+		if (showLoading)
+		{
+			UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName);
+		}
+		else
+		{
+			UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
+		}
+	}
+
+	/// <summary>
+	/// Stops time for the game; interface waits use real time and go on.
+	/// </summary>
+	public static void PauseGame()
+	{
+		IsPaused = true;
+		Time.timeScale = 0f;
+	}
+
+	public static void ResumeGame()
+	{
+		IsPaused = false;
+		Time.timeScale = 1f;
+	}
+
+	/// <summary>
+	/// Seeds the random numbers with the race's seed, so a race (and the same daily challenge for
+	/// every player) lays out the same way each time.
+	/// </summary>
+	public void ResetRandomSeed()
+	{
+		UnityEngine.Random.InitState(randomSeed);
+	}
+
+	/// <summary>
+	/// Leaves the race for the main menu: time runs again, watching ends, the player data is saved
+	/// and the menu scene is loaded.
+	/// </summary>
+	public void NavigateToMainMenuFromGame()
+	{
+		ResumeGame();
+		isObserving = false;
+		SavePlayerData();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(MAIN_MENU_SCENE_NAME);
+	}
+
+	/// <summary>
+	/// Name of the selected track's data (and of its ghost recording): the local track for a user
+	/// created level, else "Level_" and the level number in four digits, e.g. Level_0003.
+	/// </summary>
+	public string GetPlayerSelectedTrackResourceName()
+	{
+		PlayerData playerData = PlayerData;
+		if (playerData == null)
+		{
+			return string.Empty;
+		}
+
+		if (gameMode == GameMode.UserCreated)
+		{
+			return playerData.selectedLocalTrackName;
+		}
+
+		return string.Format("Level_{0:0000}", (int)playerData.selectedLevelIndex);
+	}
+
+	#endregion
 }

@@ -133,7 +133,7 @@ public class Track
 
     internal static bool RenameFile(string originalFileName, string newFileName)
     {
-        return IOUtil.RenameFile(originalFileName + fileExtension, newFileName + fileExtension, fileSubPath);
+        return IOUtil.RenameFile(originalFileName + fileExtension, newFileName + fileExtension, fileSubPath, false);
     }
     public static void SaveJson(string fileName, string json)
     {
