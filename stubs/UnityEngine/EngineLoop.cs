@@ -58,6 +58,12 @@ namespace UnityEngine
 		/// </summary>
 		internal static event Action FrameStart;
 
+		/// <summary>
+		/// Raised after LateUpdate, before the end-of-frame waits: where the engine lays out and
+		/// rebuilds its canvases before rendering.
+		/// </summary>
+		internal static event Action FrameEnd;
+
 		internal static void Register(MonoBehaviour behaviour)
 		{
 			behaviours.Add(behaviour);
@@ -143,6 +149,11 @@ namespace UnityEngine
 				{
 					Messages.Send(b, "LateUpdate", new object[0]);
 				}
+			}
+
+			if (FrameEnd != null)
+			{
+				FrameEnd();
 			}
 
 			inEndOfFrame = true;

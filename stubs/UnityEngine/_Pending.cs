@@ -43,7 +43,6 @@ public class RemoteSettings { }
 public class WWW { }
 public class Social { }
 public class Light : Behaviour { }
-public class CanvasGroup : Behaviour { }
 public class LightProbes : Object { }
 public struct RaycastHit { }
 public struct LayerMask { }
@@ -57,49 +56,9 @@ public enum FilterMode { }
 public enum TextureFormat { }
 }
 namespace UnityEngine.UI {
-public class Graphic : UnityEngine.EventSystems.UIBehaviour { public virtual bool Raycast(Vector2 sp, Camera c){return true;} protected virtual void OnPopulateMesh(VertexHelper vh){} }
-public class MaskableGraphic : Graphic { }
-public class Text : MaskableGraphic { }
-public class Image : MaskableGraphic { }
-public class RawImage : MaskableGraphic { }
-public class Selectable : UnityEngine.MonoBehaviour { }
-public class Button : Selectable { }
-public class Slider : Selectable { }
-public class Toggle : Selectable { }
-public class InputField : Selectable { }
-public class ScrollRect : UnityEngine.MonoBehaviour { }
-public class LayoutElement : UnityEngine.MonoBehaviour { }
-public class HorizontalLayoutGroup : UnityEngine.MonoBehaviour { }
-public class VerticalLayoutGroup : UnityEngine.MonoBehaviour { }
-public class GridLayoutGroup : UnityEngine.MonoBehaviour { }
-public class Canvas : UnityEngine.Behaviour { }
 
-public abstract class BaseMeshEffect : UnityEngine.EventSystems.UIBehaviour { public abstract void ModifyMesh(VertexHelper vh); }
-public class VertexHelper { }
-public class Shadow : BaseMeshEffect { public override void ModifyMesh(VertexHelper v){} }
-public class Outline : Shadow { }
-public class Mask : UnityEngine.MonoBehaviour { }
-public struct UIVertex { }
 }
 namespace UnityEngine.EventSystems {
-public class BaseEventData { }
-public class PointerEventData : BaseEventData { }
-public class AxisEventData : BaseEventData { }
-public class EventSystem : UnityEngine.MonoBehaviour { }
-public class UIBehaviour : UnityEngine.MonoBehaviour { protected virtual void Awake(){} protected virtual void Start(){} protected virtual void OnEnable(){} protected virtual void OnDisable(){} }
-public interface IPointerClickHandler { }
-public interface IPointerDownHandler { }
-public interface IPointerUpHandler { }
-public interface IPointerEnterHandler { }
-public interface IPointerExitHandler { }
-public interface IDragHandler { }
-public interface IBeginDragHandler { }
-public interface IEndDragHandler { }
-public interface IScrollHandler { }
-public interface ISelectHandler { }
-public interface IDeselectHandler { }
-public interface IMoveHandler { }
-public interface ISubmitHandler { }
 }
 namespace UnityEngine.Networking {
 public class UnityWebRequest { }

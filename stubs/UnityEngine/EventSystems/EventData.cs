@@ -1,0 +1,131 @@
+// Stand-in for the engine's UI event data (UnityEngine.EventSystems): what a pointer, a move or a
+// submit event carries to its handlers. A test or the game fills them in; there is no real input.
+namespace UnityEngine.EventSystems
+{
+	public enum MoveDirection
+	{
+		Left,
+		Up,
+		Right,
+		Down,
+		None
+	}
+
+	public abstract class AbstractEventData
+	{
+		protected bool m_Used;
+
+		public virtual void Reset()
+		{
+			m_Used = false;
+		}
+
+		public virtual void Use()
+		{
+			m_Used = true;
+		}
+
+		public virtual bool used
+		{
+			get { return m_Used; }
+		}
+	}
+
+	public class BaseEventData : AbstractEventData
+	{
+		private readonly EventSystem m_EventSystem;
+
+		public BaseEventData(EventSystem eventSystem)
+		{
+			m_EventSystem = eventSystem;
+		}
+
+		/// <summary>
+		/// The event system's selected object; setting it selects through the event system.
+		/// </summary>
+		public GameObject selectedObject
+		{
+			get { return m_EventSystem == null ? null : m_EventSystem.currentSelectedGameObject; }
+			set
+			{
+				if (m_EventSystem != null)
+				{
+					m_EventSystem.SetSelectedGameObject(value, this);
+				}
+			}
+		}
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton
+		{
+			Left = 0,
+			Right = 1,
+			Middle = 2
+		}
+
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+		{
+			pointerId = -1;
+			position = Vector2.zero;
+			delta = Vector2.zero;
+			pressPosition = Vector2.zero;
+			scrollDelta = Vector2.zero;
+			clickCount = 0;
+			clickTime = 0f;
+			dragging = false;
+			button = InputButton.Left;
+		}
+
+		public int pointerId { get; set; }
+
+		/// <summary>
+		/// The pointer's position on the screen, in pixels.
+		/// </summary>
+		public Vector2 position { get; set; }
+
+		/// <summary>
+		/// How far the pointer moved since the last event.
+		/// </summary>
+		public Vector2 delta { get; set; }
+
+		/// <summary>
+		/// Where the pointer was pressed.
+		/// </summary>
+		public Vector2 pressPosition { get; set; }
+
+		public Vector2 scrollDelta { get; set; }
+
+		public bool dragging { get; set; }
+
+		public InputButton button { get; set; }
+
+		public int clickCount { get; set; }
+
+		public float clickTime { get; set; }
+
+		public bool IsPointerMoving()
+		{
+			return delta.sqrMagnitude > 0f;
+		}
+
+		public bool IsScrolling()
+		{
+			return scrollDelta.sqrMagnitude > 0f;
+		}
+	}
+
+	public class AxisEventData : BaseEventData
+	{
+		public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+		{
+			moveVector = Vector2.zero;
+			moveDir = MoveDirection.None;
+		}
+
+		public Vector2 moveVector { get; set; }
+
+		public MoveDirection moveDir { get; set; }
+	}
+}

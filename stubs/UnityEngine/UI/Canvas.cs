@@ -1,0 +1,202 @@
+// Stand-in for the engine's Canvas and CanvasGroup (UnityEngine): the canvas keeps its render
+// mode, scale factor, camera and sorting; a canvas group's interactable and blocksRaycasts reach
+// the selectables and graphics below it. Nothing is drawn.
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+	public enum RenderMode
+	{
+		ScreenSpaceOverlay = 0,
+		ScreenSpaceCamera = 1,
+		WorldSpace = 2
+	}
+
+	[RequireComponent(typeof(RectTransform))]
+	public sealed class Canvas : Behaviour
+	{
+		[SerializeField]
+		private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+
+		[SerializeField]
+		private Camera m_Camera;
+
+		[SerializeField]
+		private float m_PlaneDistance = 100f;
+
+		[SerializeField]
+		private bool m_PixelPerfect;
+
+		[SerializeField]
+		private float m_ScaleFactor = 1f;
+
+		[SerializeField]
+		private float m_ReferencePixelsPerUnit = 100f;
+
+		[SerializeField]
+		private bool m_OverrideSorting;
+
+		[SerializeField]
+		private int m_SortingOrder;
+
+		[SerializeField]
+		private string m_SortingLayerName = "Default";
+
+		public RenderMode renderMode
+		{
+			get { return m_RenderMode; }
+			set { m_RenderMode = value; }
+		}
+
+		public Camera worldCamera
+		{
+			get { return m_Camera; }
+			set { m_Camera = value; }
+		}
+
+		public float planeDistance
+		{
+			get { return m_PlaneDistance; }
+			set { m_PlaneDistance = value; }
+		}
+
+		public bool pixelPerfect
+		{
+			get { return m_PixelPerfect; }
+			set { m_PixelPerfect = value; }
+		}
+
+		/// <summary>
+		/// How many screen pixels one canvas unit covers; a nested canvas takes its root's.
+		/// </summary>
+		public float scaleFactor
+		{
+			get
+			{
+				Canvas root = rootCanvas;
+				return root == this ? m_ScaleFactor : root.scaleFactor;
+			}
+			set
+			{
+				if (value > 0f)
+				{
+					m_ScaleFactor = value;
+				}
+			}
+		}
+
+		public float referencePixelsPerUnit
+		{
+			get { return m_ReferencePixelsPerUnit; }
+			set { m_ReferencePixelsPerUnit = value; }
+		}
+
+		public bool overrideSorting
+		{
+			get { return m_OverrideSorting; }
+			set { m_OverrideSorting = value; }
+		}
+
+		public int sortingOrder
+		{
+			get { return m_SortingOrder; }
+			set { m_SortingOrder = value; }
+		}
+
+		public string sortingLayerName
+		{
+			get { return m_SortingLayerName; }
+			set { m_SortingLayerName = value; }
+		}
+
+		/// <summary>
+		/// True when no active and enabled canvas is above this one.
+		/// </summary>
+		public bool isRootCanvas
+		{
+			get { return ParentCanvas() == null; }
+		}
+
+		public Canvas rootCanvas
+		{
+			get
+			{
+				Canvas root = this;
+				for (Canvas c = ParentCanvas(); c != null; c = c.ParentCanvas())
+				{
+					root = c;
+				}
+				return root;
+			}
+		}
+
+		private Canvas ParentCanvas()
+		{
+			for (Transform t = transform.parent; t != null; t = t.parent)
+			{
+				Canvas c = t.GetComponent<Canvas>();
+				if (c != null && c.isActiveAndEnabled)
+				{
+					return c;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Runs the end-of-frame layout and mesh rebuild now.
+		/// </summary>
+		public static void ForceUpdateCanvases()
+		{
+			CanvasUpdateRegistry.PerformUpdate();
+		}
+	}
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		[SerializeField]
+		private float m_Alpha = 1f;
+
+		[SerializeField]
+		private bool m_Interactable = true;
+
+		[SerializeField]
+		private bool m_BlocksRaycasts = true;
+
+		[SerializeField]
+		private bool m_IgnoreParentGroups;
+
+		/// <summary>
+		/// The opacity of everything below the group.
+		/// </summary>
+		public float alpha
+		{
+			get { return m_Alpha; }
+			set { m_Alpha = value; }
+		}
+
+		/// <summary>
+		/// When false, the selectables below the group are not interactable.
+		/// </summary>
+		public bool interactable
+		{
+			get { return m_Interactable; }
+			set { m_Interactable = value; }
+		}
+
+		/// <summary>
+		/// When false, the graphics below the group do not take raycasts.
+		/// </summary>
+		public bool blocksRaycasts
+		{
+			get { return m_BlocksRaycasts; }
+			set { m_BlocksRaycasts = value; }
+		}
+
+		public bool ignoreParentGroups
+		{
+			get { return m_IgnoreParentGroups; }
+			set { m_IgnoreParentGroups = value; }
+		}
+	}
+}

@@ -1,0 +1,902 @@
+// Stand-in for the engine's UI layout (UnityEngine.UI.LayoutElement, HorizontalLayoutGroup,
+// VerticalLayoutGroup, GridLayoutGroup, UnityEngine.RectOffset): at the end of a frame in which
+// its children or their sizes changed, a layout group places its active children in a row, a
+// column or a grid inside its padding, sized from their layout elements and text as the engine
+// does.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public class RectOffset
+	{
+		[SerializeField]
+		private int m_Left;
+
+		[SerializeField]
+		private int m_Right;
+
+		[SerializeField]
+		private int m_Top;
+
+		[SerializeField]
+		private int m_Bottom;
+
+		public RectOffset()
+		{
+		}
+
+		public RectOffset(int left, int right, int top, int bottom)
+		{
+			m_Left = left;
+			m_Right = right;
+			m_Top = top;
+			m_Bottom = bottom;
+		}
+
+		public int left
+		{
+			get { return m_Left; }
+			set { m_Left = value; }
+		}
+
+		public int right
+		{
+			get { return m_Right; }
+			set { m_Right = value; }
+		}
+
+		public int top
+		{
+			get { return m_Top; }
+			set { m_Top = value; }
+		}
+
+		public int bottom
+		{
+			get { return m_Bottom; }
+			set { m_Bottom = value; }
+		}
+
+		public int horizontal
+		{
+			get { return m_Left + m_Right; }
+		}
+
+		public int vertical
+		{
+			get { return m_Top + m_Bottom; }
+		}
+
+		public override string ToString()
+		{
+			return "RectOffset (l:" + left + " r:" + right + " t:" + top + " b:" + bottom + ")";
+		}
+	}
+}
+
+namespace UnityEngine.UI
+{
+	/// <summary>
+	/// Sizes that override what a layout group computes for this object; -1 leaves a size unset.
+	/// </summary>
+	[RequireComponent(typeof(RectTransform))]
+	public class LayoutElement : UIBehaviour
+	{
+		[SerializeField]
+		private bool m_IgnoreLayout;
+
+		[SerializeField]
+		private float m_MinWidth = -1f;
+
+		[SerializeField]
+		private float m_MinHeight = -1f;
+
+		[SerializeField]
+		private float m_PreferredWidth = -1f;
+
+		[SerializeField]
+		private float m_PreferredHeight = -1f;
+
+		[SerializeField]
+		private float m_FlexibleWidth = -1f;
+
+		[SerializeField]
+		private float m_FlexibleHeight = -1f;
+
+		public virtual bool ignoreLayout
+		{
+			get { return m_IgnoreLayout; }
+			set { Set(ref m_IgnoreLayout, value); }
+		}
+
+		public virtual float minWidth
+		{
+			get { return m_MinWidth; }
+			set { Set(ref m_MinWidth, value); }
+		}
+
+		public virtual float minHeight
+		{
+			get { return m_MinHeight; }
+			set { Set(ref m_MinHeight, value); }
+		}
+
+		public virtual float preferredWidth
+		{
+			get { return m_PreferredWidth; }
+			set { Set(ref m_PreferredWidth, value); }
+		}
+
+		public virtual float preferredHeight
+		{
+			get { return m_PreferredHeight; }
+			set { Set(ref m_PreferredHeight, value); }
+		}
+
+		public virtual float flexibleWidth
+		{
+			get { return m_FlexibleWidth; }
+			set { Set(ref m_FlexibleWidth, value); }
+		}
+
+		public virtual float flexibleHeight
+		{
+			get { return m_FlexibleHeight; }
+			set { Set(ref m_FlexibleHeight, value); }
+		}
+
+		private void Set<T>(ref T field, T value)
+		{
+			if (EqualityComparer<T>.Default.Equals(field, value))
+			{
+				return;
+			}
+			field = value;
+			CanvasUpdateRegistry.SetLayoutDirty();
+		}
+
+		protected override void OnEnable()
+		{
+			base.OnEnable();
+			CanvasUpdateRegistry.SetLayoutDirty();
+		}
+
+		protected override void OnDisable()
+		{
+			CanvasUpdateRegistry.SetLayoutDirty();
+			base.OnDisable();
+		}
+	}
+
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class LayoutGroup : UIBehaviour
+	{
+		[SerializeField]
+		protected RectOffset m_Padding = new RectOffset();
+
+		[SerializeField]
+		protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
+
+		private string m_LastLayoutKey;
+
+		private readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
+
+		public RectOffset padding
+		{
+			get { return m_Padding; }
+			set
+			{
+				m_Padding = value;
+				SetDirty();
+			}
+		}
+
+		public TextAnchor childAlignment
+		{
+			get { return m_ChildAlignment; }
+			set
+			{
+				m_ChildAlignment = value;
+				SetDirty();
+			}
+		}
+
+		protected RectTransform rectTransform
+		{
+			get { return (RectTransform)transform; }
+		}
+
+		/// <summary>
+		/// The active children that take part in the layout.
+		/// </summary>
+		protected List<RectTransform> rectChildren
+		{
+			get { return m_RectChildren; }
+		}
+
+		protected override void OnEnable()
+		{
+			base.OnEnable();
+			CanvasUpdateRegistry.AddLayoutGroup(this);
+			SetDirty();
+		}
+
+		protected override void OnDisable()
+		{
+			CanvasUpdateRegistry.RemoveLayoutGroup(this);
+			base.OnDisable();
+		}
+
+		protected void SetDirty()
+		{
+			m_LastLayoutKey = null;
+		}
+
+		/// <summary>
+		/// Lays the children out when they, their sizes or this group's size changed.
+		/// </summary>
+		internal void LayoutIfChanged(bool force)
+		{
+			CollectChildren();
+			string key = LayoutKey();
+			if (!force && key == m_LastLayoutKey)
+			{
+				return;
+			}
+			m_LastLayoutKey = key;
+			SetLayout();
+		}
+
+		private void CollectChildren()
+		{
+			m_RectChildren.Clear();
+			foreach (Transform child in rectTransform)
+			{
+				RectTransform rect = child as RectTransform;
+				if (rect == null || !rect.gameObject.activeInHierarchy)
+				{
+					continue;
+				}
+				LayoutElement element = rect.GetComponent<LayoutElement>();
+				if (element != null && element.isActiveAndEnabled && element.ignoreLayout)
+				{
+					continue;
+				}
+				m_RectChildren.Add(rect);
+			}
+		}
+
+		private string LayoutKey()
+		{
+			StringBuilder key = new StringBuilder();
+			Rect r = rectTransform.rect;
+			key.Append(r.width.ToString("R")).Append(',').Append(r.height.ToString("R"));
+			foreach (RectTransform child in m_RectChildren)
+			{
+				key.Append('|').Append(child.GetInstanceID());
+				for (int axis = 0; axis < 2; axis++)
+				{
+					key.Append(',').Append(LayoutSizes.Min(child, axis).ToString("R"));
+					key.Append(',').Append(LayoutSizes.Preferred(child, axis).ToString("R"));
+					key.Append(',').Append(LayoutSizes.Flexible(child, axis).ToString("R"));
+					key.Append(',').Append(RectSize(child, axis).ToString("R"));
+				}
+			}
+			return key.ToString();
+		}
+
+		protected abstract void SetLayout();
+
+		/// <summary>
+		/// The size this group needs along the axis for its children to have their min or
+		/// preferred sizes, and its children's summed flexible size.
+		/// </summary>
+		internal abstract void CalculateSizes(int axis, out float min, out float preferred, out float flexible);
+
+		internal void CollectChildrenForSizing()
+		{
+			CollectChildren();
+		}
+
+		protected static float RectSize(RectTransform rect, int axis)
+		{
+			Rect r = rect.rect;
+			return axis == 0 ? r.width : r.height;
+		}
+
+		protected float GetAlignmentOnAxis(int axis)
+		{
+			return axis == 0 ? ((int)m_ChildAlignment % 3) * 0.5f : ((int)m_ChildAlignment / 3) * 0.5f;
+		}
+
+		/// <summary>
+		/// Where content of the required size starts inside the padding, following the alignment.
+		/// </summary>
+		protected float GetStartOffset(int axis, float requiredSpaceWithoutPadding)
+		{
+			float requiredSpace = requiredSpaceWithoutPadding + (axis == 0 ? m_Padding.horizontal : m_Padding.vertical);
+			float availableSpace = RectSize(rectTransform, axis);
+			float surplusSpace = availableSpace - requiredSpace;
+			return (axis == 0 ? m_Padding.left : m_Padding.top) + surplusSpace * GetAlignmentOnAxis(axis);
+		}
+
+		/// <summary>
+		/// Puts the child pos from this rect's left (axis 0) or top (axis 1) edge, with the given
+		/// size along that axis, anchored to that edge.
+		/// </summary>
+		protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size)
+		{
+			Rect parentRect = rectTransform.rect;
+			Vector2 anchorMin = rect.anchorMin;
+			Vector2 anchorMax = rect.anchorMax;
+			Vector2 sizeDelta = rect.sizeDelta;
+			Vector3 local = rect.localPosition;
+			if (axis == 0)
+			{
+				anchorMin.x = 0f;
+				anchorMax.x = 0f;
+				sizeDelta.x = size;
+				local.x = parentRect.xMin + pos + size * rect.pivot.x;
+			}
+			else
+			{
+				anchorMin.y = 1f;
+				anchorMax.y = 1f;
+				sizeDelta.y = size;
+				local.y = parentRect.yMax - pos - size * (1f - rect.pivot.y);
+			}
+			rect.anchorMin = anchorMin;
+			rect.anchorMax = anchorMax;
+			rect.sizeDelta = sizeDelta;
+			if (rect.localPosition != local)
+			{
+				rect.localPosition = local;
+			}
+		}
+
+		protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
+		{
+			SetChildAlongAxis(rect, axis, pos, RectSize(rect, axis));
+		}
+	}
+
+	/// <summary>
+	/// A child's min, preferred and flexible sizes: its enabled LayoutElement's where set, else
+	/// those of its text or its own layout group.
+	/// </summary>
+	internal static class LayoutSizes
+	{
+		private static LayoutElement Element(RectTransform rect)
+		{
+			LayoutElement element = rect.GetComponent<LayoutElement>();
+			return element != null && element.isActiveAndEnabled ? element : null;
+		}
+
+		private static LayoutGroup Group(RectTransform rect)
+		{
+			LayoutGroup group = rect.GetComponent<LayoutGroup>();
+			return group != null && group.isActiveAndEnabled ? group : null;
+		}
+
+		internal static float Min(RectTransform rect, int axis)
+		{
+			LayoutElement element = Element(rect);
+			float set = element == null ? -1f : (axis == 0 ? element.minWidth : element.minHeight);
+			if (set >= 0f)
+			{
+				return set;
+			}
+			LayoutGroup group = Group(rect);
+			if (group != null)
+			{
+				float min, preferred, flexible;
+				group.CollectChildrenForSizing();
+				group.CalculateSizes(axis, out min, out preferred, out flexible);
+				return min;
+			}
+			return 0f;
+		}
+
+		internal static float Preferred(RectTransform rect, int axis)
+		{
+			float min = Min(rect, axis);
+			LayoutElement element = Element(rect);
+			float set = element == null ? -1f : (axis == 0 ? element.preferredWidth : element.preferredHeight);
+			if (set >= 0f)
+			{
+				return Mathf.Max(min, set);
+			}
+			LayoutGroup group = Group(rect);
+			if (group != null)
+			{
+				float groupMin, preferred, flexible;
+				group.CollectChildrenForSizing();
+				group.CalculateSizes(axis, out groupMin, out preferred, out flexible);
+				return Mathf.Max(min, preferred);
+			}
+			Text text = rect.GetComponent<Text>();
+			if (text != null && text.isActiveAndEnabled)
+			{
+				return Mathf.Max(min, axis == 0 ? text.preferredWidth : text.preferredHeight);
+			}
+			return min;
+		}
+
+		internal static float Flexible(RectTransform rect, int axis)
+		{
+			LayoutElement element = Element(rect);
+			float set = element == null ? -1f : (axis == 0 ? element.flexibleWidth : element.flexibleHeight);
+			if (set >= 0f)
+			{
+				return set;
+			}
+			LayoutGroup group = Group(rect);
+			if (group != null)
+			{
+				float min, preferred, flexible;
+				group.CollectChildrenForSizing();
+				group.CalculateSizes(axis, out min, out preferred, out flexible);
+				return flexible;
+			}
+			return 0f;
+		}
+	}
+
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	{
+		[SerializeField]
+		protected float m_Spacing;
+
+		[SerializeField]
+		protected bool m_ChildForceExpandWidth = true;
+
+		[SerializeField]
+		protected bool m_ChildForceExpandHeight = true;
+
+		[SerializeField]
+		protected bool m_ChildControlWidth = true;
+
+		[SerializeField]
+		protected bool m_ChildControlHeight = true;
+
+		public float spacing
+		{
+			get { return m_Spacing; }
+			set
+			{
+				m_Spacing = value;
+				SetDirty();
+			}
+		}
+
+		public bool childForceExpandWidth
+		{
+			get { return m_ChildForceExpandWidth; }
+			set
+			{
+				m_ChildForceExpandWidth = value;
+				SetDirty();
+			}
+		}
+
+		public bool childForceExpandHeight
+		{
+			get { return m_ChildForceExpandHeight; }
+			set
+			{
+				m_ChildForceExpandHeight = value;
+				SetDirty();
+			}
+		}
+
+		public bool childControlWidth
+		{
+			get { return m_ChildControlWidth; }
+			set
+			{
+				m_ChildControlWidth = value;
+				SetDirty();
+			}
+		}
+
+		public bool childControlHeight
+		{
+			get { return m_ChildControlHeight; }
+			set
+			{
+				m_ChildControlHeight = value;
+				SetDirty();
+			}
+		}
+
+		protected abstract bool IsVertical { get; }
+
+		protected override void SetLayout()
+		{
+			SetChildrenAlongAxis(0);
+			SetChildrenAlongAxis(1);
+		}
+
+		private void GetChildSizes(RectTransform child, int axis, out float min, out float preferred, out float flexible)
+		{
+			bool controlSize = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
+			bool forceExpand = axis == 0 ? m_ChildForceExpandWidth : m_ChildForceExpandHeight;
+			if (!controlSize)
+			{
+				min = RectSize(child, axis);
+				preferred = min;
+				flexible = 0f;
+			}
+			else
+			{
+				min = LayoutSizes.Min(child, axis);
+				preferred = LayoutSizes.Preferred(child, axis);
+				flexible = LayoutSizes.Flexible(child, axis);
+			}
+			if (forceExpand)
+			{
+				flexible = Mathf.Max(flexible, 1f);
+			}
+		}
+
+		/// <summary>
+		/// Along the group's direction the children's sizes and spacing add up; across it the
+		/// largest child counts.
+		/// </summary>
+		internal override void CalculateSizes(int axis, out float totalMin, out float totalPreferred, out float totalFlexible)
+		{
+			float combinedPadding = axis == 0 ? m_Padding.horizontal : m_Padding.vertical;
+			bool alongOtherAxis = IsVertical ^ (axis == 1);
+			totalMin = combinedPadding;
+			totalPreferred = combinedPadding;
+			totalFlexible = 0f;
+			foreach (RectTransform child in rectChildren)
+			{
+				float min, preferred, flexible;
+				GetChildSizes(child, axis, out min, out preferred, out flexible);
+				if (alongOtherAxis)
+				{
+					totalMin = Mathf.Max(min + combinedPadding, totalMin);
+					totalPreferred = Mathf.Max(preferred + combinedPadding, totalPreferred);
+					totalFlexible = Mathf.Max(flexible, totalFlexible);
+				}
+				else
+				{
+					totalMin += min + m_Spacing;
+					totalPreferred += preferred + m_Spacing;
+					totalFlexible += flexible;
+				}
+			}
+			if (!alongOtherAxis && rectChildren.Count > 0)
+			{
+				totalMin -= m_Spacing;
+				totalPreferred -= m_Spacing;
+			}
+			totalPreferred = Mathf.Max(totalMin, totalPreferred);
+		}
+
+		/// <summary>
+		/// Along the direction each child gets its preferred size (between min and preferred when
+		/// short of room, plus a share of the surplus by flexibility); across it, it fills the
+		/// room or keeps its size, placed by the alignment.
+		/// </summary>
+		private void SetChildrenAlongAxis(int axis)
+		{
+			float size = RectSize(rectTransform, axis);
+			bool controlSize = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
+			float alignmentOnAxis = GetAlignmentOnAxis(axis);
+			bool alongOtherAxis = IsVertical ^ (axis == 1);
+			if (alongOtherAxis)
+			{
+				float innerSize = size - (axis == 0 ? m_Padding.horizontal : m_Padding.vertical);
+				foreach (RectTransform child in rectChildren)
+				{
+					float min, preferred, flexible;
+					GetChildSizes(child, axis, out min, out preferred, out flexible);
+					float requiredSpace = Mathf.Clamp(innerSize, min, flexible > 0f ? size : preferred);
+					float startOffset = GetStartOffset(axis, requiredSpace);
+					if (controlSize)
+					{
+						SetChildAlongAxis(child, axis, startOffset, requiredSpace);
+					}
+					else
+					{
+						float offsetInCell = (requiredSpace - RectSize(child, axis)) * alignmentOnAxis;
+						SetChildAlongAxis(child, axis, startOffset + offsetInCell);
+					}
+				}
+				return;
+			}
+			float totalMin, totalPreferred, totalFlexible;
+			CalculateSizes(axis, out totalMin, out totalPreferred, out totalFlexible);
+			float pos = axis == 0 ? m_Padding.left : m_Padding.top;
+			float itemFlexibleMultiplier = 0f;
+			float surplusSpace = size - totalPreferred;
+			if (surplusSpace > 0f)
+			{
+				if (totalFlexible == 0f)
+				{
+					pos = GetStartOffset(axis, totalPreferred - (axis == 0 ? m_Padding.horizontal : m_Padding.vertical));
+				}
+				else if (totalFlexible > 0f)
+				{
+					itemFlexibleMultiplier = surplusSpace / totalFlexible;
+				}
+			}
+			float minMaxLerp = 0f;
+			if (totalMin != totalPreferred)
+			{
+				minMaxLerp = Mathf.Clamp01((size - totalMin) / (totalPreferred - totalMin));
+			}
+			foreach (RectTransform child in rectChildren)
+			{
+				float min, preferred, flexible;
+				GetChildSizes(child, axis, out min, out preferred, out flexible);
+				float childSize = Mathf.Lerp(min, preferred, minMaxLerp);
+				childSize += flexible * itemFlexibleMultiplier;
+				if (controlSize)
+				{
+					SetChildAlongAxis(child, axis, pos, childSize);
+				}
+				else
+				{
+					float offsetInCell = (childSize - RectSize(child, axis)) * alignmentOnAxis;
+					SetChildAlongAxis(child, axis, pos + offsetInCell);
+				}
+				pos += childSize + m_Spacing;
+			}
+		}
+	}
+
+	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+		protected override bool IsVertical
+		{
+			get { return false; }
+		}
+	}
+
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+		protected override bool IsVertical
+		{
+			get { return true; }
+		}
+	}
+
+	public class GridLayoutGroup : LayoutGroup
+	{
+		public enum Corner
+		{
+			UpperLeft = 0,
+			UpperRight = 1,
+			LowerLeft = 2,
+			LowerRight = 3
+		}
+
+		public enum Axis
+		{
+			Horizontal = 0,
+			Vertical = 1
+		}
+
+		public enum Constraint
+		{
+			Flexible = 0,
+			FixedColumnCount = 1,
+			FixedRowCount = 2
+		}
+
+		[SerializeField]
+		protected Corner m_StartCorner = Corner.UpperLeft;
+
+		[SerializeField]
+		protected Axis m_StartAxis = Axis.Horizontal;
+
+		[SerializeField]
+		protected Vector2 m_CellSize = new Vector2(100f, 100f);
+
+		[SerializeField]
+		protected Vector2 m_Spacing = Vector2.zero;
+
+		[SerializeField]
+		protected Constraint m_Constraint = Constraint.Flexible;
+
+		[SerializeField]
+		protected int m_ConstraintCount = 2;
+
+		public Corner startCorner
+		{
+			get { return m_StartCorner; }
+			set
+			{
+				m_StartCorner = value;
+				SetDirty();
+			}
+		}
+
+		public Axis startAxis
+		{
+			get { return m_StartAxis; }
+			set
+			{
+				m_StartAxis = value;
+				SetDirty();
+			}
+		}
+
+		public Vector2 cellSize
+		{
+			get { return m_CellSize; }
+			set
+			{
+				m_CellSize = value;
+				SetDirty();
+			}
+		}
+
+		public Vector2 spacing
+		{
+			get { return m_Spacing; }
+			set
+			{
+				m_Spacing = value;
+				SetDirty();
+			}
+		}
+
+		public Constraint constraint
+		{
+			get { return m_Constraint; }
+			set
+			{
+				m_Constraint = value;
+				SetDirty();
+			}
+		}
+
+		public int constraintCount
+		{
+			get { return m_ConstraintCount; }
+			set
+			{
+				m_ConstraintCount = Mathf.Max(1, value);
+				SetDirty();
+			}
+		}
+
+		/// <summary>
+		/// Columns (axis 0) or rows (axis 1) times the cell size, with spacing and padding.
+		/// </summary>
+		internal override void CalculateSizes(int axis, out float min, out float preferred, out float flexible)
+		{
+			int count = rectChildren.Count;
+			int minCount;
+			int preferredCount;
+			if (axis == 0)
+			{
+				if (m_Constraint == Constraint.FixedColumnCount)
+				{
+					minCount = preferredCount = m_ConstraintCount;
+				}
+				else if (m_Constraint == Constraint.FixedRowCount)
+				{
+					minCount = preferredCount = Mathf.CeilToInt(count / (float)m_ConstraintCount - 0.001f);
+				}
+				else
+				{
+					minCount = 1;
+					preferredCount = Mathf.CeilToInt(Mathf.Sqrt(count));
+				}
+				min = m_Padding.horizontal + (m_CellSize.x + m_Spacing.x) * minCount - m_Spacing.x;
+				preferred = m_Padding.horizontal + (m_CellSize.x + m_Spacing.x) * preferredCount - m_Spacing.x;
+			}
+			else
+			{
+				int rows;
+				if (m_Constraint == Constraint.FixedColumnCount)
+				{
+					rows = Mathf.CeilToInt(count / (float)m_ConstraintCount - 0.001f);
+				}
+				else if (m_Constraint == Constraint.FixedRowCount)
+				{
+					rows = m_ConstraintCount;
+				}
+				else
+				{
+					float width = RectSize(rectTransform, 0);
+					int cellCountX = Mathf.Max(1, Mathf.FloorToInt((width - m_Padding.horizontal + m_Spacing.x + 0.001f) / (m_CellSize.x + m_Spacing.x)));
+					rows = Mathf.CeilToInt(count / (float)cellCountX);
+				}
+				min = preferred = m_Padding.vertical + (m_CellSize.y + m_Spacing.y) * rows - m_Spacing.y;
+			}
+			min = Mathf.Max(0f, min);
+			preferred = Mathf.Max(min, preferred);
+			flexible = 0f;
+		}
+
+		/// <summary>
+		/// Cells of cellSize fill rows (or columns, by the start axis) from the start corner; the
+		/// block of cells is placed by the alignment.
+		/// </summary>
+		protected override void SetLayout()
+		{
+			int count = rectChildren.Count;
+			float width = RectSize(rectTransform, 0);
+			float height = RectSize(rectTransform, 1);
+			int cellCountX = 1;
+			int cellCountY = 1;
+			if (m_Constraint == Constraint.FixedColumnCount)
+			{
+				cellCountX = m_ConstraintCount;
+				if (count > cellCountX)
+				{
+					cellCountY = count / cellCountX + (count % cellCountX > 0 ? 1 : 0);
+				}
+			}
+			else if (m_Constraint == Constraint.FixedRowCount)
+			{
+				cellCountY = m_ConstraintCount;
+				if (count > cellCountY)
+				{
+					cellCountX = count / cellCountY + (count % cellCountY > 0 ? 1 : 0);
+				}
+			}
+			else
+			{
+				cellCountX = m_CellSize.x + m_Spacing.x <= 0f ? int.MaxValue : Mathf.Max(1, Mathf.FloorToInt((width - m_Padding.horizontal + m_Spacing.x + 0.001f) / (m_CellSize.x + m_Spacing.x)));
+				cellCountY = m_CellSize.y + m_Spacing.y <= 0f ? int.MaxValue : Mathf.Max(1, Mathf.FloorToInt((height - m_Padding.vertical + m_Spacing.y + 0.001f) / (m_CellSize.y + m_Spacing.y)));
+			}
+			int cornerX = (int)m_StartCorner % 2;
+			int cornerY = (int)m_StartCorner / 2;
+			int cellsPerMainAxis;
+			int actualCellCountX;
+			int actualCellCountY;
+			if (m_StartAxis == Axis.Horizontal)
+			{
+				cellsPerMainAxis = cellCountX;
+				actualCellCountX = Mathf.Clamp(cellCountX, 1, Mathf.Max(1, count));
+				actualCellCountY = Mathf.Clamp(cellCountY, 1, Mathf.Max(1, Mathf.CeilToInt(count / (float)cellsPerMainAxis)));
+			}
+			else
+			{
+				cellsPerMainAxis = cellCountY;
+				actualCellCountY = Mathf.Clamp(cellCountY, 1, Mathf.Max(1, count));
+				actualCellCountX = Mathf.Clamp(cellCountX, 1, Mathf.Max(1, Mathf.CeilToInt(count / (float)cellsPerMainAxis)));
+			}
+			float requiredX = actualCellCountX * m_CellSize.x + (actualCellCountX - 1) * m_Spacing.x;
+			float requiredY = actualCellCountY * m_CellSize.y + (actualCellCountY - 1) * m_Spacing.y;
+			float startX = GetStartOffset(0, requiredX);
+			float startY = GetStartOffset(1, requiredY);
+			for (int i = 0; i < count; i++)
+			{
+				int positionX;
+				int positionY;
+				if (m_StartAxis == Axis.Horizontal)
+				{
+					positionX = i % cellsPerMainAxis;
+					positionY = i / cellsPerMainAxis;
+				}
+				else
+				{
+					positionX = i / cellsPerMainAxis;
+					positionY = i % cellsPerMainAxis;
+				}
+				if (cornerX == 1)
+				{
+					positionX = actualCellCountX - 1 - positionX;
+				}
+				if (cornerY == 1)
+				{
+					positionY = actualCellCountY - 1 - positionY;
+				}
+				SetChildAlongAxis(rectChildren[i], 0, startX + (m_CellSize.x + m_Spacing.x) * positionX, m_CellSize.x);
+				SetChildAlongAxis(rectChildren[i], 1, startY + (m_CellSize.y + m_Spacing.y) * positionY, m_CellSize.y);
+			}
+		}
+	}
+}
