@@ -59,7 +59,13 @@ namespace UnityEngine
 		internal static event Action FrameStart;
 
 		/// <summary>
-		/// Raised after LateUpdate, when the engine renders its cameras.
+		/// Raised after LateUpdate, before the end-of-frame waits: where the engine lays out and
+		/// rebuilds its canvases before rendering.
+		/// </summary>
+		internal static event Action FrameEnd;
+
+		/// <summary>
+		/// Raised after FrameEnd, when the engine renders its cameras.
 		/// </summary>
 		internal static event Action FrameRender;
 
@@ -150,6 +156,10 @@ namespace UnityEngine
 				}
 			}
 
+			if (FrameEnd != null)
+			{
+				FrameEnd();
+			}
 			if (FrameRender != null)
 			{
 				FrameRender();
