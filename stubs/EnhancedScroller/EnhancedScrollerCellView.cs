@@ -1,0 +1,48 @@
+// Stand-in for the scroller library (EnhancedUI.EnhancedScroller): the cell view base class and the delegate through which the scroller asks the game for its cells.
+using System;
+using UnityEngine;
+
+namespace EnhancedUI.EnhancedScroller
+{
+	/// <summary>
+	/// A cell shown by the scroller. Views with the same cellIdentifier are recycled for each
+	/// other.
+	/// </summary>
+	public class EnhancedScrollerCellView : MonoBehaviour
+	{
+		public string cellIdentifier;
+
+		[NonSerialized]
+		public int cellIndex;
+
+		[NonSerialized]
+		public int dataIndex;
+
+		[NonSerialized]
+		public bool active;
+
+		/// <summary>
+		/// Called by EnhancedScroller.RefreshActiveCellViews on each active view.
+		/// </summary>
+		public virtual void RefreshCellView()
+		{
+		}
+	}
+
+	public interface IEnhancedScrollerDelegate
+	{
+		int GetNumberOfCells(EnhancedScroller scroller);
+
+		float GetCellViewSize(EnhancedScroller scroller, int dataIndex);
+
+		EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex);
+	}
+
+	public delegate void CellViewVisibilityChangedDelegate(EnhancedScrollerCellView cellView);
+
+	public delegate void CellViewInstantiated(EnhancedScroller scroller, EnhancedScrollerCellView cellView);
+
+	public delegate void ScrollerScrolledDelegate(EnhancedScroller scroller, Vector2 val, float scrollPosition);
+
+	public delegate void ScrollerTweeningChangedDelegate(EnhancedScroller scroller, bool tweening);
+}
