@@ -108,4 +108,38 @@ public class GameController : Singleton<GameController>
 	}
 
 	#endregion
+
+	#region DailyChallenge
+
+	private string[] endlessTrackData;
+
+	/// <summary>
+	/// The endless track names of the daily challenge race to play, in the order the race data
+	/// lists them; null until a race was set.
+	/// </summary>
+	public string[] EndlessTrackData
+	{
+		get { return endlessTrackData; }
+	}
+
+	/// <summary>
+	/// Sets the endless tracks that the next daily challenge race loads.
+	/// </summary>
+	public void SetEndlessTrackData(string[] trackNames)
+	{
+		endlessTrackData = trackNames;
+	}
+
+	/// <summary>
+	/// Plays a downloaded ghost race in the given mode with the player watching the ghost instead
+	/// of riding. The race's tracks must have been set first.
+	/// </summary>
+	public void StartObserverWithGameMode(GameMode gameMode)
+	{
+		GameMode = gameMode;
+		IsObserving = true;
+		StartCampaignGameFromMenu();
+	}
+
+	#endregion
 }

@@ -18,6 +18,7 @@ namespace GameServer
 			}
 			Server server = new Server(port, args.Length > 1 ? args[1] : null);
 			DataRoutes.Register(server);
+			DailyChallengeRoutes.Register(server);
 			server.Run();
 			return 0;
 		}
