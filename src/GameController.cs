@@ -413,4 +413,5 @@ public class GameController : Singleton<GameController>
 	}
 
 	#endregion
+
 }

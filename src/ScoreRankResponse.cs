@@ -1,29 +1,34 @@
+using System;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>
-/// One row of a social leaderboard: the entry's rank and score as the platform reports them, the
-/// player's name, and whether it is the local player's row.
+/// One row of a level leaderboard, from the game server or the platform's leaderboard. Rank is
+/// zero-based on the game server; the display adds one.
 /// </summary>
-[System.Serializable]
+[Serializable]
 public class ScoreRankResponse
 {
 	public int Rank;
-	public string Name;
-	public long Score;
-	public bool IsUser;
+	public string Name = string.Empty;
+	public float Score;
 
 	/// <summary>
-	/// An empty row (no rank, name or score).
+	/// Marks the local player's own row.
 	/// </summary>
+	public bool IsUser;
+
 	public ScoreRankResponse()
 	{
 	}
 
+	/// <summary>
+	/// A row from a platform leaderboard score, with the name looked up for its user.
+	/// </summary>
 	public ScoreRankResponse(IScore score, string name, bool isUser)
 	{
-		this.Rank = score.rank;
-		this.Score = score.value;
-		this.Name = name;
-		this.IsUser = isUser;
+		Rank = score.rank;
+		Score = score.value;
+		Name = name;
+		IsUser = isUser;
 	}
 }
