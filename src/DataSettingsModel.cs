@@ -274,13 +274,13 @@ public class DataSettingsModel
 	}
 
 	/// <summary>
-	/// Every sex other than Girl uses the boy pack setting. A missing setting logs an error and
+	/// Every sex other than Female uses the boy pack setting. A missing setting logs an error and
 	/// gives int.MinValue.
 	/// </summary>
 	public int GetFallbackPackPromotion()
 	{
-		CharacterSex num = GameController.PlayerData.CharacterSkinSelections.GetSelectedSex();
-		if (CharacterSex.Girl == num)
+		Sex num = GameController.PlayerData.CharacterSkinSelections.GetSelectedSex();
+		if (Sex.Female == num)
 		{
 			return GetInt("limited_time_is_over_girl_pack_id");
 		}

@@ -391,7 +391,7 @@ public class DataLevelModel
             return this.DataSheet.Levels.GetRecommendedCharacterById(levelIndex);
         }
 
-        var isFemale = (int)selectedCharacter.sex == (int)CharacterSex.Female;
+        var isFemale = (int)selectedCharacter.sex == (int)Sex.Female;
         var recommendedCharacterId = isFemale ? GetRecommendedFemaleCharacterById(levelIndex) : GetRecommendedMaleCharacterById(levelIndex);
 
         //if the recommended character is not the same as selected, return it.

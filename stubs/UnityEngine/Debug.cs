@@ -67,6 +67,11 @@ namespace UnityEngine
 			Write(LogType.Error, string.Format(format, args));
 		}
 
+		public static void LogErrorFormat(Object context, string format, params object[] args)
+		{
+			Write(LogType.Error, string.Format(format, args));
+		}
+
 		public static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception);
