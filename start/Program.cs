@@ -26,6 +26,21 @@ public static class Program
 		Console.WriteLine("GAME_DATA_DIR=" + Application.persistentDataPath);
 		Console.WriteLine("GAME_SERVER_URL=" + (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "(the game's own server address)"));
 
+		LoadLaunchScene();
+
+		bool done = EngineLoop.RunUntil(() => SplashScreenShower.IsDoneWithSplashScreens, frameLimit);
+		Console.WriteLine(done
+			? "Splash screens done after " + Time.frameCount + " frames; active scene: " + SceneManager.GetActiveScene().name
+			: "Frame limit of " + frameLimit + " reached before the splash screens were done");
+		return done ? 0 : 1;
+	}
+
+	/// <summary>
+	/// Loads the launch scene and creates its objects, with their serialized fields set before
+	/// they wake, as the scene file would.
+	/// </summary>
+	public static void LoadLaunchScene()
+	{
 		SceneManager.LoadScene(Constants.C_SCENE_LAUNCHSCENE);
 		EngineLoop.Step();
 
@@ -49,12 +64,6 @@ public static class Program
 		sdkObject.SetActive(true);
 		creatorObject.SetActive(true);
 		splashObject.SetActive(true);
-
-		bool done = EngineLoop.RunUntil(() => SplashScreenShower.IsDoneWithSplashScreens, frameLimit);
-		Console.WriteLine(done
-			? "Splash screens done after " + Time.frameCount + " frames; active scene: " + SceneManager.GetActiveScene().name
-			: "Frame limit of " + frameLimit + " reached before the splash screens were done");
-		return done ? 0 : 1;
 	}
 
 	/// <summary>

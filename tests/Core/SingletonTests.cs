@@ -19,7 +19,7 @@ namespace Tests.Core
 	/// <summary>
 	/// The game's singletons: one service instance for the whole run, one scene instance per scene.
 	/// </summary>
-	[Collection("Engine")]
+	[Collection("Game")]
 	public class SingletonTests
 	{
 		[Fact]

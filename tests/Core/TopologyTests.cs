@@ -8,6 +8,7 @@ namespace Tests.Core
 	/// <summary>
 	/// Track geometry: points, frames and lengths of the curves the track pieces are built on.
 	/// </summary>
+	[Collection("Game")]
 	public class TopologyTests
 	{
 		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)

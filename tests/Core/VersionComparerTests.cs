@@ -7,6 +7,7 @@ namespace Tests.Core
 	/// <summary>
 	/// Version strings as the player data upgrade check compares them.
 	/// </summary>
+	[Collection("Game")]
 	public class VersionComparerTests
 	{
 		[Fact]

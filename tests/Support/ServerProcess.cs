@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace Tests.Support
+{
+	/// <summary>
+	/// The game server stand-in (stubs/Server) run as its own process on a free 127.0.0.1 port,
+	/// with a folder of data sheets it offers.
+	/// </summary>
+	public sealed class ServerProcess : IDisposable
+	{
+		private static readonly HttpClient http = new HttpClient();
+
+		private readonly Process process;
+
+		public readonly int Port;
+
+		public readonly string SheetsFolder;
+
+		public string Url
+		{
+			get { return "http://127.0.0.1:" + Port; }
+		}
+
+		public ServerProcess()
+		{
+			Port = FreePort();
+			SheetsFolder = Directory.CreateTempSubdirectory("sheets").FullName;
+			string dll = Path.Combine(Repo.Root, "stubs", "Server", "bin", "Debug", "net10.0", "GameServer.dll");
+			ProcessStartInfo start = new ProcessStartInfo("dotnet")
+			{
+				UseShellExecute = false,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true
+			};
+			start.ArgumentList.Add(dll);
+			start.ArgumentList.Add(Port.ToString());
+			start.ArgumentList.Add(SheetsFolder);
+			process = Process.Start(start);
+			process.OutputDataReceived += (sender, e) => { };
+			process.BeginOutputReadLine();
+			process.BeginErrorReadLine();
+			WaitUntilListening();
+		}
+
+		private static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		private void WaitUntilListening()
+		{
+			for (int i = 0; i < 200; i++)
+			{
+				try
+				{
+					using (TcpClient client = new TcpClient())
+					{
+						client.Connect(IPAddress.Loopback, Port);
+						return;
+					}
+				}
+				catch (SocketException)
+				{
+					Thread.Sleep(50);
+				}
+			}
+			throw new InvalidOperationException("The server stand-in did not start");
+		}
+
+		/// <summary>
+		/// Posts JSON to a path of the server (for the server's own test routes).
+		/// </summary>
+		public string Post(string path, string json)
+		{
+			HttpResponseMessage response = http.PostAsync(Url + "/" + path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+			return response.Content.ReadAsStringAsync().Result;
+		}
+
+		public void Dispose()
+		{
+			if (!process.HasExited)
+			{
+				process.Kill();
+				process.WaitForExit();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Where the repository is, found from the test's output folder.
+	/// </summary>
+	public static class Repo
+	{
+		public static string Root
+		{
+			get
+			{
+				string dir = AppContext.BaseDirectory;
+				while (dir != null && !Directory.Exists(Path.Combine(dir, "stubs", "Server")))
+				{
+					dir = Path.GetDirectoryName(dir);
+				}
+				return dir;
+			}
+		}
+	}
+}
