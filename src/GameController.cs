@@ -414,4 +414,178 @@ public class GameController : Singleton<GameController>
 
 	#endregion
 
+	#region World
+
+	private bool isShowingWorldmapView;
+	private bool isFollowingWorldmapScenes;
+
+	/// <summary>
+	/// Whether the world map is the view on screen: its cameras render (and take taps on the level
+	/// nodes), while the menu's character display is not rendered.
+	/// </summary>
+	public bool IsShowingWorldmapView
+	{
+		get { return isShowingWorldmapView; }
+	}
+
+	/// <summary>
+	/// Whether a promotion or an unasked popup (a pack tease, a promo screen) may be shown now: the
+	/// data are loaded, no tutorial is running or about to run, no scene is loading and no popup is
+	/// already showing.
+	/// </summary>
+	public bool MayShowPromosOrPopups
+	{
+		get
+		{
+			if (PlayerData == null || DataSheet == null)
+			{
+				return false;
+			}
+			if (Tutorial.ShouldPlay || Tutorial.IsActive)
+			{
+				return false;
+			}
+			if (LoadSceneLoader.IsLoading)
+			{
+				return false;
+			}
+			return !(SingleSceneSingleton<PopupController>.Exists && PopupUtil.IsShowingAnyPopup);
+		}
+	}
+
+	/// <summary>
+	/// Shows the world map behind the level selection screen, instead of the menu's character
+	/// display. Map scenes that load later follow this.
+	/// </summary>
+	public void ShowWorldmapView()
+	{
+		isShowingWorldmapView = true;
+		ApplyWorldmapView();
+	}
+
+	/// <summary>
+	/// Hides the world map; the menu's character display is shown again.
+	/// </summary>
+	public void HideWorldmapView()
+	{
+		isShowingWorldmapView = false;
+		ApplyWorldmapView();
+	}
+
+	/// <summary>
+	/// Loads the main menu in place of the current scenes. fillStockpile lets the menu show its
+	/// promotions once it is up; showUi lets the menu's player stats bar play its entry (which a
+	/// menu reached from another scene otherwise waits for); animateOnResponse loads over the
+	/// following frames (behind the loading screen) instead of at once. Time runs again, watching
+	/// ends and the player data is saved first.
+	/// </summary>
+	public void LoadMainMenuScene(bool fillStockpile, bool showUi, bool animateOnResponse = false)
+	{
+		ResumeGame();
+		isObserving = false;
+		SavePlayerData();
+
+		MainMenuViewController.ShowPromo = fillStockpile;
+		if (debugMessagesActive)
+		{
+			Debug.LogFormat("Loading main menu (promos {0}, stats bar {1}, animated {2})", fillStockpile, showUi, animateOnResponse);
+		}
+
+		TSSceneManager.LoadScene(MAIN_MENU_SCENE_NAME, animateOnResponse, UnityEngine.SceneManagement.LoadSceneMode.Single, () =>
+		{
+			if (showUi)
+			{
+				PlayerStatsViewController.CanPlayTransition = true;
+			}
+		});
+	}
+
+	/// <summary>
+	/// Puts the world map's cameras (and the menu's character display cameras, the other way) in
+	/// line with IsShowingWorldmapView. Both live in scenes that are added to the menu, so this runs
+	/// again each time a scene has loaded.
+	/// </summary>
+	private void ApplyWorldmapView()
+	{
+		if (!isFollowingWorldmapScenes)
+		{
+			isFollowingWorldmapScenes = true;
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoadedApplyWorldmapView;
+		}
+
+		if (SingleSceneSingleton<WorldCamera>.Exists)
+		{
+			SetCamerasEnabled(SingleSceneSingleton<WorldCamera>.Instance.gameObject, isShowingWorldmapView);
+		}
+
+		GameObject characterDisplay = SceneContainerObject.GetReference(Constants.C_SCENE_CHARACTERRIDEINMENU);
+		if (characterDisplay != null)
+		{
+			SetCamerasEnabled(characterDisplay, !isShowingWorldmapView);
+		}
+	}
+
+	private void OnSceneLoadedApplyWorldmapView(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+	{
+		// A fresh menu starts on its character display.
+		if (mode == UnityEngine.SceneManagement.LoadSceneMode.Single)
+		{
+			isShowingWorldmapView = false;
+			return;
+		}
+		ApplyWorldmapView();
+	}
+
+	private static void SetCamerasEnabled(GameObject root, bool enabled)
+	{
+		Camera[] cameras = root.GetComponentsInChildren<Camera>(true);
+		for (int i = 0; i < cameras.Length; i++)
+		{
+			cameras[i].enabled = enabled;
+		}
+	}
+
+	#endregion
+
+	#region Editor
+
+	/// <summary>
+	/// Opens the level editor on the player's selected local track (a new track from the template
+	/// when none is selected), in the user created game mode that its test races use. showLoading
+	/// loads over the following frames (behind the loading screen), otherwise at once.
+	/// doStartGameAction is kept for the races started there.
+	/// </summary>
+	public void LoadGameEditorScene(bool showLoading, bool doStartGameAction)
+	{
+		InitializeUserCreatedGameMode();
+		LoadUserCreatedSceneNamed(Constants.C_SCENE_EDITOR, showLoading, doStartGameAction);
+	}
+
+	/// <summary>
+	/// Loads the race of the player's selected user created level (a local or a downloaded track).
+	/// showLoading loads over the following frames (behind the loading screen), otherwise at once;
+	/// doStartGameAction tells the level whether to open with its start action.
+	/// </summary>
+	public void LoadUserCreatedScene(bool showLoading, bool doStartGameAction)
+	{
+		LoadUserCreatedSceneNamed(Constants.C_SCENE_GAMEUSERCREATED, showLoading, doStartGameAction);
+	}
+
+	private void LoadUserCreatedSceneNamed(string sceneName, bool showLoading, bool doStartGameAction)
+	{
+		this.doStartGameAction = doStartGameAction;
+		isObserving = false;
+		randomSeed = URUtils.HashUtil.StableHash(GetPlayerSelectedTrackResourceName());
+		ResumeGame();
+
+		if (debugMessagesActive)
+		{
+			Debug.LogFormat("Loading user created scene {0} (track {1})", sceneName, GetPlayerSelectedTrackResourceName());
+		}
+
+		TSSceneManager.LoadScene(sceneName, showLoading, UnityEngine.SceneManagement.LoadSceneMode.Single);
+	}
+
+	#endregion
+
 }

@@ -123,7 +123,7 @@ public class LevelCreatorViewController : TSViewController
 
             // The Create tab leads to the create flow, and every other tab leads to the download
             // flow.
-            LevelSelectionType levelSelectionType = levelCreatorType == LevelCreatorType.Create ? LevelSelectionType.LevelCreator_Create : LevelSelectionType.LevelCreator_Download;
+            LevelSelectionType levelSelectionType = levelCreatorType == LevelCreatorType.Create ? LevelSelectionType.LevelEditorCreate : LevelSelectionType.UserCreated;
             selectionViewController.SetSelection(levelSelectionType, SelectionType.Character);
             NavigationController.PushViewController(selectionViewController, false);
             CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
@@ -137,7 +137,7 @@ public class LevelCreatorViewController : TSViewController
         {
             PlayerData.navigateToTokenTwo = NavigateToType.None;
 
-            LevelSelectionType levelSelectionType = levelCreatorType == LevelCreatorType.Create ? LevelSelectionType.LevelCreator_Create : LevelSelectionType.LevelCreator_Download;
+            LevelSelectionType levelSelectionType = levelCreatorType == LevelCreatorType.Create ? LevelSelectionType.LevelEditorCreate : LevelSelectionType.UserCreated;
             selectionViewController.SetSelection(levelSelectionType, SelectionType.Ride);
             NavigationController.PushViewController(selectionViewController, false);
             CanvasGroup canvasGroup = GetComponent<CanvasGroup>();

@@ -203,7 +203,7 @@ public sealed class LevelSelectionViewController : TSViewController {
                 yield return null;
             }
 
-            SingleSceneSingleton<WorldController>.Instance.SelectAndUnlockNextNode();
+            SingleSceneSingleton<WorldController>.Instance.SelectAndUnlockNextNode(true);
         }
     }
 

@@ -825,8 +825,8 @@ public class PreviewModeHandler : SingleSceneSingleton<PreviewModeHandler>
     private void LoadPlayerCharacter()
     {
         // Passing null for the ride changes only the character.
-        this.nextPlayerObject.playerObj.InitByIds(identifierForCharacter: this.PlayerData.CharacterSkinSelections.mainSelectedSkin.identifier,
-                                                  identifierForRide: null);
+        this.nextPlayerObject.playerObj.InitByIds(characterIdentifier: this.PlayerData.CharacterSkinSelections.mainSelectedSkin.identifier,
+                                                  rideIdentifier: null);
         this.hasLoadedCharacter = true;
     }
 
@@ -836,8 +836,8 @@ public class PreviewModeHandler : SingleSceneSingleton<PreviewModeHandler>
     private void LoadPlayerRide()
     {
         // Passing null for the character changes only the ride.
-        this.nextPlayerObject.playerObj.InitByIds(identifierForCharacter: null,
-                                                  identifierForRide: this.PlayerData.RideSkinSelections.mainSelectedSkin.identifier);
+        this.nextPlayerObject.playerObj.InitByIds(characterIdentifier: null,
+                                                  rideIdentifier: this.PlayerData.RideSkinSelections.mainSelectedSkin.identifier);
         this.hasLoadedRide = true;
     }
 

@@ -12,6 +12,7 @@ using UnityEngine.EventSystems;
 public class WorldController : SingleSceneSingleton<WorldController>, IBeginDragHandler, IDragHandler, IEndDragHandler
 {
 	private LevelSelectionViewController levelSelectionViewController;
+	[SerializeField]
 	private LevelGateViewController levelGatePopup;
 	[SerializeField]
 	private WorldLevelNode SelectedNode;

@@ -19,6 +19,7 @@ namespace GameServer
 			Server server = new Server(port, args.Length > 1 ? args[1] : null);
 			DataRoutes.Register(server);
 			DailyChallengeRoutes.Register(server);
+			LevelCreatorRoutes.Register(server);
 			server.Run();
 			return 0;
 		}
