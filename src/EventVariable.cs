@@ -8,6 +8,26 @@ public class EventVariable<TSource, TValue>
 
 	public event ValueChange onValueChange;
 
+	/// <summary>
+	/// The same event as onValueChange, but a handler added here is first called at once with
+	/// the current value as both the old and the new value.
+	/// </summary>
+	public event ValueChange onValueChangeImmediate
+	{
+		add
+		{
+			onValueChange += value;
+			if (value != null)
+			{
+				value(currentValue, currentValue);
+			}
+		}
+		remove
+		{
+			onValueChange -= value;
+		}
+	}
+
 	private readonly TSource source;
 
 	private readonly bool triggerSameValue;

@@ -108,4 +108,94 @@ public class GameController : Singleton<GameController>
 	}
 
 	#endregion
+
+	#region Store
+
+	/// <summary>
+	/// The player data's timestamp of when the starter pack offer opened.
+	/// </summary>
+	private const string STARTER_PACK_OFFER_KEY = "starter_pack_offer";
+
+	/// <summary>
+	/// Raised when the shown character or ride has to be loaded again, e.g. after a reward
+	/// unlocked one.
+	/// </summary>
+	public event Action onSkinShouldReload;
+
+	public void RaiseSkinShouldReload()
+	{
+		if (onSkinShouldReload != null)
+		{
+			onSkinShouldReload();
+		}
+	}
+
+	/// <summary>
+	/// Whether the starter pack of the player's first chosen sex is on offer: not bought yet, the
+	/// offer enabled for the player's country (remote settings), and within its time. The offer
+	/// opens the first time this is asked in a game version and lasts the remote duration.
+	/// </summary>
+	public bool StarterPackIsAvailable()
+	{
+		PlayerData playerData = PlayerData;
+		if (playerData == null || DataSheet == null)
+		{
+			return false;
+		}
+
+		int starterPackId = playerData.Packs.StarterPackIndex();
+		if (starterPackId < 0 || DataSheet.IAPPacks.GetById(starterPackId) == null)
+		{
+			return false;
+		}
+
+		if (playerData.Packs.DidBuyPack(starterPackId))
+		{
+			return false;
+		}
+
+		if (!IsStarterPackOfferEnabledForCountry())
+		{
+			return false;
+		}
+
+		if (playerData.starterPackGameVersion != Application.version)
+		{
+			playerData.starterPackGameVersion = Application.version;
+			playerData.CooldownTimes.SetCooldownUtcNow(STARTER_PACK_OFFER_KEY);
+		}
+
+		double secondsSinceOfferOpened = (DateTime.UtcNow - playerData.CooldownTimes.GetTimeStamp(STARTER_PACK_OFFER_KEY)).TotalSeconds;
+		return secondsSinceOfferOpened >= 0 && secondsSinceOfferOpened < RemoteSettingsUtil.StarterPackOfferDurationInSeconds;
+	}
+
+	/// <summary>
+	/// Enabled everywhere, or for the countries (two-letter codes, comma separated) listed.
+	/// </summary>
+	private static bool IsStarterPackOfferEnabledForCountry()
+	{
+		if (RemoteSettingsUtil.StarterPackOfferEnabledForAllCountries)
+		{
+			return true;
+		}
+
+		string countries = RemoteSettingsUtil.StarterPackOfferEnabledCountries;
+		if (string.IsNullOrEmpty(countries))
+		{
+			return false;
+		}
+
+		string country = System.Globalization.RegionInfo.CurrentRegion.TwoLetterISORegionName;
+		string[] enabledCountries = countries.Split(',');
+		for (int i = 0; i < enabledCountries.Length; i++)
+		{
+			if (string.Equals(enabledCountries[i].Trim(), country, StringComparison.OrdinalIgnoreCase))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	#endregion
 }

@@ -270,7 +270,7 @@ public class IAPInstantBuyCurrencyPopupView : MonoBehaviour
             yield return null;
         }
 
-        var products = Singleton<UnityIAP>.Instance.GetStoreProducts();
+        var products = Singleton<UnityIAP>.Instance.GetStoreProducts(false);
 
         if (UnityIAP.IsInitialized && products.Count > 0)
         {
@@ -312,7 +312,7 @@ public class IAPInstantBuyCurrencyPopupView : MonoBehaviour
         else
         {
             // With no store products, the pack falls back to ApplyIAPData's defaults.
-            diamondProduct.ApplyIAPData();
+            diamondProduct.ApplyIAPData(null, null);
         }
 
         // Second refresh, so store prices replace the sheet values.
@@ -447,7 +447,7 @@ public class IAPInstantBuyCurrencyPopupView : MonoBehaviour
             if (succes)
             {
                 var data = new DataReward {goldAmount = amountOfGoldToBuy};
-                SingleSceneSingleton<RewardManager>.Instance.Reward(RewardSource.Shop, data, "Add Currency Via Popup", null);
+                SingleSceneSingleton<RewardManager>.Instance.Reward(RewardSource.Purchase, data, "Add Currency Via Popup", null);
 
                 if (onAdRewardReceived != null)
                 {
@@ -486,7 +486,7 @@ public class IAPInstantBuyCurrencyPopupView : MonoBehaviour
         // Diamonds are deducted before the gold is granted.
         PlayerData.Currencies.AddDiamonds(-amountOfDiamondsToBuyGold, DaltavikWalletUtil.Reason_ItemBought, "Add Currency Via Popup", string.Empty, true, false, true);
         var data = new DataReward {goldAmount = amountOfGoldToBuy};
-        SingleSceneSingleton<RewardManager>.Instance.Reward(RewardSource.Shop, data, "Add Currency Via Popup", string.Empty);
+        SingleSceneSingleton<RewardManager>.Instance.Reward(RewardSource.Purchase, data, "Add Currency Via Popup", string.Empty);
 
         Hide();
     }

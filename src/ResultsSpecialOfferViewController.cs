@@ -175,7 +175,7 @@ public class ResultsSpecialOfferViewController : TSViewController
 
             // Panels for the basic tier, for multi-item rewards or for claimed tiers are hidden.
             // This method never shows a hidden panel again.
-            if (panel.GiftTierType == SpecialOfferTier.BasicGiftTier || !rewardData.IsSingleReward() || completedTiers.Contains(panel.GiftTierType))
+            if (panel.GiftTierType == SpecialOfferTier.None || !rewardData.IsSingleReward() || completedTiers.Contains(panel.GiftTierType))
             {
                 //Panel is just for debugging purpose, or its reward is not single or already given, and should be hidden
                 panel.ParentObj.SetActive(false);
@@ -328,8 +328,8 @@ public class ResultsSpecialOfferViewController : TSViewController
             return;
         }
 
-        // The back button is hidden, and onBackCallback opens the diamonds popup instead.
-        instantBuyCurrencyPopup.ShowBuyGoldPopup(costAmount, backActionButtonActive: false, onBackCallback: ShowInstantBuyDiamondsPopup);
+        // No ad offer here; when the diamonds are short as well, the diamonds popup opens.
+        instantBuyCurrencyPopup.ShowBuyGoldPopup(costAmount, false, ShowInstantBuyDiamondsPopup);
     }
 
     public void OnClickedNextButton()

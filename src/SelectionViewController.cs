@@ -1315,11 +1315,11 @@ public sealed class SelectionViewController : TSViewController
             case SelectionType.Character:
                 if (string.IsNullOrEmpty(currentViewingSkinIdentifier))
                 {
-                    Singleton<ResourceLoader>.Instance.Load<UnityEngine.Object>("Player/Characters/" + identifier, OnCharacterLoaded);
+                    Singleton<ResourceLoader>.Instance.Load("Player/Characters/" + identifier, OnCharacterLoaded);
                 }
                 else
                 {
-                    Singleton<ResourceLoader>.Instance.UnloadAndLoad<UnityEngine.Object>("Player/Characters/" + currentViewingSkinIdentifier, "Player/Characters/" + identifier, OnCharacterLoaded);
+                    Singleton<ResourceLoader>.Instance.UnloadAndLoad("Player/Characters/" + currentViewingSkinIdentifier, "Player/Characters/" + identifier, OnCharacterLoaded);
                 }
 
                 currentViewingCharacterSkinIdentifier = identifier;
@@ -1330,11 +1330,11 @@ public sealed class SelectionViewController : TSViewController
                     // The lambda captures identifier, so OnRideLoaded receives the ride that was
                     // requested. It does not depend on whatever is being previewed when the load
                     // finishes.
-                    Singleton<ResourceLoader>.Instance.Load<UnityEngine.Object>("Player/Rides/" + identifier, (UnityEngine.Object loadedObj) => OnRideLoaded(loadedObj, identifier));
+                    Singleton<ResourceLoader>.Instance.Load("Player/Rides/" + identifier, (UnityEngine.Object loadedObj) => OnRideLoaded(loadedObj, identifier));
                 }
                 else
                 {
-                    Singleton<ResourceLoader>.Instance.UnloadAndLoad<UnityEngine.Object>("Player/Rides/" + currentViewingSkinIdentifier, "Player/Rides/" + identifier, (UnityEngine.Object loadedObj) => OnRideLoaded(loadedObj, identifier));
+                    Singleton<ResourceLoader>.Instance.UnloadAndLoad("Player/Rides/" + currentViewingSkinIdentifier, "Player/Rides/" + identifier, (UnityEngine.Object loadedObj) => OnRideLoaded(loadedObj, identifier));
                 }
 
                 currentViewingRideSkinIdentifier = identifier;
@@ -1750,7 +1750,7 @@ public sealed class SelectionViewController : TSViewController
         // Leaving for the store clears the flag, so Back works again on return.
         ignoreButtonsTryOut = false;
 
-        storeViewController.SetAutoNavigateTo((int)StoreViewController.TabIndex.Gold);
+        storeViewController.SetAutoNavigateTo((int)StoreTabType.Gold);
         NavigationController.PushViewController(storeViewController);
     }
 
@@ -1784,7 +1784,7 @@ public sealed class SelectionViewController : TSViewController
 
         ignoreButtonsTryOut = false;
 
-        storeViewController.SetAutoNavigateTo((int)StoreViewController.TabIndex.Diamonds);
+        storeViewController.SetAutoNavigateTo((int)StoreTabType.Diamonds);
         NavigationController.PushViewController(storeViewController);
     }
 

@@ -415,7 +415,7 @@ public sealed class StoreTableViewCell : EnhancedScrollerCellView {
           ShowInstantBuyDiamondsPopup(cachedData.diamondCost);
         } else {
           PopupUtil.Show("purchase_notenoughdiamonds", () => {
-            owner.SnapToCellType(0); // snap to diamonds store
+            owner.SnapToCellType(0, false); // snap to diamonds store
           });
         }
 
@@ -434,7 +434,7 @@ public sealed class StoreTableViewCell : EnhancedScrollerCellView {
                                                              ShowInstantBuyDiamondsPopup);
         } else {
           PopupUtil.Show("purchase_notenoughgold", () => {
-            owner.SnapToCellType(1); // snap to gold store
+            owner.SnapToCellType(1, false); // snap to gold store
           });
         }
 
@@ -448,7 +448,7 @@ public sealed class StoreTableViewCell : EnhancedScrollerCellView {
 
     if (cachedData.category == "gold") {
       RewardManager rewardManager = RewardManager.Instance;
-      RewardSource rewardSrc = RewardSource.RideLeft;
+      RewardSource rewardSrc = RewardSource.Purchase;
       DataReward gold = new DataReward() { goldAmount = cachedData.value };
 
       rewardManager.Reward(rewardSrc, gold, "Store", string.Empty);

@@ -1,0 +1,463 @@
+// Stand-in for the platform app store's in-app purchase service: products with prices, answers on a later frame, purchases unpaid (cancelled) unless a test pays the next one, receipts for paid purchases, subscriptions only when bought.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace AppStore
+{
+	/// <summary>
+	/// The store account of the device. The app asks it for its products (Initialize), buys
+	/// (Purchase), restores what it owns (RestoreTransactions) and reads its subscriptions. Every
+	/// answer comes at the start of a later frame, as the store's would.
+	/// </summary>
+	public static class AppStoreService
+	{
+		/// <summary>
+		/// A purchase that was asked for and whether it was paid.
+		/// </summary>
+		public class PurchaseRecord
+		{
+			public PurchaseRecord(string productId, bool paid)
+			{
+				ProductId = productId;
+				Paid = paid;
+			}
+
+			public string ProductId { get; private set; }
+
+			public bool Paid { get; private set; }
+
+			public override string ToString()
+			{
+				return ProductId + (Paid ? " (paid)" : " (unpaid)");
+			}
+		}
+
+		private const string DefaultCurrency = "USD";
+
+		private static readonly Dictionary<string, StoreProduct> products = new Dictionary<string, StoreProduct>();
+
+		private static readonly List<StoreProduct> productList = new List<StoreProduct>();
+
+		private static readonly Dictionary<string, decimal> setPrices = new Dictionary<string, decimal>();
+
+		private static readonly HashSet<string> withdrawnProducts = new HashSet<string>();
+
+		private static readonly List<PurchaseReceipt> receipts = new List<PurchaseReceipt>();
+
+		private static readonly Dictionary<string, PurchaseReceipt> ownedProducts = new Dictionary<string, PurchaseReceipt>();
+
+		private static readonly Dictionary<string, SubscriptionInfo> subscriptions = new Dictionary<string, SubscriptionInfo>();
+
+		private static readonly List<PurchaseRecord> purchases = new List<PurchaseRecord>();
+
+		private static readonly List<Action> nextFrame = new List<Action>();
+
+		private static bool hooked;
+
+		private static bool initialized;
+
+		private static bool purchasePending;
+
+		private static bool paymentsAllowed = true;
+
+		private static bool initializationFails;
+
+		private static int paidPurchasesArmed;
+
+		private static int transactionCount;
+
+		private static string currency = DefaultCurrency;
+
+		private static TimeSpan subscriptionPeriod = TimeSpan.FromDays(7);
+
+		/// <summary>
+		/// Whether the store has answered an Initialize with its products.
+		/// </summary>
+		public static bool IsInitialized
+		{
+			get { return initialized; }
+		}
+
+		/// <summary>
+		/// Whether this device may make payments (parental controls and the like can forbid it).
+		/// </summary>
+		public static bool CanMakePayments
+		{
+			get { return paymentsAllowed; }
+		}
+
+		/// <summary>
+		/// The products the store offers to the app, as of its last Initialize.
+		/// </summary>
+		public static IReadOnlyList<StoreProduct> Products
+		{
+			get { return productList; }
+		}
+
+		/// <summary>
+		/// Asks the store for the app's products. On a later frame the store lists those it sells
+		/// (each at its price; withdrawn ones are left out) and onInitialized hears whether the
+		/// store could be reached.
+		/// </summary>
+		public static void Initialize(IEnumerable<ProductDefinition> definitions, Action<bool> onInitialized)
+		{
+			List<ProductDefinition> asked = new List<ProductDefinition>(definitions);
+			OnNextFrame(() =>
+			{
+				if (initializationFails)
+				{
+					Debug.Log("[AppStore] Initialize: store not reachable");
+					if (onInitialized != null)
+					{
+						onInitialized(false);
+					}
+					return;
+				}
+				products.Clear();
+				productList.Clear();
+				foreach (ProductDefinition definition in asked)
+				{
+					if (definition == null || string.IsNullOrEmpty(definition.Id) || products.ContainsKey(definition.Id) || withdrawnProducts.Contains(definition.Id))
+					{
+						continue;
+					}
+					StoreProduct product = new StoreProduct(definition.Id, definition.Type, PriceOf(definition), currency);
+					products.Add(product.Id, product);
+					productList.Add(product);
+				}
+				initialized = true;
+				Debug.Log("[AppStore] Initialize: " + productList.Count + " of " + asked.Count + " products on sale");
+				if (onInitialized != null)
+				{
+					onInitialized(true);
+				}
+			});
+		}
+
+		/// <summary>
+		/// The product the store offers under this id, or null.
+		/// </summary>
+		public static StoreProduct GetProduct(string productId)
+		{
+			StoreProduct product;
+			if (string.IsNullOrEmpty(productId) || !products.TryGetValue(productId, out product))
+			{
+				return null;
+			}
+			return product;
+		}
+
+		/// <summary>
+		/// Buys a product. On a later frame either onPurchased gets the receipt of a paid purchase,
+		/// or onFailed hears why not: the player cancels (no payment) unless a test paid this
+		/// purchase with StandInPayNextPurchase. A product that is owned for good cannot be bought
+		/// twice; a subscription bought again runs one period longer.
+		/// </summary>
+		public static void Purchase(string productId, Action<PurchaseReceipt> onPurchased, Action<PurchaseFailureReason> onFailed)
+		{
+			if (purchasePending)
+			{
+				purchases.Add(new PurchaseRecord(productId, false));
+				OnNextFrame(() => Fail(onFailed, PurchaseFailureReason.ExistingPurchasePending));
+				return;
+			}
+
+			StoreProduct product = GetProduct(productId);
+			PurchaseFailureReason failure = PurchaseFailureReason.Unknown;
+			bool refused = true;
+			if (!initialized)
+			{
+				failure = PurchaseFailureReason.PurchasingUnavailable;
+			}
+			else if (!paymentsAllowed)
+			{
+				failure = PurchaseFailureReason.PaymentDeclined;
+			}
+			else if (product == null)
+			{
+				failure = PurchaseFailureReason.ProductUnavailable;
+			}
+			else if (product.Type == ProductType.NonConsumable && ownedProducts.ContainsKey(product.Id))
+			{
+				failure = PurchaseFailureReason.DuplicateTransaction;
+			}
+			else
+			{
+				refused = false;
+			}
+
+			bool paid = !refused && paidPurchasesArmed > 0;
+			if (paid)
+			{
+				paidPurchasesArmed--;
+			}
+			else if (!refused)
+			{
+				failure = PurchaseFailureReason.UserCancelled;
+			}
+			purchases.Add(new PurchaseRecord(productId, paid));
+			purchasePending = true;
+			Debug.Log("[AppStore] Purchase " + productId + ": " + (paid ? "paid" : failure.ToString()));
+
+			OnNextFrame(() =>
+			{
+				purchasePending = false;
+				if (!paid)
+				{
+					Fail(onFailed, failure);
+					return;
+				}
+				PurchaseReceipt receipt = CompletePurchase(product);
+				if (onPurchased != null)
+				{
+					onPurchased(receipt);
+				}
+			});
+		}
+
+		/// <summary>
+		/// On a later frame, the receipts of what the account owns: products owned for good and the
+		/// last receipt of each subscription. False (and none) before the store was initialized.
+		/// </summary>
+		public static void RestoreTransactions(Action<bool, IReadOnlyList<PurchaseReceipt>> onRestored)
+		{
+			OnNextFrame(() =>
+			{
+				List<PurchaseReceipt> owned = new List<PurchaseReceipt>();
+				if (initialized)
+				{
+					owned.AddRange(ownedProducts.Values);
+				}
+				if (onRestored != null)
+				{
+					onRestored(initialized, owned);
+				}
+			});
+		}
+
+		/// <summary>
+		/// The subscription bought under this product id, or null when it never was.
+		/// </summary>
+		public static SubscriptionInfo GetSubscriptionInfo(string productId)
+		{
+			SubscriptionInfo info;
+			if (string.IsNullOrEmpty(productId) || !subscriptions.TryGetValue(productId, out info))
+			{
+				return null;
+			}
+			return info;
+		}
+
+		#region Stand-in's own
+
+		/// <summary>
+		/// Stand-in's own, for tests: every purchase asked for, in order.
+		/// </summary>
+		public static IReadOnlyList<PurchaseRecord> StandInPurchases
+		{
+			get { return purchases; }
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: the receipts of the paid purchases, in order.
+		/// </summary>
+		public static IReadOnlyList<PurchaseReceipt> StandInReceipts
+		{
+			get { return receipts; }
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: the next purchase that the store can sell is paid.
+		/// </summary>
+		public static void StandInPayNextPurchase()
+		{
+			paidPurchasesArmed++;
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: the price of a product (in the store's currency) from the next
+		/// Initialize on.
+		/// </summary>
+		public static void StandInSetPrice(string productId, decimal price)
+		{
+			setPrices[productId] = price;
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: the store's currency (ISO code) from the next Initialize on.
+		/// </summary>
+		public static void StandInSetCurrency(string isoCurrencyCode)
+		{
+			currency = isoCurrencyCode;
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: the store no longer sells this product from the next
+		/// Initialize on.
+		/// </summary>
+		public static void StandInWithdrawProduct(string productId)
+		{
+			withdrawnProducts.Add(productId);
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: whether this device may make payments.
+		/// </summary>
+		public static void StandInSetPaymentsAllowed(bool allowed)
+		{
+			paymentsAllowed = allowed;
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: whether Initialize fails (store not reachable).
+		/// </summary>
+		public static void StandInSetInitializationFails(bool fails)
+		{
+			initializationFails = fails;
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: the length of a subscription period for later purchases.
+		/// </summary>
+		public static void StandInSetSubscriptionPeriod(TimeSpan period)
+		{
+			subscriptionPeriod = period;
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: a bought subscription ends now.
+		/// </summary>
+		public static void StandInExpireSubscription(string productId)
+		{
+			SubscriptionInfo info = GetSubscriptionInfo(productId);
+			if (info != null)
+			{
+				info.ExpireDateUtc = DateTime.UtcNow;
+			}
+		}
+
+		/// <summary>
+		/// Stand-in's own, for tests: a new account on a store not yet asked for products.
+		/// </summary>
+		public static void StandInReset()
+		{
+			products.Clear();
+			productList.Clear();
+			setPrices.Clear();
+			withdrawnProducts.Clear();
+			receipts.Clear();
+			ownedProducts.Clear();
+			subscriptions.Clear();
+			purchases.Clear();
+			nextFrame.Clear();
+			initialized = false;
+			purchasePending = false;
+			paymentsAllowed = true;
+			initializationFails = false;
+			paidPurchasesArmed = 0;
+			transactionCount = 0;
+			currency = DefaultCurrency;
+			subscriptionPeriod = TimeSpan.FromDays(7);
+		}
+
+		#endregion
+
+		/// <summary>
+		/// A price a test set, else the store's price tier for the product's type.
+		/// </summary>
+		private static decimal PriceOf(ProductDefinition definition)
+		{
+			decimal price;
+			if (setPrices.TryGetValue(definition.Id, out price))
+			{
+				return price;
+			}
+			switch (definition.Type)
+			{
+				case ProductType.Subscription:
+					return 4.99m;
+				case ProductType.NonConsumable:
+					return 2.99m;
+				default:
+					return 0.99m;
+			}
+		}
+
+		private static PurchaseReceipt CompletePurchase(StoreProduct product)
+		{
+			transactionCount++;
+			DateTime now = DateTime.UtcNow;
+			string transactionId = "TX." + transactionCount.ToString("D6");
+			string originalTransactionId = transactionId;
+			if (product.Type == ProductType.Subscription)
+			{
+				SubscriptionInfo info = GetSubscriptionInfo(product.Id);
+				if (info == null || !info.IsActive)
+				{
+					info = new SubscriptionInfo(product.Id, now, now + subscriptionPeriod);
+					subscriptions[product.Id] = info;
+				}
+				else
+				{
+					info.ExpireDateUtc = info.ExpireDateUtc + subscriptionPeriod;
+					PurchaseReceipt first;
+					if (ownedProducts.TryGetValue(product.Id, out first))
+					{
+						originalTransactionId = first.OriginalTransactionId;
+					}
+				}
+			}
+			PurchaseReceipt receipt = new PurchaseReceipt(product.Id, product.Type, transactionId, originalTransactionId, Guid.NewGuid().ToString("N"), now);
+			receipts.Add(receipt);
+			if (product.Type != ProductType.Consumable)
+			{
+				ownedProducts[product.Id] = receipt;
+			}
+			return receipt;
+		}
+
+		private static void Fail(Action<PurchaseFailureReason> onFailed, PurchaseFailureReason reason)
+		{
+			if (onFailed != null)
+			{
+				onFailed(reason);
+			}
+		}
+
+		private static void OnNextFrame(Action action)
+		{
+			if (!hooked)
+			{
+				hooked = true;
+				EngineLoop.FrameStart += RunPending;
+			}
+			nextFrame.Add(action);
+		}
+
+		/// <summary>
+		/// Runs, at the start of a frame, what was queued before it. An exception in a callback is
+		/// logged and the others still run.
+		/// </summary>
+		private static void RunPending()
+		{
+			if (nextFrame.Count == 0)
+			{
+				return;
+			}
+			Action[] due = nextFrame.ToArray();
+			nextFrame.Clear();
+			foreach (Action action in due)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
+		}
+	}
+}
