@@ -1,7 +1,6 @@
 using System.Collections;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStageAntiCheatUtil;
-using SelriNex.UphillRush;
 using TSGUI;
 using UnityEngine;
 using UnityEngine.UI;
