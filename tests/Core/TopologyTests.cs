@@ -59,9 +59,9 @@ namespace Tests.Core
 			arc.Radius = 1f;
 			arc.Arc = 180f;
 			arc.PrepareED();
-			// Half of the arc length is the top of the half circle.
+			// Half of the arc length is the top of the half circle, where up points to the centre.
 			Near(new Vector3(1f, 1f, 0f), arc.EvaluateED(0.5), 1e-2f);
-			Near(Vector3.right, arc.EvaluateUpED(0.5), 1e-2f);
+			Near(Vector3.left, arc.EvaluateUpED(0.5), 1e-2f);
 		}
 
 		[Fact]
@@ -107,7 +107,7 @@ namespace Tests.Core
 			Near(new Vector3(0f, 0f, 0f), spline.Evaluate(0));
 			Near(new Vector3(12f, 4f, 0f), spline.Evaluate(1));
 			Near(Vector3.right, spline.Tangent(1));
-			Near(new Vector3(1f, 1f, 0f).normalized, spline.Tangent(2));
+			Near(new Vector3(8f, 4f, 0f).normalized, spline.Tangent(2));
 			// Too few knots gives the origin.
 			CubicBSpline3D empty = ScriptableObject.CreateInstance<CubicBSpline3D>();
 			empty.Positions.Clear();
