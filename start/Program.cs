@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using SelriNex.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,12 +10,19 @@ using UnityEngine.SceneManagement;
 /// Does the engine's part for the game's first scene and no more: loads the launch scene, creates
 /// its two objects (URSingletonCreator with its SDK component, SplashScreenShower with the main
 /// menu as its next scene, a CanvasGroup and no logos) with their serialized fields set, then runs
-/// the frame loop until the splash is done or the frame limit is reached.
+/// the frame loop until the splash is done or the frame limit is reached. The game instantiates its
+/// data-sheet manager from a Resources prefab, which is not written, so the start makes it first,
+/// as the prefab would be.
 /// Usage: Start [frame-limit]. GAME_DATA_DIR and GAME_SERVER_URL point the game at this machine.
 /// </summary>
 public static class Program
 {
 	private const int DefaultFrameLimit = 3000;
+
+	/// <summary>
+	/// The data-sheet manager prefab's models: one list of raw rows per model type.
+	/// </summary>
+	private const string DataSheetManagerPrefabData = "DataSheetObjects/DataSheetManager";
 
 	public static int Main(string[] args)
 	{
@@ -26,6 +35,7 @@ public static class Program
 		Console.WriteLine("GAME_DATA_DIR=" + Application.persistentDataPath);
 		Console.WriteLine("GAME_SERVER_URL=" + (Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "(the game's own server address)"));
 
+		MakeDataSheetManager();
 		LoadLaunchScene();
 
 		bool done = EngineLoop.RunUntil(() => SplashScreenShower.IsDoneWithSplashScreens, frameLimit);
@@ -64,6 +74,32 @@ public static class Program
 		sdkObject.SetActive(true);
 		creatorObject.SetActive(true);
 		splashObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Makes the data-sheet manager as the engine would instantiate its prefab: its spreadsheet
+	/// models filled from the prefab's data and its fields set before it wakes.
+	/// </summary>
+	public static DataSheetManager MakeDataSheetManager()
+	{
+		JObject data = JObject.Parse(Resources.Load<TextAsset>(DataSheetManagerPrefabData).text);
+		GameObject managerObject = new GameObject("DataSheetManager");
+		managerObject.SetActive(false);
+		DataSheetManager manager = managerObject.AddComponent<DataSheetManager>();
+		List<BaseDataSheetModel> models = new List<BaseDataSheetModel>();
+		foreach (KeyValuePair<string, JToken> entry in data)
+		{
+			Type type = typeof(DataSheetManager).Assembly.GetType(entry.Key);
+			BaseDataSheetModel model = (BaseDataSheetModel)ScriptableObject.CreateInstance(type);
+			model.name = entry.Key;
+			JsonUtility.FromJsonOverwrite(new JObject { { "dataSheetRecordsRaw", entry.Value } }.ToString(), model);
+			SetField(manager, entry.Key + "Internal", model);
+			models.Add(model);
+		}
+		SetField(manager, "DailyBonusModelInternal", ScriptableObject.CreateInstance<DailyBonusModel>());
+		manager.models = models;
+		managerObject.SetActive(true);
+		return manager;
 	}
 
 	/// <summary>
