@@ -23,7 +23,7 @@ namespace Tests.Support
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 			Server = new ServerProcess();
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
-			Prefabs.DataSheetManager();
+			Program.MakeDataSheetManager();
 			Program.LoadLaunchScene();
 			if (!EngineLoop.RunUntil(() => SplashScreenShower.IsDoneWithSplashScreens, 3000))
 			{

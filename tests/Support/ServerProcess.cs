@@ -17,9 +17,9 @@ namespace Tests.Support
 	{
 		private static readonly HttpClient http = new HttpClient();
 
-		private readonly Process process;
+		private Process process;
 
-		public readonly int Port;
+		public int Port { get; private set; }
 
 		public readonly string SheetsFolder;
 
@@ -28,10 +28,27 @@ namespace Tests.Support
 			get { return "http://127.0.0.1:" + Port; }
 		}
 
+		/// <summary>
+		/// The free port can be taken by another program before the server binds it; the server
+		/// then exits and is started again on another port.
+		/// </summary>
 		public ServerProcess()
 		{
-			Port = FreePort();
 			SheetsFolder = Directory.CreateTempSubdirectory("sheets").FullName;
+			for (int attempt = 0; attempt < 5; attempt++)
+			{
+				Port = FreePort();
+				process = Launch();
+				if (WaitUntilListening())
+				{
+					return;
+				}
+			}
+			throw new InvalidOperationException("The server stand-in did not start");
+		}
+
+		private Process Launch()
+		{
 			string dll = Path.Combine(Repo.Root, "stubs", "Server", "bin", "Debug", "net10.0", "GameServer.dll");
 			ProcessStartInfo start = new ProcessStartInfo("dotnet")
 			{
@@ -42,11 +59,10 @@ namespace Tests.Support
 			start.ArgumentList.Add(dll);
 			start.ArgumentList.Add(Port.ToString());
 			start.ArgumentList.Add(SheetsFolder);
-			process = Process.Start(start);
-			process.OutputDataReceived += (sender, e) => { };
-			process.BeginOutputReadLine();
-			process.BeginErrorReadLine();
-			WaitUntilListening();
+			Process started = Process.Start(start);
+			started.BeginOutputReadLine();
+			started.BeginErrorReadLine();
+			return started;
 		}
 
 		private static int FreePort()
@@ -58,24 +74,24 @@ namespace Tests.Support
 			return port;
 		}
 
-		private void WaitUntilListening()
+		private bool WaitUntilListening()
 		{
-			for (int i = 0; i < 200; i++)
+			for (int i = 0; i < 200 && !process.HasExited; i++)
 			{
 				try
 				{
 					using (TcpClient client = new TcpClient())
 					{
 						client.Connect(IPAddress.Loopback, Port);
-						return;
 					}
+					return !process.HasExited;
 				}
 				catch (SocketException)
 				{
 					Thread.Sleep(50);
 				}
 			}
-			throw new InvalidOperationException("The server stand-in did not start");
+			return false;
 		}
 
 		/// <summary>
