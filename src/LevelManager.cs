@@ -14,6 +14,8 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 {
 	private const string RECORDINGS_PATH = "Track Data/Recordings/";
 	private const string TEMPLATE_TRACK = "TEMPLATE";
+	private const string SHARED_LEVEL_PREFIX = "UCL_";
+	private const string DOWNLOADED_TRACK = "ucl_downloaded";
 
 	[Header("Scene")]
 	[SerializeField]
@@ -462,12 +464,28 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 
 		if (mode == GameMode.UserCreated)
 		{
-			tracks.Add(CreateLoadData(GameController.GetPlayerSelectedTrackResourceName(), TrackFileLocation.LocalFolder));
+			tracks.Add(CreateLoadData(GetUserCreatedTrackName(), TrackFileLocation.LocalFolder));
 			return tracks;
 		}
 
 		tracks.Add(CreateLoadData(GameController.GetPlayerSelectedTrackResourceName(), TrackFileLocation.InternalFolder));
 		return tracks;
+	}
+
+	/// <summary>
+	/// The local file of the selected user created level. A shared level ("UCL_" and its code)
+	/// downloaded by its code is kept only as the last download, so that file is raced when the
+	/// level has no file of its own.
+	/// </summary>
+	private string GetUserCreatedTrackName()
+	{
+		string trackName = GameController.GetPlayerSelectedTrackResourceName();
+		if (!string.IsNullOrEmpty(trackName) && trackName.StartsWith(SHARED_LEVEL_PREFIX)
+			&& !IOUtil.FileExists(trackName + Track.fileExtension, Track.fileSubPath))
+		{
+			return DOWNLOADED_TRACK;
+		}
+		return trackName;
 	}
 
 	private static TrackLoadData CreateLoadData(string levelName, TrackFileLocation location)

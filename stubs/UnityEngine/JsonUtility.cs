@@ -20,8 +20,21 @@ namespace UnityEngine
 			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
 			MaxDepth = 64,
-			FloatFormatHandling = FloatFormatHandling.DefaultValue
+			FloatFormatHandling = FloatFormatHandling.DefaultValue,
+			Error = SkipMismatchedValue
 		};
+
+		/// <summary>
+		/// As in the engine, a field whose JSON value is of another kind (a number where an object
+		/// is expected, an object where a number is) keeps its value; malformed JSON still fails.
+		/// </summary>
+		private static void SkipMismatchedValue(object sender, Newtonsoft.Json.Serialization.ErrorEventArgs args)
+		{
+			if (args.ErrorContext.Error is JsonSerializationException && args.ErrorContext.Member != null && ReferenceEquals(args.CurrentObject, args.ErrorContext.OriginalObject))
+			{
+				args.ErrorContext.Handled = true;
+			}
+		}
 
 		public static string ToJson(object obj)
 		{

@@ -180,7 +180,7 @@ namespace UnityEngine
 			}
 			if (type.IsDefined(typeof(SerializableAttribute), false) && (type.Namespace == null || !type.Namespace.StartsWith("System")) && !(value is Delegate))
 			{
-				object copy = type.IsValueType ? value : Activator.CreateInstance(type, true);
+				object copy = type.IsValueType ? value : NewSerializedInstance(type);
 				if (!type.IsValueType)
 				{
 					CopySerializedFields(value, copy, map);
@@ -188,6 +188,20 @@ namespace UnityEngine
 				return copy;
 			}
 			return value;
+		}
+
+		/// <summary>
+		/// A new object of a serialized class: by its parameterless constructor, or, as the
+		/// engine's serializer does for a class without one, uninitialized (its serialized fields
+		/// are copied over after).
+		/// </summary>
+		private static object NewSerializedInstance(Type type)
+		{
+			if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			{
+				return Activator.CreateInstance(type, true);
+			}
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 		}
 
 		private sealed class ReferenceComparer : IEqualityComparer<Object>

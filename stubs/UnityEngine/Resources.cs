@@ -1,7 +1,8 @@
 // Engine stand-in: Resources and TextAsset. A TextAsset reads Resources/<path>.json, .txt or
 // .bytes from the output folder; art (sprites, textures, audio and video clips) is a blank
 // placeholder named after its path; prefabs and other assets are not written, so loading one
-// gives null (none, for LoadAll).
+// gives null (none, for LoadAll), unless a test has put an object at that path in their place
+// (StandInAddAsset).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,6 +74,63 @@ namespace UnityEngine
 
 		private static readonly HashSet<string> artTypes = new HashSet<string> { "Sprite", "Texture", "Texture2D", "AudioClip", "VideoClip" };
 
+		/// <summary>
+		/// Objects a test has put where the game loads a prefab or asset, by path.
+		/// </summary>
+		private static readonly Dictionary<string, Object> standInAssets = new Dictionary<string, Object>(StringComparer.Ordinal);
+
+		/// <summary>
+		/// Test hook: loading the path gives this object, as a prefab file there would. A prefab
+		/// is an object outside the scenes: a test hands over an object whose own Awake and
+		/// OnEnable the engine would not run (e.g. an active child of an inactive holder).
+		/// </summary>
+		public static void StandInAddAsset(string path, Object asset)
+		{
+			standInAssets[path] = asset;
+		}
+
+		public static void StandInRemoveAsset(string path)
+		{
+			standInAssets.Remove(path);
+		}
+
+		/// <summary>
+		/// The handed-over object at the path as the asked type: the object itself, or the
+		/// component of that type on a prefab's root (or the root of a component), else null.
+		/// </summary>
+		private static Object FindStandInAsset(string path, Type type)
+		{
+			Object asset;
+			if (!standInAssets.TryGetValue(path, out asset) || asset == null)
+			{
+				return null;
+			}
+			return AsType(asset, type);
+		}
+
+		private static Object AsType(Object asset, Type type)
+		{
+			if (type.IsInstanceOfType(asset))
+			{
+				return asset;
+			}
+			GameObject go = asset as GameObject;
+			Component component = asset as Component;
+			if (go == null && component != null)
+			{
+				go = component.gameObject;
+			}
+			if (go == null)
+			{
+				return null;
+			}
+			if (type.IsInstanceOfType(go))
+			{
+				return go;
+			}
+			return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
+		}
+
 		private static string Root
 		{
 			get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
@@ -108,6 +166,11 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			Object standIn = FindStandInAsset(path, systemTypeInstance);
+			if (standIn != null)
+			{
+				return standIn;
+			}
 			if (IsArt(systemTypeInstance))
 			{
 				Object art = (Object)Activator.CreateInstance(systemTypeInstance, true);
@@ -142,7 +205,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Text assets in the folder; art and other assets are not written, so none of those.
+		/// Text assets in the folder and the objects handed over for paths in it (by name);
+		/// art and other assets are not written, so none of those.
 		/// </summary>
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
@@ -151,15 +215,22 @@ namespace UnityEngine
 
 		public static Object[] LoadAll(string path, Type type)
 		{
+			string folder = path.TrimEnd('/') + "/";
+			Object[] handedOver = standInAssets
+				.Where(entry => entry.Key.StartsWith(folder, StringComparison.Ordinal) && entry.Key.IndexOf('/', folder.Length) < 0)
+				.OrderBy(entry => entry.Key, StringComparer.Ordinal)
+				.Select(entry => entry.Value == null ? null : AsType(entry.Value, type))
+				.Where(asset => asset != null)
+				.ToArray();
 			string dir = Path.Combine(Root, path);
 			if (!type.IsAssignableFrom(typeof(TextAsset)) || !Directory.Exists(dir))
 			{
-				return new Object[0];
+				return handedOver;
 			}
-			return Directory.GetFiles(dir)
+			return handedOver.Concat(Directory.GetFiles(dir)
 				.Where(f => textExtensions.Contains(Path.GetExtension(f)))
 				.OrderBy(f => f, StringComparer.Ordinal)
-				.Select(f => (Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) })
+				.Select(f => (Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) }))
 				.ToArray();
 		}
 
