@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
+using Newtonsoft.Json.Linq;
 using CreatorTab = LevelCreatorViewController.LevelCreatorType;
 
 namespace Tests.Editor
@@ -14,11 +14,28 @@ namespace Tests.Editor
 	[Collection("Game")]
 	public class LevelCreatorTests
 	{
-		private readonly ITestOutputHelper output;
+		private readonly GameFixture fixture;
 
-		public LevelCreatorTests(GameFixture fixture, ITestOutputHelper output)
+		public LevelCreatorTests(GameFixture fixture)
 		{
-			this.output = output;
+			this.fixture = fixture;
+		}
+
+		/// <summary>
+		/// Puts a level on the server as another player's game would share it, and gives its id.
+		/// </summary>
+		private string UploadLevel(string appVersion)
+		{
+			Track track = new Track { WorldIndex = 1 };
+			track.Blocks.Add(new PieceData("Start", Vector3.zero, Quaternion.identity, Vector3.one));
+			track.Blocks.Add(new PieceData("Finish", new Vector3(20f, 0f, 0f), Quaternion.identity, Vector3.one));
+			JObject request = new JObject
+			{
+				{ "LevelData", JsonUtility.ToJson(TrackConverterNew.TrackToJsonTrack(track)) },
+				{ "CreatorId", "other-player" },
+				{ "AppVersion", appVersion }
+			};
+			return (string)JObject.Parse(fixture.Server.Post("ucl/upload", request.ToString()))["content"]["UclId"];
 		}
 
 		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
@@ -82,6 +99,85 @@ namespace Tests.Editor
 			Near(new Vector3(40f, 0f, 0f), pieces[2].transform.localPosition);
 			Assert.True(race.LevelManager.IsTimerRunning);
 			Near(pieces[0].GetComponentInChildren<StartLine>().transform.position, race.Player.PhysicalPlayer.transform.position, 0.1f);
+		}
+		[Fact]
+		public void DownloadByCode_OfAWrongOrUnknownCode_TellsThePlayer_AndKeepsTheSelection()
+		{
+			GameController.PlayerData.selectedLocalTrackName = "MyLevel_1";
+			LevelCreatorMenu menu = LevelCreatorMenu.Open(CreatorTab.Download);
+
+			menu.Download.Download_EnterCodeValueSubmitted("ABC");
+			EngineLoop.Step();
+			Assert.Equal(PopupUtil.POPUP_ERROR_LEVEL_CREATOR_INVALID_KEY, menu.Popups.ActivePopupIdentifier);
+			menu.Popups.CloseActivePopup(false, PopupActionType.Close);
+
+			menu.Download.Download_EnterCodeValueSubmitted("ZZZZZZZZ");
+			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_ERROR_LEVEL_CREATOR_NOT_FOUND, 400));
+			Assert.Equal("MyLevel_1", GameController.PlayerData.selectedLocalTrackName);
+			Assert.Same(menu.Download, menu.Navigation.TopViewController);
+		}
+
+		[Fact]
+		public void PlayFromAList_KeepsTheLevelUnderItsId_AndHandsItOn()
+		{
+			string id = UploadLevel(Application.version);
+			LevelCreatorMenu menu = LevelCreatorMenu.Open(CreatorTab.New);
+			LCTableViewCell cell = LevelCreatorMenu.Cell(menu.NewScroller, 0);
+			Assert.Equal(id.Substring(4), LevelCreatorMenu.CodeOf(cell));
+
+			cell.OnPlayButtonClick();
+			Assert.True(EngineLoop.RunUntil(() => menu.Navigation.TopViewController == menu.RideSelection, 300));
+			Assert.Equal(id, GameController.PlayerData.selectedLocalTrackName);
+			Assert.Equal(NavigateToType.LevelCreator_New, GameController.PlayerData.userCreatedSource);
+			Assert.Equal("other-player", GameController.PlayerData.selectedLocalTrackCreatorId);
+			string saved = Track.LoadJson(id, TrackFileLocation.LocalFolder);
+			Assert.Contains("\"Finish\"", saved);
+			Assert.Equal(saved, Track.LoadJson("ucl_downloaded", TrackFileLocation.LocalFolder));
+		}
+
+		[Fact]
+		public void LevelOfANewerGameVersion_AsksForAnUpdate_AndIsNotHandedOn()
+		{
+			string id = UploadLevel("999.0");
+			GameController.PlayerData.selectedLocalTrackName = "MyLevel_1";
+
+			LevelCreatorMenu menu = LevelCreatorMenu.Open(CreatorTab.New);
+			LevelCreatorMenu.Cell(menu.NewScroller, 0).OnPlayButtonClick();
+			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_UCL_APP_UPDATE, 300));
+
+			menu = LevelCreatorMenu.Open(CreatorTab.Download);
+			menu.Download.Download_EnterCodeValueSubmitted(id.Substring(4));
+			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_UCL_APP_UPDATE, 400));
+			Assert.Same(menu.Download, menu.Navigation.TopViewController);
+			Assert.Equal("MyLevel_1", GameController.PlayerData.selectedLocalTrackName);
+			Assert.False(IOUtil.FileExists(id + Track.fileExtension, Track.fileSubPath));
+		}
+
+		[Fact]
+		public void Rating_CountsOnce_ADownVoteSubtracts_AndAnUnknownLevelIsReported()
+		{
+			string id = UploadLevel(Application.version);
+			LevelCreatorMenu menu = LevelCreatorMenu.Open(CreatorTab.New);
+			LCTableViewCell cell = LevelCreatorMenu.Cell(menu.NewScroller, 0);
+			cell.OnRateButtonClick();
+			EngineLoop.Step();
+			menu.Popups.CloseActivePopup(false, PopupActionType.No);
+			Assert.True(EngineLoop.RunUntil(() => menu.NewList.HasRated(id), 300));
+			EngineLoop.Step();
+			Assert.Equal("-1", LevelCreatorMenu.RatingOf(cell));
+
+			// Rated already: no second vote is offered, not even in a list opened later.
+			menu = LevelCreatorMenu.Open(CreatorTab.New);
+			cell = LevelCreatorMenu.Cell(menu.NewScroller, 0);
+			Assert.Equal("-1", LevelCreatorMenu.RatingOf(cell));
+			Assert.False(LevelCreatorMenu.CanRate(cell));
+			cell.OnRateButtonClick();
+			EngineLoop.Step();
+			Assert.Null(menu.Popups.ActivePopupIdentifier);
+
+			menu.NewList.RateLevel("UCL_QQQQQQQQ", true);
+			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_ERROR_LEVEL_CREATOR_NOT_FOUND, 300));
+			Assert.False(menu.NewList.HasRated("UCL_QQQQQQQQ"));
 		}
 	}
 }

@@ -88,5 +88,103 @@ namespace Tests.Editor
 			EngineLoop.Step();
 			Assert.Equal(new[] { "Start", "Finish" }, again.Pieces().ConvertAll(p => p.Data.Source));
 		}
+		[Fact]
+		public void Palette_OffersOnlyThePiecesMeantForTheEditor()
+		{
+			EditorScene scene = EditorScene.Open(null);
+			List<string> offered = new List<string>();
+			foreach (PiecePaletteButton button in scene.Palette.GetComponentsInChildren<PiecePaletteButton>())
+			{
+				offered.Add(button.Source.name);
+			}
+			Assert.Equal(new[] { "Ramp", "Straight" }, offered);
+		}
+
+		[Fact]
+		public void Pieces_StayInsideTheEditorBounds_WhenDraggedOrPlacedOutside()
+		{
+			EditorScene scene = EditorScene.Open(null);
+			Rect bounds = Constants.C_LEVELEDITOR_BOUNDS;
+			Assert.Equal(bounds, scene.Bounds.Bounds);
+			Assert.Equal(8, scene.Bounds.GetComponent<MeshFilter>().sharedMesh.vertices.Length);
+
+			Piece straight = scene.TapPalette("Straight");
+			scene.Drag(scene.MoveHandle, straight.transform.position, new Vector3(5000f, 900f, 0f));
+			Near(new Vector3(bounds.xMax, bounds.yMax, 0f), straight.transform.position);
+			scene.Drag(scene.MoveHandle, straight.transform.position, new Vector3(-5000f, -900f, 0f));
+			Near(new Vector3(bounds.xMin, bounds.yMin, 0f), straight.transform.position);
+			Near(straight.transform.localPosition, straight.Data.Position);
+
+			// A piece put down outside (where the camera looks) is brought in before the next frame
+			// ends, its saved place with it.
+			straight.transform.position = new Vector3(bounds.xMax + 300f, 100f, 0f);
+			EngineLoop.Step();
+			Near(new Vector3(bounds.xMax, 100f, 0f), straight.transform.position);
+			Near(straight.transform.localPosition, straight.Data.Position);
+		}
+
+		[Fact]
+		public void StartAndFinish_CannotBeDeleted()
+		{
+			EditorScene scene = EditorScene.Open(null);
+			Piece start = scene.Pieces("Start")[0];
+			scene.Tap(start.transform.TransformPoint(new Vector3(5f, 0f, 0f)));
+			Assert.Same(start, Piece.Selected);
+			Assert.False(scene.View.DeleteButton.activeSelf);
+			Assert.False(scene.View.DeleteButton.GetComponent<UnityEngine.UI.Button>().interactable);
+
+			scene.DeleteButton.OnPointerClick(Click());
+			EngineLoop.Step();
+			Assert.True(start != null);
+			Assert.Same(start, Piece.Selected);
+
+			// A tap on empty track lets go of the selection.
+			scene.Tap(scene.World(300f, 100f));
+			Assert.Null(Piece.Selected);
+		}
+
+		[Fact]
+		public void Saving_NamesANewOrDownloadedLevelAfresh_AndKeepsANamedOne()
+		{
+			EditorScene scene = EditorScene.Open(null);
+			string first = scene.View.SaveTrack();
+			Assert.Matches("^MyLevel_[0-9]+$", first);
+			Assert.Equal(first, scene.View.SaveTrack());
+
+			// A new level takes the first free number.
+			GameController.PlayerData.selectedLocalTrackName = null;
+			string second = scene.View.SaveTrack();
+			Assert.NotEqual(first, second);
+			Assert.True(IOUtil.FileExists(first + Track.fileExtension, Track.fileSubPath));
+
+			// A downloaded level is never saved over.
+			string downloaded = Track.LoadJson("ucl_downloaded", TrackFileLocation.LocalFolder);
+			foreach (string name in new[] { "ucl_downloaded", "UCL_ABCDEFGH" })
+			{
+				GameController.PlayerData.selectedLocalTrackName = name;
+				string saved = scene.View.SaveTrack();
+				Assert.StartsWith("MyLevel_", saved);
+				Assert.Equal(saved, GameController.PlayerData.selectedLocalTrackName);
+			}
+			Assert.Equal(downloaded, Track.LoadJson("ucl_downloaded", TrackFileLocation.LocalFolder));
+			Assert.False(IOUtil.FileExists("UCL_ABCDEFGH" + Track.fileExtension, Track.fileSubPath));
+		}
+
+		[Fact]
+		public void Saving_DropsLinksToPiecesThatAreGone()
+		{
+			EditorScene scene = EditorScene.Open(null);
+			Piece ramp = scene.TapPalette("Ramp");
+			scene.Drag(scene.MoveHandle, ramp.transform.position, scene.World(41f, 1f));
+			Piece finish = scene.Pieces("Finish")[0];
+			Assert.Equal(ramp.Data.ID, finish.Data.Neighbors[1]);
+
+			scene.ClearButton.OnPointerClick(Click());
+			EngineLoop.Step();
+			string name = scene.View.SaveTrack();
+			JsonTrackNew saved = JsonUtility.FromJson<JsonTrackNew>(Track.LoadJson(name, TrackFileLocation.LocalFolder));
+			Assert.Equal(new[] { "Start", "Finish" }, System.Array.ConvertAll(saved.Blocks, b => b.Source));
+			Assert.Equal(new[] { 0, -1 }, saved.Blocks[1].N);
+		}
 	}
 }
