@@ -5,11 +5,13 @@ public class DeleteButton : MonoBehaviour, IPointerClickHandler
 {
 
 	/// <summary>
-	/// Every click deletes whatever Piece currently holds as selected.
+	/// Every click deletes whatever Piece currently holds as selected, through the track manager,
+	/// which gives the piece back to the editor's piece count.
 	/// </summary>
 	public void OnPointerClick(PointerEventData eventData)
 	{
-		Piece.DeleteSelected();
+		if (Piece.Selected != null)
+			SingleSceneSingleton<TrackManager>.Instance.Delete();
 	}
 
 }

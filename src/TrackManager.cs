@@ -70,7 +70,10 @@ public class TrackManager : SingleSceneSingleton<TrackManager>
 		{
 			// If it is a persisted block. We do not destroy it
 			if (!Piece.Blocks[i].Persistent)
+			{
+				tracks[0].RemovePiece(Piece.Blocks[i]);
 				Destroy(Piece.Blocks[i].gameObject);
+			}
 		}
 		// Clear the selected object
 		Manipulator.Instance.Hide();

@@ -3,7 +3,6 @@ using Tests.Support;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests.Editor
 {
@@ -15,11 +14,8 @@ namespace Tests.Editor
 	[Collection("Game")]
 	public class LevelEditorTests
 	{
-		private readonly ITestOutputHelper output;
-
-		public LevelEditorTests(GameFixture fixture, ITestOutputHelper output)
+		public LevelEditorTests(GameFixture fixture)
 		{
-			this.output = output;
 		}
 
 		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
@@ -185,6 +181,59 @@ namespace Tests.Editor
 			JsonTrackNew saved = JsonUtility.FromJson<JsonTrackNew>(Track.LoadJson(name, TrackFileLocation.LocalFolder));
 			Assert.Equal(new[] { "Start", "Finish" }, System.Array.ConvertAll(saved.Blocks, b => b.Source));
 			Assert.Equal(new[] { 0, -1 }, saved.Blocks[1].N);
+		}
+		/// <summary>
+		/// A cell of the editor's piece list for the piece, with its stock from the data sheet.
+		/// </summary>
+		private static LevelEditorTableViewCell PieceListCell(EditorScene scene, string source, out UnityEngine.UI.Text amount)
+		{
+			LevelEditorTableViewCell cell = Tests.Support.Scene.Create<LevelEditorTableViewCell>(source + " Cell");
+			amount = new GameObject("Amount").AddComponent<UnityEngine.UI.Text>();
+			Tests.Support.Scene.Set(cell, "backgroundImageGraphic", cell.gameObject.AddComponent<UnityEngine.UI.Image>());
+			Tests.Support.Scene.Set(cell, "nameTextGraphic", new GameObject("Name").AddComponent<UnityEngine.UI.Text>());
+			Tests.Support.Scene.Set(cell, "amountTextGraphic", amount);
+			cell.ViewController = scene.View;
+			cell.gameObject.SetActive(true);
+			cell.UpdateCellVisuals(new TrackPieceViewData(PiecePrefabs.Get(source), GameController.DataSheet.TrackPieces.GetById(source).amount));
+			EngineLoop.Step();
+			return cell;
+		}
+
+		[Fact]
+		public void PieceList_DraggingOutPlacesAPiece_AndDeletingOrClearingGivesItBack()
+		{
+			EditorScene scene = EditorScene.Open(null);
+			UnityEngine.UI.Text amount;
+			LevelEditorTableViewCell cell = PieceListCell(scene, "Straight", out amount);
+			Assert.Equal("20", amount.text);
+
+			// Dragged sideways out of the list, the piece is made where the drag began and follows
+			// the pointer to where it is let go.
+			Vector2 press = new Vector2(100f, 540f);
+			PointerEventData pointer = EditorScene.Pointer(press, press + new Vector2(50f, 0f));
+			cell.OnBeginDrag(pointer);
+			pointer.position = new Vector2(400f, 540f);
+			cell.OnDrag(pointer);
+			pointer.position = scene.ScreenOf(scene.World(100f, 60f));
+			cell.OnDrag(pointer);
+			cell.OnEndDrag(pointer);
+			EngineLoop.Step();
+			Piece placed = Piece.Selected;
+			Assert.Equal("Straight", placed.Data.Source);
+			Near(new Vector3(100f, 60f, 0f), EditorScene.PlaceOf(placed), 1e-2f);
+			Assert.True(scene.View.DeleteButton.activeSelf);
+			Assert.Equal("19", amount.text);
+
+			scene.DeleteButton.OnPointerClick(Click());
+			EngineLoop.Step();
+			Assert.Equal("20", amount.text);
+
+			scene.TapPalette("Straight");
+			scene.TapPalette("Straight");
+			Assert.Equal("18", amount.text);
+			scene.ClearButton.OnPointerClick(Click());
+			EngineLoop.Step();
+			Assert.Equal("20", amount.text);
 		}
 	}
 }
