@@ -115,6 +115,7 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 	private GhostRecorder ghostRecorder;
 	private Coroutine endOfRunRoutine;
 	private Coroutine shieldRoutine;
+	private Coroutine powerupScreenRoutine;
 
 	private GameController GameController
 	{
@@ -677,14 +678,36 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 			ghost.ResetGhost();
 		}
 
+		if (powerupScreenRoutine != null)
+		{
+			StopCoroutine(powerupScreenRoutine);
+			powerupScreenRoutine = null;
+		}
+
 		if (showPowerupScreen && CanShowPowerupScreen())
 		{
-			gameHUD.NavigationController.PushViewController(powerupViewController, true);
+			powerupScreenRoutine = StartCoroutine(ShowPowerupScreenRoutine());
 		}
 		else
 		{
 			StartRace();
 		}
+	}
+
+	/// <summary>
+	/// Pushes the powerup screen from the next frame on, once the race navigation is free: the
+	/// screen that asked for the restart (the game over screen) closes itself right after it.
+	/// </summary>
+	private IEnumerator ShowPowerupScreenRoutine()
+	{
+		yield return null;
+		TSNavigationController navigation = gameHUD.NavigationController;
+		while (navigation.IsInTransition)
+		{
+			yield return null;
+		}
+		navigation.PushViewController(powerupViewController, true);
+		powerupScreenRoutine = null;
 	}
 
 	private bool CanShowPowerupScreen()
@@ -708,6 +731,12 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 		if (physicalPlayer != null)
 		{
 			physicalPlayer.SetFrozen(false);
+		}
+		// The shield goes on the character the race starts with, which the super hero may have
+		// replaced since the shield was taken.
+		if (player != null)
+		{
+			player.SetShieldEnabled(shieldIsActive);
 		}
 
 		Singleton<InputController>.Instance.SetControls(physicalPlayer != null);

@@ -180,7 +180,12 @@ namespace UnityEngine
 			}
 			if (type.IsDefined(typeof(SerializableAttribute), false) && (type.Namespace == null || !type.Namespace.StartsWith("System")) && !(value is Delegate))
 			{
-				object copy = type.IsValueType ? value : Activator.CreateInstance(type, true);
+				// A class without a parameterless constructor is made without running one, as the
+				// engine's serializer does.
+				object copy = type.IsValueType ? value
+					: type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+						? Activator.CreateInstance(type, true)
+						: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 				if (!type.IsValueType)
 				{
 					CopySerializedFields(value, copy, map);

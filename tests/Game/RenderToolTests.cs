@@ -1,0 +1,106 @@
+using System.IO;
+using System.Linq;
+using Tests.Support;
+using UnityEngine;
+using Xunit;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
+
+namespace Tests.Game
+{
+	/// <summary>
+	/// The tools that take pictures of the game's art for its menus: backgrounds, characters,
+	/// rides and track pieces, each saved as a PNG file in the game's data folder.
+	/// </summary>
+	[Collection("Game")]
+	public class RenderToolTests
+	{
+		private readonly GameFixture fixture;
+
+		public RenderToolTests(GameFixture fixture)
+		{
+			this.fixture = fixture;
+		}
+
+		/// <summary>
+		/// The PNG's width and height, after checking its signature.
+		/// </summary>
+		private static int[] PngSize(string file)
+		{
+			byte[] bytes = File.ReadAllBytes(file);
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 0x0D, 0x0A, 0x1A, 0x0A }, bytes.Take(8).ToArray());
+			return new[] { ReadInt(bytes, 16), ReadInt(bytes, 20) };
+		}
+
+		private static int ReadInt(byte[] bytes, int offset)
+		{
+			return (bytes[offset] << 24) | (bytes[offset + 1] << 16) | (bytes[offset + 2] << 8) | bytes[offset + 3];
+		}
+
+		private string Png(string name)
+		{
+			return Path.Combine(fixture.DataDir, name + ".png");
+		}
+
+		[Fact]
+		public void RenderTools_WriteAPngOfTheScreenForEachBackgroundCharacterRideAndPiece()
+		{
+			SceneManager.LoadScene("RenderTools");
+			EngineLoop.Step();
+			GameObject prefabs = RacePrefabs.Holder();
+			CharacterScriptable boy = RacePrefabs.Character(prefabs, "CH_Boy");
+			CharacterScriptable girl = RacePrefabs.Character(prefabs, "CH_Girl");
+			GameObject bike = RacePrefabs.Ride(prefabs, "RI_Bike");
+			TrackPiece start = RacePrefabs.Piece(prefabs, "Start");
+			TrackPiece straight = RacePrefabs.Piece(prefabs, "Straight");
+
+			RenderBackground background = Scene.Create<RenderBackground>("RenderBackground");
+			RenderCharacters characters = Scene.Create<RenderCharacters>("RenderCharacters");
+			Scene.Set(characters, "Characters", new[] { boy, girl });
+			Scene.Set(characters, "Poses", new[] { "Bike", "Quad" });
+			RenderRides rides = Scene.Create<RenderRides>("RenderRides");
+			Transform pivot = RacePrefabs.ChildTransform(rides.gameObject, "Pivot");
+			Camera camera = RacePrefabs.Child<Camera>(pivot.gameObject, "Camera");
+			Scene.Set(rides, "Rides", new[] { bike });
+			Scene.Set(rides, "Pivot", pivot);
+			Scene.Set(rides, "Camera", camera);
+			RenderPieces pieces = Scene.Create<RenderPieces>("RenderPieces");
+			Scene.Set(pieces, "Pieces", new Piece[] { start, straight });
+			foreach (MonoBehaviour tool in new MonoBehaviour[] { background, characters, rides, pieces })
+			{
+				tool.gameObject.SetActive(true);
+			}
+
+			// Backgrounds, characters and rides are taken at once, one after another.
+			EngineLoop.Run(60);
+			Assert.Equal(new[] { Screen.width, Screen.height }, PngSize(Png("Background")));
+			Assert.True(File.Exists(Png("CH_Boy")) && File.Exists(Png("CH_Girl")));
+			Assert.Equal(new[] { Screen.width, Screen.height }, PngSize(Png("CH_Girl")));
+			Assert.True(File.Exists(Png("RI_Bike")));
+			// The ride is framed: the camera backs off by the ride's size.
+			Assert.True(camera.transform.localPosition.z < 0f);
+
+			// The pieces are shown one at a time; Return takes the shown one and shows the next.
+			Assert.Single(Object.FindObjectsOfType<TrackPiece>(), p => p.name == "Start(Clone)");
+			try
+			{
+				for (int i = 0; i < 2; i++)
+				{
+					Input.SetKey(KeyCode.Return, true);
+					EngineLoop.Step();
+					Input.SetKey(KeyCode.Return, false);
+					EngineLoop.Run(40);
+				}
+			}
+			finally
+			{
+				Input.ResetAll();
+			}
+			PngSize(Png("Start(Clone)"));
+			PngSize(Png("Straight(Clone)"));
+			Assert.DoesNotContain(Object.FindObjectsOfType<TrackPiece>(), p => p.name == "Start(Clone)");
+
+			SceneManager.LoadScene(GameController.MAIN_MENU_SCENE_NAME);
+			EngineLoop.Step();
+		}
+	}
+}
