@@ -77,7 +77,7 @@ public sealed class URAds_old : Singleton<URAds_old>
 	{
 		if (!adsEnabled) { return; }
 
-        RequestAvailable(adType.RewardVideo, null);
+        RequestAvailableInternal(adType.RewardVideo, null, InterstitialProvider.None);
     }
 
 	void Start()

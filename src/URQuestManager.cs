@@ -351,7 +351,7 @@ public class URQuestManager : TSQuestManager<URQuest, DataQuest, URQuestManagerS
             {
                 DataQuest quest = DataSheet.QuestModel.GetQuestById(questSaveData.identifier);
                 if (quest != null)
-                    this.questsOnCooldown.Add(new URQuest(quest, quest.quantity, 0));
+                    this.questsOnCooldown.Add(new URQuest(quest, questSaveData));
             }
             else
             {

@@ -1,0 +1,189 @@
+using System.IO;
+using System.Linq;
+using TSGUI;
+using Tests.Support;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
+
+namespace Tests.Console
+{
+	/// <summary>
+	/// Screenshot mode in a race: the camera comes off its attachment, the game's HUD is hidden,
+	/// the player moves the camera and takes pictures, and leaving puts everything back.
+	/// </summary>
+	[Collection("Game")]
+	public class ScreenshotModeTests
+	{
+		private readonly GameFixture game;
+
+		public ScreenshotModeTests(GameFixture game)
+		{
+			this.game = game;
+		}
+
+		/// <summary>
+		/// The race scene's camera on its attachment, the HUD, and the in-game navigation with the
+		/// screenshot screen and its settings panel.
+		/// </summary>
+		private sealed class RaceScene
+		{
+			public Transform Attachment;
+			public MainCamera Camera;
+			public GameHUDViewController Hud;
+			public TSNavigationController Navigation;
+			public TSViewController Pause;
+			public ScreenshotViewController View;
+			public ScreenshotModeSettingsPanel Panel;
+			public Slider Slider;
+			public Button HudButton;
+			public Button KeepButton;
+			public Sprite On = Resources.Load<Sprite>("GUI/Screenshot/ButtonEnabled");
+			public Sprite Off = Resources.Load<Sprite>("GUI/Screenshot/ButtonDisabled");
+
+			public static RaceScene Load()
+			{
+				SceneManager.LoadScene(GameController.GAME_SCENE_NAME);
+				EngineLoop.Step();
+				RaceScene race = new RaceScene();
+				race.Attachment = new GameObject("CameraAttachment").transform;
+				race.Attachment.position = new Vector3(0f, 2f, -10f);
+				GameObject camera = Child(race.Attachment, "MainCamera");
+				camera.AddComponent<Camera>();
+				race.Camera = camera.AddComponent<MainCamera>();
+				race.Hud = Scene.Create<GameHUDViewController>("GameHUD");
+				race.Hud.gameObject.AddComponent<CanvasGroup>();
+				race.Hud.gameObject.SetActive(true);
+
+				race.Pause = Scene.Create<TSViewController>("PauseViewController");
+				race.Navigation = Scene.Create<TSNavigationController>("IngameNavigation");
+				Scene.Set(race.Navigation, "rootViewController", race.Pause);
+				race.View = Scene.Create<ScreenshotViewController>("ScreenshotViewController");
+				race.View.gameObject.AddComponent<CanvasGroup>();
+				ScreenshotModeInput input = Child(race.View.transform, "Input").AddComponent<ScreenshotModeInput>();
+				input.RotateModifierButton = Child(race.View.transform, "Rotate").AddComponent<ModifierButton>();
+				input.RollModifierButton = Child(race.View.transform, "Roll").AddComponent<ModifierButton>();
+				race.View.Input = input;
+				race.View.LogMessageText = Child(race.View.transform, "Log").AddComponent<Text>();
+				race.View.GameHUD = race.Hud;
+
+				GameObject panelObject = Child(race.View.transform, "ExtraSettings");
+				panelObject.SetActive(false);
+				race.Panel = panelObject.AddComponent<ScreenshotModeSettingsPanel>();
+				race.Panel.SensitivityText = Child(panelObject.transform, "Sensitivity").AddComponent<Text>();
+				race.Slider = race.Panel.SensitivitySlider = Child(panelObject.transform, "SensitivitySlider").AddComponent<Slider>();
+				race.HudButton = race.Panel.ToggleGameHUDButton = ImageButton(panelObject.transform, "ToggleHUD");
+				race.KeepButton = race.Panel.ToggleKeepTransformButton = ImageButton(panelObject.transform, "ToggleKeepTransform");
+				race.Panel.SnowParticleButton = ImageButton(panelObject.transform, "Snow");
+				race.Panel.ButtonSpriteEnabled = race.On;
+				race.Panel.ButtonSpriteDisabled = race.Off;
+				race.View.ExtraSettingsPanel = race.Panel;
+
+				race.Pause.gameObject.SetActive(true);
+				race.Navigation.gameObject.SetActive(true);
+				EngineLoop.Run(2);
+				return race;
+			}
+
+			private static GameObject Child(Transform parent, string name)
+			{
+				GameObject child = new GameObject(name);
+				child.transform.SetParent(parent, false);
+				return child;
+			}
+
+			private static Button ImageButton(Transform parent, string name)
+			{
+				GameObject buttonObject = Child(parent, name);
+				Button button = buttonObject.AddComponent<Button>();
+				button.targetGraphic = buttonObject.AddComponent<Image>();
+				return button;
+			}
+
+			public void Show(TSViewController screen)
+			{
+				Assert.True(EngineLoop.RunUntil(() => Navigation.TopViewController == screen && !Navigation.IsInTransition, 100));
+			}
+
+			public Sprite SpriteOf(Button button)
+			{
+				return ((Image)button.targetGraphic).sprite;
+			}
+		}
+
+		private static void Near(Vector3 expected, Vector3 actual)
+		{
+			Assert.True((expected - actual).magnitude < 1e-4f, "expected " + expected + " got " + actual);
+		}
+
+		[Fact]
+		public void ScreenshotMode_FreesTheCameraAndHidesTheHUD_WritesAPicture_AndLeavingPutsThemBack()
+		{
+			RaceScene race = RaceScene.Load();
+			race.Navigation.PushViewController(race.View, true);
+			race.Show(race.View);
+			Assert.Null(race.Camera.transform.parent);
+			Near(new Vector3(0f, 2f, -10f), race.Camera.transform.position);
+			Assert.False(race.Hud.gameObject.activeSelf);
+			Assert.Equal(0f, race.Hud.GetComponent<CanvasGroup>().alpha);
+
+			string[] before = Directory.GetFiles(game.DataDir, "Screenshot_*.png");
+			CanvasGroup controls = race.View.GetComponent<CanvasGroup>();
+			race.View.OnPictureButtonClick();
+			Assert.Equal(0f, controls.alpha);
+			EngineLoop.Step();
+			Assert.Equal(1f, controls.alpha);
+			string picture = Assert.Single(Directory.GetFiles(game.DataDir, "Screenshot_*.png").Except(before));
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(picture).Take(4));
+			Assert.Equal("Screenshot saved to " + picture, race.View.LogMessageText.text);
+
+			race.View.OnBackButtonClick();
+			race.Show(race.Pause);
+			Assert.True(race.Hud.gameObject.activeSelf);
+			CanvasGroup hud = race.Hud.GetComponent<CanvasGroup>();
+			Assert.Equal(1f, hud.alpha);
+			Assert.True(hud.interactable);
+			Assert.Same(race.Attachment, race.Camera.transform.parent);
+			Near(Vector3.zero, race.Camera.transform.localPosition);
+		}
+
+		[Fact]
+		public void Settings_SetTheSensitivity_ShowTheHUD_AndKeepTheMovedCameraWhereItIsOnLeaving()
+		{
+			RaceScene race = RaceScene.Load();
+			race.Navigation.PushViewController(race.View, true);
+			race.Show(race.View);
+			race.View.ToggleExtraSettings();
+			Assert.True(race.Panel.Active);
+			Assert.Equal(0.5f, race.Slider.value, 4);
+			Assert.Same(race.Off, race.SpriteOf(race.HudButton));
+			Assert.Same(race.Off, race.SpriteOf(race.KeepButton));
+
+			race.Panel.SetSensitivityScale(0.75f);
+			Assert.Equal(2f, race.View.Input.SensitivityScale, 4);
+			Assert.Equal("2.00", race.Panel.SensitivityText.text);
+			race.Panel.ToggleGameHUDVisible();
+			Assert.True(race.Hud.gameObject.activeSelf);
+			Assert.Equal(1f, race.Hud.GetComponent<CanvasGroup>().alpha);
+			Assert.Same(race.On, race.SpriteOf(race.HudButton));
+			race.Panel.ToggleKeepTransform();
+			Assert.Same(race.On, race.SpriteOf(race.KeepButton));
+
+			// A 27-pixel drag to the right moves the camera half a unit per unit of sensitivity to
+			// the left.
+			ScreenshotModeInput input = race.View.Input;
+			input.OnBeginDrag(new PointerEventData(null) { position = new Vector2(500f, 500f) });
+			input.OnDrag(new PointerEventData(null) { position = new Vector2(527f, 500f) });
+			Near(new Vector3(-1f, 2f, -10f), race.Camera.transform.position);
+
+			race.View.ToggleExtraSettings();
+			Assert.False(race.Panel.Active);
+			race.View.OnBackButtonClick();
+			race.Show(race.Pause);
+			Assert.Same(race.Attachment, race.Camera.transform.parent);
+			Near(new Vector3(-1f, 2f, -10f), race.Camera.transform.position);
+		}
+	}
+}

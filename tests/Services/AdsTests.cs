@@ -1,0 +1,152 @@
+using System.Collections.Generic;
+using Tests.Support;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Services
+{
+	/// <summary>
+	/// Ads: the main menu's rewarded ad for diamonds, the channel banner around the menu, and the
+	/// old ad manager's interstitial and rewarded ad rules.
+	/// </summary>
+	[Collection("Game")]
+	public class AdsTests
+	{
+		private const string WatchAdSetting = "EnableDiamondsWatchAd";
+
+		public AdsTests(GameFixture game)
+		{
+		}
+
+		private static int Diamonds
+		{
+			get { return GameController.PlayerData.Currencies.currencyData.diamondAmount; }
+		}
+
+		private static MainMenuViewController CreateMenu(GameObject watchButton)
+		{
+			MainMenuViewController menu = Scene.Create<MainMenuViewController>("MainMenuViewController");
+			Scene.Set(menu, "buttonWatchToEarn", watchButton);
+			Scene.Set(menu, "sceneInitializer", menu.gameObject.AddComponent<SceneInitializer>());
+			menu.gameObject.SetActive(true);
+			return menu;
+		}
+
+		[Fact]
+		public void MainMenuRewardedAd_GivesItsDiamondsOnlyWhenTheAdWasWatched()
+		{
+			RemoteSettings.SetValues(new Dictionary<string, object> { { WatchAdSetting, true } });
+			try
+			{
+				SocialTests.LoadMenu();
+				GameController.PlayerData.purchasedAnyIAP.value = false;
+				GameObject watchButton = new GameObject("ButtonWatchToEarn");
+				MainMenuViewController menu = CreateMenu(watchButton);
+				EngineLoop.Run(2);
+				Assert.False(watchButton.activeSelf);
+
+				int diamonds = Diamonds;
+				menu.OnWatchVideoButtonClick();
+				EngineLoop.Run(3);
+				Assert.Equal(diamonds, Diamonds);
+
+				DaltavikAds.StandInMakeNextRewardedAdWatched();
+				EngineLoop.Run(2);
+				Assert.True(watchButton.activeSelf);
+				menu.OnWatchVideoButtonClick();
+				EngineLoop.Run(3);
+				Assert.Equal(diamonds + 2, Diamonds);
+				Assert.False(watchButton.activeSelf);
+			}
+			finally
+			{
+				RemoteSettings.SetValues(new Dictionary<string, object> { { WatchAdSetting, false } });
+			}
+		}
+
+		[Fact]
+		public void MainMenu_OffersNoRewardedAdWhenTheRemoteSettingIsOff()
+		{
+			SocialTests.LoadMenu();
+			GameObject watchButton = new GameObject("ButtonWatchToEarn");
+			watchButton.SetActive(false);
+			CreateMenu(watchButton);
+			DaltavikAds.StandInMakeNextRewardedAdWatched();
+			EngineLoop.Run(3);
+			Assert.False(watchButton.activeSelf);
+			// The armed ad is left for no one; it is used up here so later tests start without one.
+			bool? watched = null;
+			DaltavikAds.ShowRewardedAd(result => watched = result);
+			EngineLoop.Run(2);
+			Assert.True(watched);
+		}
+
+		[Fact]
+		public void ChannelBanner_IsClosedWhileTheMainMenuShows_AndReopenedWhenItGoes()
+		{
+			SocialTests.LoadMenu();
+			MainMenuViewController menu = CreateMenu(new GameObject("ButtonWatchToEarn"));
+			Assert.False(UnityCallSDK.Instance.IsBannerShown);
+			Assert.True(UnityCallSDK.Instance.IsAdsTimerRunning);
+			menu.gameObject.SetActive(false);
+			Assert.True(UnityCallSDK.Instance.IsBannerShown);
+		}
+
+		[Fact]
+		public void NoAdsReward_HidesTheBanner_AndStopsBannersForThePlayer()
+		{
+			RewardManager rewards = SocialTests.LoadMenu();
+			PlayerData player = GameController.PlayerData;
+			bool purchased = player.purchasedAnyIAP.value;
+			DaltavikAds.ShowBanner(SelriNex.Unity.Base.Implementations.DaltavikUnityImplementationBase.BannerPosition.TOP, SelriNex.Unity.Base.Implementations.DaltavikUnityImplementationBase.BannerAdSize.SMART_BANNER);
+			try
+			{
+				player.purchasedAnyIAP.value = false;
+				Assert.True(GameController.ShouldShowBanners);
+				rewards.Reward(RewardSource.Purchase, new DataReward(0, 0, 0, 0, URIAPIds.NoAdsProduct), "Store");
+				Assert.False(DaltavikAds.IsBannerShown);
+				Assert.False(UnityCallSDK.Instance.IsBannerShown);
+				Assert.False(GameController.ShouldShowBanners);
+			}
+			finally
+			{
+				player.purchasedAnyIAP.value = purchased;
+			}
+		}
+
+		[Fact]
+		public void OldAdManager_Interstitials_FollowItsSwitches_AndAnAdThatNeverCameGivesNoReward()
+		{
+			URAds_old ads = URAds_old.Instance;
+			List<bool> answers = new List<bool>();
+			try
+			{
+				// Non-personalised ads (the default) are not shown by a network: the caller goes on.
+				URAds_old.ShowInterstitial(answers.Add);
+				Assert.True(ads.IsAdAvailable(adType.Interstitial, false, InterstitialProvider.AdMob));
+
+				URAds_old.SetGDPR(false);
+				URAds_old.ShowInterstitial(answers.Add);
+
+				URAds_old.SetActive(false);
+				URAds_old.ShowInterstitial(answers.Add);
+				URAds_old.RequestAvailable(adType.Interstitial, answers.Add);
+				Assert.False(ads.IsAdAvailable(adType.Interstitial, false, InterstitialProvider.Chartboost));
+				Assert.False(ads.IsAdAvailable(adType.RewardVideo, false));
+				Assert.Equal(new[] { true, false, false, false }, answers);
+
+				// A rewarded ad goes ahead while ads are off; with no network and no cross promotion
+				// nothing answers, so nothing is rewarded.
+				bool? rewarded = null;
+				URAds_old.ShowRewardingAd(result => rewarded = result);
+				EngineLoop.Run(3);
+				Assert.Null(rewarded);
+			}
+			finally
+			{
+				URAds_old.SetActive(true);
+				URAds_old.SetGDPR(true);
+			}
+		}
+	}
+}
