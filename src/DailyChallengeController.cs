@@ -328,6 +328,7 @@ internal class DailyChallengeController : Singleton<DailyChallengeController>
             StopCoroutine(serverTimerRoutine);
         }
         serverTimerRoutine = StartCoroutine(TimerRoutine(response.content.CurrentDateTimeUTCNow));
+        YesterdaysTopPlayerList.Clear();
         YesterdaysTopPlayerList.AddRange(response.content.YesterdayTop3Players);
         dayIdentifier = response.content.DayIdentifier;
         retrievingDailyChallengeRoutine = null;
@@ -370,6 +371,7 @@ internal class DailyChallengeController : Singleton<DailyChallengeController>
     private void OnNewDailyChallengeDay()
     {
         ResetPreviousLeagueRanksUnlockedToday();
+        sessionHighscore.Clear();
         if (GameController.debugMessagesActive)
         {
             Debug.Log("New daily challenge day!");

@@ -768,6 +768,11 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 		{
 			ghostRecorder.StartRecording();
 		}
+		// A daily race's score counts for the challenge day the race started in.
+		if (physicalPlayer != null && (GameController.GameMode == GameMode.DailyChallenge || GameController.GameMode == GameMode.DailyScoreChallenge))
+		{
+			Singleton<DailyChallengeController>.Instance.SetStartedRaceIdentifier();
+		}
 	}
 
 	private void PlacePlayerAtRestartPoint()

@@ -300,7 +300,7 @@ public class TrackManager : SingleSceneSingleton<TrackManager>
 		return null;
 	}
 
-	public void InsertEndlessIndexOrder(int[] newEndlessPoolOrder)
+	public static void InsertEndlessIndexOrder(int[] newEndlessPoolOrder)
     {
 		EndlessIndexOrder = newEndlessPoolOrder;
 		hasInsertedEndlessIndexOrder = true;

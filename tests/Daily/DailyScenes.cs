@@ -1,0 +1,459 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Tests.Support;
+using TSGUI;
+using UnityEngine;
+using Topology;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
+
+namespace Tests.Daily
+{
+	/// <summary>
+	/// The scenes of a daily challenge as their files would hold them (scenes and prefabs are not
+	/// written): the main menu's popups and reward manager, and the race scene with its track
+	/// manager (the track pieces in its prefab cache), the racing player, the rival ghost, the
+	/// race screen with the game over and daily challenge results screens shown over it, and the
+	/// level manager. A prefab's screens have every plain UI reference set (Prefab).
+	/// </summary>
+	internal sealed class DailyScenes
+	{
+		public const float PieceLength = 20f;
+
+		public LevelManager Level;
+		public TrackManager Track;
+		public PhysicalPlayer Rider;
+		public TSNavigationController Navigation;
+		public GameHUDViewController Hud;
+		public GameOverNoLivesViewController GameOverView;
+		public IngameDailyChallengeViewController ResultsView;
+
+		#region Main menu
+
+		/// <summary>
+		/// The main menu (loaded again when asked, as coming back to it does), with the objects of
+		/// its scene the daily challenge uses: the popups and the reward manager.
+		/// </summary>
+		public static void Menu(bool reload = false)
+		{
+			if (reload || SceneManager.GetActiveScene().name != GameController.MAIN_MENU_SCENE_NAME)
+			{
+				Singleton<GameController>.Instance.LoadMainMenuScene(false, false);
+				EngineLoop.Run(2);
+			}
+			if (!SingleSceneSingleton<PopupController>.Exists)
+			{
+				Prefab.Complete(Scene.Create<PopupController>("PopupController")).gameObject.SetActive(true);
+			}
+			if (!SingleSceneSingleton<RewardManager>.Exists)
+			{
+				Scene.Create<RewardManager>("RewardManager").gameObject.SetActive(true);
+			}
+			EngineLoop.Step();
+		}
+
+		/// <summary>
+		/// The menu's daily challenge screen, shown over the menu's first screen: its match list
+		/// (the leaderboard, with a pinned row for the player), the league tabs and the slots of
+		/// yesterday's top three.
+		/// </summary>
+		public static DailyChallengeViewController OpenChallengeScreen()
+		{
+			TSNavigationController navigation = Scene.Create<TSNavigationController>("MenuNavigation");
+			TSViewController root = new GameObject("MainMenuView").AddComponent<TSViewController>();
+			root.gameObject.SetActive(false);
+			root.transform.SetParent(navigation.transform, false);
+			Scene.Set(navigation, "rootViewController", root);
+
+			GameObject go = new GameObject("DailyChallengeView");
+			go.SetActive(false);
+			go.transform.SetParent(navigation.transform, false);
+			DailyChallengeViewController view = go.AddComponent<DailyChallengeViewController>();
+
+			GameObject cells = new GameObject("Cells");
+			cells.SetActive(false);
+			cells.transform.SetParent(go.transform, false);
+			DailyChallengeTableViewHandler table = Child<DailyChallengeTableViewHandler>(go, "MatchList");
+			Scene.Set(table, "cellPrefab", Prefab.Complete(Child<DailyChallengeTableViewCell>(cells, "Cell")));
+			Scene.Set(table, "playerCell", Prefab.Complete(Child<DailyChallengeTableViewCell>(table.gameObject, "PlayerCell")));
+			GameObject scroller = new GameObject("Scroller");
+			scroller.transform.SetParent(table.transform, false);
+			scroller.AddComponent<UnityEngine.UI.ScrollRect>();
+			Scene.Set(table, "enhancedScroller", scroller.AddComponent<EnhancedUI.EnhancedScroller.EnhancedScroller>());
+			Prefab.Complete(table);
+			Scene.Set(view, "dailychallengeTableviewHandler", table);
+
+			List<LeagueTabObject> tabs = new List<LeagueTabObject>();
+			foreach (DailyChallengeLeague league in new[] { DailyChallengeLeague.Bronze, DailyChallengeLeague.Silver, DailyChallengeLeague.Gold })
+			{
+				LeagueTabObject tab = Child<LeagueTabObject>(go, league + "Tab");
+				Scene.Set(tab, "league", league);
+				tabs.Add(Prefab.Complete(tab));
+			}
+			Scene.Set(view, "leagueTabs", tabs);
+			List<DailyChallengeViewController.YesterdayTopPlayerEntry> topPlayers = new List<DailyChallengeViewController.YesterdayTopPlayerEntry>();
+			for (int rank = 1; rank <= 3; rank++)
+			{
+				DailyChallengeViewController.YesterdayTopPlayerEntry entry = new DailyChallengeViewController.YesterdayTopPlayerEntry();
+				entry.parentObj = new GameObject("Yesterday" + rank);
+				entry.parentObj.transform.SetParent(go.transform, false);
+				entry.playerlevelParentObj = Child<Transform>(entry.parentObj, "Level").gameObject;
+				entry.playerName = Child<UnityEngine.UI.Text>(entry.parentObj, "Name");
+				entry.playerLevel = Child<UnityEngine.UI.Text>(entry.playerlevelParentObj, "LevelText");
+				topPlayers.Add(entry);
+			}
+			Scene.Set(view, "yesterdayTopPlayers", topPlayers);
+			Prefab.Complete(view);
+
+			navigation.gameObject.SetActive(true);
+			EngineLoop.RunUntil(() => navigation.TopViewController == root && !navigation.IsInTransition, 100);
+			navigation.PushViewController(view, false);
+			return view;
+		}
+
+		/// <summary>
+		/// The rows the match list shows, in list order: rank, name and score as their labels read.
+		/// </summary>
+		public static List<string[]> Rows(DailyChallengeViewController view)
+		{
+			DailyChallengeTableViewHandler table = Scene.Get<DailyChallengeTableViewHandler>(view, "dailychallengeTableviewHandler");
+			EnhancedUI.EnhancedScroller.EnhancedScroller scroller = Scene.Get<EnhancedUI.EnhancedScroller.EnhancedScroller>(table, "enhancedScroller");
+			List<string[]> rows = new List<string[]>();
+			if (scroller.Container == null)
+			{
+				return rows;
+			}
+			foreach (Transform cell in scroller.Container)
+			{
+				if (cell.gameObject.activeSelf)
+				{
+					rows.Add(Labels(cell.GetComponent<DailyChallengeTableViewCell>()));
+				}
+			}
+			return rows;
+		}
+
+		public static string[] Labels(DailyChallengeTableViewCell cell)
+		{
+			return new[] { Scene.Get<UnityEngine.UI.Text>(cell, "rank").text, Scene.Get<UnityEngine.UI.Text>(cell, "playername").text, Scene.Get<UnityEngine.UI.Text>(cell, "score").text };
+		}
+
+		#endregion
+
+		#region Race
+
+		/// <summary>
+		/// Starts the day's race of the player's league as the challenge screen (which puts the
+		/// race's tracks in place) and then the selection screen's start button do, makes the race
+		/// scene's objects once it has loaded and runs until the race is on. This build's daily
+		/// challenge is the distance race; the builds whose challenge is the score race start in
+		/// that game mode instead, which scoreChallenge puts in place.
+		/// </summary>
+		public static DailyScenes StartRace(bool scoreChallenge = false)
+		{
+			Challenge.Call("InsertEndlessTrackForSelectedDailyChallengeRace");
+			GameController controller = Singleton<GameController>.Instance;
+			controller.InitializeDailyChallengeGameMode();
+			if (scoreChallenge)
+			{
+				Scene.Set(controller, "gameMode", GameMode.DailyScoreChallenge);
+			}
+			controller.StartCampaignGameFromMenu();
+			if (!EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == GameController.GAME_SCENE_NAME, 100))
+			{
+				throw new InvalidOperationException("The race scene did not load");
+			}
+			DailyScenes race = new DailyScenes();
+			race.Build();
+			if (!EngineLoop.RunUntil(() => race.Level.IsLevelLoaded && race.Level.IsTimerRunning, 600))
+			{
+				throw new InvalidOperationException("The race did not start");
+			}
+			return race;
+		}
+
+		private void Build()
+		{
+			GameObject prefabs = new GameObject("Prefabs");
+			prefabs.SetActive(false);
+
+			Navigation = Scene.Create<TSNavigationController>("Navigation");
+			Hud = View<GameHUDViewController>("GameHUD");
+			GameOverView = View<GameOverNoLivesViewController>("GameOver");
+			ResultsView = View<IngameDailyChallengeViewController>("DailyChallengeResults");
+			Scene.Set(ResultsView, "particleToTargetEmitterPrefab", Child<ParticleToTargetEmitter>(prefabs, "CoinParticles"));
+			Scene.Set(Navigation, "rootViewController", Hud);
+			UIParticleMoveToPlayer particles = Scene.Create<UIParticleMoveToPlayer>("UIParticles");
+			Camera backgroundCamera = Scene.Create<Camera>("BackgroundCamera");
+			BackgroundCamera background = backgroundCamera.gameObject.AddComponent<BackgroundCamera>();
+			foreach (string probes in new[] { "BackgroundProbes", "ForegroundProbes", "EditorBGProbes" })
+			{
+				Scene.Set(background, probes, Child<LightProbes>(backgroundCamera.gameObject, probes));
+			}
+
+			Track = Scene.Create<TrackManager>("TrackManager");
+			Scene.Set(Track, "segmentSets", new List<TrackSegmentSet> { SegmentSet() });
+			Dictionary<string, Piece> pieceCache = Scene.Get<Dictionary<string, Piece>>(Track, "cachedPiecePrefabs");
+			foreach (string source in new[] { "Start", "Straight", "Ramp", "CheckPoint", "Finish" })
+			{
+				pieceCache["Track Data/Pieces/" + source] = Piece(prefabs, source);
+			}
+			Scene.Set(Track, "endlessStartPiece", (TrackPiece)pieceCache["Track Data/Pieces/Start"]);
+			Scene.Set(Track, "timeTrialStartPiece", (TrackPiece)pieceCache["Track Data/Pieces/Start"]);
+
+			Player player = Scene.Create<Player>("Player");
+			GameObject body = new GameObject("PhysicalPlayer");
+			body.transform.SetParent(player.transform, false);
+			body.layer = LayerMask.NameToLayer("Ride");
+			body.AddComponent<Rigidbody>().useGravity = false;
+			body.AddComponent<SphereCollider>().radius = 0.5f;
+			Rider = body.AddComponent<PhysicalPlayer>();
+			Rider.ShieldCollider = Child<SphereCollider>(body, "Shield");
+			Rider.ShieldCollider.gameObject.SetActive(false);
+			player.PhysicalPlayer = Rider;
+			player.characterContainer = Child<Transform>(body, "Character");
+			player.rideContainer = Child<Transform>(body, "Ride");
+
+			Level = Scene.Create<LevelManager>("LevelManager");
+			Scene.Set(Level, "player", player);
+			Scene.Set(Level, "gameHUD", Hud);
+			Scene.Set(Level, "gameOverViewController", GameOverView);
+			Scene.Set(Level, "dailyChallengeViewController", ResultsView);
+			Scene.Set(Level, "ghostPrefab", Ghost(prefabs));
+
+			foreach (Component component in new Component[] { particles, backgroundCamera, Track, player, Level, Navigation })
+			{
+				component.gameObject.SetActive(true);
+			}
+		}
+
+		private T View<T>(string name) where T : TSViewController
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			go.transform.SetParent(Navigation.transform, false);
+			return Prefab.Complete(go.AddComponent<T>());
+		}
+
+		private static T Child<T>(GameObject parent, string name) where T : Component
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
+		}
+
+		/// <summary>
+		/// A slab one segment long along x, from y -1 up to the driving surface at 0.
+		/// </summary>
+		private static Mesh SegmentMesh(float length)
+		{
+			Mesh mesh = new Mesh();
+			Vector3[] vertices = new Vector3[8];
+			for (int i = 0; i < 8; i++)
+			{
+				vertices[i] = new Vector3((i & 1) == 0 ? 0f : length, (i & 2) == 0 ? -1f : 0f, (i & 4) == 0 ? -2f : 2f);
+			}
+			mesh.vertices = vertices;
+			mesh.normals = vertices.Select(v => v.y < 0f ? Vector3.down : Vector3.up).ToArray();
+			mesh.uv = vertices.Select(v => new Vector2(v.x / length, v.z)).ToArray();
+			mesh.uv2 = vertices.Select(v => new Vector2(v.x / length, 0f)).ToArray();
+			mesh.colors = vertices.Select(v => Color.gray).ToArray();
+			mesh.triangles = new[] { 2, 6, 3, 3, 6, 7, 0, 1, 4, 1, 5, 4, 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
+			return mesh;
+		}
+
+		private static TrackSegmentSet SegmentSet()
+		{
+			TrackSegmentSet set = ScriptableObject.CreateInstance<TrackSegmentSet>();
+			set.Name = "World 1";
+			set.Materials = new[] { new Material(Shader.Find("Track")) };
+			Mesh mesh = SegmentMesh(set.SegmentLength);
+			set.Segments = new TrackSegment[TrackSegmentKnot.typeCount * TrackSegmentKnot.typeCount];
+			for (int i = 0; i < set.Segments.Length; i++)
+			{
+				set.Segments[i] = new TrackSegment { ColliderMesh = mesh, SubMeshes = new[] { mesh }, Fixtures = new Fixture[0] };
+			}
+			return set;
+		}
+
+		/// <summary>
+		/// A track piece one piece length long along x (the ramp rising 5), on the track layer. The
+		/// start holds its start line; the checkpoint and the finish hold a tall trigger halfway; a
+		/// straight holds a plank there that breaks as the rider passes.
+		/// </summary>
+		private static TrackPiece Piece(GameObject holder, string source)
+		{
+			float rise = source == "Ramp" ? 5f : 0f;
+			GameObject go = new GameObject(source);
+			go.transform.SetParent(holder.transform, false);
+			go.layer = LayerMask.NameToLayer("Track");
+			TrackPiece piece = go.AddComponent<TrackPiece>();
+			piece.Persistent = source == "Start" || source == "Finish";
+			CubicBSpline3D curve = ScriptableObject.CreateInstance<CubicBSpline3D>();
+			curve.Positions.Clear();
+			curve.UpVectors.Clear();
+			Vector3 end = new Vector3(PieceLength, rise, 0f);
+			foreach (Vector3 knot in new[] { Vector3.zero, Vector3.zero, end / 2f, end, Vector3.zero })
+			{
+				curve.Positions.Add(knot);
+				curve.UpVectors.Add(Vector3.up);
+			}
+			curve.OnValidate();
+			piece.Curve = curve;
+			piece.Nodes = new[] { Vector3.zero, end };
+			TrackPiece.WorldSpecificSettings settings = new TrackPiece.WorldSpecificSettings();
+			settings.Knots.Add(new TrackSegmentKnot(KnotType.Open, Color.gray, 1f));
+			piece.WorldSettings.Add(settings);
+
+			if (source == "Straight")
+			{
+				Destructible plank = TallTrigger(go, "Plank").gameObject.AddComponent<Destructible>();
+				Scene.Set(plank, "Identifier", "Plank");
+			}
+			else if (source == "Start")
+			{
+				StartLine line = Child<StartLine>(go, "StartLine");
+				line.transform.localPosition = new Vector3(5f, 0.3f, 0f);
+				line.owner = piece;
+			}
+			else if (source == "CheckPoint" || source == "Finish")
+			{
+				BoxCollider box = TallTrigger(go, source == "Finish" ? "FinishLine" : "CheckPoint");
+				CheckPoint trigger = source == "Finish" ? box.gameObject.AddComponent<FinishLine>() : box.gameObject.AddComponent<CheckPoint>();
+				trigger.owner = piece;
+			}
+			return piece;
+		}
+
+		/// <summary>
+		/// A trigger across the piece halfway along, from 10 below it to 20 above.
+		/// </summary>
+		private static BoxCollider TallTrigger(GameObject piece, string name)
+		{
+			BoxCollider box = Child<BoxCollider>(piece, name);
+			box.transform.localPosition = new Vector3(PieceLength / 2f, 0f, 0f);
+			box.isTrigger = true;
+			box.center = new Vector3(0f, 5f, 0f);
+			box.size = new Vector3(1f, 30f, 10f);
+			return box;
+		}
+
+		/// <summary>
+		/// The rival ghost: containers for its character and ride, and the trigger that breaks it.
+		/// </summary>
+		private static GhostPlayer Ghost(GameObject holder)
+		{
+			GameObject go = new GameObject("Ghost");
+			go.transform.SetParent(holder.transform, false);
+			GhostPlayer ghost = go.AddComponent<GhostPlayer>();
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			Scene.Set(ghost, "Rigidbody", body);
+			Scene.Set(ghost, "characterContainer", Child<Transform>(go, "Character"));
+			Scene.Set(ghost, "rideContainer", Child<Transform>(go, "Ride"));
+			Scene.Set(ghost, "destructibleCollider", go.AddComponent<BoxCollider>());
+			Scene.Set(ghost, "ghostBreakCurve", AnimationCurve.Linear(0f, 0f, 1f, 4f));
+			SphereCollider triggerCollider = Child<SphereCollider>(go, "Trigger");
+			triggerCollider.isTrigger = true;
+			GhostPlayerTrigger trigger = triggerCollider.gameObject.AddComponent<GhostPlayerTrigger>();
+			Scene.Set(trigger, "ghostCollider", triggerCollider);
+			Scene.Set(trigger, "ghostPlayer", ghost);
+			Scene.Set(ghost, "ghostPlayerTrigger", trigger);
+			return ghost;
+		}
+
+		/// <summary>
+		/// The ghost racing in the scene, once the level has added it.
+		/// </summary>
+		public GhostPlayer SpawnedGhost
+		{
+			get { return Scene.Get<GhostPlayer>(Level, "ghost"); }
+		}
+
+		/// <summary>
+		/// The rider rides on along the track at the given speed. The physics stand-in does not
+		/// hold a body up on the track, so it flies above it, clear of the ramps ahead.
+		/// </summary>
+		public void Ride(float speed)
+		{
+			Rider.Rigidbody.position += Vector3.up * 200f;
+			Rider.Rigidbody.velocity = Vector3.right * speed;
+		}
+
+		/// <summary>
+		/// The rider rides on along the track at its height at the given speed (through the
+		/// checkpoints' and planks' triggers).
+		/// </summary>
+		public void RideAlong(float speed)
+		{
+			Rider.Rigidbody.velocity = Vector3.right * speed;
+		}
+
+		/// <summary>
+		/// The rider drops far below the track.
+		/// </summary>
+		public void Fall()
+		{
+			Rider.Rigidbody.position = new Vector3(Rider.Rigidbody.position.x, -500f, 0f);
+		}
+
+		/// <summary>
+		/// Runs until the screen is on top of the race navigation.
+		/// </summary>
+		public bool WaitForView(TSViewController view, int maxFrames)
+		{
+			return EngineLoop.RunUntil(() => Navigation.TopViewController == view && !Navigation.IsInTransition, maxFrames);
+		}
+
+		#endregion
+	}
+
+	/// <summary>
+	/// What a finished prefab holds: every serialized reference to a plain UI element (a
+	/// GameObject, an engine component, an effect group) that is not set gets its own child
+	/// object. References to the game's own screens are left to the scene.
+	/// </summary>
+	internal static class Prefab
+	{
+		public static T Complete<T>(T target) where T : Component
+		{
+			for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool serialized = field.IsPublic || field.GetCustomAttribute<SerializeField>() != null;
+					if (!serialized || field.IsDefined(typeof(NonSerializedAttribute), false) || !(field.GetValue(target) is null))
+					{
+						continue;
+					}
+					Type fieldType = field.FieldType;
+					GameObject child = null;
+					if (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract
+						&& (fieldType.Namespace != null && fieldType.Namespace.StartsWith("UnityEngine") || fieldType == typeof(TSEffectsGroup)))
+					{
+						child = new GameObject(target.name + "." + field.Name);
+						child.transform.SetParent(target.transform, false);
+					}
+					if (child == null)
+					{
+						continue;
+					}
+					if (fieldType == typeof(GameObject))
+					{
+						field.SetValue(target, child);
+					}
+					else if (fieldType == typeof(Transform))
+					{
+						field.SetValue(target, child.transform);
+					}
+					else
+					{
+						field.SetValue(target, child.AddComponent(fieldType));
+					}
+				}
+			}
+			return target;
+		}
+	}
+}
