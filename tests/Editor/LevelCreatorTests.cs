@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Tests.Support;
 using UnityEngine;
@@ -12,13 +13,18 @@ namespace Tests.Editor
 	/// levels, a level downloaded (from a list or by its code) and raced, and rating.
 	/// </summary>
 	[Collection("Game")]
-	public class LevelCreatorTests
+	public class LevelCreatorTests : IDisposable
 	{
 		private readonly GameFixture fixture;
 
 		public LevelCreatorTests(GameFixture fixture)
 		{
 			this.fixture = fixture;
+		}
+
+		public void Dispose()
+		{
+			PiecePrefabs.Release();
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using System;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -8,10 +9,15 @@ namespace Tests.Editor
 	/// Racing the edited track from within the editor (a test race), and going back to editing.
 	/// </summary>
 	[Collection("Game")]
-	public class LevelEditorTestingTests
+	public class LevelEditorTestingTests : IDisposable
 	{
 		public LevelEditorTestingTests(GameFixture fixture)
 		{
+		}
+
+		public void Dispose()
+		{
+			PiecePrefabs.Release();
 		}
 
 		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)

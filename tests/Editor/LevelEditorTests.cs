@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Tests.Support;
 using UnityEngine;
@@ -12,10 +13,15 @@ namespace Tests.Editor
 	/// track saved and opened again.
 	/// </summary>
 	[Collection("Game")]
-	public class LevelEditorTests
+	public class LevelEditorTests : IDisposable
 	{
 		public LevelEditorTests(GameFixture fixture)
 		{
+		}
+
+		public void Dispose()
+		{
+			PiecePrefabs.Release();
 		}
 
 		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)

@@ -11,7 +11,7 @@ namespace Tests.Editor
 	/// palette, with their start and finish lines), Straight and Ramp (20 long, the second rising 5).
 	/// A prefab is outside the scenes, so each is an active child of an inactive holder that
 	/// survives scene loads. Also the segment set a scene's TrackManager holds, and the palette's
-	/// button prefab.
+	/// button prefab. The pieces are handed to Resources only while an editor test runs.
 	/// </summary>
 	public static class PiecePrefabs
 	{
@@ -47,6 +47,10 @@ namespace Tests.Editor
 		{
 			if (holder != null)
 			{
+				foreach (KeyValuePair<string, Piece> entry in pieces)
+				{
+					Resources.StandInAddAsset(PiecesFolder + "/" + entry.Key, entry.Value);
+				}
 				return;
 			}
 
@@ -74,6 +78,17 @@ namespace Tests.Editor
 			GameObject label = new GameObject("Text");
 			label.transform.SetParent(button.transform, false);
 			label.AddComponent<Text>();
+		}
+
+		/// <summary>
+		/// Takes the pieces back from Resources, so other tests' levels load without them.
+		/// </summary>
+		public static void Release()
+		{
+			foreach (string name in pieces.Keys)
+			{
+				Resources.StandInRemoveAsset(PiecesFolder + "/" + name);
+			}
 		}
 
 		/// <summary>

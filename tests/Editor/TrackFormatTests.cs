@@ -11,10 +11,15 @@ namespace Tests.Editor
 	/// (flat: x/y and the turn about z), read by their version and written as version 1.
 	/// </summary>
 	[Collection("Game")]
-	public class TrackFormatTests
+	public class TrackFormatTests : IDisposable
 	{
 		public TrackFormatTests(GameFixture fixture)
 		{
+		}
+
+		public void Dispose()
+		{
+			PiecePrefabs.Release();
 		}
 
 		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)

@@ -117,9 +117,11 @@ namespace Tests.Game
 					// The racer waits at the start while the ghost runs the recorded path to its end.
 					race.ContinueFromPowerups();
 					GhostPlayerTrigger trigger = ghost.GetComponentInChildren<GhostPlayerTrigger>();
+					// The game's clock and the sample times are sums of frame steps, so the ghost may
+					// stand one frame's travel from the test's own interpolation of the path.
 					bool reachedEnd = EngineLoop.RunUntil(() =>
 					{
-						Near(RecordedPosition(recording, Scene.Get<float>(ghost, "currentRecordingTime")), ghost.transform.position);
+						Near(RecordedPosition(recording, Scene.Get<float>(ghost, "currentRecordingTime")), ghost.transform.position, 0.5f);
 						return trigger.GetColliderState();
 					}, 1500);
 					Assert.True(reachedEnd);
