@@ -232,6 +232,18 @@ namespace TSGUI
 			ProcessPendingOperations();
 		}
 
+		/// <summary>
+		/// Runs the transition routine, then the changes queued on this controller meanwhile.
+		/// </summary>
+		private IEnumerator ThenProcessPending(IEnumerator routine)
+		{
+			while (routine.MoveNext())
+			{
+				yield return routine.Current;
+			}
+			ProcessPendingOperations();
+		}
+
 		private Coroutine WaitFor(NavigationOperation operation)
 		{
 			if (!isActiveAndEnabled)
@@ -314,8 +326,11 @@ namespace TSGUI
 			}
 			if (stack.Count == 1 && parentNavigationController != null)
 			{
-				// The last screen of a pushed navigation controller leaves together with it.
-				return parentNavigationController.BeginPopNavigation(this, animated);
+				// The last screen of a pushed navigation controller leaves together with it; the
+				// controller it was pushed on then runs the changes queued on it meanwhile.
+				TSNavigationController parent = parentNavigationController;
+				IEnumerator popNavigation = parent.BeginPopNavigation(this, animated);
+				return popNavigation == null ? null : parent.ThenProcessPending(popNavigation);
 			}
 			if (top == rootViewController)
 			{

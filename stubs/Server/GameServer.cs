@@ -163,11 +163,19 @@ namespace GameServer
 				{ "error_description", string.Empty }
 			};
 			byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(envelope));
-			context.Response.StatusCode = reply.Status;
-			context.Response.ContentType = "application/json";
-			context.Response.ContentLength64 = bytes.Length;
-			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			context.Response.OutputStream.Close();
+			try
+			{
+				context.Response.StatusCode = reply.Status;
+				context.Response.ContentType = "application/json";
+				context.Response.ContentLength64 = bytes.Length;
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.OutputStream.Close();
+			}
+			catch (Exception e) when (e is HttpListenerException || e is IOException || e is ObjectDisposedException)
+			{
+				// The client went away (an aborted request) before the reply was written.
+				Console.WriteLine(request.Method + " /" + request.Path + ": the client left before the reply");
+			}
 		}
 	}
 }
