@@ -134,10 +134,11 @@ public sealed class SelectionViewController : TSViewController
     {
         get
         {
-            // The right panel shows for anything not owned, and for every level type except
-            // Normal, but never on the pack tab. For example, an owned ride with a Normal level
-            // gives false, and an owned ride with a DailyChallenge level gives true.
-            return (!PlayerOwnsSelectable || SelectedLevelType != LevelSelectionType.Normal) && SelectionType != SelectionType.IAPPack;
+            // The right panel shows for anything not owned, and for an owned item once a level
+            // type is chosen (None is browsing, with nothing to start), but never on the pack tab.
+            // For example, an owned ride with no level type gives false, and an owned ride with a
+            // Normal level gives true.
+            return (!PlayerOwnsSelectable || SelectedLevelType != LevelSelectionType.None) && SelectionType != SelectionType.IAPPack;
         }
     }
 

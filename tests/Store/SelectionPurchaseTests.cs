@@ -1,0 +1,112 @@
+using Tests.Support;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Store
+{
+	/// <summary>
+	/// Buying characters and rides on the selection screen, with the popups offered when the money
+	/// is short.
+	/// </summary>
+	[Collection("Game")]
+	public class SelectionPurchaseTests
+	{
+		public SelectionPurchaseTests(GameFixture fixture)
+		{
+			StoreSetup.FinishTutorial();
+		}
+
+		/// <summary>
+		/// The pack queries of the player data answer "bought" for every pack and every item
+		/// (PlayerPackDataModel.DidBuyOtherPrizeInPack returns true), so each character and ride of
+		/// the sheet counts as owned on its first look-up: buying one at its sheet price takes no
+		/// money, and the unlock the look-up adds is what is saved.
+		/// </summary>
+		[Fact]
+		public void BuyCharacter_WithGold_CostsNothingAsEveryItemCountsAsBought_AndTheUnlockIsSaved()
+		{
+			SelectionScene s = SelectionScene.Open(SelectionType.Character);
+			StoreSetup.SetMoney(600, 30);
+			DataCharacter girl = StoreSetup.Sheet.Characters.GetCharacterByIdentifier("CH_Girl");
+			Assert.Equal(500, (int)girl.goldCost);
+
+			s.Tap("CH_Girl");
+			// Owned, the girl shows the start button instead of the buy buttons.
+			Assert.True(s.StartView.activeSelf);
+			Assert.False(s.BuyButtons.activeSelf);
+			s.View.OnPurchaseSkinButtonClick("gold");
+			s.View.OnPurchaseSkinButtonClick("diamonds");
+			EngineLoop.Run(5);
+
+			// Nothing was charged (a first character bought may add its achievement's diamonds).
+			Assert.Equal(600, StoreSetup.Gold);
+			Assert.True(StoreSetup.Diamonds >= 30);
+			Assert.Equal("CH_Girl", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
+			string saved = StoreSetup.SavedPlayerData();
+			Assert.Contains("{\"identifier\":\"CH_Girl\",\"statOneUpgradeCounter\"", saved);
+			Assert.Contains("\"CharacterSkinSelections\":{\"mainSelectedSkin\":{\"identifier\":\"CH_Girl\"}}", saved);
+			Assert.False(s.InstantBuy.IsShowing);
+		}
+
+		[Fact]
+		public void BuyRide_ShortOfGold_OffersTheGoldPopupForTheShortfallInDiamonds()
+		{
+			SelectionScene s = SelectionScene.Open(SelectionType.Ride);
+			StoreSetup.SetMoney(450, 30);
+
+			s.Tap("RI_Rocket");
+			s.View.OnPurchaseSkinButtonClick("gold");
+			EngineLoop.Run(2);
+
+			// The rocket costs 2000 gold: 1550 are missing, at 100 gold a diamond.
+			Assert.True(s.InstantBuy.IsShowing);
+			Assert.Equal("1550", Scene.Get<Text>(s.InstantBuy, "goldAmountSubText").text);
+			Assert.Equal("16", Scene.Get<Text>(s.InstantBuy, "diamondAmountInButtonText").text);
+			Assert.True(Scene.Get<GameObject>(s.InstantBuy, "containerBuyWithDiamonds").activeSelf);
+			Assert.Equal(450, StoreSetup.Gold);
+
+			// Paying the diamonds gives exactly the missing gold.
+			s.InstantBuy.OnPurchaseGoldButtonClick();
+			EngineLoop.Run(2);
+			Assert.Equal(2000, StoreSetup.Gold);
+			Assert.Equal(14, StoreSetup.Diamonds);
+			Assert.False(s.InstantBuy.IsShowing);
+		}
+
+		[Fact]
+		public void GoldPopup_WithTooFewDiamonds_SwitchesToTheDiamondOffer()
+		{
+			SelectionScene s = SelectionScene.Open(SelectionType.Character);
+			StoreSetup.SetMoney(0, 3);
+
+			s.Tap("CH_Hero");
+			s.View.OnPurchaseSkinButtonClick("gold");
+			EngineLoop.Run(2);
+			s.InstantBuy.OnPurchaseGoldButtonClick();
+			EngineLoop.Run(2);
+
+			// 1500 gold would cost 15 diamonds: the gold popup closes and the store's diamond
+			// offer opens, with nothing spent.
+			Assert.False(s.InstantBuy.gameObject.activeSelf);
+			Assert.True(s.StorePopup.IsShowing);
+			Assert.Equal(0, StoreSetup.Gold);
+			Assert.Equal(3, StoreSetup.Diamonds);
+		}
+
+		[Fact]
+		public void BuyCharacter_ShortOfDiamonds_OffersTheStoreDiamondPopup()
+		{
+			SelectionScene s = SelectionScene.Open(SelectionType.Character);
+			StoreSetup.SetMoney(5000, 10);
+
+			s.Tap("CH_Hero");
+			s.View.OnPurchaseSkinButtonClick("diamonds");
+			EngineLoop.Run(2);
+
+			Assert.True(s.StorePopup.IsShowing);
+			Assert.False(s.InstantBuy.IsShowing);
+			Assert.Equal(10, StoreSetup.Diamonds);
+		}
+	}
+}

@@ -1,0 +1,105 @@
+using Tests.Support;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Store
+{
+	/// <summary>
+	/// Choosing a skin and upgrading its stats on the selection screen's upgrade popup, at the
+	/// prices of the data-sheet manager's upgrade models.
+	/// </summary>
+	[Collection("Game")]
+	public class UpgradeTests
+	{
+		public UpgradeTests(GameFixture fixture)
+		{
+			StoreSetup.FinishTutorial();
+		}
+
+		/// <summary>
+		/// Upgrades stat (1 to 3) of the selected item through the popup, one level a purchase,
+		/// until the model has no next level; returns the gold spent.
+		/// </summary>
+		private static int UpgradeToTop(SelectionScene s, string identifier, DataSelectableType type, int stat)
+		{
+			int spent = 0;
+			UpgradeRecord record = UpgradeModel.GetUpgradeRecord(identifier, type, stat);
+			while (record.nextUpgradeRecord != null)
+			{
+				int goldBefore = StoreSetup.Gold;
+				s.View.ShowBoostView(stat);
+				EngineLoop.Run(2);
+				Assert.True(s.Boost.IsShowing);
+				Assert.Equal(record.goldCost.ToString(), Scene.Get<Text>(s.Boost, "textGoldPriceOne").text);
+				Assert.Equal(record.upgradeLevel.ToString(), Scene.Get<Text>(s.Boost, "textLevelOld").text);
+				Assert.Equal((record.upgradeLevel + 1).ToString(), Scene.Get<Text>(s.Boost, "textLevelNew").text);
+
+				s.Boost.OnPurchaseGoldButtonClick();
+				EngineLoop.Run(2);
+
+				UpgradeRecord upgraded = UpgradeModel.GetUpgradeRecord(identifier, type, stat);
+				Assert.Equal(record.upgradeLevel + 1, upgraded.upgradeLevel);
+				Assert.Equal(goldBefore - record.goldCost, StoreSetup.Gold);
+				Assert.False(s.Boost.IsShowing);
+				spent += record.goldCost;
+				record = upgraded;
+			}
+			return spent;
+		}
+
+		[Fact]
+		public void SelectSkin_ThenUpgradeEveryStatAtTheModelsPrices_UpToTheLastLevel()
+		{
+			StoreSetup.SetMoney(60000, 0);
+			SelectionScene s = SelectionScene.Open(SelectionType.Character);
+			s.Tap("CH_Hero");
+			Assert.Equal("CH_Hero", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
+
+			// Balance, boost and special of the hero start at level 2 of the ten-level models:
+			// 200 + 300 + ... + 900 gold each.
+			int spent = 0;
+			for (int stat = 1; stat <= 3; stat++)
+			{
+				spent += UpgradeToTop(s, "CH_Hero", DataSelectableType.Character, stat);
+				Assert.Equal(10, UpgradeModel.GetUpgradeRecord("CH_Hero", DataSelectableType.Character, stat).upgradeLevel);
+			}
+
+			s.Tabs.OnTabButtonClick(1);
+			EngineLoop.Run(20);
+			s.Tap("RI_Quad");
+			Assert.Equal("RI_Quad", (string)StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier);
+			for (int stat = 1; stat <= 3; stat++)
+			{
+				spent += UpgradeToTop(s, "RI_Quad", DataSelectableType.Ride, stat);
+				Assert.Equal(10, UpgradeModel.GetUpgradeRecord("RI_Quad", DataSelectableType.Ride, stat).upgradeLevel);
+			}
+
+			Assert.Equal(60000 - spent, StoreSetup.Gold);
+			string saved = StoreSetup.SavedPlayerData();
+			Assert.Contains("{\"identifier\":\"CH_Hero\",\"statOneUpgradeCounter\":8,\"statTwoUpgradeCounter\":8,\"statThreeUpgradeCounter\":8}", saved);
+			Assert.Contains("{\"identifier\":\"RI_Quad\",\"statOneUpgradeCounter\":9,\"statTwoUpgradeCounter\":9,\"statThreeUpgradeCounter\":9}", saved);
+		}
+
+		[Fact]
+		public void Upgrade_ShortOfGold_ClosesThePopupAndOffersTheShortfall_WithoutUpgrading()
+		{
+			SelectionScene s = SelectionScene.Open(SelectionType.Ride);
+			s.Tap("RI_Rocket");
+			UpgradeRecord before = UpgradeModel.GetUpgradeRecord("RI_Rocket", DataSelectableType.Ride, 2);
+			StoreSetup.SetMoney(before.goldCost - 150, 0);
+
+			s.View.ShowBoostView(2);
+			EngineLoop.Run(2);
+			s.Boost.OnPurchaseGoldButtonClick();
+			EngineLoop.Run(2);
+
+			Assert.False(s.Boost.IsShowing);
+			Assert.True(s.InstantBuy.IsShowing);
+			Assert.Equal("150", Scene.Get<Text>(s.InstantBuy, "goldAmountSubText").text);
+			Assert.Equal("2", Scene.Get<Text>(s.InstantBuy, "diamondAmountInButtonText").text);
+			Assert.Equal(before.goldCost - 150, StoreSetup.Gold);
+			Assert.Equal(before.upgradeLevel, UpgradeModel.GetUpgradeRecord("RI_Rocket", DataSelectableType.Ride, 2).upgradeLevel);
+		}
+	}
+}
