@@ -51,18 +51,18 @@ namespace Tests.Store
 		[Fact]
 		public void SelectSkin_ThenUpgradeEveryStatAtTheModelsPrices_UpToTheLastLevel()
 		{
-			StoreSetup.SetMoney(60000, 0);
+			StoreSetup.SetMoney(200000, 0);
 			SelectionScene s = SelectionScene.Open(SelectionType.Character);
 			s.Tap("CH_Hero");
 			Assert.Equal("CH_Hero", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
 
-			// Balance, boost and special of the hero start at level 2 of the ten-level models:
-			// 200 + 300 + ... + 900 gold each.
+			// Balance, boost and special of the hero start at level 2 of the twenty-level models:
+			// 200 + 300 + ... + 1900 gold each.
 			int spent = 0;
 			for (int stat = 1; stat <= 3; stat++)
 			{
 				spent += UpgradeToTop(s, "CH_Hero", DataSelectableType.Character, stat);
-				Assert.Equal(10, UpgradeModel.GetUpgradeRecord("CH_Hero", DataSelectableType.Character, stat).upgradeLevel);
+				Assert.Equal(20, UpgradeModel.GetUpgradeRecord("CH_Hero", DataSelectableType.Character, stat).upgradeLevel);
 			}
 
 			s.Tabs.OnTabButtonClick(1);
@@ -72,13 +72,13 @@ namespace Tests.Store
 			for (int stat = 1; stat <= 3; stat++)
 			{
 				spent += UpgradeToTop(s, "RI_Quad", DataSelectableType.Ride, stat);
-				Assert.Equal(10, UpgradeModel.GetUpgradeRecord("RI_Quad", DataSelectableType.Ride, stat).upgradeLevel);
+				Assert.Equal(20, UpgradeModel.GetUpgradeRecord("RI_Quad", DataSelectableType.Ride, stat).upgradeLevel);
 			}
 
-			Assert.Equal(60000 - spent, StoreSetup.Gold);
+			Assert.Equal(200000 - spent, StoreSetup.Gold);
 			string saved = StoreSetup.SavedPlayerData();
-			Assert.Contains("{\"identifier\":\"CH_Hero\",\"statOneUpgradeCounter\":8,\"statTwoUpgradeCounter\":8,\"statThreeUpgradeCounter\":8}", saved);
-			Assert.Contains("{\"identifier\":\"RI_Quad\",\"statOneUpgradeCounter\":9,\"statTwoUpgradeCounter\":9,\"statThreeUpgradeCounter\":9}", saved);
+			Assert.Contains("{\"identifier\":\"CH_Hero\",\"statOneUpgradeCounter\":18,\"statTwoUpgradeCounter\":18,\"statThreeUpgradeCounter\":18}", saved);
+			Assert.Contains("{\"identifier\":\"RI_Quad\",\"statOneUpgradeCounter\":19,\"statTwoUpgradeCounter\":19,\"statThreeUpgradeCounter\":19}", saved);
 		}
 
 		[Fact]
