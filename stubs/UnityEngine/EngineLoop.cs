@@ -118,7 +118,7 @@ namespace UnityEngine
 
 			RunStarts();
 
-			while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
+			while (Time.fixedTimeAsDouble + Time.fixedDeltaTime <= Time.timeAsDouble + 1e-5)
 			{
 				Time.BeginFixedStep();
 				foreach (MonoBehaviour b in Live())

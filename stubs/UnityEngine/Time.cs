@@ -18,6 +18,11 @@ namespace UnityEngine
 			get { return (float)timeValue; }
 		}
 
+		public static double timeAsDouble
+		{
+			get { return timeValue; }
+		}
+
 		public static float unscaledTime
 		{
 			get { return (float)unscaledTimeValue; }
@@ -49,6 +54,11 @@ namespace UnityEngine
 		public static float fixedTime
 		{
 			get { return (float)fixedTimeValue; }
+		}
+
+		public static double fixedTimeAsDouble
+		{
+			get { return fixedTimeValue; }
 		}
 
 		public static float fixedUnscaledTime
