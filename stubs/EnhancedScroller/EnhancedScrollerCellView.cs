@@ -1,5 +1,4 @@
 // Stand-in for the scroller library (EnhancedUI.EnhancedScroller): the cell view base class and the delegate through which the scroller asks the game for its cells.
-using System;
 using UnityEngine;
 
 namespace EnhancedUI.EnhancedScroller
@@ -11,15 +10,6 @@ namespace EnhancedUI.EnhancedScroller
 	public class EnhancedScrollerCellView : MonoBehaviour
 	{
 		public string cellIdentifier;
-
-		[NonSerialized]
-		public int cellIndex;
-
-		[NonSerialized]
-		public int dataIndex;
-
-		[NonSerialized]
-		public bool active;
 
 		/// <summary>
 		/// Called by EnhancedScroller.RefreshActiveCellViews on each active view.
@@ -37,12 +27,4 @@ namespace EnhancedUI.EnhancedScroller
 
 		EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex);
 	}
-
-	public delegate void CellViewVisibilityChangedDelegate(EnhancedScrollerCellView cellView);
-
-	public delegate void CellViewInstantiated(EnhancedScroller scroller, EnhancedScrollerCellView cellView);
-
-	public delegate void ScrollerScrolledDelegate(EnhancedScroller scroller, Vector2 val, float scrollPosition);
-
-	public delegate void ScrollerTweeningChangedDelegate(EnhancedScroller scroller, bool tweening);
 }

@@ -1,9 +1,7 @@
-// Stand-in for the localisation library (I2.Loc): LocalizationManager looks terms up in the game's language table and keeps the current language; Localize sets a text from a term.
+// Stand-in for the localisation library (I2.Loc): LocalizationManager looks terms up in the game's language table and keeps the current language, raising its localize event when the language changes.
 using System;
 using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace I2.Loc
 {
@@ -15,7 +13,6 @@ namespace I2.Loc
 	///   "languages": [ { "name": "English", "code": "en" }, { "name": "German", "code": "de" } ],
 	///   "terms": [ { "term": "common_buy_btn", "translations": [ "Buy", "Kaufen" ] } ]
 	/// }
-	/// A term may carry a category as a prefix ("Menu/common_buy_btn").
 	/// </summary>
 	public static class LocalizationManager
 	{
@@ -55,15 +52,11 @@ namespace I2.Loc
 		/// </summary>
 		private const string LanguagePrefsKey = "I2 Language";
 
-		private static readonly string[] rightToLeftCodes = { "ar", "arc", "dv", "fa", "ha", "he", "khw", "ks", "ku", "ps", "sd", "ur", "yi" };
-
 		private static bool initialized;
 
 		private static readonly List<LanguageEntry> languages = new List<LanguageEntry>();
 
 		private static readonly Dictionary<string, List<string>> terms = new Dictionary<string, List<string>>();
-
-		private static readonly List<string> termOrder = new List<string>();
 
 		private static string currentLanguage = string.Empty;
 
@@ -98,33 +91,6 @@ namespace I2.Loc
 				InitializeIfNeeded();
 				return currentLanguageCode;
 			}
-			set
-			{
-				InitializeIfNeeded();
-				LanguageEntry entry = FindByCode(value, false);
-				if (entry != null)
-				{
-					SetLanguage(entry, true);
-				}
-			}
-		}
-
-		/// <summary>
-		/// Whether the current language is written right to left.
-		/// </summary>
-		public static bool IsRight2Left
-		{
-			get { return IsRTL(CurrentLanguageCode); }
-		}
-
-		public static bool IsRTL(string code)
-		{
-			if (string.IsNullOrEmpty(code))
-			{
-				return false;
-			}
-			string baseCode = code.Split('-')[0].ToLowerInvariant();
-			return Array.IndexOf(rightToLeftCodes, baseCode) >= 0;
 		}
 
 		/// <summary>
@@ -158,7 +124,6 @@ namespace I2.Loc
 		{
 			languages.Clear();
 			terms.Clear();
-			termOrder.Clear();
 			TextAsset asset = Resources.Load<TextAsset>("I2Languages");
 			if (asset == null)
 			{
@@ -197,10 +162,6 @@ namespace I2.Loc
 					{
 						continue;
 					}
-					if (!terms.ContainsKey(entry.term))
-					{
-						termOrder.Add(entry.term);
-					}
 					terms[entry.term] = entry.translations ?? new List<string>();
 				}
 			}
@@ -216,9 +177,9 @@ namespace I2.Loc
 				return;
 			}
 			PlayerPrefs.SetString(LanguagePrefsKey, entry.name);
-			if (changed)
+			if (changed && OnLocalizeEvent != null)
 			{
-				LocalizeAll(true);
+				OnLocalizeEvent();
 			}
 		}
 
@@ -289,35 +250,10 @@ namespace I2.Loc
 			return null;
 		}
 
-		public static List<string> GetAllLanguages(bool SkipDisabled = true)
+		public static List<string> GetAllLanguages()
 		{
 			InitializeIfNeeded();
 			return languages.ConvertAll(l => l.name);
-		}
-
-		public static List<string> GetAllLanguagesCode(bool allowRegions = true, bool SkipDisabled = true)
-		{
-			InitializeIfNeeded();
-			List<string> codes = new List<string>();
-			foreach (LanguageEntry entry in languages)
-			{
-				string code = entry.code ?? string.Empty;
-				if (!allowRegions)
-				{
-					code = code.Split('-')[0];
-				}
-				if (!codes.Contains(code))
-				{
-					codes.Add(code);
-				}
-			}
-			return codes;
-		}
-
-		public static bool HasLanguage(string Language, bool AllowDiscartingRegion = true, bool Initialize = true, bool SkipDisabled = true)
-		{
-			InitializeIfNeeded();
-			return FindLanguage(Language, AllowDiscartingRegion) != null;
 		}
 
 		/// <summary>
@@ -341,136 +277,32 @@ namespace I2.Loc
 		}
 
 		/// <summary>
-		/// The terms in table order; with a category, those of that category ("Category/term").
+		/// The translation of the term in the current language. An empty translation falls back to
+		/// the first language that has one. An unknown term, or one with no translation at all,
+		/// gives null. Text is returned as stored: no right-to-left reshaping is applied.
 		/// </summary>
-		public static List<string> GetTermsList(string Category = null)
+		public static string GetTranslation(string Term, bool FixForRTL = true)
 		{
 			InitializeIfNeeded();
-			if (string.IsNullOrEmpty(Category))
-			{
-				return new List<string>(termOrder);
-			}
-			return termOrder.FindAll(t => t.StartsWith(Category + "/", StringComparison.Ordinal));
-		}
-
-		/// <summary>
-		/// The translation of the term in the current language (or overrideLanguage). An empty
-		/// translation falls back to the first language that has one. An unknown term, or one
-		/// with no translation at all, gives null. Text is returned as stored: no right-to-left
-		/// reshaping and no parameters are applied.
-		/// </summary>
-		public static string GetTranslation(string Term, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null)
-		{
-			string translation;
-			TryGetTranslation(Term, out translation, FixForRTL, maxLineLengthForRTL, ignoreRTLnumbers, applyParameters, localParametersRoot, overrideLanguage);
-			return translation;
-		}
-
-		public static bool TryGetTranslation(string Term, out string Translation, bool FixForRTL = true, int maxLineLengthForRTL = 0, bool ignoreRTLnumbers = true, bool applyParameters = false, GameObject localParametersRoot = null, string overrideLanguage = null)
-		{
-			InitializeIfNeeded();
-			Translation = null;
 			List<string> translations;
 			if (string.IsNullOrEmpty(Term) || !terms.TryGetValue(Term, out translations))
 			{
-				return false;
+				return null;
 			}
-			LanguageEntry language = FindLanguage(string.IsNullOrEmpty(overrideLanguage) ? currentLanguage : overrideLanguage, true);
+			LanguageEntry language = FindLanguage(currentLanguage, true);
 			int index = language == null ? -1 : languages.IndexOf(language);
 			if (index >= 0 && index < translations.Count && !string.IsNullOrEmpty(translations[index]))
 			{
-				Translation = translations[index];
-				return true;
+				return translations[index];
 			}
 			for (int i = 0; i < translations.Count && i < languages.Count; i++)
 			{
 				if (!string.IsNullOrEmpty(translations[i]))
 				{
-					Translation = translations[i];
-					return true;
+					return translations[i];
 				}
 			}
-			return false;
-		}
-
-		/// <summary>
-		/// Raises OnLocalizeEvent and updates every active Localize component.
-		/// </summary>
-		public static void LocalizeAll(bool Force = false)
-		{
-			foreach (Localize localize in UnityEngine.Object.FindObjectsOfType<Localize>())
-			{
-				localize.OnLocalize(Force);
-			}
-			if (OnLocalizeEvent != null)
-			{
-				OnLocalizeEvent();
-			}
-		}
-	}
-
-	/// <summary>
-	/// Sets the text of the TMP_Text or Text on its object to the translation of its term when
-	/// enabled and when the language changes. A term without translation leaves the text as it is.
-	/// </summary>
-	public class Localize : MonoBehaviour
-	{
-		public string mTerm = string.Empty;
-
-		private string lastLocalizedLanguage;
-
-		public string Term
-		{
-			get { return mTerm; }
-			set { SetTerm(value); }
-		}
-
-		/// <summary>
-		/// The term's translation set last, or null.
-		/// </summary>
-		public string FinalTranslation { get; private set; }
-
-		private void OnEnable()
-		{
-			OnLocalize(false);
-		}
-
-		public void SetTerm(string primary)
-		{
-			mTerm = primary;
-			OnLocalize(true);
-		}
-
-		/// <summary>
-		/// Returns whether a text was set.
-		/// </summary>
-		public bool OnLocalize(bool Force = false)
-		{
-			string language = LocalizationManager.CurrentLanguage;
-			if (!Force && lastLocalizedLanguage == language)
-			{
-				return false;
-			}
-			lastLocalizedLanguage = language;
-			string translation = LocalizationManager.GetTranslation(mTerm);
-			if (translation == null)
-			{
-				return false;
-			}
-			FinalTranslation = translation;
-			TMP_Text tmp = GetComponent<TMP_Text>();
-			if (tmp != null)
-			{
-				tmp.text = translation;
-				return true;
-			}
-			Text text = GetComponent<Text>();
-			if (text != null)
-			{
-				text.text = translation;
-				return true;
-			}
-			return false;
+			return null;
 		}
 	}
 }

@@ -11,22 +11,11 @@ namespace Opencoding.CommandHandlerSystem
 {
 	/// <summary>
 	/// Marks a method (a command), or a property or field (typed alone: shows the value; with a
-	/// value: sets it). The command's name is Name, or else the member's name.
+	/// value: sets it). The command's name is the member's name.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false)]
 	public class CommandHandlerAttribute : Attribute
 	{
-		public CommandHandlerAttribute()
-		{
-		}
-
-		public CommandHandlerAttribute(string description)
-		{
-			Description = description;
-		}
-
-		public string Name { get; set; }
-
 		public string Description { get; set; }
 	}
 
@@ -42,8 +31,6 @@ namespace Opencoding.CommandHandlerSystem
 		private sealed class Command
 		{
 			internal string name;
-
-			internal string description;
 
 			internal object owner;
 
@@ -66,7 +53,8 @@ namespace Opencoding.CommandHandlerSystem
 		private const BindingFlags StaticMembers = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
 		/// <summary>
-		/// Registers the marked instance members of the object.
+		/// Registers the marked instance members of the object, or the marked static members when
+		/// the object is a Type.
 		/// </summary>
 		public static void RegisterCommandHandlers(object obj)
 		{
@@ -77,37 +65,15 @@ namespace Opencoding.CommandHandlerSystem
 			Type type = obj as Type;
 			if (type != null)
 			{
-				RegisterCommandHandlers(type);
+				Register(type, type, StaticMembers);
 				return;
 			}
 			Register(obj.GetType(), obj, InstanceMembers);
 		}
 
-		/// <summary>
-		/// Registers the marked static members of the type.
-		/// </summary>
-		public static void RegisterCommandHandlers(Type type)
-		{
-			if (type != null)
-			{
-				Register(type, type, StaticMembers);
-			}
-		}
-
 		public static void UnregisterCommandHandlers(object obj)
 		{
-			Type type = obj as Type;
-			if (type != null)
-			{
-				UnregisterCommandHandlers(type);
-				return;
-			}
 			commands.RemoveAll(c => ReferenceEquals(c.owner, obj));
-		}
-
-		public static void UnregisterCommandHandlers(Type type)
-		{
-			commands.RemoveAll(c => ReferenceEquals(c.owner, type));
 		}
 
 		private static void Register(Type type, object owner, BindingFlags flags)
@@ -126,27 +92,9 @@ namespace Opencoding.CommandHandlerSystem
 					{
 						continue;
 					}
-					string name = string.IsNullOrEmpty(attribute.Name) ? member.Name : attribute.Name;
-					commands.Add(new Command { name = name, description = attribute.Description, owner = owner, member = member });
+					commands.Add(new Command { name = member.Name, owner = owner, member = member });
 				}
 			}
-		}
-
-		/// <summary>
-		/// The names of the live commands, sorted.
-		/// </summary>
-		public static List<string> GetCommandNames()
-		{
-			return Live().Select(c => c.name).Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(n => n, StringComparer.OrdinalIgnoreCase).ToList();
-		}
-
-		/// <summary>
-		/// The description of a command, or null.
-		/// </summary>
-		public static string GetDescription(string name)
-		{
-			Command command = Live().FirstOrDefault(c => string.Equals(c.name, name, StringComparison.OrdinalIgnoreCase));
-			return command == null ? null : command.description;
 		}
 
 		private static List<Command> Live()

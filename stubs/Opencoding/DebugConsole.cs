@@ -1,4 +1,4 @@
-// Stand-in for the in-game debug console (Opencoding.Console): DebugConsole, its instance and visibility, and the save files the game offers for export.
+// Stand-in for the in-game debug console (Opencoding.Console): DebugConsole and its instance, the save files the game offers, and, for tests, the console's export of those files and its typed command line.
 using System;
 using System.Collections.Generic;
 using Opencoding.CommandHandlerSystem;
@@ -8,10 +8,7 @@ namespace Opencoding.Console
 {
 	public enum SaveFileDataType
 	{
-		Text,
-		Json,
-		Xml,
-		Binary
+		Json
 	}
 
 	/// <summary>
@@ -49,11 +46,6 @@ namespace Opencoding.Console
 		/// </summary>
 		public static DebugConsole Instance { get; private set; }
 
-		/// <summary>
-		/// Whether the console is shown.
-		/// </summary>
-		public static bool IsVisible { get; set; }
-
 		private void Awake()
 		{
 			if (Instance != null && Instance != this)
@@ -70,12 +62,12 @@ namespace Opencoding.Console
 			if (ReferenceEquals(Instance, this))
 			{
 				Instance = null;
-				IsVisible = false;
 			}
 		}
 
 		/// <summary>
-		/// Every provider's save files; a provider that throws is logged and skipped.
+		/// The stand-in's own, for tests (the real console's export button): every provider's save
+		/// files; a provider that throws is logged and skipped.
 		/// </summary>
 		public static List<SaveFileData> GetSaveFiles()
 		{
@@ -103,7 +95,8 @@ namespace Opencoding.Console
 		}
 
 		/// <summary>
-		/// Runs a line typed into the console ("name arg1 arg2").
+		/// The stand-in's own, for tests (the real console's input field): runs a line typed into
+		/// the console ("name arg1 arg2").
 		/// </summary>
 		public static bool RunCommand(string commandLine)
 		{

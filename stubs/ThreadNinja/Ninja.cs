@@ -13,31 +13,16 @@ namespace CielaSpike
 		/// <summary>
 		/// Marks the switch to a background thread.
 		/// </summary>
-		public static readonly object JumpBack = new JumpMarker("JumpBack");
+		public static readonly object JumpBack = new object();
 
 		/// <summary>
 		/// Marks the switch back to the main thread.
 		/// </summary>
-		public static readonly object JumpToUnity = new JumpMarker("JumpToUnity");
-
-		private sealed class JumpMarker
-		{
-			private readonly string name;
-
-			internal JumpMarker(string name)
-			{
-				this.name = name;
-			}
-
-			public override string ToString()
-			{
-				return "Ninja." + name;
-			}
-		}
+		public static readonly object JumpToUnity = new object();
 
 		internal static bool IsMarker(object value)
 		{
-			return value is JumpMarker;
+			return value == JumpBack || value == JumpToUnity;
 		}
 	}
 

@@ -145,7 +145,7 @@ namespace Tests.Editor
 		/// </summary>
 		public static LCTableViewCell Cell(EnhancedScroller scroller, int index)
 		{
-			return scroller.GetCellViewAtDataIndex(index) as LCTableViewCell;
+			return scroller.GetComponentsInChildren<LCTableViewCell>()[index];
 		}
 
 		public static string CodeOf(LCTableViewCell cell)

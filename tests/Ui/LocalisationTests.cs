@@ -1,4 +1,3 @@
-using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,8 +18,6 @@ namespace Tests.Ui
 			{
 				try
 				{
-					Text label = new GameObject("BuyLabel").AddComponent<Text>();
-					label.gameObject.AddComponent<Localize>().SetTerm("common_buy_btn");
 					int updates = 0;
 					System.Action counted = () => updates++;
 					localization.OnLocalizationUpdated += counted;
@@ -31,7 +28,6 @@ namespace Tests.Ui
 					Assert.Equal("de-DE", localization.localizationSetting.value.languageString);
 					Assert.Equal("German", localization.localizationSetting.value.languageName);
 					Assert.Equal("Kaufen", TSLocalization.GetTranslation("common_buy_btn"));
-					Assert.Equal("Kaufen", label.text);
 					// German lacks this one: the first language that has it.
 					Assert.Equal("Ghost", TSLocalization.GetTranslation("generic_ghost_name_txt"));
 					// No language has it: the term itself, with a warning.
@@ -43,7 +39,6 @@ namespace Tests.Ui
 
 					Assert.True(localization.SetLanguage("en-US"));
 					Assert.Equal("Buy", TSLocalization.GetTranslation("common_buy_btn"));
-					Assert.Equal("Buy", label.text);
 				}
 				finally
 				{
