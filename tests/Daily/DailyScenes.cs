@@ -120,11 +120,11 @@ namespace Tests.Daily
 			DailyChallengeTableViewHandler table = Scene.Get<DailyChallengeTableViewHandler>(view, "dailychallengeTableviewHandler");
 			EnhancedUI.EnhancedScroller.EnhancedScroller scroller = Scene.Get<EnhancedUI.EnhancedScroller.EnhancedScroller>(table, "enhancedScroller");
 			List<string[]> rows = new List<string[]>();
-			if (scroller.Container == null)
+			if (scroller.ScrollRect == null || scroller.ScrollRect.content == null)
 			{
 				return rows;
 			}
-			foreach (Transform cell in scroller.Container)
+			foreach (Transform cell in scroller.ScrollRect.content)
 			{
 				if (cell.gameObject.activeSelf)
 				{
