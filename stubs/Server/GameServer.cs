@@ -106,11 +106,28 @@ namespace GameServer
 				{
 					context = listener.GetContext();
 				}
-				catch (HttpListenerException)
+				catch (HttpListenerException e)
 				{
-					break;
+					// A connection that fails while being accepted does not stop the server.
+					Console.WriteLine("accept failed: " + e.Message);
+					continue;
 				}
-				ThreadPool.QueueUserWorkItem(_ => Handle(context));
+				ThreadPool.QueueUserWorkItem(_ => HandleSafely(context));
+			}
+		}
+
+		/// <summary>
+		/// A request that fails in a way the handler does not expect is logged; the server runs on.
+		/// </summary>
+		private void HandleSafely(HttpListenerContext context)
+		{
+			try
+			{
+				Handle(context);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("request failed: " + e);
 			}
 		}
 
