@@ -69,6 +69,34 @@ namespace UnityEngine
 		/// </summary>
 		internal static event Action FrameRender;
 
+		private static readonly List<Action> nextFrame = new List<Action>();
+
+		/// <summary>
+		/// Runs the action at the start of the next frame: how the stand-ins of outside services
+		/// answer later, as those services do. An exception in one is logged and the others run.
+		/// </summary>
+		internal static void OnNextFrame(Action action)
+		{
+			nextFrame.Add(action);
+		}
+
+		private static void RunNextFrameActions()
+		{
+			Action[] due = nextFrame.ToArray();
+			nextFrame.Clear();
+			foreach (Action action in due)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
+		}
+
 		internal static void Register(MonoBehaviour behaviour)
 		{
 			behaviours.Add(behaviour);
@@ -99,6 +127,7 @@ namespace UnityEngine
 			WaitForBlockers();
 			Time.Advance(FrameStep);
 			inEndOfFrame = false;
+			RunNextFrameActions();
 			if (FrameStart != null)
 			{
 				FrameStart();

@@ -51,10 +51,6 @@ namespace AppStore
 
 		private static readonly List<PurchaseRecord> purchases = new List<PurchaseRecord>();
 
-		private static readonly List<Action> nextFrame = new List<Action>();
-
-		private static bool hooked;
-
 		private static bool initialized;
 
 		private static bool purchasePending;
@@ -103,7 +99,7 @@ namespace AppStore
 		public static void Initialize(IEnumerable<ProductDefinition> definitions, Action<bool> onInitialized)
 		{
 			List<ProductDefinition> asked = new List<ProductDefinition>(definitions);
-			OnNextFrame(() =>
+			EngineLoop.OnNextFrame(() =>
 			{
 				if (initializationFails)
 				{
@@ -159,7 +155,7 @@ namespace AppStore
 			if (purchasePending)
 			{
 				purchases.Add(new PurchaseRecord(productId, false));
-				OnNextFrame(() => Fail(onFailed, PurchaseFailureReason.ExistingPurchasePending));
+				EngineLoop.OnNextFrame(() => Fail(onFailed, PurchaseFailureReason.ExistingPurchasePending));
 				return;
 			}
 
@@ -200,7 +196,7 @@ namespace AppStore
 			purchasePending = true;
 			Debug.Log("[AppStore] Purchase " + productId + ": " + (paid ? "paid" : failure.ToString()));
 
-			OnNextFrame(() =>
+			EngineLoop.OnNextFrame(() =>
 			{
 				purchasePending = false;
 				if (!paid)
@@ -222,7 +218,7 @@ namespace AppStore
 		/// </summary>
 		public static void RestoreTransactions(Action<bool, IReadOnlyList<PurchaseReceipt>> onRestored)
 		{
-			OnNextFrame(() =>
+			EngineLoop.OnNextFrame(() =>
 			{
 				List<PurchaseReceipt> owned = new List<PurchaseReceipt>();
 				if (initialized)
@@ -350,7 +346,6 @@ namespace AppStore
 			ownedProducts.Clear();
 			subscriptions.Clear();
 			purchases.Clear();
-			nextFrame.Clear();
 			initialized = false;
 			purchasePending = false;
 			paymentsAllowed = true;
@@ -422,41 +417,6 @@ namespace AppStore
 			if (onFailed != null)
 			{
 				onFailed(reason);
-			}
-		}
-
-		private static void OnNextFrame(Action action)
-		{
-			if (!hooked)
-			{
-				hooked = true;
-				EngineLoop.FrameStart += RunPending;
-			}
-			nextFrame.Add(action);
-		}
-
-		/// <summary>
-		/// Runs, at the start of a frame, what was queued before it. An exception in a callback is
-		/// logged and the others still run.
-		/// </summary>
-		private static void RunPending()
-		{
-			if (nextFrame.Count == 0)
-			{
-				return;
-			}
-			Action[] due = nextFrame.ToArray();
-			nextFrame.Clear();
-			foreach (Action action in due)
-			{
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-				}
 			}
 		}
 	}

@@ -18,10 +18,6 @@ public class DaltavikAds : MonoBehaviour
 
 	private static readonly List<RewardedAdListener> listeners = new List<RewardedAdListener>();
 
-	private static readonly List<Action> nextFrame = new List<Action>();
-
-	private static bool hooked;
-
 	private static int armedRewardedAds;
 
 	/// <summary>
@@ -64,7 +60,7 @@ public class DaltavikAds : MonoBehaviour
 		listener.onAvailable = onAvailable;
 		listener.onNotAvailable = onNotAvailable;
 		listeners.Add(listener);
-		OnNextFrame(() => Notify(listener));
+		EngineLoop.OnNextFrame(() => Notify(listener));
 	}
 
 	/// <summary>
@@ -93,7 +89,7 @@ public class DaltavikAds : MonoBehaviour
 			RewardedAdsWatched++;
 		}
 		Debug.Log("[DaltavikAds] ShowRewardedAd: " + (watched ? "watched, rewarded" : "no ad available, not rewarded"));
-		OnNextFrame(() =>
+		EngineLoop.OnNextFrame(() =>
 		{
 			if (onFinished != null)
 			{
@@ -130,7 +126,7 @@ public class DaltavikAds : MonoBehaviour
 	public static void StandInMakeNextRewardedAdWatched()
 	{
 		armedRewardedAds++;
-		OnNextFrame(NotifyAll);
+		EngineLoop.OnNextFrame(NotifyAll);
 	}
 
 	/// <summary>
@@ -140,7 +136,6 @@ public class DaltavikAds : MonoBehaviour
 	public static void StandInReset()
 	{
 		listeners.Clear();
-		nextFrame.Clear();
 		armedRewardedAds = 0;
 		RewardedAdsRequested = 0;
 		RewardedAdsWatched = 0;
@@ -170,41 +165,6 @@ public class DaltavikAds : MonoBehaviour
 		if (callback != null)
 		{
 			callback();
-		}
-	}
-
-	private static void OnNextFrame(Action action)
-	{
-		if (!hooked)
-		{
-			hooked = true;
-			EngineLoop.FrameStart += RunPending;
-		}
-		nextFrame.Add(action);
-	}
-
-	/// <summary>
-	/// Runs, at the start of a frame, what was queued before it. An exception in a callback is
-	/// logged and the others still run, as the engine does with its callbacks.
-	/// </summary>
-	private static void RunPending()
-	{
-		if (nextFrame.Count == 0)
-		{
-			return;
-		}
-		Action[] due = nextFrame.ToArray();
-		nextFrame.Clear();
-		foreach (Action action in due)
-		{
-			try
-			{
-				action();
-			}
-			catch (Exception e)
-			{
-				Debug.LogException(e);
-			}
 		}
 	}
 }
