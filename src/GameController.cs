@@ -197,9 +197,6 @@ public class GameController : Singleton<GameController>
 
 	#region Game
 
-	public const string GAME_SCENE_NAME = "Game";
-	public const string MAIN_MENU_SCENE_NAME = "MainMenu";
-
 	private GameMode gameMode = GameMode.Normal;
 	private bool isObserving;
 	private bool doStartGameAction = true;
@@ -340,7 +337,7 @@ public class GameController : Singleton<GameController>
 
 		ResumeGame();
 
-		string sceneName = dynamicGame ? GAME_SCENE_NAME : GetPlayerSelectedTrackResourceName();
+		string sceneName = dynamicGame ? Constants.C_SCENE_GAMEENDLESS : GetPlayerSelectedTrackResourceName();
 		if (debugMessagesActive)
 		{
 			Debug.LogFormat("Loading game scene {0} ({1}, observing {2})", sceneName, gameMode, isObserving);
@@ -389,7 +386,7 @@ public class GameController : Singleton<GameController>
 		ResumeGame();
 		isObserving = false;
 		SavePlayerData();
-		UnityEngine.SceneManagement.SceneManager.LoadScene(MAIN_MENU_SCENE_NAME);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 	}
 
 	/// <summary>
@@ -491,7 +488,7 @@ public class GameController : Singleton<GameController>
 			Debug.LogFormat("Loading main menu (promos {0}, stats bar {1}, animated {2})", fillStockpile, showUi, animateOnResponse);
 		}
 
-		TSSceneManager.LoadScene(MAIN_MENU_SCENE_NAME, animateOnResponse, UnityEngine.SceneManagement.LoadSceneMode.Single, () =>
+		TSSceneManager.LoadScene(Constants.C_SCENE_MAINMENU, animateOnResponse, UnityEngine.SceneManagement.LoadSceneMode.Single, () =>
 		{
 			if (showUi)
 			{

@@ -45,7 +45,7 @@ namespace Tests.Console
 
 			public static RaceScene Load()
 			{
-				SceneManager.LoadScene(GameController.GAME_SCENE_NAME);
+				SceneManager.LoadScene(Constants.C_SCENE_GAMEENDLESS);
 				EngineLoop.Step();
 				RaceScene race = new RaceScene();
 				race.Attachment = new GameObject("CameraAttachment").transform;

@@ -37,7 +37,7 @@ namespace Tests.Daily
 		/// </summary>
 		public static void Menu(bool reload = false)
 		{
-			if (reload || SceneManager.GetActiveScene().name != GameController.MAIN_MENU_SCENE_NAME)
+			if (reload || SceneManager.GetActiveScene().name != Constants.C_SCENE_MAINMENU)
 			{
 				Singleton<GameController>.Instance.LoadMainMenuScene(false, false);
 				EngineLoop.Run(2);
@@ -160,7 +160,7 @@ namespace Tests.Daily
 				Scene.Set(controller, "gameMode", GameMode.DailyScoreChallenge);
 			}
 			controller.StartCampaignGameFromMenu();
-			if (!EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == GameController.GAME_SCENE_NAME, 100))
+			if (!EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == Constants.C_SCENE_GAMEENDLESS, 100))
 			{
 				throw new InvalidOperationException("The race scene did not load");
 			}

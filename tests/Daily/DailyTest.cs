@@ -33,7 +33,7 @@ namespace Tests.Daily
 		public void Dispose()
 		{
 			GameController controller = Singleton<GameController>.Instance;
-			if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != GameController.MAIN_MENU_SCENE_NAME)
+			if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != Constants.C_SCENE_MAINMENU)
 			{
 				controller.NavigateToMainMenuFromGame();
 				EngineLoop.Step();

@@ -297,7 +297,7 @@ namespace Tests.Game
 				race.Hud.OnQuitButtonClick();
 				Assert.False(GameController.IsPaused);
 				EngineLoop.Run(3);
-				Assert.Equal(GameController.MAIN_MENU_SCENE_NAME, SceneManager.GetActiveScene().name);
+				Assert.Equal(Constants.C_SCENE_MAINMENU, SceneManager.GetActiveScene().name);
 				Assert.False(SingleSceneSingleton<LevelManager>.Exists);
 			}
 		}

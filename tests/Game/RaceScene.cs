@@ -11,7 +11,7 @@ using SceneManager = UnityEngine.SceneManagement.SceneManager;
 namespace Tests.Game
 {
 	/// <summary>
-	/// The race scene ("Game") as its scene file would hold it, made once the game has loaded the
+	/// The race scene (GameEndless) as its scene file would hold it, made once the game has loaded the
 	/// (empty) scene: the level manager with the race screen and the screens shown over it, the
 	/// track manager with a track segment set per world, the reward manager and the racing player.
 	/// The prefabs the game loads by path are registered where the game keeps what it loaded: the
@@ -103,7 +103,7 @@ namespace Tests.Game
 			bool loaded = false;
 			UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (scene, mode) =>
 			{
-				loaded |= scene.name == GameController.GAME_SCENE_NAME;
+				loaded |= scene.name == Constants.C_SCENE_GAMEENDLESS;
 			};
 			SceneManager.sceneLoaded += onLoaded;
 			try
@@ -360,7 +360,7 @@ namespace Tests.Game
 		/// </summary>
 		public void Dispose()
 		{
-			if (SceneManager.GetActiveScene().name == GameController.GAME_SCENE_NAME)
+			if (SceneManager.GetActiveScene().name == Constants.C_SCENE_GAMEENDLESS)
 			{
 				Controller.NavigateToMainMenuFromGame();
 				EngineLoop.Step();

@@ -99,7 +99,7 @@ namespace Tests.Game
 			PngSize(Png("Straight(Clone)"));
 			Assert.DoesNotContain(Object.FindObjectsOfType<TrackPiece>(), p => p.name == "Start(Clone)");
 
-			SceneManager.LoadScene(GameController.MAIN_MENU_SCENE_NAME);
+			SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 			EngineLoop.Step();
 		}
 	}

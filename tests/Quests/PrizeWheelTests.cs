@@ -33,7 +33,7 @@ namespace Tests.Quests
 
 			public static WheelMenu Load()
 			{
-				SceneManager.LoadScene(GameController.MAIN_MENU_SCENE_NAME);
+				SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 				EngineLoop.Step();
 				WheelMenu menu = new WheelMenu();
 				TSViewController root = Scene.Create<TSViewController>("MainMenuViewController");

@@ -39,7 +39,7 @@ namespace Tests.Quests
 
 		public static QuestMenu Load()
 		{
-			SceneManager.LoadScene(GameController.MAIN_MENU_SCENE_NAME);
+			SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 			EngineLoop.Step();
 			QuestMenu menu = new QuestMenu();
 			menu.Rewards = Scene.Create<RewardManager>("RewardManager");

@@ -30,7 +30,7 @@ namespace Tests.Services
 		/// </summary>
 		internal static RewardManager LoadMenu()
 		{
-			SceneManager.LoadScene(GameController.MAIN_MENU_SCENE_NAME);
+			SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 			EngineLoop.Step();
 			RewardManager rewards = Scene.Create<RewardManager>("RewardManager");
 			rewards.gameObject.SetActive(true);

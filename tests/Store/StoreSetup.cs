@@ -93,7 +93,7 @@ namespace Tests.Store
 		/// </summary>
 		public static void FreshMenuScene()
 		{
-			UnityEngine.SceneManagement.SceneManager.LoadScene(GameController.MAIN_MENU_SCENE_NAME);
+			UnityEngine.SceneManagement.SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 			EngineLoop.Step();
 			NoAdReady();
 		}

@@ -44,7 +44,7 @@ namespace Tests.Store
 				s.View.OnTryOutButtonClick();
 				EngineLoop.Run(2);
 				Assert.False(StoreSetup.Player.TryOuts.DidTryOutId("RI_Rocket"));
-				Assert.Equal(GameController.MAIN_MENU_SCENE_NAME, ActiveScene);
+				Assert.Equal(Constants.C_SCENE_MAINMENU, ActiveScene);
 
 				DaltavikAds.StandInMakeNextRewardedAdWatched();
 				s.View.OnTryOutButtonClick();
@@ -58,7 +58,7 @@ namespace Tests.Store
 				Assert.Equal("RI_Rocket", (string)tryOuts.previousIdentifier);
 				Assert.Equal("RI_Rocket", (string)StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier);
 				Assert.Equal(races + 1, StoreSetup.Player.NumberOfTimesStartedNormalRace);
-				Assert.Equal(GameController.GAME_SCENE_NAME, ActiveScene);
+				Assert.Equal(Constants.C_SCENE_GAMEENDLESS, ActiveScene);
 				Assert.Matches("\"triedOut\":\\[[^\\]]*\"RI_Rocket\"", StoreSetup.SavedPlayerData());
 				BackToMenu();
 
@@ -70,7 +70,7 @@ namespace Tests.Store
 				EngineLoop.Run(5);
 				Assert.Equal(adsAsked, DaltavikAds.RewardedAdsRequested);
 				Assert.Equal(races + 1, StoreSetup.Player.NumberOfTimesStartedNormalRace);
-				Assert.Equal(GameController.MAIN_MENU_SCENE_NAME, ActiveScene);
+				Assert.Equal(Constants.C_SCENE_MAINMENU, ActiveScene);
 			}
 			finally
 			{

@@ -93,7 +93,7 @@ namespace Tests.Ui
 				Assert.False(dialogs["step_2"].activeSelf);
 				Assert.Equal(1, (int)GameController.PlayerData.selectedLevelIndex);
 				Assert.Equal(1, (int)GameController.PlayerData.SelectedWorldIndex);
-				Assert.True(EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == GameController.GAME_SCENE_NAME, 200));
+				Assert.True(EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == Constants.C_SCENE_GAMEENDLESS, 200));
 				Assert.False(IOUtil.FileExists(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath));
 
 				// In the level its triggers show the next steps, each only at the step before it.

@@ -45,7 +45,7 @@ namespace Tests.World
 				Assert.Contains("4", screens.LevelName.text);
 
 				screens.Start.OnStartLevelButtonNormalClicked();
-				WorldScene.UntilActive(GameController.GAME_SCENE_NAME);
+				WorldScene.UntilActive(Constants.C_SCENE_GAMEENDLESS);
 				GameController game = Singleton<GameController>.Instance;
 				Assert.Equal(GameMode.Normal, game.GameMode);
 				Assert.Equal("Level_0004", game.GetPlayerSelectedTrackResourceName());

@@ -213,7 +213,7 @@ namespace Tests.World
 			{
 				GameController.PlayerData.SelectedWorldIndex = 1;
 				SceneInitializer initializer = Initializer();
-				BackgroundLoader(initializer, async: false, onlyFromItsScene: true, startingScene: GameController.GAME_SCENE_NAME);
+				BackgroundLoader(initializer, async: false, onlyFromItsScene: true, startingScene: Constants.C_SCENE_GAMEENDLESS);
 				EngineLoop.Run(10);
 				Assert.Empty(loads.Names);
 				Assert.True(initializer.IsInitialized);
