@@ -7,21 +7,8 @@ namespace UnityEngine
 {
 	public enum NetworkReachability
 	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16
+		NotReachable = 0,
+		ReachableViaLocalAreaNetwork = 2
 	}
 
 	public static class Application
@@ -47,16 +34,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static string temporaryCachePath
-		{
-			get { return Path.Combine(persistentDataPath, "cache"); }
-		}
-
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory; }
-		}
-
 		public static string version
 		{
 			get { return "2.0.0"; }
@@ -77,24 +54,10 @@ namespace UnityEngine
 			get { return true; }
 		}
 
-		public static bool isMobilePlatform
-		{
-			get { return true; }
-		}
-
-		public static RuntimePlatform platform
-		{
-			get { return RuntimePlatform.Android; }
-		}
-
 		public static NetworkReachability internetReachability
 		{
 			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
 		}
-
-		public static int targetFrameRate { get; set; } = -1;
-
-		public static bool runInBackground { get; set; }
 
 		/// <summary>
 		/// No browser or store here: the address is logged.
@@ -102,11 +65,6 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			Debug.Log("Application.OpenURL: " + url);
-		}
-
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
 		}
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)

@@ -77,11 +77,6 @@ namespace UnityEngine
 
 		public readonly bool hdr;
 
-		public ColorUsageAttribute(bool showAlpha)
-		{
-			this.showAlpha = showAlpha;
-		}
-
 		public ColorUsageAttribute(bool showAlpha, bool hdr, float minBrightness, float maxBrightness, float minExposureValue, float maxExposureValue)
 		{
 			this.showAlpha = showAlpha;
@@ -101,12 +96,6 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent)
 		{
 			m_Type0 = requiredComponent;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
 		}
 
 		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
@@ -141,8 +130,6 @@ namespace UnityEngine
 		public string menuName { get; set; }
 
 		public string fileName { get; set; }
-
-		public int order { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]

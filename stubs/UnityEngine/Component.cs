@@ -1,8 +1,7 @@
 // Engine stand-in: Component, Behaviour and MonoBehaviour, with the engine's messages (Awake,
-// OnEnable, Start, Update, OnDisable, OnDestroy...), coroutines and Invoke.
+// OnEnable, Start, Update, OnDisable, OnDestroy...) and coroutines.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -43,12 +42,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return owner.CompareTag(tag);
@@ -82,19 +75,9 @@ namespace UnityEngine
 			return owner.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return owner.GetComponents<T>();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			owner.GetComponents(results);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -117,34 +100,9 @@ namespace UnityEngine
 			return owner.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			owner.GetComponentsInChildren(includeInactive, results);
-		}
-
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			owner.GetComponentsInChildren(results);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return owner.GetComponentInParent<T>();
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			return owner.GetComponentsInParent<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			owner.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			owner.BroadcastMessage(methodName, value, options);
 		}
 	}
 
@@ -226,13 +184,6 @@ namespace UnityEngine
 	{
 		internal bool started;
 
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		/// <summary>
 		/// Runs the routine up to its first yield now. On an inactive object it is not started and
 		/// null is returned, as the engine does.
@@ -251,19 +202,7 @@ namespace UnityEngine
 			return EngineLoop.StartCoroutine(this, routine);
 		}
 
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			IEnumerator routine = null;
-			Messages.Send(this, methodName, value == null ? new object[0] : new object[] { value }, r => routine = r as IEnumerator);
-			return routine == null ? null : StartCoroutine(routine);
-		}
-
 		public void StopCoroutine(Coroutine routine)
-		{
-			EngineLoop.StopCoroutine(this, routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
 		{
 			EngineLoop.StopCoroutine(this, routine);
 		}
@@ -271,31 +210,6 @@ namespace UnityEngine
 		public void StopAllCoroutines()
 		{
 			EngineLoop.StopAllCoroutines(this);
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			EngineLoop.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			EngineLoop.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			EngineLoop.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineLoop.IsInvoking(this, methodName);
 		}
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour owner;
 
-		internal readonly IEnumerator root;
-
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 
 		internal object waitingOn;
@@ -32,7 +30,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
 			this.owner = owner;
-			this.root = root;
 			stack.Push(root);
 		}
 	}
@@ -118,21 +115,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		private readonly Func<bool> predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			this.predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return predicate(); }
-		}
-	}
-
 	/// <summary>
 	/// An operation that finishes on a later frame: a scene or resource load, a web request.
 	/// The frame loop calls Update until it reports done.
@@ -144,8 +126,6 @@ namespace UnityEngine
 		internal float progressValue;
 
 		public bool allowSceneActivation { get; set; } = true;
-
-		public int priority { get; set; }
 
 		private Action<AsyncOperation> completedHandlers;
 

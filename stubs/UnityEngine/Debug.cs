@@ -6,11 +6,10 @@ namespace UnityEngine
 {
 	public enum LogType
 	{
-		Error,
-		Assert,
-		Warning,
-		Log,
-		Exception
+		Error = 0,
+		Warning = 2,
+		Log = 3,
+		Exception = 4
 	}
 
 	public static class Debug
@@ -23,11 +22,6 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message)
-		{
-			Write(LogType.Log, message);
-		}
-
-		public static void Log(object message, Object context)
 		{
 			Write(LogType.Log, message);
 		}
@@ -77,24 +71,7 @@ namespace UnityEngine
 			Write(LogType.Exception, exception);
 		}
 
-		public static void LogException(Exception exception, Object context)
-		{
-			Write(LogType.Exception, exception);
-		}
-
 		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
 		{
 		}
 

@@ -1,7 +1,7 @@
 // Engine stand-in: the frame loop that the engine runs and that the start or a test drives here.
 // Each frame advances time by a fixed step, so runs repeat; it runs new components' Start,
-// FixedUpdate (and the physics step), Update, coroutines, Invoke, LateUpdate, end-of-frame
-// waits, then the destroys that are due.
+// FixedUpdate (and the physics step), Update, coroutines, LateUpdate, end-of-frame waits, then
+// the destroys that are due.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,16 +33,6 @@ namespace UnityEngine
 		private static readonly List<Func<bool>> blockers = new List<Func<bool>>();
 
 		private static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
-
-		private class InvokeEntry
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float time;
-			public float repeatRate;
-		}
-
-		private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 
 		private static bool inEndOfFrame;
 
@@ -175,7 +165,6 @@ namespace UnityEngine
 			}
 
 			ResumeCoroutines(IsReadyInUpdate);
-			RunInvokes();
 
 			foreach (MonoBehaviour b in Live())
 			{
@@ -312,14 +301,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines.Where(c => c.owner == owner && c.root == routine).ToArray())
-			{
-				Finish(c);
-			}
-		}
-
 		internal static void StopAllCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToArray())
@@ -440,50 +421,6 @@ namespace UnityEngine
 
 		#endregion
 
-		#region Invoke
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeatRate)
-		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeatRate = repeatRate });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
-		}
-
-		private static void RunInvokes()
-		{
-			foreach (InvokeEntry entry in invokes.ToArray())
-			{
-				if (entry.owner.isDestroyed)
-				{
-					invokes.Remove(entry);
-					continue;
-				}
-				if (Time.time < entry.time || !entry.owner.gameObject.activeInHierarchy)
-				{
-					continue;
-				}
-				if (entry.repeatRate > 0f)
-				{
-					entry.time += entry.repeatRate;
-				}
-				else
-				{
-					invokes.Remove(entry);
-				}
-				Messages.Send(entry.owner, entry.method, new object[0]);
-			}
-		}
-
-		#endregion
-
 		#region Destroy
 
 		internal static void ScheduleDestroy(Object obj, float delay)
@@ -568,7 +505,6 @@ namespace UnityEngine
 			if (mb != null)
 			{
 				StopAllCoroutines(mb);
-				CancelInvoke(mb, null);
 			}
 		}
 

@@ -264,20 +264,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			return ComponentList.FirstOrDefault(c => !c.isDestroyed && c.GetType().Name == type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return ComponentList.Where(c => !c.isDestroyed && c is T).Cast<T>().ToArray();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponents<T>());
 		}
 
 		public Component[] GetComponents(Type type)
@@ -295,11 +284,6 @@ namespace UnityEngine
 			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false).FirstOrDefault();
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -308,17 +292,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			results.AddRange(GetComponentsInChildren<T>(includeInactive));
-		}
-
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			GetComponentsInChildren(false, results);
 		}
 
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
@@ -340,11 +313,6 @@ namespace UnityEngine
 			return GetComponentsInParent<T>().FirstOrDefault();
 		}
 
-		public T GetComponentInParent<T>(bool includeInactive)
-		{
-			return GetComponentsInParent<T>(includeInactive).FirstOrDefault();
-		}
-
 		public T[] GetComponentsInParent<T>(bool includeInactive = false)
 		{
 			List<T> found = new List<T>();
@@ -356,37 +324,6 @@ namespace UnityEngine
 				}
 			}
 			return found.ToArray();
-		}
-
-		public static GameObject Find(string name)
-		{
-			if (name.Contains("/"))
-			{
-				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-				GameObject root = AllLive().FirstOrDefault(g => g.transform.parent == null && g.activeInHierarchy && g.name == parts[0]);
-				if (root == null)
-				{
-					return null;
-				}
-				Transform found = root.transform.Find(parts[1]);
-				return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
-			}
-			return AllLive().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return AllLive().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 		}
 
 		/// <summary>
@@ -407,20 +344,11 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
 		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (GameObject g in Subtree())
-			{
-				g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-		}
 	}
 
 	public enum SendMessageOptions
 	{
-		RequireReceiver,
-		DontRequireReceiver
+		RequireReceiver
 	}
 
 	/// <summary>
@@ -450,11 +378,6 @@ namespace UnityEngine
 			}
 			cache[key] = method;
 			return method;
-		}
-
-		internal static bool Has(object target, string name, int argumentCount = 0)
-		{
-			return Find(target.GetType(), name, argumentCount) != null;
 		}
 
 		/// <summary>

@@ -6,19 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		private static int nextInstanceId = 1;
@@ -34,8 +21,6 @@ namespace UnityEngine
 			get { return objectName; }
 			set { objectName = value; }
 		}
-
-		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID()
 		{
@@ -100,15 +85,6 @@ namespace UnityEngine
 			EngineLoop.ScheduleDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (IsNull(obj))
-			{
-				return;
-			}
-			EngineLoop.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -152,11 +128,6 @@ namespace UnityEngine
 			return Instantiate(original, null, false);
 		}
 
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Instantiate(original, parent, false);
-		}
-
 		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
 		{
 			if (IsNull(original))
@@ -187,11 +158,6 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			return FindObjectsOfType<T>().FirstOrDefault();
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			return FindObjectsOfType(type).FirstOrDefault();
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

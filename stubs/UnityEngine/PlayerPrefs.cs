@@ -56,17 +56,6 @@ namespace UnityEngine
 			return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			Set(key, value.ToString("R", CultureInfo.InvariantCulture));
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			float result;
-			return float.TryParse(Get(key), NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Set(key, value);
@@ -75,17 +64,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "")
 		{
 			return Get(key) ?? defaultValue;
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
-			Save();
 		}
 
 		public static void DeleteAll()

@@ -33,40 +33,16 @@ namespace UnityEngine
 			get { return (float)unscaledTimeValue; }
 		}
 
-		public static double realtimeSinceStartupAsDouble
-		{
-			get { return realtimeSinceStartup; }
-		}
-
-		public static float timeSinceLevelLoad
-		{
-			get { return time - levelLoadTime; }
-		}
-
-		internal static float levelLoadTime;
-
 		public static int frameCount { get; private set; }
 
 		public static float timeScale { get; set; } = 1f;
 
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 
-		public static float fixedTime
-		{
-			get { return (float)fixedTimeValue; }
-		}
-
 		public static double fixedTimeAsDouble
 		{
 			get { return fixedTimeValue; }
 		}
-
-		public static float fixedUnscaledTime
-		{
-			get { return (float)fixedTimeValue; }
-		}
-
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
 		public static bool inFixedTimeStep { get; private set; }
 
@@ -78,19 +54,9 @@ namespace UnityEngine
 			get { return inFixedTimeStep ? fixedDeltaTime : frameDelta; }
 		}
 
-		public static float smoothDeltaTime
-		{
-			get { return frameDelta; }
-		}
-
 		public static float unscaledDeltaTime
 		{
 			get { return unscaledDelta; }
-		}
-
-		public static float fixedUnscaledDeltaTime
-		{
-			get { return fixedDeltaTime; }
 		}
 
 		internal static void Advance(float step)

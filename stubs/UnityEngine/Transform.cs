@@ -25,24 +25,22 @@ namespace UnityEngine
 
 		private Vector3 localScaleValue = Vector3.one;
 
-		public bool hasChanged { get; set; }
-
 		public Vector3 localPosition
 		{
 			get { return localPositionValue; }
-			set { localPositionValue = value; hasChanged = true; }
+			set { localPositionValue = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return localRotationValue; }
-			set { localRotationValue = value; hasChanged = true; }
+			set { localRotationValue = value; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return localScaleValue; }
-			set { localScaleValue = value; hasChanged = true; }
+			set { localScaleValue = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -81,12 +79,6 @@ namespace UnityEngine
 		{
 			get { return parentTransform == null ? localRotationValue : parentTransform.rotation * localRotationValue; }
 			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale
@@ -173,7 +165,6 @@ namespace UnityEngine
 				Vector3 parentScale = p == null ? Vector3.one : p.lossyScale;
 				localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
 			}
-			hasChanged = true;
 		}
 
 		private static float Divide(float a, float b)
@@ -230,21 +221,6 @@ namespace UnityEngine
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Rotate(Vector3 eulers)
-		{
-			Rotate(eulers, Space.Self);
-		}
-
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
 			Quaternion delta = Quaternion.Euler(eulers);
@@ -261,16 +237,6 @@ namespace UnityEngine
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
 			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			Rotate(axis, angle, Space.Self);
 		}
 
 		public void Rotate(Vector3 axis, float angle, Space relativeTo)
@@ -292,38 +258,9 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 direction = worldPosition - position;
-			if (direction.sqrMagnitude > 0f)
-			{
-				rotation = Quaternion.LookRotation(direction, worldUp);
-			}
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return localToWorldMatrix.MultiplyPoint3x4(point);
-		}
-
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 point)
@@ -331,29 +268,9 @@ namespace UnityEngine
 			return worldToLocalMatrix.MultiplyPoint3x4(point);
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 TransformDirection(Vector3 direction)
 		{
 			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			return localToWorldMatrix.MultiplyVector(vector);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			return worldToLocalMatrix.MultiplyVector(vector);
 		}
 
 		/// <summary>
@@ -373,28 +290,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		public Transform FindChild(string n)
-		{
-			return Find(n);
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform)
-			{
-				if (t == p)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public int GetSiblingIndex()
-		{
-			return parentTransform == null ? 0 : parentTransform.Children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null)
@@ -406,22 +301,9 @@ namespace UnityEngine
 			siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
 		}
 
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
 		public void SetAsLastSibling()
 		{
 			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in Children.ToArray())
-			{
-				child.SetParent(null, true);
-			}
 		}
 	}
 
@@ -431,14 +313,6 @@ namespace UnityEngine
 		{
 			Horizontal,
 			Vertical
-		}
-
-		public enum Edge
-		{
-			Left,
-			Right,
-			Top,
-			Bottom
 		}
 
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
@@ -456,12 +330,6 @@ namespace UnityEngine
 		{
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-		}
-
-		public Vector3 anchoredPosition3D
-		{
-			get { return localPosition; }
-			set { localPosition = value; }
 		}
 
 		private Vector2 ParentSize
@@ -483,28 +351,6 @@ namespace UnityEngine
 				Vector2 parentSize = ParentSize;
 				Vector2 size = new Vector2(sizeDelta.x + (anchorMax.x - anchorMin.x) * parentSize.x, sizeDelta.y + (anchorMax.y - anchorMin.y) * parentSize.y);
 				return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
-			}
-		}
-
-		public Vector2 offsetMin
-		{
-			get { return anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y); }
-			set
-			{
-				Vector2 offset = value - offsetMin;
-				sizeDelta -= offset;
-				anchoredPosition += new Vector2(offset.x * (1f - pivot.x), offset.y * (1f - pivot.y));
-			}
-		}
-
-		public Vector2 offsetMax
-		{
-			get { return anchoredPosition + new Vector2(sizeDelta.x * (1f - pivot.x), sizeDelta.y * (1f - pivot.y)); }
-			set
-			{
-				Vector2 offset = value - offsetMax;
-				sizeDelta += offset;
-				anchoredPosition += new Vector2(offset.x * pivot.x, offset.y * pivot.y);
 			}
 		}
 
@@ -540,10 +386,6 @@ namespace UnityEngine
 			{
 				fourCornersArray[i] = m.MultiplyPoint3x4(fourCornersArray[i]);
 			}
-		}
-
-		public void ForceUpdateRectTransforms()
-		{
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the platform app store's in-app purchase service: products with prices, answers on a later frame, purchases unpaid (cancelled) unless a test pays the next one, receipts for paid purchases, subscriptions only when bought.
+// Stand-in for the platform app store's in-app purchase service: products, answers on a later frame, purchases unpaid (cancelled) unless a test pays the next one, receipts for paid purchases, subscriptions only when bought.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -33,15 +33,9 @@ namespace AppStore
 			}
 		}
 
-		private const string DefaultCurrency = "USD";
-
 		private static readonly Dictionary<string, StoreProduct> products = new Dictionary<string, StoreProduct>();
 
 		private static readonly List<StoreProduct> productList = new List<StoreProduct>();
-
-		private static readonly Dictionary<string, decimal> setPrices = new Dictionary<string, decimal>();
-
-		private static readonly HashSet<string> withdrawnProducts = new HashSet<string>();
 
 		private static readonly List<PurchaseReceipt> receipts = new List<PurchaseReceipt>();
 
@@ -57,23 +51,11 @@ namespace AppStore
 
 		private static bool paymentsAllowed = true;
 
-		private static bool initializationFails;
-
 		private static int paidPurchasesArmed;
 
 		private static int transactionCount;
 
-		private static string currency = DefaultCurrency;
-
-		private static TimeSpan subscriptionPeriod = TimeSpan.FromDays(7);
-
-		/// <summary>
-		/// Whether the store has answered an Initialize with its products.
-		/// </summary>
-		public static bool IsInitialized
-		{
-			get { return initialized; }
-		}
+		private static readonly TimeSpan subscriptionPeriod = TimeSpan.FromDays(7);
 
 		/// <summary>
 		/// Whether this device may make payments (parental controls and the like can forbid it).
@@ -92,33 +74,23 @@ namespace AppStore
 		}
 
 		/// <summary>
-		/// Asks the store for the app's products. On a later frame the store lists those it sells
-		/// (each at its price; withdrawn ones are left out) and onInitialized hears whether the
-		/// store could be reached.
+		/// Asks the store for the app's products. On a later frame the store lists them and
+		/// onInitialized hears that the store could be reached.
 		/// </summary>
 		public static void Initialize(IEnumerable<ProductDefinition> definitions, Action<bool> onInitialized)
 		{
 			List<ProductDefinition> asked = new List<ProductDefinition>(definitions);
 			EngineLoop.OnNextFrame(() =>
 			{
-				if (initializationFails)
-				{
-					Debug.Log("[AppStore] Initialize: store not reachable");
-					if (onInitialized != null)
-					{
-						onInitialized(false);
-					}
-					return;
-				}
 				products.Clear();
 				productList.Clear();
 				foreach (ProductDefinition definition in asked)
 				{
-					if (definition == null || string.IsNullOrEmpty(definition.Id) || products.ContainsKey(definition.Id) || withdrawnProducts.Contains(definition.Id))
+					if (definition == null || string.IsNullOrEmpty(definition.Id) || products.ContainsKey(definition.Id))
 					{
 						continue;
 					}
-					StoreProduct product = new StoreProduct(definition.Id, definition.Type, PriceOf(definition), currency);
+					StoreProduct product = new StoreProduct(definition.Id, definition.Type);
 					products.Add(product.Id, product);
 					productList.Add(product);
 				}
@@ -272,53 +244,11 @@ namespace AppStore
 		}
 
 		/// <summary>
-		/// Stand-in's own, for tests: the price of a product (in the store's currency) from the next
-		/// Initialize on.
-		/// </summary>
-		public static void StandInSetPrice(string productId, decimal price)
-		{
-			setPrices[productId] = price;
-		}
-
-		/// <summary>
-		/// Stand-in's own, for tests: the store's currency (ISO code) from the next Initialize on.
-		/// </summary>
-		public static void StandInSetCurrency(string isoCurrencyCode)
-		{
-			currency = isoCurrencyCode;
-		}
-
-		/// <summary>
-		/// Stand-in's own, for tests: the store no longer sells this product from the next
-		/// Initialize on.
-		/// </summary>
-		public static void StandInWithdrawProduct(string productId)
-		{
-			withdrawnProducts.Add(productId);
-		}
-
-		/// <summary>
 		/// Stand-in's own, for tests: whether this device may make payments.
 		/// </summary>
 		public static void StandInSetPaymentsAllowed(bool allowed)
 		{
 			paymentsAllowed = allowed;
-		}
-
-		/// <summary>
-		/// Stand-in's own, for tests: whether Initialize fails (store not reachable).
-		/// </summary>
-		public static void StandInSetInitializationFails(bool fails)
-		{
-			initializationFails = fails;
-		}
-
-		/// <summary>
-		/// Stand-in's own, for tests: the length of a subscription period for later purchases.
-		/// </summary>
-		public static void StandInSetSubscriptionPeriod(TimeSpan period)
-		{
-			subscriptionPeriod = period;
 		}
 
 		/// <summary>
@@ -333,51 +263,7 @@ namespace AppStore
 			}
 		}
 
-		/// <summary>
-		/// Stand-in's own, for tests: a new account on a store not yet asked for products.
-		/// </summary>
-		public static void StandInReset()
-		{
-			products.Clear();
-			productList.Clear();
-			setPrices.Clear();
-			withdrawnProducts.Clear();
-			receipts.Clear();
-			ownedProducts.Clear();
-			subscriptions.Clear();
-			purchases.Clear();
-			initialized = false;
-			purchasePending = false;
-			paymentsAllowed = true;
-			initializationFails = false;
-			paidPurchasesArmed = 0;
-			transactionCount = 0;
-			currency = DefaultCurrency;
-			subscriptionPeriod = TimeSpan.FromDays(7);
-		}
-
 		#endregion
-
-		/// <summary>
-		/// A price a test set, else the store's price tier for the product's type.
-		/// </summary>
-		private static decimal PriceOf(ProductDefinition definition)
-		{
-			decimal price;
-			if (setPrices.TryGetValue(definition.Id, out price))
-			{
-				return price;
-			}
-			switch (definition.Type)
-			{
-				case ProductType.Subscription:
-					return 4.99m;
-				case ProductType.NonConsumable:
-					return 2.99m;
-				default:
-					return 0.99m;
-			}
-		}
 
 		private static PurchaseReceipt CompletePurchase(StoreProduct product)
 		{
@@ -390,7 +276,7 @@ namespace AppStore
 				SubscriptionInfo info = GetSubscriptionInfo(product.Id);
 				if (info == null || !info.IsActive)
 				{
-					info = new SubscriptionInfo(product.Id, now, now + subscriptionPeriod);
+					info = new SubscriptionInfo(now + subscriptionPeriod);
 					subscriptions[product.Id] = info;
 				}
 				else

@@ -1,6 +1,5 @@
 // Stand-in for the platform app store's in-app purchase service: the product, receipt and subscription records it answers with.
 using System;
-using System.Globalization;
 
 namespace AppStore
 {
@@ -46,47 +45,19 @@ namespace AppStore
 	}
 
 	/// <summary>
-	/// A product the store offers, with its price in the store's currency.
+	/// A product the store offers.
 	/// </summary>
 	public class StoreProduct
 	{
-		public StoreProduct(string id, ProductType type, decimal price, string isoCurrencyCode)
+		public StoreProduct(string id, ProductType type)
 		{
 			Id = id;
 			Type = type;
-			Price = price;
-			IsoCurrencyCode = isoCurrencyCode;
 		}
 
 		public string Id { get; private set; }
 
 		public ProductType Type { get; private set; }
-
-		public decimal Price { get; private set; }
-
-		public string IsoCurrencyCode { get; private set; }
-
-		/// <summary>
-		/// The price as the store shows it, e.g. "$0.99" or "€2.99".
-		/// </summary>
-		public string LocalizedPriceString
-		{
-			get
-			{
-				string amount = Price.ToString("0.00", CultureInfo.InvariantCulture);
-				switch (IsoCurrencyCode)
-				{
-					case "USD":
-						return "$" + amount;
-					case "EUR":
-						return "€" + amount;
-					case "GBP":
-						return "£" + amount;
-					default:
-						return amount + " " + IsoCurrencyCode;
-				}
-			}
-		}
 	}
 
 	/// <summary>
@@ -125,16 +96,10 @@ namespace AppStore
 	/// </summary>
 	public class SubscriptionInfo
 	{
-		public SubscriptionInfo(string productId, DateTime purchaseDateUtc, DateTime expireDateUtc)
+		public SubscriptionInfo(DateTime expireDateUtc)
 		{
-			ProductId = productId;
-			PurchaseDateUtc = purchaseDateUtc;
 			ExpireDateUtc = expireDateUtc;
 		}
-
-		public string ProductId { get; private set; }
-
-		public DateTime PurchaseDateUtc { get; private set; }
 
 		public DateTime ExpireDateUtc { get; internal set; }
 

@@ -26,13 +26,5 @@ namespace SelriNex.Unity
 			IsInitialized = true;
 			Debug.Log("[Daltavik] Initialized (local SDK: no network, events kept in memory)");
 		}
-
-		/// <summary>
-		/// Stand-in's own, for tests: forgets that the SDK was started.
-		/// </summary>
-		public static void StandInReset()
-		{
-			IsInitialized = false;
-		}
 	}
 }

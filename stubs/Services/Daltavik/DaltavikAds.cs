@@ -26,16 +26,6 @@ public class DaltavikAds : MonoBehaviour
 	public static bool IsBannerShown { get; private set; }
 
 	/// <summary>
-	/// Where the last banner was asked for.
-	/// </summary>
-	public static DaltavikUnityImplementationBase.BannerPosition BannerPosition { get; private set; }
-
-	/// <summary>
-	/// The size of the last banner asked for.
-	/// </summary>
-	public static DaltavikUnityImplementationBase.BannerAdSize BannerSize { get; private set; }
-
-	/// <summary>
 	/// Whether a rewarded ad can be shown now: only after a test armed one.
 	/// </summary>
 	public static bool IsRewardedAdAvailable
@@ -44,11 +34,9 @@ public class DaltavikAds : MonoBehaviour
 	}
 
 	/// <summary>
-	/// How many times a rewarded ad was asked for, and how many of those were watched.
+	/// How many times a rewarded ad was asked for.
 	/// </summary>
 	public static int RewardedAdsRequested { get; private set; }
-
-	public static int RewardedAdsWatched { get; private set; }
 
 	/// <summary>
 	/// Registers the pair that hears whether a rewarded ad is available. The current state is
@@ -86,7 +74,6 @@ public class DaltavikAds : MonoBehaviour
 		if (watched)
 		{
 			armedRewardedAds--;
-			RewardedAdsWatched++;
 		}
 		Debug.Log("[DaltavikAds] ShowRewardedAd: " + (watched ? "watched, rewarded" : "no ad available, not rewarded"));
 		EngineLoop.OnNextFrame(() =>
@@ -108,8 +95,6 @@ public class DaltavikAds : MonoBehaviour
 	public static void ShowBanner(DaltavikUnityImplementationBase.BannerPosition position, DaltavikUnityImplementationBase.BannerAdSize size)
 	{
 		IsBannerShown = true;
-		BannerPosition = position;
-		BannerSize = size;
 		Debug.Log("[DaltavikAds] ShowBanner " + position + " " + size);
 	}
 
@@ -138,10 +123,7 @@ public class DaltavikAds : MonoBehaviour
 		listeners.Clear();
 		armedRewardedAds = 0;
 		RewardedAdsRequested = 0;
-		RewardedAdsWatched = 0;
 		IsBannerShown = false;
-		BannerPosition = default(DaltavikUnityImplementationBase.BannerPosition);
-		BannerSize = default(DaltavikUnityImplementationBase.BannerAdSize);
 	}
 
 	private static void NotifyAll()

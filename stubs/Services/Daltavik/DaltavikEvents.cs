@@ -1,7 +1,6 @@
 // Stand-in for the publisher SDK's analytics events (DaltavikEvents): every tracked event is kept in memory with its name and parameters and printed through Debug.Log.
 using System.Collections.Generic;
 using SelriNex.Unity.Helpers.GameData;
-using SelriNex.Unity.Wallet;
 using SelriNex.Unity.Wallet.Events;
 using UnityEngine;
 
@@ -19,17 +18,11 @@ public static class DaltavikEvents
 		{
 			Name = name;
 			Parameters = new Dictionary<string, object>(parameters);
-			Frame = Time.frameCount;
 		}
 
 		public string Name { get; private set; }
 
 		public IReadOnlyDictionary<string, object> Parameters { get; private set; }
-
-		/// <summary>
-		/// The engine frame on which the event was tracked.
-		/// </summary>
-		public int Frame { get; private set; }
 
 		public override string ToString()
 		{
@@ -83,7 +76,6 @@ public static class DaltavikEvents
 	public static void TrackWalletInventoryEvent(string reason, string location, List<TrackingCurrency> currencies, List<TrackingItem> items)
 	{
 		WalletInventoryEvent walletEvent = new WalletInventoryEvent(reason, location, currencies, items);
-		WalletEventLog.Record(walletEvent);
 
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["reason"] = walletEvent.Reason;
@@ -119,14 +111,6 @@ public static class DaltavikEvents
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		parameters["level"] = level;
 		Record("player_level_up", parameters);
-	}
-
-	/// <summary>
-	/// Stand-in's own, for tests: forgets the recorded events.
-	/// </summary>
-	public static void StandInClearRecordedEvents()
-	{
-		recordedEvents.Clear();
 	}
 
 	private static void Record(string name, IDictionary<string, object> parameters)

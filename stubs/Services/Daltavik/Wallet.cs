@@ -1,7 +1,6 @@
-// Stand-in for the publisher SDK's wallet (SelriNex.Unity.Wallet, SelriNex.Unity.Wallet.Events): wallet events are kept in memory, in the order they were sent.
+// Stand-in for the publisher SDK's wallet events (SelriNex.Unity.Wallet.Events): the inventory event that analytics tracks.
 using System.Collections.Generic;
 using SelriNex.Unity.Helpers.GameData;
-using SelriNex.Unity.Wallet.Events;
 
 namespace SelriNex.Unity.Wallet.Events
 {
@@ -32,38 +31,6 @@ namespace SelriNex.Unity.Wallet.Events
 			return "reason=" + Reason + ", location=" + Location
 				+ ", currencies=[" + string.Join("; ", Currencies) + "]"
 				+ ", items=[" + string.Join("; ", Items) + "]";
-		}
-	}
-}
-
-namespace SelriNex.Unity.Wallet
-{
-	/// <summary>
-	/// The wallet events sent this session.
-	/// </summary>
-	public static class WalletEventLog
-	{
-		private static readonly List<WalletInventoryEvent> inventoryEvents = new List<WalletInventoryEvent>();
-
-		/// <summary>
-		/// Inventory events in the order they were sent.
-		/// </summary>
-		public static IReadOnlyList<WalletInventoryEvent> InventoryEvents
-		{
-			get { return inventoryEvents; }
-		}
-
-		internal static void Record(WalletInventoryEvent walletEvent)
-		{
-			inventoryEvents.Add(walletEvent);
-		}
-
-		/// <summary>
-		/// Stand-in's own, for tests: forgets the recorded wallet events.
-		/// </summary>
-		public static void StandInClear()
-		{
-			inventoryEvents.Clear();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the native store review prompt (NativeReviewRequest): a request is logged and counted; no prompt is shown.
+// Stand-in for the native store review prompt (NativeReviewRequest): a request is logged; no prompt is shown.
 using UnityEngine;
 
 /// <summary>
@@ -6,22 +6,8 @@ using UnityEngine;
 /// </summary>
 public static class NativeReviewRequest
 {
-	/// <summary>
-	/// How many times a review was requested this session.
-	/// </summary>
-	public static int RequestCount { get; private set; }
-
 	public static void RequestReview()
 	{
-		RequestCount++;
 		Debug.Log("[NativeReview] Review requested");
-	}
-
-	/// <summary>
-	/// Stand-in's own, for tests: forgets the requests.
-	/// </summary>
-	public static void StandInReset()
-	{
-		RequestCount = 0;
 	}
 }

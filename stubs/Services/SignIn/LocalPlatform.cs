@@ -35,17 +35,6 @@ namespace UnityEngine.SocialPlatforms
 			get { return signedIn; }
 		}
 
-		public void Authenticate(Action<bool> callback)
-		{
-			Authenticate((success, message) =>
-			{
-				if (callback != null)
-				{
-					callback(success);
-				}
-			});
-		}
-
 		public void Authenticate(Action<bool, string> callback)
 		{
 			signedIn = LocalPlatform.signInAvailable;
@@ -77,16 +66,9 @@ namespace UnityEngine.SocialPlatforms
 
 		public double percentCompleted { get; set; }
 
-		public bool completed
-		{
-			get { return percentCompleted >= 100.0; }
-		}
-
-		public DateTime lastReportedDate { get; internal set; }
-
 		internal LocalAchievement Copy()
 		{
-			return new LocalAchievement { id = id, percentCompleted = percentCompleted, lastReportedDate = lastReportedDate };
+			return new LocalAchievement { id = id, percentCompleted = percentCompleted };
 		}
 	}
 
@@ -99,11 +81,6 @@ namespace UnityEngine.SocialPlatforms
 		public long value { get; set; }
 
 		public DateTime date { get; internal set; }
-
-		public string formattedValue
-		{
-			get { return value.ToString(); }
-		}
 
 		public string userID { get; internal set; }
 
@@ -121,8 +98,6 @@ namespace UnityEngine.SocialPlatforms
 
 		private IScore loadedLocalScore;
 
-		private uint loadedMaxRange;
-
 		public LocalLeaderboard()
 		{
 			range = new Range(1, 10);
@@ -138,29 +113,14 @@ namespace UnityEngine.SocialPlatforms
 
 		public TimeScope timeScope { get; set; }
 
-		public bool loading { get; private set; }
-
 		public IScore localUserScore
 		{
 			get { return loadedLocalScore ?? new LocalScore { leaderboardID = id, userID = LocalPlatform.user.id }; }
 		}
 
-		public uint maxRange
-		{
-			get { return loadedMaxRange; }
-		}
-
 		public IScore[] scores
 		{
 			get { return loadedScores; }
-		}
-
-		/// <summary>
-		/// The board has no other name than its id here.
-		/// </summary>
-		public string title
-		{
-			get { return id; }
 		}
 
 		/// <summary>
@@ -181,14 +141,11 @@ namespace UnityEngine.SocialPlatforms
 				}
 				return;
 			}
-			loading = true;
 			List<LocalScore> ranked = LocalPlatform.Ranked(id, timeScope, userScope);
 			int first = Math.Max(range.from, 1);
 			int count = range.count > 0 ? range.count : ranked.Count;
 			loadedScores = ranked.Where(s => s.rank >= first && s.rank < first + count).Cast<IScore>().ToArray();
 			loadedLocalScore = ranked.FirstOrDefault(s => s.userID == LocalPlatform.user.id);
-			loadedMaxRange = (uint)ranked.Count;
-			loading = false;
 			if (callback != null)
 			{
 				callback(true);

@@ -48,7 +48,6 @@ namespace UnityEngine
 			{
 				achievement.percentCompleted = Math.Min(progress, 100.0);
 			}
-			achievement.lastReportedDate = DateTime.Now;
 			Answer(callback, true);
 		}
 
@@ -84,20 +83,6 @@ namespace UnityEngine
 			Answer(callback, true);
 		}
 
-		/// <summary>
-		/// Answers with every user's best score on the board, ranked.
-		/// </summary>
-		public static void LoadScores(string leaderboardID, Action<IScore[]> callback)
-		{
-			IScore[] loaded = SignedIn("LoadScores")
-				? LocalPlatform.Ranked(leaderboardID, TimeScope.AllTime, UserScope.Global).Cast<IScore>().ToArray()
-				: new IScore[0];
-			if (callback != null)
-			{
-				callback(loaded);
-			}
-		}
-
 		public static ILeaderboard CreateLeaderboard()
 		{
 			return new LocalLeaderboard();
@@ -126,14 +111,6 @@ namespace UnityEngine
 		public static void ShowAchievementsUI()
 		{
 			Debug.Log("Social.ShowAchievementsUI: no achievements screen; " + LocalPlatform.achievements.Count + " achievement(s) reported");
-		}
-
-		/// <summary>
-		/// There is no platform screen to open: only logs.
-		/// </summary>
-		public static void ShowLeaderboardUI()
-		{
-			Debug.Log("Social.ShowLeaderboardUI: no leaderboard screen; " + LocalPlatform.scores.Count + " score(s) reported");
 		}
 
 		private static bool SignedIn(string call)

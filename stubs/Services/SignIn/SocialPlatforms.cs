@@ -43,8 +43,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		bool authenticated { get; }
 
-		void Authenticate(Action<bool> callback);
-
 		void Authenticate(Action<bool, string> callback);
 	}
 
@@ -56,21 +54,11 @@ namespace UnityEngine.SocialPlatforms
 		/// 0 to 100.
 		/// </summary>
 		double percentCompleted { get; set; }
-
-		bool completed { get; }
-
-		DateTime lastReportedDate { get; }
 	}
 
 	public interface IScore
 	{
-		string leaderboardID { get; set; }
-
 		long value { get; set; }
-
-		DateTime date { get; }
-
-		string formattedValue { get; }
 
 		string userID { get; }
 
@@ -87,21 +75,12 @@ namespace UnityEngine.SocialPlatforms
 
 		TimeScope timeScope { get; set; }
 
-		bool loading { get; }
-
 		/// <summary>
 		/// The local user's entry; rank 0 when the user has no score on the board.
 		/// </summary>
 		IScore localUserScore { get; }
 
-		/// <summary>
-		/// How many entries the board has in the chosen scopes.
-		/// </summary>
-		uint maxRange { get; }
-
 		IScore[] scores { get; }
-
-		string title { get; }
 
 		void LoadScores(Action<bool> callback);
 	}

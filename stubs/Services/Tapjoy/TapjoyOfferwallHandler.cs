@@ -13,18 +13,6 @@ public class TapjoyOfferwallHandler : MonoBehaviour
 	public bool IsRequesting { get; private set; }
 
 	/// <summary>
-	/// Whether the offerwall is open (never, as no request finds content).
-	/// </summary>
-	public bool IsOfferwallOpen { get; private set; }
-
-	/// <summary>
-	/// The reason of the last request and how many requests were made.
-	/// </summary>
-	public string LastRequestReason { get; private set; }
-
-	public int RequestCount { get; private set; }
-
-	/// <summary>
 	/// Requests the offerwall for the given reason and opens it if it has content. A request made
 	/// while one is waiting is ignored.
 	/// </summary>
@@ -36,8 +24,6 @@ public class TapjoyOfferwallHandler : MonoBehaviour
 			return;
 		}
 		IsRequesting = true;
-		LastRequestReason = reason;
-		RequestCount++;
 		if (isActiveAndEnabled)
 		{
 			StartCoroutine(AnswerNextFrame(reason));
@@ -61,9 +47,8 @@ public class TapjoyOfferwallHandler : MonoBehaviour
 		if (wrapper == null)
 		{
 			Debug.Log("[Tapjoy] Offerwall request (" + reason + "): Tapjoy is not connected");
-			IsOfferwallOpen = false;
 			return;
 		}
-		IsOfferwallOpen = wrapper.RequestOfferwallContent(reason);
+		wrapper.RequestOfferwallContent(reason);
 	}
 }

@@ -1,45 +1,18 @@
-// Stand-in for the channel billing/banner SDK (UnityCallSDK): no store behind it; every purchase answers unpaid unless a test pays the next one, and banners keep their shown state.
+// Stand-in for the channel billing/banner SDK (UnityCallSDK): no store behind it; every purchase answers unpaid, and banners keep their shown state.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The channel SDK's bridge object. Purchases are recorded in Purchases; a paid purchase calls
-/// its callback on the next frame, an unpaid one never does.
+/// The channel SDK's bridge object. Purchases are not paid, so their callbacks are never called.
 /// </summary>
 public class UnityCallSDK : MonoBehaviour
 {
-	/// <summary>
-	/// A purchase that was asked for, by the name of the call that asked, and whether it was paid.
-	/// </summary>
-	public class PurchaseRecord
-	{
-		public PurchaseRecord(string product, bool paid)
-		{
-			Product = product;
-			Paid = paid;
-		}
-
-		public string Product { get; private set; }
-
-		public bool Paid { get; private set; }
-
-		public override string ToString()
-		{
-			return Product + (Paid ? " (paid)" : " (unpaid)");
-		}
-	}
-
 	private static UnityCallSDK instance;
 
 	private static readonly List<string> sentCalls = new List<string>();
 
 	private static readonly Dictionary<string, string[]> callAnswers = new Dictionary<string, string[]>();
-
-	private readonly List<PurchaseRecord> purchases = new List<PurchaseRecord>();
-
-	private int paidPurchasesArmed;
 
 	/// <summary>
 	/// The company name the channel reports; null while it reports none.
@@ -81,25 +54,9 @@ public class UnityCallSDK : MonoBehaviour
 	public bool IsBannerShown { get; private set; }
 
 	/// <summary>
-	/// Whether the timer for timed ads is running, and since when (unscaled seconds).
+	/// Whether the timer for timed ads is running.
 	/// </summary>
 	public bool IsAdsTimerRunning { get; private set; }
-
-	public float AdsTimerStartTime { get; private set; }
-
-	/// <summary>
-	/// How many times the game reported a failed game (the channel may show an ad then; none is
-	/// shown here).
-	/// </summary>
-	public int GameFailedCount { get; private set; }
-
-	/// <summary>
-	/// Every purchase asked for, in order.
-	/// </summary>
-	public IReadOnlyList<PurchaseRecord> Purchases
-	{
-		get { return purchases; }
-	}
 
 	private void Awake()
 	{
@@ -151,13 +108,14 @@ public class UnityCallSDK : MonoBehaviour
 	public void StartADsTimer()
 	{
 		IsAdsTimerRunning = true;
-		AdsTimerStartTime = Time.unscaledTime;
 		Debug.Log("[UnityCallSDK] StartADsTimer");
 	}
 
+	/// <summary>
+	/// The game reports a failed game; the channel may show an ad then, none is shown here.
+	/// </summary>
 	public void GameFailed()
 	{
-		GameFailedCount++;
 		Debug.Log("[UnityCallSDK] GameFailed: no ad shown");
 	}
 
@@ -232,15 +190,6 @@ public class UnityCallSDK : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stand-in's own, for tests: the next purchase (any of the calls above that take a payment)
-	/// is paid, and its callback runs on the next frame.
-	/// </summary>
-	public void StandInPayNextPurchase()
-	{
-		paidPurchasesArmed++;
-	}
-
-	/// <summary>
 	/// Stand-in's own, for tests: the answer U3dCallSDKReturnString gives for a code.
 	/// </summary>
 	public static void StandInSetCallAnswer(string code, params string[] answer)
@@ -249,44 +198,10 @@ public class UnityCallSDK : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stand-in's own, for tests: forgets purchases, armed payments, sent codes and set answers, and
-	/// hides the banner.
-	/// </summary>
-	public void StandInReset()
-	{
-		purchases.Clear();
-		paidPurchasesArmed = 0;
-		sentCalls.Clear();
-		callAnswers.Clear();
-		IsBannerShown = false;
-		IsAdsTimerRunning = false;
-		AdsTimerStartTime = 0f;
-		GameFailedCount = 0;
-		companyName = null;
-	}
-
-	/// <summary>
-	/// Records the purchase. Unpaid unless a test armed a payment; a paid one calls onPaid on the
-	/// next frame.
+	/// Logs the purchase: it is not paid, so onPaid is not called.
 	/// </summary>
 	private void Purchase(string product, Action onPaid)
 	{
-		bool paid = paidPurchasesArmed > 0;
-		if (paid)
-		{
-			paidPurchasesArmed--;
-		}
-		purchases.Add(new PurchaseRecord(product, paid));
-		Debug.Log("[UnityCallSDK] " + product + ": " + (paid ? "paid" : "not paid"));
-		if (paid && onPaid != null)
-		{
-			StartCoroutine(CallNextFrame(onPaid));
-		}
-	}
-
-	private static IEnumerator CallNextFrame(Action action)
-	{
-		yield return null;
-		action();
+		Debug.Log("[UnityCallSDK] " + product + ": not paid");
 	}
 }

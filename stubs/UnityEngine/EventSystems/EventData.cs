@@ -11,27 +11,7 @@ namespace UnityEngine.EventSystems
 		None
 	}
 
-	public abstract class AbstractEventData
-	{
-		protected bool m_Used;
-
-		public virtual void Reset()
-		{
-			m_Used = false;
-		}
-
-		public virtual void Use()
-		{
-			m_Used = true;
-		}
-
-		public virtual bool used
-		{
-			get { return m_Used; }
-		}
-	}
-
-	public class BaseEventData : AbstractEventData
+	public class BaseEventData
 	{
 		private readonly EventSystem m_EventSystem;
 
@@ -60,25 +40,18 @@ namespace UnityEngine.EventSystems
 	{
 		public enum InputButton
 		{
-			Left = 0,
-			Right = 1,
-			Middle = 2
+			Left = 0
 		}
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
 		{
-			pointerId = -1;
 			position = Vector2.zero;
 			delta = Vector2.zero;
 			pressPosition = Vector2.zero;
 			scrollDelta = Vector2.zero;
-			clickCount = 0;
-			clickTime = 0f;
 			dragging = false;
 			button = InputButton.Left;
 		}
-
-		public int pointerId { get; set; }
 
 		/// <summary>
 		/// The pointer's position on the screen, in pixels.
@@ -101,15 +74,6 @@ namespace UnityEngine.EventSystems
 
 		public InputButton button { get; set; }
 
-		public int clickCount { get; set; }
-
-		public float clickTime { get; set; }
-
-		public bool IsPointerMoving()
-		{
-			return delta.sqrMagnitude > 0f;
-		}
-
 		public bool IsScrolling()
 		{
 			return scrollDelta.sqrMagnitude > 0f;
@@ -120,11 +84,8 @@ namespace UnityEngine.EventSystems
 	{
 		public AxisEventData(EventSystem eventSystem) : base(eventSystem)
 		{
-			moveVector = Vector2.zero;
 			moveDir = MoveDirection.None;
 		}
-
-		public Vector2 moveVector { get; set; }
 
 		public MoveDirection moveDir { get; set; }
 	}

@@ -10,12 +10,6 @@ namespace UnityEngine.EventSystems
 	{
 		private static readonly List<EventSystem> systems = new List<EventSystem>();
 
-		[SerializeField]
-		private bool m_sendNavigationEvents = true;
-
-		[SerializeField]
-		private int m_DragThreshold = 10;
-
 		private GameObject m_CurrentSelected;
 
 		private bool m_SelectionGuard;
@@ -37,26 +31,9 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public bool sendNavigationEvents
-		{
-			get { return m_sendNavigationEvents; }
-			set { m_sendNavigationEvents = value; }
-		}
-
-		public int pixelDragThreshold
-		{
-			get { return m_DragThreshold; }
-			set { m_DragThreshold = value; }
-		}
-
 		public GameObject currentSelectedGameObject
 		{
 			get { return m_CurrentSelected; }
-		}
-
-		public bool alreadySelecting
-		{
-			get { return m_SelectionGuard; }
 		}
 
 		/// <summary>

@@ -1,73 +1,22 @@
-// Engine stand-in: UnityEngine.Events, the engine's callback delegates and events with listeners.
-using System.Collections.Generic;
-
+// Engine stand-in: UnityEngine.Events, the engine's callback delegates and events. The game adds no
+// listener to an event, so invoking one calls nothing.
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
-	public abstract class UnityEventBase
+	public class UnityEvent
 	{
-	}
-
-	public class UnityEvent : UnityEventBase
-	{
-		private readonly List<UnityAction> listeners = new List<UnityAction>();
-
-		public void AddListener(UnityAction call)
-		{
-			listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction call)
-		{
-			listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
 		public void Invoke()
 		{
-			foreach (UnityAction listener in listeners.ToArray())
-			{
-				listener();
-			}
 		}
 	}
 
-	public class UnityEvent<T0> : UnityEventBase
+	public class UnityEvent<T0>
 	{
-		private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-		public void AddListener(UnityAction<T0> call)
-		{
-			listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
 		public void Invoke(T0 arg0)
 		{
-			foreach (UnityAction<T0> listener in listeners.ToArray())
-			{
-				listener(arg0);
-			}
 		}
 	}
 }

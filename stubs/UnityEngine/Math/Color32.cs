@@ -1,4 +1,4 @@
-// Engine stand-in: Color32, the engine's RGBA byte color; also holds the Color <-> Color32 conversions, as the engine does.
+// Engine stand-in: Color32, the engine's RGBA byte color; also holds the Color -> Color32 conversion, as the engine does.
 using System;
 using System.Globalization;
 
@@ -18,11 +18,6 @@ namespace UnityEngine
         public static implicit operator Color32(Color c)
         {
             return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
-        public static implicit operator Color(Color32 c)
-        {
-            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         }
 
         private static byte ToByte(float f) { return (byte)Mathf.Round(Mathf.Clamp01(f) * 255f); }

@@ -54,8 +54,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
         public static Matrix4x4 identity
         {
             get
@@ -67,16 +65,10 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-        public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
 
         public void SetColumn(int index, Vector4 column)
         {
             this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
         }
 
         /// <summary>Full transform with the projective divide by w.</summary>
@@ -117,9 +109,6 @@ namespace UnityEngine
             return new Matrix4x4(new Vector4(c0.x, c0.y, c0.z, 0f), new Vector4(c1.x, c1.y, c1.z, 0f),
                 new Vector4(c2.x, c2.y, c2.z, 0f), new Vector4(pos.x, pos.y, pos.z, 1f));
         }
-
-        public static Matrix4x4 Translate(Vector3 vector) { return TRS(vector, Quaternion.identity, Vector3.one); }
-        public static Matrix4x4 Rotate(Quaternion q) { return TRS(Vector3.zero, q, Vector3.one); }
         public static Matrix4x4 Scale(Vector3 vector) { return TRS(Vector3.zero, Quaternion.identity, vector); }
 
         /// <summary>OpenGL-style perspective projection (fov is vertical, in degrees), as the engine builds it.</summary>
@@ -174,28 +163,6 @@ namespace UnityEngine
                 if (det == 0.0) return result;
                 for (int i = 0; i < 16; i++) result[i] = inv[i];
                 return result;
-            }
-        }
-
-        /// <summary>The rotation part, with scale removed from the first three columns.</summary>
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 c0 = new Vector3(m00, m10, m20).normalized;
-                Vector3 c1 = new Vector3(m01, m11, m21).normalized;
-                Vector3 c2 = new Vector3(m02, m12, m22).normalized;
-                return Quaternion.FromAxes(c0, c1, c2);
-            }
-        }
-
-        /// <summary>The lengths of the first three columns.</summary>
-        public Vector3 lossyScale
-        {
-            get
-            {
-                return new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude,
-                    new Vector3(m02, m12, m22).magnitude);
             }
         }
 

@@ -25,10 +25,6 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        public Quaternion normalized { get { return Normalize(this); } }
-
-        public void Normalize() { this = Normalize(this); }
-
         public static Quaternion Normalize(Quaternion q)
         {
             float mag = (float)Math.Sqrt(Dot(q, q));
@@ -106,29 +102,6 @@ namespace UnityEngine
             return Normalize(new Quaternion(a.x * s + b.x * t, a.y * s + b.y * t, a.z * s + b.z * t, a.w * s + b.w * t));
         }
 
-        /// <summary>Spherical interpolation along the shorter arc; t is clamped to [0, 1].</summary>
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            float cos = Dot(a, b);
-            if (cos < 0f) { cos = -cos; b = new Quaternion(-b.x, -b.y, -b.z, -b.w); }
-            float s0, s1;
-            if (cos > 0.9995f)
-            {
-                s0 = 1f - t;
-                s1 = t;
-            }
-            else
-            {
-                double theta = Math.Acos(cos);
-                double sin = Math.Sin(theta);
-                s0 = (float)(Math.Sin((1.0 - t) * theta) / sin);
-                s1 = (float)(Math.Sin(t * theta) / sin);
-            }
-            return Normalize(new Quaternion(a.x * s0 + b.x * s1, a.y * s0 + b.y * s1, a.z * s0 + b.z * s1, a.w * s0 + b.w * s1));
-        }
-
         /// <summary>Composition: rotating by rhs first, then by lhs.</summary>
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
@@ -150,10 +123,6 @@ namespace UnityEngine
                 (xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
                 (xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
         }
-
-        /// <summary>Approximate, like the engine: Dot(a, b) above 1 - 1e-6 (q and -q are not equal).</summary>
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
 
         public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
         public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }

@@ -48,14 +48,6 @@ namespace UnityEngine.Networking
 		private string receivedContentType;
 
 		/// <summary>
-		/// The bytes of the response's body received so far.
-		/// </summary>
-		public byte[] data
-		{
-			get { return GetData(); }
-		}
-
-		/// <summary>
 		/// The body decoded with the charset its Content-Type names, else UTF-8.
 		/// </summary>
 		public string text

@@ -30,19 +30,6 @@ namespace UnityEngine
 			RaiseUpdated();
 		}
 
-		/// <summary>
-		/// Fetches the settings again: there is no service, so the values stay and Updated is raised.
-		/// </summary>
-		public static void ForceUpdate()
-		{
-			RaiseUpdated();
-		}
-
-		public static bool HasKey(string key)
-		{
-			return key != null && values.ContainsKey(key);
-		}
-
 		public static bool GetBool(string key)
 		{
 			return GetBool(key, false);
@@ -73,11 +60,6 @@ namespace UnityEngine
 			return defaultValue;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			object value;
@@ -86,11 +68,6 @@ namespace UnityEngine
 				return Convert.ToSingle(value, CultureInfo.InvariantCulture);
 			}
 			return defaultValue;
-		}
-
-		public static string GetString(string key)
-		{
-			return GetString(key, string.Empty);
 		}
 
 		public static string GetString(string key, string defaultValue)

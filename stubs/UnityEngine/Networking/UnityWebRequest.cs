@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -20,8 +19,7 @@ namespace UnityEngine.Networking
 			InProgress,
 			Success,
 			ConnectionError,
-			ProtocolError,
-			DataProcessingError
+			ProtocolError
 		}
 
 		/// <summary>
@@ -33,7 +31,6 @@ namespace UnityEngine.Networking
 			public string error;
 			public byte[] body;
 			public string contentType;
-			public Dictionary<string, string> headers;
 		}
 
 		private static readonly HttpClient client = new HttpClient(new SocketsHttpHandler
@@ -48,8 +45,6 @@ namespace UnityEngine.Networking
 		};
 
 		private readonly List<KeyValuePair<string, string>> requestHeaders = new List<KeyValuePair<string, string>>();
-
-		private Dictionary<string, string> responseHeaders;
 
 		private string urlValue;
 
@@ -73,11 +68,6 @@ namespace UnityEngine.Networking
 
 		public UnityWebRequest()
 			: this(null, "GET")
-		{
-		}
-
-		public UnityWebRequest(string url)
-			: this(url, "GET")
 		{
 		}
 
@@ -106,11 +96,6 @@ namespace UnityEngine.Networking
 		{
 			byte[] bytes = Encoding.UTF8.GetBytes(bodyData ?? string.Empty);
 			return new UnityWebRequest(uri, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(bytes));
-		}
-
-		public static UnityWebRequest Put(string uri, byte[] bodyData)
-		{
-			return new UnityWebRequest(uri, "PUT", new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
 		}
 
 		/// <summary>
@@ -153,25 +138,12 @@ namespace UnityEngine.Networking
 			get { return done; }
 		}
 
-		public Result result
-		{
-			get { return resultValue; }
-		}
-
 		/// <summary>
 		/// The request did not get an answer: no connection, no such host, timeout or abort.
 		/// </summary>
 		public bool isNetworkError
 		{
 			get { return resultValue == Result.ConnectionError; }
-		}
-
-		/// <summary>
-		/// The server answered with a status of 400 or more.
-		/// </summary>
-		public bool isHttpError
-		{
-			get { return resultValue == Result.ProtocolError; }
 		}
 
 		/// <summary>
@@ -212,19 +184,6 @@ namespace UnityEngine.Networking
 				{
 					return h.Value;
 				}
-			}
-			return null;
-		}
-
-		/// <summary>
-		/// Null when the response has no such header (or has not come yet).
-		/// </summary>
-		public string GetResponseHeader(string name)
-		{
-			string value;
-			if (responseHeaders != null && name != null && responseHeaders.TryGetValue(name, out value))
-			{
-				return value;
 			}
 			return null;
 		}
@@ -314,7 +273,6 @@ namespace UnityEngine.Networking
 			}
 			done = true;
 			responseCodeValue = outcome.responseCode;
-			responseHeaders = outcome.headers;
 			if (outcome.error != null)
 			{
 				resultValue = Result.ConnectionError;
@@ -377,7 +335,6 @@ namespace UnityEngine.Networking
 				using (HttpResponseMessage response = await client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, token))
 				{
 					outcome.responseCode = (long)response.StatusCode;
-					outcome.headers = CollectHeaders(response);
 					outcome.contentType = response.Content.Headers.ContentType == null ? null : response.Content.Headers.ContentType.ToString();
 					byte[] body = await response.Content.ReadAsByteArrayAsync(token);
 					outcome.body = keepBody ? body : null;
@@ -400,16 +357,6 @@ namespace UnityEngine.Networking
 				outcome.error = "Unknown Error";
 			}
 			return outcome;
-		}
-
-		private static Dictionary<string, string> CollectHeaders(HttpResponseMessage response)
-		{
-			Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-			foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers.Concat(response.Content.Headers))
-			{
-				headers[h.Key] = string.Join(", ", h.Value);
-			}
-			return headers;
 		}
 
 		private static string TransportError(HttpRequestException e)

@@ -44,41 +44,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes
-		{
-			get
-			{
-				if (!CheckDone() || request.isNetworkError || request.downloadHandler == null)
-				{
-					return new byte[0];
-				}
-				return request.downloadHandler.data ?? new byte[0];
-			}
-		}
-
-		/// <summary>
-		/// Null on success; the transport error, or "404 Not Found" style for an HTTP error.
-		/// </summary>
-		public string error
-		{
-			get
-			{
-				if (!request.isDone)
-				{
-					return null;
-				}
-				if (request.isNetworkError)
-				{
-					return request.error;
-				}
-				if (request.isHttpError)
-				{
-					return request.error.Substring("HTTP/1.1 ".Length);
-				}
-				return null;
-			}
-		}
-
 		/// <summary>
 		/// URL-encodes UTF-8 text: a space becomes '+', control, non-ASCII and reserved characters
 		/// become '%' and two lowercase hex digits.

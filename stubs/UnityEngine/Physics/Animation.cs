@@ -1,7 +1,6 @@
 // Engine stand-in: the legacy Animation component with its AnimationStates, AnimationClip and
-// WrapMode. Playing states advance their time with the frames; the clips' curves are kept, not
-// applied to the objects.
-using System;
+// WrapMode. Playing states advance their time with the frames; clips have no curves, so nothing
+// moves.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +11,6 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
 		ClampForever = 8
@@ -20,53 +18,14 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
-		private readonly Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
-
 		public WrapMode wrapMode { get; set; }
 
-		public float frameRate { get; set; } = 60f;
-
-		public bool legacy { get; set; }
-
 		/// <summary>
-		/// Seconds, up to the last key of its curves.
+		/// Seconds, up to the last key of its curves: a clip has none here.
 		/// </summary>
 		public float length
 		{
-			get
-			{
-				float end = 0f;
-				foreach (AnimationCurve curve in curves.Values)
-				{
-					if (curve.length > 0)
-					{
-						end = Mathf.Max(end, curve[curve.length - 1].time);
-					}
-				}
-				return end;
-			}
-		}
-
-		/// <summary>
-		/// Sets the curve that animates the property of the component type on the object at the
-		/// path; a null curve removes it.
-		/// </summary>
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-		{
-			string key = relativePath + "|" + (type != null ? type.FullName : string.Empty) + "|" + propertyName;
-			if (curve == null)
-			{
-				curves.Remove(key);
-			}
-			else
-			{
-				curves[key] = curve;
-			}
-		}
-
-		public void ClearCurves()
-		{
-			curves.Clear();
+			get { return 0f; }
 		}
 	}
 
@@ -94,8 +53,6 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 
 		public float speed { get; set; } = 1f;
-
-		public float weight { get; set; }
 
 		public WrapMode wrapMode { get; set; }
 
@@ -136,7 +93,6 @@ namespace UnityEngine
 			if (once && (time >= length || time < 0f))
 			{
 				enabled = false;
-				weight = 0f;
 				time = 0f;
 			}
 		}
@@ -170,43 +126,12 @@ namespace UnityEngine
 			set { m_Animation = value; }
 		}
 
-		public bool isPlaying
-		{
-			get { return States().Any(s => s.enabled); }
-		}
-
 		/// <summary>
 		/// The state of the clip with that name, or null.
 		/// </summary>
 		public AnimationState this[string name]
 		{
 			get { return States().FirstOrDefault(s => s.name == name); }
-		}
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			if (clip == null)
-			{
-				Debug.LogError("AddClip: clip is null");
-				return;
-			}
-			AnimationState existing = this[newName];
-			if (existing != null)
-			{
-				states.Remove(existing);
-			}
-			states.Add(new AnimationState(newName, clip));
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState state = this[name];
-			return state != null ? state.clip : null;
-		}
-
-		public int GetClipCount()
-		{
-			return States().Count;
 		}
 
 		/// <summary>
@@ -241,7 +166,6 @@ namespace UnityEngine
 				}
 			}
 			target.enabled = true;
-			target.weight = 1f;
 			return true;
 		}
 
@@ -256,26 +180,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void Stop(string name)
-		{
-			AnimationState state = this[name];
-			if (state != null)
-			{
-				Stop(state);
-			}
-		}
-
 		private static void Stop(AnimationState state)
 		{
 			state.enabled = false;
-			state.weight = 0f;
 			state.time = 0f;
-		}
-
-		public bool IsPlaying(string name)
-		{
-			AnimationState state = this[name];
-			return state != null && state.enabled;
 		}
 
 		public IEnumerator GetEnumerator()

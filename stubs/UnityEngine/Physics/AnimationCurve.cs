@@ -101,92 +101,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int length
-		{
-			get { return m_Curve.Count; }
-		}
-
-		public Keyframe this[int index]
-		{
-			get { return m_Curve[index]; }
-		}
-
-		/// <summary>
-		/// How the curve goes on before its first key: ClampForever holds the first value, Loop and
-		/// PingPong repeat it.
-		/// </summary>
-		public WrapMode preWrapMode
-		{
-			get { return m_PreInfinity; }
-			set { m_PreInfinity = value; }
-		}
-
-		public WrapMode postWrapMode
-		{
-			get { return m_PostInfinity; }
-			set { m_PostInfinity = value; }
-		}
-
-		/// <summary>
-		/// Adds a key whose tangents follow its neighbours (the slope between them; flat for a key
-		/// with one neighbour or none). Returns its index, or -1 when a key already has that time.
-		/// </summary>
-		public int AddKey(float time, float value)
-		{
-			int index = AddKey(new Keyframe(time, value));
-			if (index < 0)
-			{
-				return index;
-			}
-			if (index > 0 && index < m_Curve.Count - 1)
-			{
-				Keyframe before = m_Curve[index - 1];
-				Keyframe after = m_Curve[index + 1];
-				float slope = (after.value - before.value) / (after.time - before.time);
-				m_Curve[index] = new Keyframe(time, value, slope, slope);
-			}
-			return index;
-		}
-
-		/// <summary>
-		/// Adds the key with its own tangents. Returns its index, or -1 when a key already has that
-		/// time.
-		/// </summary>
-		public int AddKey(Keyframe key)
-		{
-			int index = 0;
-			while (index < m_Curve.Count && m_Curve[index].time < key.time)
-			{
-				index++;
-			}
-			if (index < m_Curve.Count && m_Curve[index].time == key.time)
-			{
-				return -1;
-			}
-			m_Curve.Insert(index, key);
-			return index;
-		}
-
-		/// <summary>
-		/// Replaces the key at index; it moves to its time's place, or keeps the old key's time when
-		/// another key already has that time. Returns its new index.
-		/// </summary>
-		public int MoveKey(int index, Keyframe key)
-		{
-			Keyframe old = m_Curve[index];
-			m_Curve.RemoveAt(index);
-			if (m_Curve.Exists(k => k.time == key.time))
-			{
-				key.time = old.time;
-			}
-			return AddKey(key);
-		}
-
-		public void RemoveKey(int index)
-		{
-			m_Curve.RemoveAt(index);
-		}
-
 		/// <summary>
 		/// The curve's value at time: Hermite interpolation between the keys around it.
 		/// </summary>
@@ -279,18 +193,6 @@ namespace UnityEngine
 			}
 			float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-		}
-
-		/// <summary>
-		/// An S-curve from (timeStart, valueStart) to (timeEnd, valueEnd), flat at both ends.
-		/// </summary>
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd)
-			{
-				return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			}
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 
 		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)

@@ -1,5 +1,6 @@
-// Engine stand-in: Animator. There are no controllers or clips: it keeps its parameters, the state
-// each layer plays (by name hash) and that state's time, which runs with the frames at its speed.
+// Engine stand-in: Animator. There are no controllers or clips, so parameters change nothing: it
+// keeps the state each layer plays (by name hash) and that state's time, which runs with the
+// frames at its speed.
 using System.Collections.Generic;
 using System.Text;
 
@@ -9,24 +10,12 @@ namespace UnityEngine
 	{
 		private int m_FullPath;
 
-		private int m_Name;
-
 		private float m_Length;
 
-		private float m_Speed;
-
-		private float m_NormalizedTime;
-
-		private bool m_Loop;
-
-		internal AnimatorStateInfo(int fullPath, int shortName, float length, float speed, float normalizedTime, bool loop)
+		internal AnimatorStateInfo(int fullPath, float length)
 		{
 			m_FullPath = fullPath;
-			m_Name = shortName;
 			m_Length = length;
-			m_Speed = speed;
-			m_NormalizedTime = normalizedTime;
-			m_Loop = loop;
 		}
 
 		public int fullPathHash
@@ -34,46 +23,9 @@ namespace UnityEngine
 			get { return m_FullPath; }
 		}
 
-		public int shortNameHash
-		{
-			get { return m_Name; }
-		}
-
-		public int nameHash
-		{
-			get { return m_FullPath; }
-		}
-
-		/// <summary>
-		/// Whole numbers count the times the state has played through.
-		/// </summary>
-		public float normalizedTime
-		{
-			get { return m_NormalizedTime; }
-		}
-
 		public float length
 		{
 			get { return m_Length; }
-		}
-
-		public float speed
-		{
-			get { return m_Speed; }
-		}
-
-		public bool loop
-		{
-			get { return m_Loop; }
-		}
-
-		/// <summary>
-		/// Whether the state has that name, given as "Layer.State" or just "State".
-		/// </summary>
-		public bool IsName(string name)
-		{
-			int hash = Animator.StringToHash(name);
-			return hash != 0 && (hash == m_FullPath || hash == m_Name);
 		}
 	}
 
@@ -94,20 +46,8 @@ namespace UnityEngine
 		{
 			internal int fullPathHash;
 
-			internal int shortNameHash;
-
 			internal float time;
-
-			internal float weight = 1f;
 		}
-
-		private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-
-		private readonly Dictionary<int, int> integers = new Dictionary<int, int>();
-
-		private readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-
-		private readonly HashSet<int> triggers = new HashSet<int>();
 
 		private readonly Dictionary<int, LayerState> layers = new Dictionary<int, LayerState>();
 
@@ -198,18 +138,18 @@ namespace UnityEngine
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
 			int fullPath;
-			int shortName;
 			if (stateName.Contains("."))
 			{
 				fullPath = StringToHash(stateName);
-				shortName = StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1));
+				// The state is known by its short name's hash too.
+				StringToHash(stateName.Substring(stateName.LastIndexOf('.') + 1));
 			}
 			else
 			{
-				shortName = StringToHash(stateName);
+				int shortName = StringToHash(stateName);
 				fullPath = layer <= 0 ? StringToHash("Base Layer." + stateName) : shortName;
 			}
-			Enter(layer < 0 ? 0 : layer, fullPath, shortName, normalizedTime);
+			Enter(layer < 0 ? 0 : layer, fullPath, normalizedTime);
 		}
 
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -225,15 +165,14 @@ namespace UnityEngine
 				Play(name, layer, normalizedTime);
 				return;
 			}
-			Enter(layer < 0 ? 0 : layer, stateNameHash, stateNameHash, normalizedTime);
+			Enter(layer < 0 ? 0 : layer, stateNameHash, normalizedTime);
 		}
 
-		private void Enter(int layer, int fullPath, int shortName, float normalizedTime)
+		private void Enter(int layer, int fullPath, float normalizedTime)
 		{
 			LayerState state = Layer(layer);
 			bool same = state.fullPathHash == fullPath;
 			state.fullPathHash = fullPath;
-			state.shortNameHash = shortName;
 			if (!float.IsNegativeInfinity(normalizedTime))
 			{
 				state.time = normalizedTime * StateLength;
@@ -251,57 +190,30 @@ namespace UnityEngine
 			{
 				return new AnimatorStateInfo();
 			}
-			return new AnimatorStateInfo(state.fullPathHash, state.shortNameHash, StateLength, 1f, state.time / StateLength, false);
-		}
-
-		public void SetLayerWeight(int layerIndex, float weight)
-		{
-			Layer(layerIndex).weight = weight;
-		}
-
-		public float GetLayerWeight(int layerIndex)
-		{
-			LayerState state;
-			if (layers.TryGetValue(layerIndex, out state))
-			{
-				return state.weight;
-			}
-			return layerIndex == 0 ? 1f : 0f;
+			return new AnimatorStateInfo(state.fullPathHash, StateLength);
 		}
 
 		/// <summary>
-		/// Back to the start: no state playing and every parameter at its default.
+		/// Nothing blends layers here, so the weight is not kept.
+		/// </summary>
+		public void SetLayerWeight(int layerIndex, float weight)
+		{
+			Layer(layerIndex);
+		}
+
+		/// <summary>
+		/// Back to the start: no state playing.
 		/// </summary>
 		public void Rebind()
 		{
-			floats.Clear();
-			integers.Clear();
-			bools.Clear();
-			triggers.Clear();
 			layers.Clear();
 		}
 
-		public void SetTrigger(string name)
-		{
-			SetTrigger(StringToHash(name));
-		}
-
 		/// <summary>
-		/// The trigger stays set until ResetTrigger (no transitions consume it).
+		/// No transitions consume triggers, so it is not kept.
 		/// </summary>
 		public void SetTrigger(int id)
 		{
-			triggers.Add(id);
-		}
-
-		public void ResetTrigger(string name)
-		{
-			ResetTrigger(StringToHash(name));
-		}
-
-		public void ResetTrigger(int id)
-		{
-			triggers.Remove(id);
 		}
 
 		public void SetFloat(string name, float value)
@@ -309,65 +221,15 @@ namespace UnityEngine
 			SetFloat(StringToHash(name), value);
 		}
 
+		/// <summary>
+		/// No controller reads parameters, so the value is not kept.
+		/// </summary>
 		public void SetFloat(int id, float value)
 		{
-			floats[id] = value;
-		}
-
-		public float GetFloat(string name)
-		{
-			return GetFloat(StringToHash(name));
-		}
-
-		public float GetFloat(int id)
-		{
-			float value;
-			return floats.TryGetValue(id, out value) ? value : 0f;
-		}
-
-		public void SetBool(string name, bool value)
-		{
-			SetBool(StringToHash(name), value);
-		}
-
-		public void SetBool(int id, bool value)
-		{
-			bools[id] = value;
-		}
-
-		public bool GetBool(string name)
-		{
-			return GetBool(StringToHash(name));
-		}
-
-		/// <summary>
-		/// A bool parameter; a trigger reads as true while it is set.
-		/// </summary>
-		public bool GetBool(int id)
-		{
-			bool value;
-			return (bools.TryGetValue(id, out value) && value) || triggers.Contains(id);
-		}
-
-		public void SetInteger(string name, int value)
-		{
-			SetInteger(StringToHash(name), value);
 		}
 
 		public void SetInteger(int id, int value)
 		{
-			integers[id] = value;
-		}
-
-		public int GetInteger(string name)
-		{
-			return GetInteger(StringToHash(name));
-		}
-
-		public int GetInteger(int id)
-		{
-			int value;
-			return integers.TryGetValue(id, out value) ? value : 0;
 		}
 	}
 }

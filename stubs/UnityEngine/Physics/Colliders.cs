@@ -99,7 +99,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			hit = new RaycastHit(point, normal, distance, this);
+			hit = new RaycastHit(point, distance);
 			return true;
 		}
 
@@ -207,19 +207,10 @@ namespace UnityEngine
 		[SerializeField]
 		private Mesh m_Mesh;
 
-		[SerializeField]
-		private bool m_Convex;
-
 		public Mesh sharedMesh
 		{
 			get { return m_Mesh; }
 			set { m_Mesh = value; }
-		}
-
-		public bool convex
-		{
-			get { return m_Convex; }
-			set { m_Convex = value; }
 		}
 
 		internal override bool hasShape

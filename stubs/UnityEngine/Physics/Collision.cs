@@ -10,17 +10,11 @@ namespace UnityEngine
 
 		private Collider m_ThisCollider;
 
-		private Collider m_OtherCollider;
-
-		private float m_Separation;
-
-		internal ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider, float separation)
+		internal ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider)
 		{
 			m_Point = point;
 			m_Normal = normal;
 			m_ThisCollider = thisCollider;
-			m_OtherCollider = otherCollider;
-			m_Separation = separation;
 		}
 
 		public Vector3 point
@@ -40,19 +34,6 @@ namespace UnityEngine
 		{
 			get { return m_ThisCollider; }
 		}
-
-		public Collider otherCollider
-		{
-			get { return m_OtherCollider; }
-		}
-
-		/// <summary>
-		/// Negative while the colliders overlap.
-		/// </summary>
-		public float separation
-		{
-			get { return m_Separation; }
-		}
 	}
 
 	public class Collision
@@ -63,14 +44,11 @@ namespace UnityEngine
 
 		private readonly ContactPoint[] contactPoints;
 
-		private readonly Vector3 relative;
-
-		internal Collision(Collider other, Rigidbody otherBody, ContactPoint[] contacts, Vector3 relativeVelocity)
+		internal Collision(Collider other, Rigidbody otherBody, ContactPoint[] contacts)
 		{
 			otherCollider = other;
 			this.otherBody = otherBody;
 			contactPoints = contacts;
-			relative = relativeVelocity;
 		}
 
 		/// <summary>
@@ -81,11 +59,6 @@ namespace UnityEngine
 			get { return otherCollider; }
 		}
 
-		public Rigidbody rigidbody
-		{
-			get { return otherBody; }
-		}
-
 		/// <summary>
 		/// The other rigidbody's object, or the other collider's when it has no rigidbody.
 		/// </summary>
@@ -94,36 +67,9 @@ namespace UnityEngine
 			get { return otherBody != null ? otherBody.gameObject : (otherCollider != null ? otherCollider.gameObject : null); }
 		}
 
-		public Transform transform
-		{
-			get
-			{
-				GameObject go = gameObject;
-				return go != null ? go.transform : null;
-			}
-		}
-
-		/// <summary>
-		/// The other body's velocity relative to this one.
-		/// </summary>
-		public Vector3 relativeVelocity
-		{
-			get { return relative; }
-		}
-
 		public ContactPoint[] contacts
 		{
 			get { return (ContactPoint[])contactPoints.Clone(); }
-		}
-
-		public int contactCount
-		{
-			get { return contactPoints.Length; }
-		}
-
-		public ContactPoint GetContact(int index)
-		{
-			return contactPoints[index];
 		}
 	}
 }

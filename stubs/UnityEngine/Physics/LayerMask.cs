@@ -26,24 +26,6 @@ namespace UnityEngine
 
 		private int m_Mask;
 
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
-
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.m_Mask;
-		}
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask mask = new LayerMask();
-			mask.m_Mask = intVal;
-			return mask;
-		}
-
 		/// <summary>
 		/// The layer's index, or -1 when no layer has that name.
 		/// </summary>
@@ -57,32 +39,6 @@ namespace UnityEngine
 				}
 			}
 			return -1;
-		}
-
-		/// <summary>
-		/// The layer's name, or an empty string for an unnamed layer.
-		/// </summary>
-		public static string LayerToName(int layer)
-		{
-			string name;
-			return layerNames.TryGetValue(layer, out name) ? name : string.Empty;
-		}
-
-		/// <summary>
-		/// The mask of the named layers; unknown names add nothing.
-		/// </summary>
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1)
-				{
-					mask |= 1 << layer;
-				}
-			}
-			return mask;
 		}
 	}
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	public enum QueryTriggerInteraction
 	{
 		UseGlobal = 0,
-		Ignore = 1,
 		Collide = 2
 	}
 
@@ -14,8 +13,6 @@ namespace UnityEngine
 		public const int IgnoreRaycastLayer = 1 << 2;
 
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-
-		public const int AllLayers = ~0;
 
 		private static readonly bool[,] ignoredLayers = new bool[32, 32];
 
@@ -79,11 +76,6 @@ namespace UnityEngine
 				}
 			}
 			return found;
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
 		}
 	}
 }

@@ -35,9 +35,6 @@ namespace UnityEngine
 			internal Vector3 normal;
 
 			internal float depth;
-
-			// Velocity of b relative to a, before the contact is resolved.
-			internal Vector3 relativeVelocity;
 		}
 
 		static PhysicsWorld()
@@ -140,7 +137,6 @@ namespace UnityEngine
 					contact.point = point;
 					contact.normal = normal;
 					contact.depth = depth;
-					contact.relativeVelocity = VelocityOf(bodyB) - VelocityOf(bodyA);
 					long key = Key(a, b);
 					Contact previous;
 					bool stays = contacts.TryGetValue(key, out previous) && previous.trigger == trigger;
@@ -252,11 +248,10 @@ namespace UnityEngine
 			Collider other = forA ? c.b : c.a;
 			Rigidbody otherBody = forA ? c.bodyB : c.bodyA;
 			Vector3 normal = forA ? c.normal : -c.normal;
-			Vector3 relative = forA ? c.relativeVelocity : -c.relativeVelocity;
 			ContactPoint[] points = exit
 				? new ContactPoint[0]
-				: new[] { new ContactPoint(c.point, normal, self, other, -c.depth) };
-			return new Collision(other, otherBody, points, exit ? Vector3.zero : relative);
+				: new[] { new ContactPoint(c.point, normal, self) };
+			return new Collision(other, otherBody, points);
 		}
 
 		/// <summary>

@@ -1,22 +1,16 @@
-// Engine stand-in: RaycastHit, what a raycast reports about the collider it hit.
+// Engine stand-in: RaycastHit, what a raycast reports: where it hit and how far away.
 namespace UnityEngine
 {
 	public struct RaycastHit
 	{
 		private Vector3 m_Point;
 
-		private Vector3 m_Normal;
-
 		private float m_Distance;
 
-		private Collider m_Collider;
-
-		internal RaycastHit(Vector3 point, Vector3 normal, float distance, Collider collider)
+		internal RaycastHit(Vector3 point, float distance)
 		{
 			m_Point = point;
-			m_Normal = normal;
 			m_Distance = distance;
-			m_Collider = collider;
 		}
 
 		public Vector3 point
@@ -25,39 +19,10 @@ namespace UnityEngine
 			set { m_Point = value; }
 		}
 
-		public Vector3 normal
-		{
-			get { return m_Normal; }
-			set { m_Normal = value; }
-		}
-
 		public float distance
 		{
 			get { return m_Distance; }
 			set { m_Distance = value; }
-		}
-
-		public Collider collider
-		{
-			get { return m_Collider; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return m_Collider != null ? m_Collider.attachedRigidbody : null; }
-		}
-
-		public Transform transform
-		{
-			get
-			{
-				Rigidbody body = rigidbody;
-				if (body != null)
-				{
-					return body.transform;
-				}
-				return m_Collider != null ? m_Collider.transform : null;
-			}
 		}
 	}
 }

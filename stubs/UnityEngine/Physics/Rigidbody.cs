@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		Force = 0,
 		Impulse = 1,
-		VelocityChange = 2,
 		Acceleration = 5
 	}
 
@@ -22,9 +21,7 @@ namespace UnityEngine
 		FreezeRotationX = 16,
 		FreezeRotationY = 32,
 		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotation = 112
 	}
 
 	public class Rigidbody : Component
@@ -56,8 +53,6 @@ namespace UnityEngine
 
 		private Vector3 angularVelocityValue;
 
-		private Vector3 centerOfMassValue;
-
 		private bool sleeping;
 
 		// What was added since the last step: continuous forces and accelerations act over the
@@ -73,14 +68,6 @@ namespace UnityEngine
 		private Vector3 angularAccelerationSum;
 
 		private Vector3 angularVelocityChangeSum;
-
-		private bool hasTargetPosition;
-
-		private Vector3 targetPosition;
-
-		private bool hasTargetRotation;
-
-		private Quaternion targetRotation;
 
 		public Rigidbody()
 		{
@@ -113,18 +100,6 @@ namespace UnityEngine
 			set { m_Mass = Mathf.Max(value, 1E-07f); }
 		}
 
-		public float drag
-		{
-			get { return m_Drag; }
-			set { m_Drag = Mathf.Max(value, 0f); }
-		}
-
-		public float angularDrag
-		{
-			get { return m_AngularDrag; }
-			set { m_AngularDrag = Mathf.Max(value, 0f); }
-		}
-
 		public bool useGravity
 		{
 			get { return m_UseGravity; }
@@ -132,8 +107,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A kinematic body is not moved by the physics step (only by MovePosition / MoveRotation or
-		/// its transform) and ignores forces.
+		/// A kinematic body is not moved by the physics step (only by its transform) and ignores
+		/// forces.
 		/// </summary>
 		public bool isKinematic
 		{
@@ -141,24 +116,12 @@ namespace UnityEngine
 			set { m_IsKinematic = value; }
 		}
 
-		public RigidbodyConstraints constraints
-		{
-			get { return m_Constraints; }
-			set { m_Constraints = value; }
-		}
-
 		/// <summary>
-		/// The center of mass in the body's local space.
+		/// The centre of mass is the body's origin here.
 		/// </summary>
-		public Vector3 centerOfMass
-		{
-			get { return centerOfMassValue; }
-			set { centerOfMassValue = value; }
-		}
-
 		public Vector3 worldCenterOfMass
 		{
-			get { return transform.TransformPoint(centerOfMassValue); }
+			get { return transform.TransformPoint(Vector3.zero); }
 		}
 
 		/// <summary>
@@ -203,11 +166,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(new Vector3(x, y, z), mode);
-		}
-
 		/// <summary>
 		/// The body is treated as having a unit radius of gyration: the torque's angular acceleration
 		/// is torque / mass.
@@ -239,11 +197,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force)
-		{
-			AddTorque(new Vector3(x, y, z), mode);
-		}
-
 		/// <summary>
 		/// The force, plus the torque it makes about the center of mass when applied at position.
 		/// </summary>
@@ -254,25 +207,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Moves the body to the position at the next physics step.
-		/// </summary>
-		public void MovePosition(Vector3 position)
-		{
-			hasTargetPosition = true;
-			targetPosition = position;
-			sleeping = false;
-		}
-
-		public void MoveRotation(Quaternion rot)
-		{
-			hasTargetRotation = true;
-			targetRotation = rot;
-			sleeping = false;
-		}
-
-		/// <summary>
 		/// Stops the body (its velocities and pending forces are cleared) until something wakes it:
-		/// WakeUp, a new velocity or a force.
+		/// a new velocity or a force.
 		/// </summary>
 		public void Sleep()
 		{
@@ -280,16 +216,6 @@ namespace UnityEngine
 			velocityValue = Vector3.zero;
 			angularVelocityValue = Vector3.zero;
 			ClearSums();
-		}
-
-		public void WakeUp()
-		{
-			sleeping = false;
-		}
-
-		public bool IsSleeping()
-		{
-			return sleeping;
 		}
 
 		internal bool isActive
@@ -311,19 +237,9 @@ namespace UnityEngine
 		/// </summary>
 		internal void Integrate(float dt)
 		{
-			if (hasTargetPosition)
-			{
-				transform.position = targetPosition;
-			}
-			if (hasTargetRotation)
-			{
-				transform.rotation = targetRotation;
-			}
 			if (m_IsKinematic || sleeping)
 			{
 				ClearSums();
-				hasTargetPosition = false;
-				hasTargetRotation = false;
 				return;
 			}
 
@@ -344,18 +260,13 @@ namespace UnityEngine
 			ClearSums();
 			ApplyConstraints();
 
-			if (!hasTargetPosition)
-			{
-				transform.position += velocityValue * dt;
-			}
+			transform.position += velocityValue * dt;
 			float speed = angularVelocityValue.magnitude;
-			if (!hasTargetRotation && speed > 0f)
+			if (speed > 0f)
 			{
 				Quaternion turn = Quaternion.AngleAxis(speed * dt * Mathf.Rad2Deg, angularVelocityValue / speed);
 				transform.rotation = turn * transform.rotation;
 			}
-			hasTargetPosition = false;
-			hasTargetRotation = false;
 		}
 
 		/// <summary>

@@ -1,17 +1,14 @@
 // Engine stand-in: AudioListener, AudioSource and AudioClip. Nothing is heard: a source keeps its
-// settings and plays its clip on a clock (unscaled time, held while AudioListener.pause), so it
-// reports playing until the clip's length has passed or it is stopped.
+// settings and plays its clip on a clock (unscaled time), so it reports playing until the clip's
+// length has passed or it is stopped.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Audio;
 
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
 		private int samplesValue;
-
-		private int channelsValue = 1;
 
 		private int frequencyValue;
 
@@ -35,7 +32,6 @@ namespace UnityEngine
 			AudioClip clip = new AudioClip();
 			clip.name = name;
 			clip.samplesValue = lengthSamples;
-			clip.channelsValue = channels;
 			clip.frequencyValue = frequency;
 			return clip;
 		}
@@ -47,71 +43,14 @@ namespace UnityEngine
 		{
 			get { return frequencyValue > 0 ? samplesValue / (float)frequencyValue : 0f; }
 		}
-
-		public int samples
-		{
-			get { return samplesValue; }
-		}
-
-		public int channels
-		{
-			get { return channelsValue; }
-		}
-
-		public int frequency
-		{
-			get { return frequencyValue; }
-		}
 	}
 
 	public sealed class AudioListener : Behaviour
 	{
-		private static bool pauseValue;
-
-		private static double pausedSeconds;
-
-		private static float pausedAt;
-
 		/// <summary>
 		/// The master volume, 0..1.
 		/// </summary>
 		public static float volume { get; set; } = 1f;
-
-		/// <summary>
-		/// Holds every source's clock (except those that ignore it) while true.
-		/// </summary>
-		public static bool pause
-		{
-			get { return pauseValue; }
-			set
-			{
-				if (pauseValue == value)
-				{
-					return;
-				}
-				if (value)
-				{
-					pausedAt = Time.unscaledTime;
-				}
-				else
-				{
-					pausedSeconds += Time.unscaledTime - pausedAt;
-				}
-				pauseValue = value;
-			}
-		}
-
-		/// <summary>
-		/// Seconds of unscaled time, not counting the time the listener was paused.
-		/// </summary>
-		internal static float Clock
-		{
-			get
-			{
-				float now = pauseValue ? pausedAt : Time.unscaledTime;
-				return (float)(now - pausedSeconds);
-			}
-		}
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -134,15 +73,6 @@ namespace UnityEngine
 		[SerializeField]
 		private bool playOnAwakeValue = true;
 
-		[SerializeField]
-		private bool ignoreListenerPauseValue;
-
-		[SerializeField]
-		private float spatialBlendValue;
-
-		[SerializeField]
-		private AudioMixerGroup outputGroup;
-
 		private bool playing;
 
 		private bool paused;
@@ -158,7 +88,7 @@ namespace UnityEngine
 
 		private float Clock
 		{
-			get { return ignoreListenerPauseValue ? Time.unscaledTime : AudioListener.Clock; }
+			get { return Time.unscaledTime; }
 		}
 
 		private float Speed
@@ -176,19 +106,6 @@ namespace UnityEngine
 		{
 			get { return volumeValue; }
 			set { volumeValue = Mathf.Clamp01(value); }
-		}
-
-		/// <summary>
-		/// Playback speed (1 is normal).
-		/// </summary>
-		public float pitch
-		{
-			get { return pitchValue; }
-			set
-			{
-				Checkpoint();
-				pitchValue = value;
-			}
 		}
 
 		public bool loop
@@ -211,29 +128,6 @@ namespace UnityEngine
 		{
 			get { return playOnAwakeValue; }
 			set { playOnAwakeValue = value; }
-		}
-
-		public bool ignoreListenerPause
-		{
-			get { return ignoreListenerPauseValue; }
-			set
-			{
-				Checkpoint();
-				ignoreListenerPauseValue = value;
-				startClock = Clock;
-			}
-		}
-
-		public float spatialBlend
-		{
-			get { return spatialBlendValue; }
-			set { spatialBlendValue = Mathf.Clamp01(value); }
-		}
-
-		public AudioMixerGroup outputAudioMixerGroup
-		{
-			get { return outputGroup; }
-			set { outputGroup = value; }
 		}
 
 		/// <summary>
@@ -292,29 +186,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Seconds into the clip.
-		/// </summary>
-		public float time
-		{
-			get
-			{
-				UpdateEnd();
-				if (!playing)
-				{
-					return 0f;
-				}
-				float position = Position;
-				float length = Length;
-				return loopValue && length > 0f ? position % length : position;
-			}
-			set
-			{
-				startPosition = Math.Max(0f, value);
-				startClock = Clock;
-			}
-		}
-
-		/// <summary>
 		/// Plays the clip from its start (nothing without a clip).
 		/// </summary>
 		public void Play()
@@ -335,51 +206,6 @@ namespace UnityEngine
 			paused = false;
 			startPosition = 0f;
 			oneShotEnds.Clear();
-		}
-
-		public void Pause()
-		{
-			if (!playing || paused)
-			{
-				return;
-			}
-			Checkpoint();
-			if (playing)
-			{
-				paused = true;
-			}
-		}
-
-		public void UnPause()
-		{
-			if (!paused)
-			{
-				return;
-			}
-			paused = false;
-			startClock = Clock;
-		}
-
-		/// <summary>
-		/// Plays the clip once over whatever this source plays, sounding for the clip's length.
-		/// </summary>
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			if (clip == null)
-			{
-				Debug.LogWarning("PlayOneShot was called with a null AudioClip.");
-				return;
-			}
-			float speed = Speed;
-			if (speed > 0f && clip.length > 0f)
-			{
-				oneShotEnds.Add(Clock + clip.length / speed);
-			}
 		}
 
 		/// <summary>

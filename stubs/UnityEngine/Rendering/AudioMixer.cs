@@ -1,5 +1,5 @@
-// Engine stand-in: UnityEngine.Audio's AudioMixer and AudioMixerGroup. Nothing is mixed; the
-// exposed parameters set on a mixer are kept by name.
+// Engine stand-in: UnityEngine.Audio's AudioMixer. Nothing is mixed; the exposed parameters set on
+// a mixer are kept by name.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
@@ -37,19 +37,5 @@ namespace UnityEngine.Audio
 			value = 0f;
 			return false;
 		}
-
-		public bool ClearFloat(string name)
-		{
-			return name != null && parameters.Remove(name);
-		}
-	}
-
-	public class AudioMixerGroup : Object
-	{
-		internal AudioMixerGroup()
-		{
-		}
-
-		public AudioMixer audioMixer { get; internal set; }
 	}
 }

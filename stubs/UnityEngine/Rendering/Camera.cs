@@ -7,15 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
-	}
-
 	public sealed class Camera : Behaviour
 	{
 		/// <summary>
@@ -49,31 +40,14 @@ namespace UnityEngine
 		private Rect rectValue = new Rect(0f, 0f, 1f, 1f);
 
 		[SerializeField]
-		private Color backgroundColorValue = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0.0196078438f);
-
-		[SerializeField]
-		private CameraClearFlags clearFlagsValue = CameraClearFlags.Skybox;
-
-		[SerializeField]
-		private int cullingMaskValue = -1;
-
-		[SerializeField]
 		private float depthValue;
 
 		[SerializeField]
 		private RenderTexture targetTextureValue;
 
-		private float aspectValue;
-
-		private bool hasCustomAspect;
-
 		private Matrix4x4 customProjection;
 
 		private bool hasCustomProjection;
-
-		private Matrix4x4 customWorldToCamera;
-
-		private bool hasCustomWorldToCamera;
 
 		/// <summary>
 		/// The first enabled camera tagged "MainCamera", or null.
@@ -103,11 +77,6 @@ namespace UnityEngine
 			get { return enabledCameras.Where(c => c.isActiveAndEnabled).ToArray(); }
 		}
 
-		public static int allCamerasCount
-		{
-			get { return allCameras.Length; }
-		}
-
 		static Camera()
 		{
 			EngineLoop.FrameRender += () =>
@@ -133,84 +102,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Whether any enabled camera's view volume holds part of the box.
-		/// </summary>
-		internal static bool AnySees(Bounds box)
-		{
-			foreach (Camera c in allCameras)
-			{
-				if (c.Sees(box))
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		private bool Sees(Bounds box)
-		{
-			Matrix4x4 m = projectionMatrix * worldToCameraMatrix;
-			Vector4 r0 = m.GetRow(0);
-			Vector4 r1 = m.GetRow(1);
-			Vector4 r2 = m.GetRow(2);
-			Vector4 r3 = m.GetRow(3);
-			Vector4[] planes = { r3 + r0, r3 - r0, r3 + r1, r3 - r1, r3 + r2, r3 - r2 };
-			Vector3 lo = box.min;
-			Vector3 hi = box.max;
-			foreach (Vector4 p in planes)
-			{
-				Vector3 far = new Vector3(p.x >= 0f ? hi.x : lo.x, p.y >= 0f ? hi.y : lo.y, p.z >= 0f ? hi.z : lo.z);
-				if (p.x * far.x + p.y * far.y + p.z * far.z + p.w < 0f)
-				{
-					return false;
-				}
-			}
-			return true;
-		}
-
-		/// <summary>
 		/// Vertical field of view in degrees, kept within (0, 179].
 		/// </summary>
 		public float fieldOfView
 		{
 			get { return fieldOfViewValue; }
 			set { fieldOfViewValue = Mathf.Clamp(value, 1e-05f, 179f); }
-		}
-
-		public bool orthographic
-		{
-			get { return orthographicValue; }
-			set { orthographicValue = value; }
-		}
-
-		/// <summary>
-		/// Half the view's height in world units, when orthographic.
-		/// </summary>
-		public float orthographicSize
-		{
-			get { return orthographicSizeValue; }
-			set { orthographicSizeValue = value; }
-		}
-
-		public float nearClipPlane
-		{
-			get { return nearClipPlaneValue; }
-			set { nearClipPlaneValue = value; }
-		}
-
-		public float farClipPlane
-		{
-			get { return farClipPlaneValue; }
-			set { farClipPlaneValue = value; }
-		}
-
-		/// <summary>
-		/// The part of the target drawn to, normalized (0..1).
-		/// </summary>
-		public Rect rect
-		{
-			get { return rectValue; }
-			set { rectValue = value; }
 		}
 
 		public Rect pixelRect
@@ -221,17 +118,6 @@ namespace UnityEngine
 				float h = TargetHeight;
 				return new Rect(rectValue.x * w, rectValue.y * h, rectValue.width * w, rectValue.height * h);
 			}
-			set
-			{
-				float w = TargetWidth;
-				float h = TargetHeight;
-				rectValue = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
-			}
-		}
-
-		public int pixelWidth
-		{
-			get { return (int)pixelRect.width; }
 		}
 
 		public int pixelHeight
@@ -250,47 +136,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Width over height: of the pixel rect unless set.
+		/// Width over height of the pixel rect.
 		/// </summary>
 		public float aspect
 		{
 			get
 			{
-				if (hasCustomAspect)
-				{
-					return aspectValue;
-				}
 				Rect r = pixelRect;
 				return r.height > 0f ? r.width / r.height : 1f;
 			}
-			set
-			{
-				aspectValue = value;
-				hasCustomAspect = true;
-			}
-		}
-
-		public void ResetAspect()
-		{
-			hasCustomAspect = false;
-		}
-
-		public Color backgroundColor
-		{
-			get { return backgroundColorValue; }
-			set { backgroundColorValue = value; }
-		}
-
-		public CameraClearFlags clearFlags
-		{
-			get { return clearFlagsValue; }
-			set { clearFlagsValue = value; }
-		}
-
-		public int cullingMask
-		{
-			get { return cullingMaskValue; }
-			set { cullingMaskValue = value; }
 		}
 
 		/// <summary>
@@ -346,35 +200,21 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// World to camera space, which looks down its negative z (the set matrix, else the
-		/// inverse of the transform's position and rotation with z flipped).
+		/// World to camera space, which looks down its negative z (the inverse of the transform's
+		/// position and rotation with z flipped).
 		/// </summary>
 		public Matrix4x4 worldToCameraMatrix
 		{
 			get
 			{
-				if (hasCustomWorldToCamera)
-				{
-					return customWorldToCamera;
-				}
 				Matrix4x4 cameraToWorld = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one);
 				return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * cameraToWorld.inverse;
-			}
-			set
-			{
-				customWorldToCamera = value;
-				hasCustomWorldToCamera = true;
 			}
 		}
 
 		public Matrix4x4 cameraToWorldMatrix
 		{
 			get { return worldToCameraMatrix.inverse; }
-		}
-
-		public void ResetWorldToCameraMatrix()
-		{
-			hasCustomWorldToCamera = false;
 		}
 
 		/// <summary>

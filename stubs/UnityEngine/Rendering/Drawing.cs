@@ -18,14 +18,6 @@ namespace UnityEngine
 			Copy(source, dest);
 		}
 
-		/// <summary>
-		/// Shaders are not run here, so the material does not change the copied pixels.
-		/// </summary>
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
-		{
-			Copy(source, dest);
-		}
-
 		private static void Copy(Texture source, RenderTexture dest)
 		{
 			if (source == null || dest == null)
@@ -55,10 +47,6 @@ namespace UnityEngine
 		public static void DrawTexture(Rect screenRect, Texture texture)
 		{
 		}
-
-		public static void DrawTexture(Rect screenRect, Texture texture, Material mat)
-		{
-		}
 	}
 
 	/// <summary>
@@ -71,11 +59,6 @@ namespace UnityEngine
 		private static Matrix4x4 projection = Matrix4x4.identity;
 
 		public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
-
-		internal static Matrix4x4 Projection
-		{
-			get { return projection; }
-		}
 
 		public static void PushMatrix()
 		{
@@ -94,32 +77,10 @@ namespace UnityEngine
 			projection = top.Value;
 		}
 
-		public static void LoadIdentity()
-		{
-			modelview = Matrix4x4.identity;
-		}
-
-		/// <summary>
-		/// Pixel coordinates over the screen, (0, 0) at the bottom-left.
-		/// </summary>
-		public static void LoadPixelMatrix()
-		{
-			LoadPixelMatrix(0f, Camera.ScreenWidth, 0f, Camera.ScreenHeight);
-		}
-
 		public static void LoadPixelMatrix(float left, float right, float bottom, float top)
 		{
 			modelview = Matrix4x4.identity;
 			projection = Matrix4x4.Ortho(left, right, bottom, top, -1f, 100f);
-		}
-
-		/// <summary>
-		/// Coordinates 0..1 over the screen.
-		/// </summary>
-		public static void LoadOrtho()
-		{
-			modelview = Matrix4x4.identity;
-			projection = Matrix4x4.Ortho(0f, 1f, 0f, 1f, -1f, 100f);
 		}
 	}
 

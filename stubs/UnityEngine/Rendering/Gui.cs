@@ -23,14 +23,6 @@ namespace UnityEngine
 		{
 		}
 
-		public GUIStyle(GUIStyle other)
-		{
-			if (other != null)
-			{
-				fontSize = other.fontSize;
-			}
-		}
-
 		/// <summary>
 		/// Font size in points; 0 is the font's own size.
 		/// </summary>
@@ -39,12 +31,6 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static Color color { get; set; } = Color.white;
-
-		public static void Label(Rect position, string text)
-		{
-		}
-
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
 		}

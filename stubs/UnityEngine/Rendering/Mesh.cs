@@ -1,5 +1,5 @@
 // Engine stand-in: Mesh and CombineInstance. A mesh keeps its vertex channels and sub-mesh
-// triangles; bounds, normals and combining are computed for real.
+// triangles; bounds and combining are computed for real.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -130,12 +130,6 @@ namespace UnityEngine
 			set { colorArray = Channel(value, colorArray, "colors"); }
 		}
 
-		public Color32[] colors32
-		{
-			get { return colorArray.Select(c => (Color32)c).ToArray(); }
-			set { colors = value == null ? null : value.Select(c => (Color)c).ToArray(); }
-		}
-
 		public Bounds bounds
 		{
 			get { return boundsValue; }
@@ -199,86 +193,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public int[] GetTriangles(int submesh)
-		{
-			if (submesh < 0 || submesh >= subMeshes.Length)
-			{
-				Debug.LogError("Failed getting triangles. Submesh index is out of bounds.");
-				return new int[0];
-			}
-			return (int[])subMeshes[submesh].Clone();
-		}
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			SetTriangles(triangles, submesh, true, 0);
-		}
-
-		public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
-		{
-			SetTriangles(triangles, submesh, calculateBounds, 0);
-		}
-
-		public void SetTriangles(int[] triangles, int submesh, bool calculateBounds, int baseVertex)
-		{
-			SetTriangles((IList<int>)(triangles ?? new int[0]), submesh, calculateBounds, baseVertex);
-		}
-
-		public void SetTriangles(List<int> triangles, int submesh)
-		{
-			SetTriangles(triangles, submesh, true, 0);
-		}
-
-		public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds)
-		{
-			SetTriangles(triangles, submesh, calculateBounds, 0);
-		}
-
-		public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds, int baseVertex)
-		{
-			SetTriangles((IList<int>)(triangles ?? new List<int>()), submesh, calculateBounds, baseVertex);
-		}
-
-		private void SetTriangles(IList<int> tris, int submesh, bool calculateBounds, int baseVertex)
-		{
-			if (submesh < 0 || submesh >= subMeshes.Length)
-			{
-				Debug.LogError("Failed setting triangles. Submesh index is out of bounds.");
-				return;
-			}
-			if (!CheckTriangles(tris, baseVertex))
-			{
-				return;
-			}
-			int[][] updated = (int[][])subMeshes.Clone();
-			updated[submesh] = tris.Select(i => i + baseVertex).ToArray();
-			subMeshes = updated;
-			if (calculateBounds)
-			{
-				RecalculateBounds();
-			}
-		}
-
-		/// <summary>
-		/// Removes all vertex data and triangles.
-		/// </summary>
-		public void Clear()
-		{
-			Clear(true);
-		}
-
-		public void Clear(bool keepVertexLayout)
-		{
-			vertexArray = new Vector3[0];
-			normalArray = new Vector3[0];
-			tangentArray = new Vector4[0];
-			uvArray = new Vector2[0];
-			uv2Array = new Vector2[0];
-			colorArray = new Color[0];
-			subMeshes = new[] { new int[0] };
-			boundsValue = new Bounds();
-		}
-
 		/// <summary>
 		/// The box around all vertices.
 		/// </summary>
@@ -299,43 +213,6 @@ namespace UnityEngine
 			Bounds b = new Bounds();
 			b.SetMinMax(min, max);
 			boundsValue = b;
-		}
-
-		/// <summary>
-		/// Each vertex's normal is the normalized sum of its triangles' area-weighted face normals
-		/// (front faces wind clockwise, as in the engine).
-		/// </summary>
-		public void RecalculateNormals()
-		{
-			Vector3[] sums = new Vector3[vertexArray.Length];
-			foreach (int[] tris in subMeshes)
-			{
-				for (int t = 0; t + 2 < tris.Length; t += 3)
-				{
-					int a = tris[t];
-					int b = tris[t + 1];
-					int c = tris[t + 2];
-					Vector3 face = Vector3.Cross(vertexArray[b] - vertexArray[a], vertexArray[c] - vertexArray[a]);
-					sums[a] += face;
-					sums[b] += face;
-					sums[c] += face;
-				}
-			}
-			for (int i = 0; i < sums.Length; i++)
-			{
-				sums[i] = sums[i].normalized;
-			}
-			normalArray = sums;
-		}
-
-		public void CombineMeshes(CombineInstance[] combine)
-		{
-			CombineMeshes(combine, true, true, false);
-		}
-
-		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes)
-		{
-			CombineMeshes(combine, mergeSubMeshes, true, false);
 		}
 
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)

@@ -1,9 +1,8 @@
 // Engine stand-in: ParticleSystem. Nothing is drawn or simulated in space: the system keeps its
 // play state and a count of the particles emitted, each of which expires after its lifetime in the
-// system's (scaled, pausable) time.
+// system's (scaled) time.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -16,8 +15,6 @@ namespace UnityEngine
 	public enum ParticleSystemCurveMode
 	{
 		Constant = 0,
-		Curve = 1,
-		TwoCurves = 2,
 		TwoConstants = 3
 	}
 
@@ -45,98 +42,9 @@ namespace UnityEngine
 				m_ConstantMax = constant;
 			}
 
-			public MinMaxCurve(float min, float max)
-			{
-				m_Mode = ParticleSystemCurveMode.TwoConstants;
-				m_ConstantMin = min;
-				m_ConstantMax = max;
-			}
-
-			public ParticleSystemCurveMode mode
-			{
-				get { return m_Mode; }
-				set { m_Mode = value; }
-			}
-
-			public float constant
-			{
-				get { return m_ConstantMax; }
-				set { m_ConstantMax = value; }
-			}
-
-			public float constantMin
-			{
-				get { return m_ConstantMin; }
-				set { m_ConstantMin = value; }
-			}
-
-			public float constantMax
-			{
-				get { return m_ConstantMax; }
-				set { m_ConstantMax = value; }
-			}
-
 			internal float Pick()
 			{
 				return m_Mode == ParticleSystemCurveMode.TwoConstants ? Random.Range(m_ConstantMin, m_ConstantMax) : m_ConstantMax;
-			}
-
-			public static implicit operator MinMaxCurve(float constant)
-			{
-				return new MinMaxCurve(constant);
-			}
-		}
-
-		/// <summary>
-		/// The system's main settings; a view onto the system, as in the engine.
-		/// </summary>
-		public struct MainModule
-		{
-			private readonly ParticleSystem system;
-
-			internal MainModule(ParticleSystem system)
-			{
-				this.system = system;
-			}
-
-			public float duration
-			{
-				get { return system.durationValue; }
-				set { system.durationValue = value; }
-			}
-
-			public bool loop
-			{
-				get { return system.loopValue; }
-				set { system.loopValue = value; }
-			}
-
-			public MinMaxCurve startLifetime
-			{
-				get { return system.startLifetimeValue; }
-				set { system.startLifetimeValue = value; }
-			}
-
-			public int maxParticles
-			{
-				get { return system.maxParticlesValue; }
-				set { system.maxParticlesValue = Math.Max(0, value); }
-			}
-
-			public bool playOnAwake
-			{
-				get { return system.playOnAwakeValue; }
-				set { system.playOnAwakeValue = value; }
-			}
-
-			public float simulationSpeed
-			{
-				get { return system.simulationSpeedValue; }
-				set
-				{
-					system.SyncTime();
-					system.simulationSpeedValue = value;
-				}
 			}
 		}
 
@@ -145,45 +53,13 @@ namespace UnityEngine
 		/// </summary>
 		public struct EmitParams
 		{
-			private Vector3 positionValue;
-
-			private Vector3 velocityValue;
-
 			private float startLifetimeValue;
-
-			private float startSizeValue;
-
-			private Color32 startColorValue;
-
-			internal bool positionSet;
-
-			internal bool velocitySet;
 
 			internal bool startLifetimeSet;
 
-			internal bool startSizeSet;
+			public Vector3 position { get; set; }
 
-			internal bool startColorSet;
-
-			public Vector3 position
-			{
-				get { return positionValue; }
-				set
-				{
-					positionValue = value;
-					positionSet = true;
-				}
-			}
-
-			public Vector3 velocity
-			{
-				get { return velocityValue; }
-				set
-				{
-					velocityValue = value;
-					velocitySet = true;
-				}
-			}
+			public Vector3 velocity { get; set; }
 
 			public float startLifetime
 			{
@@ -195,50 +71,7 @@ namespace UnityEngine
 				}
 			}
 
-			public float startSize
-			{
-				get { return startSizeValue; }
-				set
-				{
-					startSizeValue = value;
-					startSizeSet = true;
-				}
-			}
-
-			public Color32 startColor
-			{
-				get { return startColorValue; }
-				set
-				{
-					startColorValue = value;
-					startColorSet = true;
-				}
-			}
-
-			public void ResetPosition()
-			{
-				positionSet = false;
-			}
-
-			public void ResetVelocity()
-			{
-				velocitySet = false;
-			}
-
-			public void ResetStartLifetime()
-			{
-				startLifetimeSet = false;
-			}
-
-			public void ResetStartSize()
-			{
-				startSizeSet = false;
-			}
-
-			public void ResetStartColor()
-			{
-				startColorSet = false;
-			}
+			public float startSize { get; set; }
 		}
 
 		[SerializeField]
@@ -266,8 +99,6 @@ namespace UnityEngine
 
 		private bool playing;
 
-		private bool paused;
-
 		private bool controlled;
 
 		private float playStartTime;
@@ -277,7 +108,7 @@ namespace UnityEngine
 		private float syncedAt;
 
 		/// <summary>
-		/// The system's clock: scaled time times the simulation speed, standing still while paused.
+		/// The system's clock: scaled time times the simulation speed.
 		/// </summary>
 		private float SystemTime
 		{
@@ -290,10 +121,7 @@ namespace UnityEngine
 
 		private void SyncTime()
 		{
-			if (!paused)
-			{
-				systemTime += (Time.time - syncedAt) * simulationSpeedValue;
-			}
+			systemTime += (Time.time - syncedAt) * simulationSpeedValue;
 			syncedAt = Time.time;
 		}
 
@@ -318,13 +146,7 @@ namespace UnityEngine
 		private void StartPlaying()
 		{
 			playing = true;
-			paused = false;
 			playStartTime = SystemTime;
-		}
-
-		public MainModule main
-		{
-			get { return new MainModule(this); }
 		}
 
 		/// <summary>
@@ -336,47 +158,11 @@ namespace UnityEngine
 			get
 			{
 				AutoPlay();
-				if (playing && !paused && !loopValue && SystemTime - playStartTime >= durationValue && particleCount == 0)
+				if (playing && !loopValue && SystemTime - playStartTime >= durationValue && particleCount == 0)
 				{
 					playing = false;
 				}
-				return playing && !paused;
-			}
-		}
-
-		public bool isPaused
-		{
-			get
-			{
-				AutoPlay();
-				return paused;
-			}
-		}
-
-		public bool isStopped
-		{
-			get { return !isPlaying && !paused && particleCount == 0; }
-		}
-
-		public bool isEmitting
-		{
-			get { return isPlaying && (loopValue || SystemTime - playStartTime < durationValue); }
-		}
-
-		/// <summary>
-		/// Seconds of system time since it started playing.
-		/// </summary>
-		public float time
-		{
-			get
-			{
-				AutoPlay();
-				if (!playing && !paused)
-				{
-					return 0f;
-				}
-				float t = SystemTime - playStartTime;
-				return loopValue && durationValue > 0f ? t % durationValue : Math.Min(t, durationValue);
+				return playing;
 			}
 		}
 
@@ -394,16 +180,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsAlive()
-		{
-			return IsAlive(true);
-		}
-
-		public bool IsAlive(bool withChildren)
-		{
-			return Systems(withChildren).Any(s => s.isPlaying || s.particleCount > 0);
-		}
-
 		private IEnumerable<ParticleSystem> Systems(bool withChildren)
 		{
 			if (!withChildren)
@@ -419,7 +195,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Starts (or resumes, when paused) this system and, with withChildren, those below it.
+		/// Starts this system and, with withChildren, those below it.
 		/// </summary>
 		public void Play(bool withChildren)
 		{
@@ -432,13 +208,6 @@ namespace UnityEngine
 		private void PlayThis()
 		{
 			AutoPlay();
-			if (paused)
-			{
-				SyncTime();
-				paused = false;
-				playing = true;
-				return;
-			}
 			if (!isPlaying)
 			{
 				StartPlaying();
@@ -466,51 +235,11 @@ namespace UnityEngine
 				s.AutoPlay();
 				s.SyncTime();
 				s.playing = false;
-				s.paused = false;
 				if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear)
 				{
 					s.deaths.Clear();
 				}
 			}
-		}
-
-		public void Pause()
-		{
-			Pause(true);
-		}
-
-		/// <summary>
-		/// Freezes the system's clock, and with it its particles.
-		/// </summary>
-		public void Pause(bool withChildren)
-		{
-			foreach (ParticleSystem s in Systems(withChildren))
-			{
-				s.AutoPlay();
-				s.SyncTime();
-				s.paused = true;
-			}
-		}
-
-		public void Clear()
-		{
-			Clear(true);
-		}
-
-		public void Clear(bool withChildren)
-		{
-			foreach (ParticleSystem s in Systems(withChildren))
-			{
-				s.deaths.Clear();
-			}
-		}
-
-		/// <summary>
-		/// Adds count particles with the system's start lifetime, up to maxParticles.
-		/// </summary>
-		public void Emit(int count)
-		{
-			Emit(new EmitParams(), count);
 		}
 
 		public void Emit(EmitParams emitParams, int count)

@@ -1,5 +1,5 @@
-// Engine stand-in: the PNG writer behind Texture2D.EncodeToPNG and ScreenCapture (signature,
-// IHDR, zlib-compressed IDAT, IEND, each chunk with its CRC-32).
+// Engine stand-in: the PNG writer behind ScreenCapture (signature, IHDR, zlib-compressed IDAT,
+// IEND, each chunk with its CRC-32).
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -35,35 +35,6 @@ namespace UnityEngine
 				crc = crcTable[(crc ^ data[i]) & 0xFF] ^ (crc >> 8);
 			}
 			return crc;
-		}
-
-		/// <summary>
-		/// An 8-bit RGB or RGBA image. The pixels run row by row from the bottom (as textures
-		/// store them); PNG rows run from the top.
-		/// </summary>
-		internal static byte[] Encode(int width, int height, Color[] pixels, bool alpha)
-		{
-			int channels = alpha ? 4 : 3;
-			int stride = width * channels + 1;
-			byte[] raw = new byte[stride * height];
-			for (int row = 0; row < height; row++)
-			{
-				int sourceRow = height - 1 - row;
-				int o = row * stride;
-				raw[o++] = 0;
-				for (int x = 0; x < width; x++)
-				{
-					Color32 c = pixels[sourceRow * width + x];
-					raw[o++] = c.r;
-					raw[o++] = c.g;
-					raw[o++] = c.b;
-					if (alpha)
-					{
-						raw[o++] = c.a;
-					}
-				}
-			}
-			return Encode(width, height, raw, alpha);
 		}
 
 		/// <summary>

@@ -3,7 +3,6 @@
 // once, as the engine does; world bounds are computed from the mesh bounds and the transform.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
@@ -14,24 +13,6 @@ namespace UnityEngine
 
 		[SerializeField]
 		private Material[] materialsValue = new Material[0];
-
-		[SerializeField]
-		private ShadowCastingMode shadowCastingModeValue = ShadowCastingMode.On;
-
-		[SerializeField]
-		private bool receiveShadowsValue = true;
-
-		[SerializeField]
-		private int sortingOrderValue;
-
-		[SerializeField]
-		private string sortingLayerNameValue = "Default";
-
-		[SerializeField]
-		private LightProbeUsage lightProbeUsageValue = LightProbeUsage.BlendProbes;
-
-		[SerializeField]
-		private ReflectionProbeUsage reflectionProbeUsageValue = ReflectionProbeUsage.BlendProbes;
 
 		/// <summary>
 		/// The materials this renderer made or was given as its own (not to be copied again).
@@ -44,42 +25,6 @@ namespace UnityEngine
 		{
 			get { return enabledValue; }
 			set { enabledValue = value; }
-		}
-
-		public ShadowCastingMode shadowCastingMode
-		{
-			get { return shadowCastingModeValue; }
-			set { shadowCastingModeValue = value; }
-		}
-
-		public bool receiveShadows
-		{
-			get { return receiveShadowsValue; }
-			set { receiveShadowsValue = value; }
-		}
-
-		public int sortingOrder
-		{
-			get { return sortingOrderValue; }
-			set { sortingOrderValue = value; }
-		}
-
-		public string sortingLayerName
-		{
-			get { return sortingLayerNameValue; }
-			set { sortingLayerNameValue = value; }
-		}
-
-		public LightProbeUsage lightProbeUsage
-		{
-			get { return lightProbeUsageValue; }
-			set { lightProbeUsageValue = value; }
-		}
-
-		public ReflectionProbeUsage reflectionProbeUsage
-		{
-			get { return reflectionProbeUsageValue; }
-			set { reflectionProbeUsageValue = value; }
 		}
 
 		private bool IsOwn(Material m)
@@ -120,12 +65,6 @@ namespace UnityEngine
 				SetFirst(value);
 				ownMaterials.Add(value);
 			}
-		}
-
-		public Material sharedMaterial
-		{
-			get { return materialsValue.Length == 0 ? null : materialsValue[0]; }
-			set { SetFirst(value); }
 		}
 
 		private void SetFirst(Material value)
@@ -185,11 +124,6 @@ namespace UnityEngine
 			propertyBlock.CopyFrom(properties.Sheet);
 		}
 
-		public bool HasPropertyBlock()
-		{
-			return !propertyBlock.IsEmpty;
-		}
-
 		/// <summary>
 		/// The world-space box around what this renderer draws.
 		/// </summary>
@@ -205,14 +139,6 @@ namespace UnityEngine
 				}
 				return TransformBounds(local, toWorld);
 			}
-		}
-
-		/// <summary>
-		/// Whether an enabled camera's view holds the renderer's bounds.
-		/// </summary>
-		public bool isVisible
-		{
-			get { return enabledValue && gameObject.activeInHierarchy && Camera.AnySees(bounds); }
 		}
 
 		internal virtual bool TryGetLocalBounds(out Bounds local, out Matrix4x4 toWorld)
@@ -262,13 +188,7 @@ namespace UnityEngine
 		private Mesh sharedMeshValue;
 
 		[SerializeField]
-		private Transform[] bonesValue = new Transform[0];
-
-		[SerializeField]
 		private Transform rootBoneValue;
-
-		[SerializeField]
-		private bool updateWhenOffscreenValue;
 
 		[SerializeField]
 		private bool hasLocalBounds;
@@ -290,24 +210,6 @@ namespace UnityEngine
 				sharedMeshValue = value;
 				hasLocalBounds = false;
 			}
-		}
-
-		public Transform[] bones
-		{
-			get { return (Transform[])bonesValue.Clone(); }
-			set { bonesValue = value == null ? new Transform[0] : (Transform[])value.Clone(); }
-		}
-
-		public Transform rootBone
-		{
-			get { return rootBoneValue; }
-			set { rootBoneValue = value; }
-		}
-
-		public bool updateWhenOffscreen
-		{
-			get { return updateWhenOffscreenValue; }
-			set { updateWhenOffscreenValue = value; }
 		}
 
 		/// <summary>
@@ -346,11 +248,6 @@ namespace UnityEngine
 				blendShapeWeights.Add(0f);
 			}
 			blendShapeWeights[index] = value;
-		}
-
-		public float GetBlendShapeWeight(int index)
-		{
-			return index >= 0 && index < blendShapeWeights.Count ? blendShapeWeights[index] : 0f;
 		}
 
 		internal override bool TryGetLocalBounds(out Bounds local, out Matrix4x4 toWorld)

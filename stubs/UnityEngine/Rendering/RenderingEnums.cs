@@ -1,5 +1,5 @@
-// Engine stand-in: the UnityEngine.Rendering enums that renderers carry (shadow casting, light and
-// reflection probe use).
+// Engine stand-in: UnityEngine.Rendering. The game imports the namespace but uses none of its
+// types; its shadow casting enum holds the namespace.
 namespace UnityEngine.Rendering
 {
 	public enum ShadowCastingMode
@@ -8,21 +8,5 @@ namespace UnityEngine.Rendering
 		On = 1,
 		TwoSided = 2,
 		ShadowsOnly = 3
-	}
-
-	public enum ReflectionProbeUsage
-	{
-		Off = 0,
-		BlendProbes = 1,
-		BlendProbesAndSkybox = 2,
-		Simple = 3
-	}
-
-	public enum LightProbeUsage
-	{
-		Off = 0,
-		BlendProbes = 1,
-		UseProxyVolume = 2,
-		CustomProvided = 4
 	}
 }

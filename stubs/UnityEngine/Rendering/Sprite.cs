@@ -1,5 +1,5 @@
-// Engine stand-in: Sprite, a rectangle of a texture with a pivot. Nothing is drawn; the rect,
-// pivot and bounds are kept and computed as in the engine.
+// Engine stand-in: Sprite, a rectangle of a texture with a pivot. Nothing is drawn; Create checks
+// the rect as the engine does and keeps the texture.
 using System;
 
 namespace UnityEngine
@@ -7,12 +7,6 @@ namespace UnityEngine
 	public sealed class Sprite : Object
 	{
 		private Texture2D textureValue;
-
-		private Rect rectValue;
-
-		private Vector2 pivotValue;
-
-		private float pixelsPerUnitValue = 100f;
 
 		/// <summary>
 		/// A blank sprite (art loaded through Resources is such a placeholder): its texture is a
@@ -49,9 +43,6 @@ namespace UnityEngine
 			}
 			Sprite sprite = new Sprite();
 			sprite.textureValue = texture;
-			sprite.rectValue = rect;
-			sprite.pivotValue = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-			sprite.pixelsPerUnitValue = pixelsPerUnit;
 			return sprite;
 		}
 
@@ -64,50 +55,6 @@ namespace UnityEngine
 					textureValue = Texture2D.Blank(name);
 				}
 				return textureValue;
-			}
-		}
-
-		/// <summary>
-		/// The sprite's rectangle on its texture, in pixels.
-		/// </summary>
-		public Rect rect
-		{
-			get { return rectValue; }
-		}
-
-		public Rect textureRect
-		{
-			get { return rectValue; }
-		}
-
-		/// <summary>
-		/// The pivot in pixels from the rect's bottom-left corner.
-		/// </summary>
-		public Vector2 pivot
-		{
-			get { return pivotValue; }
-		}
-
-		public float pixelsPerUnit
-		{
-			get { return pixelsPerUnitValue; }
-		}
-
-		public Vector4 border
-		{
-			get { return Vector4.zero; }
-		}
-
-		/// <summary>
-		/// The sprite's box in world units around its pivot.
-		/// </summary>
-		public Bounds bounds
-		{
-			get
-			{
-				Vector2 size = new Vector2(rectValue.width, rectValue.height) / pixelsPerUnitValue;
-				Vector2 center = (new Vector2(rectValue.width * 0.5f, rectValue.height * 0.5f) - pivotValue) / pixelsPerUnitValue;
-				return new Bounds(new Vector3(center.x, center.y, 0f), new Vector3(size.x, size.y, 0f));
 			}
 		}
 	}

@@ -8,8 +8,7 @@ namespace UnityEngine.Video
 {
 	public enum VideoSource
 	{
-		VideoClip = 0,
-		Url = 1
+		VideoClip = 0
 	}
 
 	public sealed class VideoClip : Object
@@ -23,16 +22,6 @@ namespace UnityEngine.Video
 		/// </summary>
 		private VideoClip()
 		{
-		}
-
-		public ulong frameCount
-		{
-			get { return frameCountValue; }
-		}
-
-		public double frameRate
-		{
-			get { return frameRateValue; }
 		}
 
 		/// <summary>
@@ -84,8 +73,6 @@ namespace UnityEngine.Video
 
 		private bool playing;
 
-		private bool paused;
-
 		private double timeValue;
 
 		public event EventHandler prepareCompleted;
@@ -122,20 +109,6 @@ namespace UnityEngine.Video
 			}
 		}
 
-		public string url
-		{
-			get { return urlValue; }
-			set
-			{
-				string v = value ?? string.Empty;
-				if (urlValue != v)
-				{
-					urlValue = v;
-					ContentChanged();
-				}
-			}
-		}
-
 		public bool playOnAwake
 		{
 			get { return playOnAwakeValue; }
@@ -146,12 +119,6 @@ namespace UnityEngine.Video
 		{
 			get { return isLoopingValue; }
 			set { isLoopingValue = value; }
-		}
-
-		public float playbackSpeed
-		{
-			get { return playbackSpeedValue; }
-			set { playbackSpeedValue = value; }
 		}
 
 		public RenderTexture targetTexture
@@ -166,25 +133,11 @@ namespace UnityEngine.Video
 		}
 
 		/// <summary>
-		/// True from Play (while it still prepares, too) until Pause, Stop or the end.
+		/// True from Play (while it still prepares, too) until Stop or the end.
 		/// </summary>
 		public bool isPlaying
 		{
-			get { return playing && !paused; }
-		}
-
-		public bool isPaused
-		{
-			get { return paused; }
-		}
-
-		/// <summary>
-		/// Seconds into the video.
-		/// </summary>
-		public double time
-		{
-			get { return timeValue; }
-			set { timeValue = Math.Max(0.0, value); }
+			get { return playing; }
 		}
 
 		/// <summary>
@@ -240,21 +193,10 @@ namespace UnityEngine.Video
 			}
 			bool wasPlaying = isPlaying;
 			playing = true;
-			paused = false;
 			if (prepared && !wasPlaying)
 			{
 				Raise(started);
 			}
-		}
-
-		public void Pause()
-		{
-			if (!prepared)
-			{
-				Prepare();
-			}
-			playing = true;
-			paused = true;
 		}
 
 		/// <summary>
@@ -263,7 +205,6 @@ namespace UnityEngine.Video
 		public void Stop()
 		{
 			playing = false;
-			paused = false;
 			prepared = false;
 			prepareFrame = -1;
 			timeValue = 0.0;
@@ -296,7 +237,6 @@ namespace UnityEngine.Video
 				if (!HasContent)
 				{
 					playing = false;
-					paused = false;
 					RaiseError("VideoPlayer cannot play: no " + (sourceValue == VideoSource.VideoClip ? "clip" : "URL") + " is set.");
 					return;
 				}
@@ -324,7 +264,6 @@ namespace UnityEngine.Video
 				else
 				{
 					playing = false;
-					paused = false;
 					timeValue = clipLength;
 				}
 			}

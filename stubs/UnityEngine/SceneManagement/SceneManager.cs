@@ -56,24 +56,9 @@ namespace UnityEngine.SceneManagement
 			get { return data == null ? 0 : data.handle; }
 		}
 
-		public int buildIndex
-		{
-			get { return -1; }
-		}
-
-		public int rootCount
-		{
-			get { return data == null ? 0 : data.roots.Count; }
-		}
-
 		public bool IsValid()
 		{
 			return data != null && data.isLoaded;
-		}
-
-		public GameObject[] GetRootGameObjects()
-		{
-			return data == null ? new GameObject[0] : data.roots.Where(g => g).ToArray();
 		}
 
 		public static bool operator ==(Scene a, Scene b)
@@ -228,7 +213,6 @@ namespace UnityEngine.SceneManagement
 				scenes.Add(scene);
 				SceneData previous = active;
 				active = scene;
-				Time.levelLoadTime = Time.time;
 				if (activeSceneChanged != null)
 				{
 					activeSceneChanged(new Scene(previous), new Scene(scene));

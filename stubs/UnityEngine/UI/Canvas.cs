@@ -1,8 +1,6 @@
 // Stand-in for the engine's Canvas and CanvasGroup (UnityEngine): the canvas keeps its render
 // mode, scale factor, camera and sorting; a canvas group's interactable and blocksRaycasts reach
 // the selectables and graphics below it. Nothing is drawn.
-using UnityEngine.UI;
-
 namespace UnityEngine
 {
 	public enum RenderMode
@@ -22,25 +20,10 @@ namespace UnityEngine
 		private Camera m_Camera;
 
 		[SerializeField]
-		private float m_PlaneDistance = 100f;
-
-		[SerializeField]
-		private bool m_PixelPerfect;
-
-		[SerializeField]
 		private float m_ScaleFactor = 1f;
 
 		[SerializeField]
-		private float m_ReferencePixelsPerUnit = 100f;
-
-		[SerializeField]
 		private bool m_OverrideSorting;
-
-		[SerializeField]
-		private int m_SortingOrder;
-
-		[SerializeField]
-		private string m_SortingLayerName = "Default";
 
 		public RenderMode renderMode
 		{
@@ -52,18 +35,6 @@ namespace UnityEngine
 		{
 			get { return m_Camera; }
 			set { m_Camera = value; }
-		}
-
-		public float planeDistance
-		{
-			get { return m_PlaneDistance; }
-			set { m_PlaneDistance = value; }
-		}
-
-		public bool pixelPerfect
-		{
-			get { return m_PixelPerfect; }
-			set { m_PixelPerfect = value; }
 		}
 
 		/// <summary>
@@ -85,36 +56,10 @@ namespace UnityEngine
 			}
 		}
 
-		public float referencePixelsPerUnit
-		{
-			get { return m_ReferencePixelsPerUnit; }
-			set { m_ReferencePixelsPerUnit = value; }
-		}
-
 		public bool overrideSorting
 		{
 			get { return m_OverrideSorting; }
 			set { m_OverrideSorting = value; }
-		}
-
-		public int sortingOrder
-		{
-			get { return m_SortingOrder; }
-			set { m_SortingOrder = value; }
-		}
-
-		public string sortingLayerName
-		{
-			get { return m_SortingLayerName; }
-			set { m_SortingLayerName = value; }
-		}
-
-		/// <summary>
-		/// True when no active and enabled canvas is above this one.
-		/// </summary>
-		public bool isRootCanvas
-		{
-			get { return ParentCanvas() == null; }
 		}
 
 		public Canvas rootCanvas
@@ -141,14 +86,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		/// <summary>
-		/// Runs the end-of-frame layout and mesh rebuild now.
-		/// </summary>
-		public static void ForceUpdateCanvases()
-		{
-			CanvasUpdateRegistry.PerformUpdate();
 		}
 	}
 

@@ -74,32 +74,9 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public virtual Texture mainTexture
-		{
-			get { return null; }
-		}
-
 		public RectTransform rectTransform
 		{
 			get { return transform as RectTransform; }
-		}
-
-		/// <summary>
-		/// The nearest active and enabled Canvas on this object or above it.
-		/// </summary>
-		public Canvas canvas
-		{
-			get
-			{
-				foreach (Canvas c in GetComponentsInParent<Canvas>(false))
-				{
-					if (c.isActiveAndEnabled)
-					{
-						return c;
-					}
-				}
-				return null;
-			}
 		}
 
 		public virtual void SetAllDirty()
@@ -256,22 +233,6 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		[SerializeField]
-		private bool m_Maskable = true;
-
-		public bool maskable
-		{
-			get { return m_Maskable; }
-			set
-			{
-				if (m_Maskable == value)
-				{
-					return;
-				}
-				m_Maskable = value;
-				SetMaterialDirty();
-			}
-		}
 	}
 
 	/// <summary>

@@ -7,19 +7,16 @@ namespace UnityEngine.UI
 	{
 		public enum Type
 		{
-			Simple,
-			Sliced,
-			Tiled,
-			Filled
+			Simple = 0,
+			Filled = 3
 		}
 
 		public enum FillMethod
 		{
-			Horizontal,
-			Vertical,
-			Radial90,
-			Radial180,
-			Radial360
+			Horizontal = 0,
+			Vertical = 1,
+			Radial180 = 3,
+			Radial360 = 4
 		}
 
 		[SerializeField]
@@ -27,12 +24,6 @@ namespace UnityEngine.UI
 
 		[SerializeField]
 		private Type m_Type = Type.Simple;
-
-		[SerializeField]
-		private bool m_PreserveAspect;
-
-		[SerializeField]
-		private bool m_FillCenter = true;
 
 		[SerializeField]
 		private FillMethod m_FillMethod = FillMethod.Radial360;
@@ -79,63 +70,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public Type type
-		{
-			get { return m_Type; }
-			set
-			{
-				if (m_Type == value)
-				{
-					return;
-				}
-				m_Type = value;
-				SetVerticesDirty();
-			}
-		}
-
-		public bool preserveAspect
-		{
-			get { return m_PreserveAspect; }
-			set
-			{
-				if (m_PreserveAspect == value)
-				{
-					return;
-				}
-				m_PreserveAspect = value;
-				SetVerticesDirty();
-			}
-		}
-
-		public bool fillCenter
-		{
-			get { return m_FillCenter; }
-			set
-			{
-				if (m_FillCenter == value)
-				{
-					return;
-				}
-				m_FillCenter = value;
-				SetVerticesDirty();
-			}
-		}
-
-		public FillMethod fillMethod
-		{
-			get { return m_FillMethod; }
-			set
-			{
-				if (m_FillMethod == value)
-				{
-					return;
-				}
-				m_FillMethod = value;
-				SetVerticesDirty();
-				m_FillOrigin = 0;
-			}
-		}
-
 		/// <summary>
 		/// The share (0..1) of a filled image that is shown.
 		/// </summary>
@@ -150,34 +84,6 @@ namespace UnityEngine.UI
 					return;
 				}
 				m_FillAmount = clamped;
-				SetVerticesDirty();
-			}
-		}
-
-		public bool fillClockwise
-		{
-			get { return m_FillClockwise; }
-			set
-			{
-				if (m_FillClockwise == value)
-				{
-					return;
-				}
-				m_FillClockwise = value;
-				SetVerticesDirty();
-			}
-		}
-
-		public int fillOrigin
-		{
-			get { return m_FillOrigin; }
-			set
-			{
-				if (m_FillOrigin == value)
-				{
-					return;
-				}
-				m_FillOrigin = value;
 				SetVerticesDirty();
 			}
 		}
@@ -273,7 +179,8 @@ namespace UnityEngine.UI
 
 		/// <summary>
 		/// A fan from the centre (Radial360), the middle of the origin edge (Radial180) or the
-		/// origin corner (Radial90) sweeping fillAmount of the full turn, half turn or quarter turn.
+		/// origin corner (the quarter-turn method, 2) sweeping fillAmount of the full turn, half turn
+		/// or quarter turn.
 		/// </summary>
 		private void AddRadialFill(VertexHelper toFill, Rect r, Color32 c)
 		{
@@ -367,28 +274,6 @@ namespace UnityEngine.UI
 				m_Texture = value;
 				SetVerticesDirty();
 				SetMaterialDirty();
-			}
-		}
-
-		public override Texture mainTexture
-		{
-			get { return m_Texture; }
-		}
-
-		/// <summary>
-		/// The part of the texture shown, in texture coordinates.
-		/// </summary>
-		public Rect uvRect
-		{
-			get { return m_UVRect; }
-			set
-			{
-				if (m_UVRect == value)
-				{
-					return;
-				}
-				m_UVRect = value;
-				SetVerticesDirty();
 			}
 		}
 

@@ -30,9 +30,6 @@ namespace UnityEngine.UI
 		private int m_CharacterLimit;
 
 		[SerializeField]
-		private bool m_ReadOnly;
-
-		[SerializeField]
 		protected string m_Text = string.Empty;
 
 		[SerializeField]
@@ -47,62 +44,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_Text; }
 			set { SetText(value, true); }
-		}
-
-		public void SetTextWithoutNotify(string input)
-		{
-			SetText(input, false);
-		}
-
-		public Text textComponent
-		{
-			get { return m_TextComponent; }
-			set
-			{
-				m_TextComponent = value;
-				UpdateLabel();
-			}
-		}
-
-		public Graphic placeholder
-		{
-			get { return m_Placeholder; }
-			set
-			{
-				m_Placeholder = value;
-				UpdateLabel();
-			}
-		}
-
-		/// <summary>
-		/// The longest text kept; 0 for no limit.
-		/// </summary>
-		public int characterLimit
-		{
-			get { return m_CharacterLimit; }
-			set
-			{
-				m_CharacterLimit = Math.Max(0, value);
-				SetText(m_Text, true);
-			}
-		}
-
-		public bool readOnly
-		{
-			get { return m_ReadOnly; }
-			set { m_ReadOnly = value; }
-		}
-
-		public SubmitEvent onEndEdit
-		{
-			get { return m_OnEndEdit; }
-			set { m_OnEndEdit = value; }
-		}
-
-		public OnChangeEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 
 		public bool isFocused

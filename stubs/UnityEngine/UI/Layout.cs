@@ -1,8 +1,7 @@
 // Stand-in for the engine's UI layout (UnityEngine.UI.LayoutElement, HorizontalLayoutGroup,
-// VerticalLayoutGroup, GridLayoutGroup, UnityEngine.RectOffset): at the end of a frame in which
-// its children or their sizes changed, a layout group places its active children in a row, a
-// column or a grid inside its padding, sized from their layout elements and text as the engine
-// does.
+// UnityEngine.RectOffset): at the end of a frame in which its children or their sizes changed, a
+// layout group places its active children in a row inside its padding, sized from their layout
+// elements and text as the engine does.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -27,14 +26,6 @@ namespace UnityEngine
 
 		public RectOffset()
 		{
-		}
-
-		public RectOffset(int left, int right, int top, int bottom)
-		{
-			m_Left = left;
-			m_Right = right;
-			m_Top = top;
-			m_Bottom = bottom;
 		}
 
 		public int left
@@ -184,26 +175,6 @@ namespace UnityEngine.UI
 		private string m_LastLayoutKey;
 
 		private readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
-
-		public RectOffset padding
-		{
-			get { return m_Padding; }
-			set
-			{
-				m_Padding = value;
-				SetDirty();
-			}
-		}
-
-		public TextAnchor childAlignment
-		{
-			get { return m_ChildAlignment; }
-			set
-			{
-				m_ChildAlignment = value;
-				SetDirty();
-			}
-		}
 
 		protected RectTransform rectTransform
 		{
@@ -463,56 +434,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		protected bool m_ChildControlHeight = true;
 
-		public float spacing
-		{
-			get { return m_Spacing; }
-			set
-			{
-				m_Spacing = value;
-				SetDirty();
-			}
-		}
-
-		public bool childForceExpandWidth
-		{
-			get { return m_ChildForceExpandWidth; }
-			set
-			{
-				m_ChildForceExpandWidth = value;
-				SetDirty();
-			}
-		}
-
-		public bool childForceExpandHeight
-		{
-			get { return m_ChildForceExpandHeight; }
-			set
-			{
-				m_ChildForceExpandHeight = value;
-				SetDirty();
-			}
-		}
-
-		public bool childControlWidth
-		{
-			get { return m_ChildControlWidth; }
-			set
-			{
-				m_ChildControlWidth = value;
-				SetDirty();
-			}
-		}
-
-		public bool childControlHeight
-		{
-			get { return m_ChildControlHeight; }
-			set
-			{
-				m_ChildControlHeight = value;
-				SetDirty();
-			}
-		}
-
 		protected abstract bool IsVertical { get; }
 
 		protected override void SetLayout()
@@ -657,246 +578,6 @@ namespace UnityEngine.UI
 		protected override bool IsVertical
 		{
 			get { return false; }
-		}
-	}
-
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-	{
-		protected override bool IsVertical
-		{
-			get { return true; }
-		}
-	}
-
-	public class GridLayoutGroup : LayoutGroup
-	{
-		public enum Corner
-		{
-			UpperLeft = 0,
-			UpperRight = 1,
-			LowerLeft = 2,
-			LowerRight = 3
-		}
-
-		public enum Axis
-		{
-			Horizontal = 0,
-			Vertical = 1
-		}
-
-		public enum Constraint
-		{
-			Flexible = 0,
-			FixedColumnCount = 1,
-			FixedRowCount = 2
-		}
-
-		[SerializeField]
-		protected Corner m_StartCorner = Corner.UpperLeft;
-
-		[SerializeField]
-		protected Axis m_StartAxis = Axis.Horizontal;
-
-		[SerializeField]
-		protected Vector2 m_CellSize = new Vector2(100f, 100f);
-
-		[SerializeField]
-		protected Vector2 m_Spacing = Vector2.zero;
-
-		[SerializeField]
-		protected Constraint m_Constraint = Constraint.Flexible;
-
-		[SerializeField]
-		protected int m_ConstraintCount = 2;
-
-		public Corner startCorner
-		{
-			get { return m_StartCorner; }
-			set
-			{
-				m_StartCorner = value;
-				SetDirty();
-			}
-		}
-
-		public Axis startAxis
-		{
-			get { return m_StartAxis; }
-			set
-			{
-				m_StartAxis = value;
-				SetDirty();
-			}
-		}
-
-		public Vector2 cellSize
-		{
-			get { return m_CellSize; }
-			set
-			{
-				m_CellSize = value;
-				SetDirty();
-			}
-		}
-
-		public Vector2 spacing
-		{
-			get { return m_Spacing; }
-			set
-			{
-				m_Spacing = value;
-				SetDirty();
-			}
-		}
-
-		public Constraint constraint
-		{
-			get { return m_Constraint; }
-			set
-			{
-				m_Constraint = value;
-				SetDirty();
-			}
-		}
-
-		public int constraintCount
-		{
-			get { return m_ConstraintCount; }
-			set
-			{
-				m_ConstraintCount = Mathf.Max(1, value);
-				SetDirty();
-			}
-		}
-
-		/// <summary>
-		/// Columns (axis 0) or rows (axis 1) times the cell size, with spacing and padding.
-		/// </summary>
-		internal override void CalculateSizes(int axis, out float min, out float preferred, out float flexible)
-		{
-			int count = rectChildren.Count;
-			int minCount;
-			int preferredCount;
-			if (axis == 0)
-			{
-				if (m_Constraint == Constraint.FixedColumnCount)
-				{
-					minCount = preferredCount = m_ConstraintCount;
-				}
-				else if (m_Constraint == Constraint.FixedRowCount)
-				{
-					minCount = preferredCount = Mathf.CeilToInt(count / (float)m_ConstraintCount - 0.001f);
-				}
-				else
-				{
-					minCount = 1;
-					preferredCount = Mathf.CeilToInt(Mathf.Sqrt(count));
-				}
-				min = m_Padding.horizontal + (m_CellSize.x + m_Spacing.x) * minCount - m_Spacing.x;
-				preferred = m_Padding.horizontal + (m_CellSize.x + m_Spacing.x) * preferredCount - m_Spacing.x;
-			}
-			else
-			{
-				int rows;
-				if (m_Constraint == Constraint.FixedColumnCount)
-				{
-					rows = Mathf.CeilToInt(count / (float)m_ConstraintCount - 0.001f);
-				}
-				else if (m_Constraint == Constraint.FixedRowCount)
-				{
-					rows = m_ConstraintCount;
-				}
-				else
-				{
-					float width = RectSize(rectTransform, 0);
-					int cellCountX = Mathf.Max(1, Mathf.FloorToInt((width - m_Padding.horizontal + m_Spacing.x + 0.001f) / (m_CellSize.x + m_Spacing.x)));
-					rows = Mathf.CeilToInt(count / (float)cellCountX);
-				}
-				min = preferred = m_Padding.vertical + (m_CellSize.y + m_Spacing.y) * rows - m_Spacing.y;
-			}
-			min = Mathf.Max(0f, min);
-			preferred = Mathf.Max(min, preferred);
-			flexible = 0f;
-		}
-
-		/// <summary>
-		/// Cells of cellSize fill rows (or columns, by the start axis) from the start corner; the
-		/// block of cells is placed by the alignment.
-		/// </summary>
-		protected override void SetLayout()
-		{
-			int count = rectChildren.Count;
-			float width = RectSize(rectTransform, 0);
-			float height = RectSize(rectTransform, 1);
-			int cellCountX = 1;
-			int cellCountY = 1;
-			if (m_Constraint == Constraint.FixedColumnCount)
-			{
-				cellCountX = m_ConstraintCount;
-				if (count > cellCountX)
-				{
-					cellCountY = count / cellCountX + (count % cellCountX > 0 ? 1 : 0);
-				}
-			}
-			else if (m_Constraint == Constraint.FixedRowCount)
-			{
-				cellCountY = m_ConstraintCount;
-				if (count > cellCountY)
-				{
-					cellCountX = count / cellCountY + (count % cellCountY > 0 ? 1 : 0);
-				}
-			}
-			else
-			{
-				cellCountX = m_CellSize.x + m_Spacing.x <= 0f ? int.MaxValue : Mathf.Max(1, Mathf.FloorToInt((width - m_Padding.horizontal + m_Spacing.x + 0.001f) / (m_CellSize.x + m_Spacing.x)));
-				cellCountY = m_CellSize.y + m_Spacing.y <= 0f ? int.MaxValue : Mathf.Max(1, Mathf.FloorToInt((height - m_Padding.vertical + m_Spacing.y + 0.001f) / (m_CellSize.y + m_Spacing.y)));
-			}
-			int cornerX = (int)m_StartCorner % 2;
-			int cornerY = (int)m_StartCorner / 2;
-			int cellsPerMainAxis;
-			int actualCellCountX;
-			int actualCellCountY;
-			if (m_StartAxis == Axis.Horizontal)
-			{
-				cellsPerMainAxis = cellCountX;
-				actualCellCountX = Mathf.Clamp(cellCountX, 1, Mathf.Max(1, count));
-				actualCellCountY = Mathf.Clamp(cellCountY, 1, Mathf.Max(1, Mathf.CeilToInt(count / (float)cellsPerMainAxis)));
-			}
-			else
-			{
-				cellsPerMainAxis = cellCountY;
-				actualCellCountY = Mathf.Clamp(cellCountY, 1, Mathf.Max(1, count));
-				actualCellCountX = Mathf.Clamp(cellCountX, 1, Mathf.Max(1, Mathf.CeilToInt(count / (float)cellsPerMainAxis)));
-			}
-			float requiredX = actualCellCountX * m_CellSize.x + (actualCellCountX - 1) * m_Spacing.x;
-			float requiredY = actualCellCountY * m_CellSize.y + (actualCellCountY - 1) * m_Spacing.y;
-			float startX = GetStartOffset(0, requiredX);
-			float startY = GetStartOffset(1, requiredY);
-			for (int i = 0; i < count; i++)
-			{
-				int positionX;
-				int positionY;
-				if (m_StartAxis == Axis.Horizontal)
-				{
-					positionX = i % cellsPerMainAxis;
-					positionY = i / cellsPerMainAxis;
-				}
-				else
-				{
-					positionX = i / cellsPerMainAxis;
-					positionY = i % cellsPerMainAxis;
-				}
-				if (cornerX == 1)
-				{
-					positionX = actualCellCountX - 1 - positionX;
-				}
-				if (cornerY == 1)
-				{
-					positionY = actualCellCountY - 1 - positionY;
-				}
-				SetChildAlongAxis(rectChildren[i], 0, startX + (m_CellSize.x + m_Spacing.x) * positionX, m_CellSize.x);
-				SetChildAlongAxis(rectChildren[i], 1, startY + (m_CellSize.y + m_Spacing.y) * positionY, m_CellSize.y);
-			}
 		}
 	}
 }

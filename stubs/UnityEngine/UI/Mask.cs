@@ -7,28 +7,9 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class Mask : UIBehaviour
 	{
-		[SerializeField]
-		private bool m_ShowMaskGraphic = true;
-
 		public RectTransform rectTransform
 		{
 			get { return (RectTransform)transform; }
-		}
-
-		public bool showMaskGraphic
-		{
-			get { return m_ShowMaskGraphic; }
-			set { m_ShowMaskGraphic = value; }
-		}
-
-		public Graphic graphic
-		{
-			get { return GetComponent<Graphic>(); }
-		}
-
-		public virtual bool MaskEnabled()
-		{
-			return IsActive() && graphic != null;
 		}
 
 		/// <summary>

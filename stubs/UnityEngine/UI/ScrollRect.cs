@@ -92,57 +92,6 @@ namespace UnityEngine.UI
 			set { m_Vertical = value; }
 		}
 
-		public MovementType movementType
-		{
-			get { return m_MovementType; }
-			set { m_MovementType = value; }
-		}
-
-		public float elasticity
-		{
-			get { return m_Elasticity; }
-			set { m_Elasticity = value; }
-		}
-
-		public bool inertia
-		{
-			get { return m_Inertia; }
-			set { m_Inertia = value; }
-		}
-
-		public float decelerationRate
-		{
-			get { return m_DecelerationRate; }
-			set { m_DecelerationRate = value; }
-		}
-
-		public float scrollSensitivity
-		{
-			get { return m_ScrollSensitivity; }
-			set { m_ScrollSensitivity = value; }
-		}
-
-		public RectTransform viewport
-		{
-			get { return m_Viewport; }
-			set { m_Viewport = value; }
-		}
-
-		public ScrollRectEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
-		}
-
-		/// <summary>
-		/// Units a second the content moves by itself after a drag.
-		/// </summary>
-		public Vector2 velocity
-		{
-			get { return m_Velocity; }
-			set { m_Velocity = value; }
-		}
-
 		protected RectTransform viewRect
 		{
 			get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; }
@@ -192,11 +141,6 @@ namespace UnityEngine.UI
 		public override bool IsActive()
 		{
 			return base.IsActive() && m_Content != null;
-		}
-
-		public virtual void StopMovement()
-		{
-			m_Velocity = Vector2.zero;
 		}
 
 		public virtual void OnScroll(PointerEventData data)

@@ -1,7 +1,7 @@
 // Stand-in for the engine's selectable UI controls (UnityEngine.UI.Selectable, Button): they keep
-// interactable and their pointer, selection and press state, select through the event system and
-// navigate to the nearest selectable on a move. A button invokes onClick when clicked or submitted
-// while active and interactable. Nothing is drawn, so the state changes no look.
+// interactable, select through the event system and navigate to the nearest selectable on a move.
+// A button invokes onClick when clicked or submitted while active and interactable. Nothing is
+// drawn, so pointer, press and selection states are not kept.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -80,15 +80,6 @@ namespace UnityEngine.UI
 
 	public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
-		protected enum SelectionState
-		{
-			Normal,
-			Highlighted,
-			Pressed,
-			Selected,
-			Disabled
-		}
-
 		private static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
 		[SerializeField]
@@ -99,25 +90,6 @@ namespace UnityEngine.UI
 
 		[SerializeField]
 		private Graphic m_TargetGraphic;
-
-		private bool isPointerInside;
-
-		private bool isPointerDown;
-
-		private bool hasSelection;
-
-		/// <summary>
-		/// The active and enabled selectables.
-		/// </summary>
-		public static Selectable[] allSelectablesArray
-		{
-			get { return s_Selectables.ToArray(); }
-		}
-
-		public static int allSelectableCount
-		{
-			get { return s_Selectables.Count; }
-		}
 
 		public Navigation navigation
 		{
@@ -152,36 +124,6 @@ namespace UnityEngine.UI
 			set { m_TargetGraphic = value; }
 		}
 
-		public Image image
-		{
-			get { return m_TargetGraphic as Image; }
-			set { m_TargetGraphic = value; }
-		}
-
-		protected SelectionState currentSelectionState
-		{
-			get
-			{
-				if (!IsInteractable())
-				{
-					return SelectionState.Disabled;
-				}
-				if (isPointerDown)
-				{
-					return SelectionState.Pressed;
-				}
-				if (hasSelection)
-				{
-					return SelectionState.Selected;
-				}
-				if (isPointerInside)
-				{
-					return SelectionState.Highlighted;
-				}
-				return SelectionState.Normal;
-			}
-		}
-
 		protected override void Awake()
 		{
 			if (m_TargetGraphic == null)
@@ -194,22 +136,12 @@ namespace UnityEngine.UI
 		{
 			base.OnEnable();
 			s_Selectables.Add(this);
-			isPointerDown = false;
-			hasSelection = EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject;
 		}
 
 		protected override void OnDisable()
 		{
 			s_Selectables.Remove(this);
-			InstantClearState();
 			base.OnDisable();
-		}
-
-		protected virtual void InstantClearState()
-		{
-			isPointerInside = false;
-			isPointerDown = false;
-			hasSelection = false;
 		}
 
 		/// <summary>
@@ -245,36 +177,6 @@ namespace UnityEngine.UI
 			return true;
 		}
 
-		protected bool IsHighlighted()
-		{
-			if (!IsActive() || !IsInteractable())
-			{
-				return false;
-			}
-			return isPointerInside && !isPointerDown && !hasSelection;
-		}
-
-		protected bool IsPressed()
-		{
-			if (!IsActive() || !IsInteractable())
-			{
-				return false;
-			}
-			return isPointerDown;
-		}
-
-		/// <summary>
-		/// Selects this object through the current event system.
-		/// </summary>
-		public virtual void Select()
-		{
-			if (EventSystem.current == null || EventSystem.current.alreadySelecting)
-			{
-				return;
-			}
-			EventSystem.current.SetSelectedGameObject(gameObject);
-		}
-
 		/// <summary>
 		/// The left button presses the control and, when it navigates, selects it.
 		/// </summary>
@@ -288,36 +190,26 @@ namespace UnityEngine.UI
 			{
 				EventSystem.current.SetSelectedGameObject(gameObject, eventData);
 			}
-			isPointerDown = true;
 		}
 
 		public virtual void OnPointerUp(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left)
-			{
-				return;
-			}
-			isPointerDown = false;
 		}
 
 		public virtual void OnPointerEnter(PointerEventData eventData)
 		{
-			isPointerInside = true;
 		}
 
 		public virtual void OnPointerExit(PointerEventData eventData)
 		{
-			isPointerInside = false;
 		}
 
 		public virtual void OnSelect(BaseEventData eventData)
 		{
-			hasSelection = true;
 		}
 
 		public virtual void OnDeselect(BaseEventData eventData)
 		{
-			hasSelection = false;
 		}
 
 		/// <summary>
@@ -442,15 +334,6 @@ namespace UnityEngine.UI
 
 		[SerializeField]
 		private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-		/// <summary>
-		/// Invoked when the button is clicked or submitted while active and interactable.
-		/// </summary>
-		public ButtonClickedEvent onClick
-		{
-			get { return m_OnClick; }
-			set { m_OnClick = value; }
-		}
 
 		private void Press()
 		{

@@ -11,10 +11,9 @@ namespace UnityEngine.UI
 	{
 		public enum Direction
 		{
-			LeftToRight,
-			RightToLeft,
-			BottomToTop,
-			TopToBottom
+			LeftToRight = 0,
+			RightToLeft = 1,
+			TopToBottom = 3
 		}
 
 		[Serializable]
@@ -46,36 +45,6 @@ namespace UnityEngine.UI
 		[SerializeField]
 		private SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public RectTransform fillRect
-		{
-			get { return m_FillRect; }
-			set
-			{
-				m_FillRect = value;
-				UpdateVisuals();
-			}
-		}
-
-		public RectTransform handleRect
-		{
-			get { return m_HandleRect; }
-			set
-			{
-				m_HandleRect = value;
-				UpdateVisuals();
-			}
-		}
-
-		public Direction direction
-		{
-			get { return m_Direction; }
-			set
-			{
-				m_Direction = value;
-				UpdateVisuals();
-			}
-		}
-
 		public float minValue
 		{
 			get { return m_MinValue; }
@@ -98,17 +67,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public bool wholeNumbers
-		{
-			get { return m_WholeNumbers; }
-			set
-			{
-				m_WholeNumbers = value;
-				Set(m_Value, true);
-				UpdateVisuals();
-			}
-		}
-
 		/// <summary>
 		/// Setting it clamps it to the range and invokes onValueChanged when it changes.
 		/// </summary>
@@ -116,11 +74,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
 			set { Set(value, true); }
-		}
-
-		public virtual void SetValueWithoutNotify(float input)
-		{
-			Set(input, false);
 		}
 
 		/// <summary>
@@ -137,12 +90,6 @@ namespace UnityEngine.UI
 				return Mathf.Clamp01((value - minValue) / (maxValue - minValue));
 			}
 			set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-		}
-
-		public SliderEvent onValueChanged
-		{
-			get { return m_OnValueChanged; }
-			set { m_OnValueChanged = value; }
 		}
 
 		protected override void OnEnable()

@@ -9,15 +9,7 @@ namespace UnityEngine
 {
 	public enum TextAnchor
 	{
-		UpperLeft = 0,
-		UpperCenter = 1,
-		UpperRight = 2,
-		MiddleLeft = 3,
-		MiddleCenter = 4,
-		MiddleRight = 5,
-		LowerLeft = 6,
-		LowerCenter = 7,
-		LowerRight = 8
+		UpperLeft = 0
 	}
 
 	/// <summary>
@@ -31,17 +23,11 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A laid out line: its first character, height and top.
+	/// A laid out line: its height.
 	/// </summary>
 	public struct UILineInfo
 	{
-		public int startCharIdx;
-
 		public int height;
-
-		public float topY;
-
-		public float leading;
 	}
 
 	public sealed class TextGenerator
@@ -61,8 +47,6 @@ namespace UnityEngine
 		{
 			public int start;
 
-			public int end;
-
 			public float width;
 		}
 
@@ -74,19 +58,9 @@ namespace UnityEngine
 			get { return m_Characters.Count; }
 		}
 
-		public int lineCount
-		{
-			get { return m_Lines.Count; }
-		}
-
 		public IList<UICharInfo> characters
 		{
 			get { return m_Characters; }
-		}
-
-		public IList<UILineInfo> lines
-		{
-			get { return m_Lines; }
 		}
 
 		public int fontSizeUsedForBestFit { get; private set; }
@@ -99,12 +73,6 @@ namespace UnityEngine
 		public UILineInfo[] GetLinesArray()
 		{
 			return m_Lines.ToArray();
-		}
-
-		public void Invalidate()
-		{
-			m_Characters.Clear();
-			m_Lines.Clear();
 		}
 
 		/// <summary>
@@ -142,7 +110,7 @@ namespace UnityEngine
 				Line line = layout[li];
 				float y = top - li * step;
 				float x = column == 0 ? extents.xMin : (column == 1 ? extents.center.x - line.width / 2f : extents.xMax - line.width);
-				m_Lines.Add(new UILineInfo { startCharIdx = line.start, height = Mathf.CeilToInt(size), topY = y, leading = 0f });
+				m_Lines.Add(new UILineInfo { height = Mathf.CeilToInt(size) });
 				int lineEnd = li + 1 < layout.Count ? layout[li + 1].start : text.Length;
 				for (int i = line.start; i < lineEnd; i++)
 				{
@@ -230,7 +198,7 @@ namespace UnityEngine
 				char c = text[i];
 				if (c == '\n')
 				{
-					lines.Add(new Line { start = start, end = i, width = width });
+					lines.Add(new Line { start = start, width = width });
 					start = i + 1;
 					width = 0f;
 					lastSpace = -1;
@@ -240,7 +208,7 @@ namespace UnityEngine
 				if (wrapWidth > 0f && advance > 0f && width + advance > wrapWidth + 0.001f && i > start && c != ' ')
 				{
 					int breakAt = lastSpace >= start ? lastSpace + 1 : i;
-					lines.Add(new Line { start = start, end = breakAt, width = Width(text, zeroWidth, start, breakAt, size) });
+					lines.Add(new Line { start = start, width = Width(text, zeroWidth, start, breakAt, size) });
 					start = breakAt;
 					width = Width(text, zeroWidth, start, i, size);
 					lastSpace = -1;
@@ -251,7 +219,7 @@ namespace UnityEngine
 				}
 				width += advance;
 			}
-			lines.Add(new Line { start = start, end = text.Length, width = width });
+			lines.Add(new Line { start = start, width = width });
 			return lines;
 		}
 
@@ -332,40 +300,10 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public int fontSize
-		{
-			get { return m_FontSize; }
-			set { SetSetting(ref m_FontSize, value); }
-		}
-
-		public float lineSpacing
-		{
-			get { return m_LineSpacing; }
-			set { SetSetting(ref m_LineSpacing, value); }
-		}
-
-		public bool supportRichText
-		{
-			get { return m_RichText; }
-			set { SetSetting(ref m_RichText, value); }
-		}
-
-		public TextAnchor alignment
-		{
-			get { return m_Alignment; }
-			set { SetSetting(ref m_Alignment, value); }
-		}
-
 		public bool resizeTextForBestFit
 		{
 			get { return m_BestFit; }
 			set { SetSetting(ref m_BestFit, value); }
-		}
-
-		public int resizeTextMinSize
-		{
-			get { return m_MinSize; }
-			set { SetSetting(ref m_MinSize, value); }
 		}
 
 		public int resizeTextMaxSize

@@ -66,11 +66,6 @@ namespace UnityEngine.UI
 			get { return m_Vertices.Count; }
 		}
 
-		public int currentIndexCount
-		{
-			get { return m_Indices.Count; }
-		}
-
 		public void Clear()
 		{
 			m_Vertices.Clear();
@@ -80,16 +75,6 @@ namespace UnityEngine.UI
 		public void Dispose()
 		{
 			Clear();
-		}
-
-		public void PopulateUIVertex(ref UIVertex vertex, int i)
-		{
-			vertex = m_Vertices[i];
-		}
-
-		public void SetUIVertex(UIVertex vertex, int i)
-		{
-			m_Vertices[i] = vertex;
 		}
 
 		public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent)
@@ -116,46 +101,11 @@ namespace UnityEngine.UI
 			AddVert(position, color, uv0, Vector4.zero, UIVertex.simpleVert.normal, UIVertex.simpleVert.tangent);
 		}
 
-		public void AddVert(UIVertex v)
-		{
-			m_Vertices.Add(v);
-		}
-
 		public void AddTriangle(int idx0, int idx1, int idx2)
 		{
 			m_Indices.Add(idx0);
 			m_Indices.Add(idx1);
 			m_Indices.Add(idx2);
-		}
-
-		/// <summary>
-		/// Four vertices in order, joined as two triangles (0, 1, 2) and (2, 3, 0).
-		/// </summary>
-		public void AddUIVertexQuad(UIVertex[] verts)
-		{
-			int start = currentVertCount;
-			for (int i = 0; i < 4; i++)
-			{
-				AddVert(verts[i]);
-			}
-			AddTriangle(start, start + 1, start + 2);
-			AddTriangle(start + 2, start + 3, start);
-		}
-
-		public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
-		{
-			int start = currentVertCount;
-			if (verts != null)
-			{
-				m_Vertices.AddRange(verts);
-			}
-			if (indices != null)
-			{
-				foreach (int index in indices)
-				{
-					m_Indices.Add(start + index);
-				}
-			}
 		}
 
 		/// <summary>
