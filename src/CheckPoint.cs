@@ -14,29 +14,9 @@ public class CheckPoint : MonoBehaviour
 	[HideInInspector]
 	public string Id;
 
-	/// <summary>
-	/// The racing player found from the entering collider, or null for anything else (ghosts,
-	/// debris, other riders).
-	/// </summary>
-	protected static PhysicalPlayer GetRacingPlayer(Collider other)
-	{
-		if (other == null || !SingleSceneSingleton<LevelManager>.Exists)
-		{
-			return null;
-		}
-
-		PhysicalPlayer player = other.GetComponentInParent<PhysicalPlayer>();
-		if (player == null || player != SingleSceneSingleton<LevelManager>.Instance.PhysicalPlayer)
-		{
-			return null;
-		}
-
-		return player;
-	}
-
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		if (GetRacingPlayer(other) == null)
+		if (!LevelManager.IsRacingPlayer(other))
 		{
 			return;
 		}

@@ -8,7 +8,7 @@ public class FinishLine : CheckPoint
 {
 	public override void OnTriggerEnter(Collider other)
 	{
-		if (GetRacingPlayer(other) == null)
+		if (!LevelManager.IsRacingPlayer(other))
 		{
 			return;
 		}

@@ -270,6 +270,21 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 		}
 	}
 
+	/// <summary>
+	/// Whether a collider that touched something on the track belongs to the racing player; false
+	/// for anything else (ghosts, debris, other riders) and outside a level.
+	/// </summary>
+	public static bool IsRacingPlayer(Collider other)
+	{
+		if (other == null || !Exists)
+		{
+			return false;
+		}
+
+		PhysicalPlayer player = other.GetComponentInParent<PhysicalPlayer>();
+		return player != null && player == Instance.PhysicalPlayer;
+	}
+
 	#endregion
 
 	#region Unity functions

@@ -45,20 +45,13 @@ public class Pickup : ResettableComponent
 
 	private void OnTriggerEnter(Collider other)
 	{
-		if (isCollected || other == null || !SingleSceneSingleton<LevelManager>.Exists)
-		{
-			return;
-		}
-
-		LevelManager levelManager = SingleSceneSingleton<LevelManager>.Instance;
-		PhysicalPlayer player = other.GetComponentInParent<PhysicalPlayer>();
-		if (player == null || player != levelManager.PhysicalPlayer)
+		if (isCollected || !LevelManager.IsRacingPlayer(other))
 		{
 			return;
 		}
 
 		Collect();
-		levelManager.OnPickupCollected(this);
+		SingleSceneSingleton<LevelManager>.Instance.OnPickupCollected(this);
 	}
 
 	private void Collect()
