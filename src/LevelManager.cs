@@ -840,15 +840,7 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 			return;
 		}
 
-		currentCheckpointIdentifier = checkPoint.Id;
-		checkpointGameTime = gameTime;
-		checkpointCoins = coinsCollected;
-		scoreManager.SaveCheckpointScore();
-
-		if (ghostRecorder != null)
-		{
-			ghostRecorder.SaveCheckpoint(checkPoint.Id);
-		}
+		StoreCheckpoint(checkPoint.Id, gameTime);
 	}
 
 	/// <summary>
@@ -877,12 +869,21 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 			}
 		}
 
+		StoreCheckpoint(checkpointIdentifier, time);
+		needToSkipCheckpoint = false;
+		nextCheckpointIdentifier = null;
+	}
+
+	/// <summary>
+	/// Makes the checkpoint the restart point with the given game time and the current coins and
+	/// score, and notes it in the recording.
+	/// </summary>
+	private void StoreCheckpoint(string checkpointIdentifier, float time)
+	{
 		currentCheckpointIdentifier = checkpointIdentifier;
 		checkpointGameTime = time;
 		checkpointCoins = coinsCollected;
 		scoreManager.SaveCheckpointScore();
-		needToSkipCheckpoint = false;
-		nextCheckpointIdentifier = null;
 
 		if (ghostRecorder != null)
 		{
