@@ -26,11 +26,6 @@ public class MainCamera : MonoBehaviour
 		private float elapsed;
 		private FadeCurve curve;
 
-		public bool IsBlending
-		{
-			get { return elapsed < duration; }
-		}
-
 		public void Begin(Transform from, float fromFieldOfView, float duration, FadeCurve curve)
 		{
 			fromPosition = from.position;

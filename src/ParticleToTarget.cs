@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Receiver of particles flown to it by a ParticleToTargetEmitter (coins flying to the gold
-/// counter). Each arrival counts and makes it give a short punch in scale.
+/// counter). Each arrival makes it give a short punch in scale.
 /// </summary>
 public class ParticleToTarget : MonoBehaviour
 {
@@ -15,11 +15,6 @@ public class ParticleToTarget : MonoBehaviour
 	private Vector3 restScale = Vector3.one;
 	private float punchTimeLeft;
 
-	/// <summary>
-	/// Particles that have reached this target so far.
-	/// </summary>
-	public int ReceivedCount { get; private set; }
-
 	private void Awake()
 	{
 		restScale = transform.localScale;
@@ -27,7 +22,6 @@ public class ParticleToTarget : MonoBehaviour
 
 	public void OnParticleReachedTarget()
 	{
-		ReceivedCount++;
 		punchTimeLeft = punchDuration;
 	}
 
