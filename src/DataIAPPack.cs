@@ -72,13 +72,12 @@ public class DataIAPPack
 		showAnimatedPreview = data.showAnimatedPreview;
 	}
 
-	private bool IsLimitedOfferRunning
+	/// <summary>
+	/// Whether the pack sells under its limited offer now: it has one and its key is on cooldown.
+	/// </summary>
+	public bool IsLimitedOfferRunning
 	{
-		get
-		{
-			return !string.IsNullOrEmpty(limitedOfferIap) && !string.IsNullOrEmpty(limitedOfferKey)
-				&& GameController.PlayerData.CooldownTimes.IsOnCooldown(limitedOfferKey);
-		}
+		get { return !string.IsNullOrEmpty(limitedOfferIap) && GameController.DataSheet.IAPPacks.PackIsOnCooldown(this); }
 	}
 
 	/// <summary>

@@ -196,7 +196,7 @@ public class IAPPackView : MonoBehaviour
 			packContents.SetData(new PackContentsLineData(pack));
 		}
 
-		isShowingLimitedOffer = DataSheet.IAPPacks.PackIsOnCooldown(pack) && !string.IsNullOrEmpty((string)pack.limitedOfferIap);
+		isShowingLimitedOffer = pack.IsLimitedOfferRunning;
 		if (limitedOfferContainer != null)
 		{
 			limitedOfferContainer.SetActive(isShowingLimitedOffer);
