@@ -343,14 +343,7 @@ public class GameController : Singleton<GameController>
 			Debug.LogFormat("Loading game scene {0} ({1}, observing {2})", sceneName, gameMode, isObserving);
 		}
 
-		if (showLoading)
-		{
-			UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName);
-		}
-		else
-		{
-			UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName);
-		}
+		TSSceneManager.LoadScene(sceneName, showLoading, UnityEngine.SceneManagement.LoadSceneMode.Single);
 	}
 
 	/// <summary>
