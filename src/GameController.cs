@@ -75,13 +75,7 @@ public class GameController : Singleton<GameController>
 			}
 			return;
 		}
-		Singleton<DataManager>.Instance.UploadPlayerData((uploaded) =>
-		{
-			if (callback != null)
-			{
-				callback(uploaded);
-			}
-		});
+		Singleton<DataManager>.Instance.UploadPlayerData(callback);
 	}
 
 	/// <summary>
