@@ -143,8 +143,8 @@ namespace TSGUI
 	/// <summary>
 	/// A group of tween effects played together over engine time. Played forward, every effect
 	/// goes from its from value to its to value; played backward, the other way. The group is
-	/// done when its last effect has ended (delay plus duration): IsPlaying turns false and
-	/// OnComplete is raised. A looping group plays until it is reset.
+	/// done when its last effect has ended (delay plus duration): IsPlaying turns false. A looping
+	/// group plays until it is reset.
 	/// </summary>
 	public class TSEffectsGroup : MonoBehaviour
 	{
@@ -155,17 +155,7 @@ namespace TSGUI
 		private bool initialized;
 		private Coroutine playRoutine;
 
-		/// <summary>
-		/// Raised when a play reaches its end (never for a looping group).
-		/// </summary>
-		public event Action<TSEffectsGroup> OnComplete;
-
 		public bool IsPlaying { get; private set; }
-
-		/// <summary>
-		/// Whether the last play went forward.
-		/// </summary>
-		public bool IsForward { get; private set; } = true;
 
 		public bool IsLooping
 		{
@@ -227,11 +217,9 @@ namespace TSGUI
 		{
 			Init();
 			StopPlaying();
-			IsForward = forward;
 			if (instant || !isActiveAndEnabled || Duration <= 0f)
 			{
 				ApplyAll(forward ? 1f : 0f, float.MaxValue);
-				RaiseComplete();
 				return;
 			}
 			IsPlaying = true;
@@ -245,7 +233,6 @@ namespace TSGUI
 		{
 			Init();
 			StopPlaying();
-			IsForward = true;
 			ApplyAll(0f, 0f);
 		}
 
@@ -287,7 +274,6 @@ namespace TSGUI
 			}
 			playRoutine = null;
 			IsPlaying = false;
-			RaiseComplete();
 		}
 
 		/// <summary>
@@ -310,14 +296,6 @@ namespace TSGUI
 				}
 				float progress = effect.ProgressAt(time);
 				effect.Apply(direction ? progress : 1f - progress);
-			}
-		}
-
-		private void RaiseComplete()
-		{
-			if (OnComplete != null)
-			{
-				OnComplete(this);
 			}
 		}
 	}
