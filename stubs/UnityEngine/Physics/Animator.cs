@@ -40,8 +40,6 @@ namespace UnityEngine
 
 		private static readonly Dictionary<int, string> namesByHash = new Dictionary<int, string>();
 
-		private static readonly uint[] crcTable = BuildCrcTable();
-
 		private sealed class LayerState
 		{
 			internal int fullPathHash;
@@ -71,12 +69,8 @@ namespace UnityEngine
 		/// </summary>
 		public static int StringToHash(string name)
 		{
-			uint crc = 0xFFFFFFFF;
-			foreach (byte b in Encoding.UTF8.GetBytes(name ?? string.Empty))
-			{
-				crc = crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
-			}
-			int hash = (int)(crc ^ 0xFFFFFFFF);
+			byte[] bytes = Encoding.UTF8.GetBytes(name ?? string.Empty);
+			int hash = (int)(PngEncoder.Crc32(bytes, 0, bytes.Length) ^ 0xFFFFFFFF);
 			if (name != null)
 			{
 				lock (namesByHash)
@@ -85,21 +79,6 @@ namespace UnityEngine
 				}
 			}
 			return hash;
-		}
-
-		private static uint[] BuildCrcTable()
-		{
-			uint[] table = new uint[256];
-			for (uint i = 0; i < 256; i++)
-			{
-				uint c = i;
-				for (int k = 0; k < 8; k++)
-				{
-					c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
-				}
-				table[i] = c;
-			}
-			return table;
 		}
 
 		private static void AdvanceAll()
