@@ -38,7 +38,7 @@ namespace UnityEngine
 			shape.toLocal = toWorld == Matrix4x4.identity ? Matrix4x4.identity : toWorld.inverse;
 			shape.boxCenter = center;
 			shape.boxHalf = half;
-			shape.bounds = Collider.WorldBoundsOf(toWorld, center, half);
+			shape.bounds = Renderer.TransformBounds(new Bounds(center, half * 2f), toWorld);
 			return shape;
 		}
 

@@ -102,23 +102,6 @@ namespace UnityEngine
 			hit = new RaycastHit(point, distance);
 			return true;
 		}
-
-		/// <summary>
-		/// The world-space box around the given local box under the transform.
-		/// </summary>
-		internal static Bounds WorldBoundsOf(Matrix4x4 toWorld, Vector3 center, Vector3 extents)
-		{
-			Bounds result = new Bounds(toWorld.MultiplyPoint3x4(center), Vector3.zero);
-			for (int i = 0; i < 8; i++)
-			{
-				Vector3 corner = new Vector3(
-					center.x + ((i & 1) == 0 ? -extents.x : extents.x),
-					center.y + ((i & 2) == 0 ? -extents.y : extents.y),
-					center.z + ((i & 4) == 0 ? -extents.z : extents.z));
-				result.Encapsulate(toWorld.MultiplyPoint3x4(corner));
-			}
-			return result;
-		}
 	}
 
 	public class SphereCollider : Collider
@@ -223,8 +206,7 @@ namespace UnityEngine
 		/// </summary>
 		internal override ColliderShape GetShape()
 		{
-			Bounds meshBounds = m_Mesh.bounds;
-			Bounds world = WorldBoundsOf(transform.localToWorldMatrix, meshBounds.center, meshBounds.extents);
+			Bounds world = Renderer.TransformBounds(m_Mesh.bounds, transform.localToWorldMatrix);
 			return ColliderShape.Box(Matrix4x4.identity, world.center, world.extents);
 		}
 	}
