@@ -251,9 +251,11 @@ namespace UnityEngine.UI
 				key.Append('|').Append(child.GetInstanceID());
 				for (int axis = 0; axis < 2; axis++)
 				{
-					key.Append(',').Append(LayoutSizes.Min(child, axis).ToString("R"));
-					key.Append(',').Append(LayoutSizes.Preferred(child, axis).ToString("R"));
-					key.Append(',').Append(LayoutSizes.Flexible(child, axis).ToString("R"));
+					float min, preferred, flexible;
+					LayoutSizes.Get(child, axis, out min, out preferred, out flexible);
+					key.Append(',').Append(min.ToString("R"));
+					key.Append(',').Append(preferred.ToString("R"));
+					key.Append(',').Append(flexible.ToString("R"));
 					key.Append(',').Append(RectSize(child, axis).ToString("R"));
 				}
 			}
@@ -337,83 +339,51 @@ namespace UnityEngine.UI
 
 	/// <summary>
 	/// A child's min, preferred and flexible sizes: its enabled LayoutElement's where set, else
-	/// those of its text or its own layout group.
+	/// those of its own layout group or, for the preferred size, its text.
 	/// </summary>
 	internal static class LayoutSizes
 	{
-		private static LayoutElement Element(RectTransform rect)
+		internal static void Get(RectTransform rect, int axis, out float min, out float preferred, out float flexible)
 		{
-			LayoutElement element = rect.GetComponent<LayoutElement>();
-			return element != null && element.isActiveAndEnabled ? element : null;
-		}
-
-		private static LayoutGroup Group(RectTransform rect)
-		{
+			min = 0f;
+			preferred = 0f;
+			flexible = 0f;
 			LayoutGroup group = rect.GetComponent<LayoutGroup>();
-			return group != null && group.isActiveAndEnabled ? group : null;
-		}
-
-		internal static float Min(RectTransform rect, int axis)
-		{
-			LayoutElement element = Element(rect);
-			float set = element == null ? -1f : (axis == 0 ? element.minWidth : element.minHeight);
-			if (set >= 0f)
+			bool hasGroup = group != null && group.isActiveAndEnabled;
+			if (hasGroup)
 			{
-				return set;
-			}
-			LayoutGroup group = Group(rect);
-			if (group != null)
-			{
-				float min, preferred, flexible;
 				group.CollectChildrenForSizing();
 				group.CalculateSizes(axis, out min, out preferred, out flexible);
-				return min;
 			}
-			return 0f;
-		}
-
-		internal static float Preferred(RectTransform rect, int axis)
-		{
-			float min = Min(rect, axis);
-			LayoutElement element = Element(rect);
-			float set = element == null ? -1f : (axis == 0 ? element.preferredWidth : element.preferredHeight);
-			if (set >= 0f)
+			LayoutElement element = rect.GetComponent<LayoutElement>();
+			if (element == null || !element.isActiveAndEnabled)
 			{
-				return Mathf.Max(min, set);
+				element = null;
 			}
-			LayoutGroup group = Group(rect);
-			if (group != null)
+			float setMin = element == null ? -1f : (axis == 0 ? element.minWidth : element.minHeight);
+			float setPreferred = element == null ? -1f : (axis == 0 ? element.preferredWidth : element.preferredHeight);
+			float setFlexible = element == null ? -1f : (axis == 0 ? element.flexibleWidth : element.flexibleHeight);
+			if (setMin >= 0f)
 			{
-				float groupMin, preferred, flexible;
-				group.CollectChildrenForSizing();
-				group.CalculateSizes(axis, out groupMin, out preferred, out flexible);
-				return Mathf.Max(min, preferred);
+				min = setMin;
 			}
-			Text text = rect.GetComponent<Text>();
-			if (text != null && text.isActiveAndEnabled)
+			if (setPreferred >= 0f)
 			{
-				return Mathf.Max(min, axis == 0 ? text.preferredWidth : text.preferredHeight);
+				preferred = setPreferred;
 			}
-			return min;
-		}
-
-		internal static float Flexible(RectTransform rect, int axis)
-		{
-			LayoutElement element = Element(rect);
-			float set = element == null ? -1f : (axis == 0 ? element.flexibleWidth : element.flexibleHeight);
-			if (set >= 0f)
+			else if (!hasGroup)
 			{
-				return set;
+				Text text = rect.GetComponent<Text>();
+				if (text != null && text.isActiveAndEnabled)
+				{
+					preferred = axis == 0 ? text.preferredWidth : text.preferredHeight;
+				}
 			}
-			LayoutGroup group = Group(rect);
-			if (group != null)
+			preferred = Mathf.Max(min, preferred);
+			if (setFlexible >= 0f)
 			{
-				float min, preferred, flexible;
-				group.CollectChildrenForSizing();
-				group.CalculateSizes(axis, out min, out preferred, out flexible);
-				return flexible;
+				flexible = setFlexible;
 			}
-			return 0f;
 		}
 	}
 
@@ -454,9 +424,7 @@ namespace UnityEngine.UI
 			}
 			else
 			{
-				min = LayoutSizes.Min(child, axis);
-				preferred = LayoutSizes.Preferred(child, axis);
-				flexible = LayoutSizes.Flexible(child, axis);
+				LayoutSizes.Get(child, axis, out min, out preferred, out flexible);
 			}
 			if (forceExpand)
 			{
