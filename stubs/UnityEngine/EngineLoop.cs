@@ -140,13 +140,7 @@ namespace UnityEngine
 			while (Time.fixedTimeAsDouble + Time.fixedDeltaTime <= Time.timeAsDouble + 1e-5)
 			{
 				Time.BeginFixedStep();
-				foreach (MonoBehaviour b in Live())
-				{
-					if (b.isActiveAndEnabled && b.started)
-					{
-						Messages.Send(b, "FixedUpdate", new object[0]);
-					}
-				}
+				SendToStarted("FixedUpdate");
 				if (PhysicsStep != null)
 				{
 					PhysicsStep();
@@ -156,23 +150,11 @@ namespace UnityEngine
 				ResumeCoroutines(c => c.waitingOn is WaitForFixedUpdate && fixedStepCount >= c.resumeFrame);
 			}
 
-			foreach (MonoBehaviour b in Live())
-			{
-				if (b.isActiveAndEnabled && b.started)
-				{
-					Messages.Send(b, "Update", new object[0]);
-				}
-			}
+			SendToStarted("Update");
 
 			ResumeCoroutines(IsReadyInUpdate);
 
-			foreach (MonoBehaviour b in Live())
-			{
-				if (b.isActiveAndEnabled && b.started)
-				{
-					Messages.Send(b, "LateUpdate", new object[0]);
-				}
-			}
+			SendToStarted("LateUpdate");
 
 			if (FrameEnd != null)
 			{
@@ -229,6 +211,21 @@ namespace UnityEngine
 				if (b.isActiveAndEnabled)
 				{
 					Messages.Send(b, message, args);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Sends a frame message (FixedUpdate, Update, LateUpdate) to every active and enabled
+		/// behaviour whose Start has run.
+		/// </summary>
+		private static void SendToStarted(string message)
+		{
+			foreach (MonoBehaviour b in Live())
+			{
+				if (b.isActiveAndEnabled && b.started)
+				{
+					Messages.Send(b, message, new object[0]);
 				}
 			}
 		}
