@@ -357,11 +357,11 @@ namespace UnityEngine
 	/// </summary>
 	internal static class Messages
 	{
-		private static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
 
 		internal static MethodInfo Find(Type type, string name, int argumentCount)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + argumentCount;
+			(Type, string, int) key = (type, name, argumentCount);
 			MethodInfo method;
 			if (cache.TryGetValue(key, out method))
 			{
