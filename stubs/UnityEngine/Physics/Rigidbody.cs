@@ -1,7 +1,5 @@
 // Engine stand-in: Rigidbody, a body that the physics step moves by its velocity, with gravity,
-// added forces and drag, and ForceMode / RigidbodyConstraints.
-using System;
-
+// added forces and angular drag, and ForceMode.
 namespace UnityEngine
 {
 	public enum ForceMode
@@ -9,19 +7,6 @@ namespace UnityEngine
 		Force = 0,
 		Impulse = 1,
 		Acceleration = 5
-	}
-
-	[Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0,
-		FreezePositionX = 2,
-		FreezePositionY = 4,
-		FreezePositionZ = 8,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezeRotation = 112
 	}
 
 	public class Rigidbody : Component
@@ -35,9 +20,6 @@ namespace UnityEngine
 		private float m_Mass = 1f;
 
 		[SerializeField]
-		private float m_Drag;
-
-		[SerializeField]
 		private float m_AngularDrag = 0.05f;
 
 		[SerializeField]
@@ -45,9 +27,6 @@ namespace UnityEngine
 
 		[SerializeField]
 		private bool m_IsKinematic;
-
-		[SerializeField]
-		private RigidbodyConstraints m_Constraints;
 
 		private Vector3 velocityValue;
 
@@ -232,8 +211,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// One physics step: the velocities change by gravity, the added forces and drag, then the
-		/// body moves and turns by them.
+		/// One physics step: the velocities change by gravity, the added forces and angular drag,
+		/// then the body moves and turns by them.
 		/// </summary>
 		internal void Integrate(float dt)
 		{
@@ -249,7 +228,6 @@ namespace UnityEngine
 				acceleration += Physics.gravity;
 			}
 			velocityValue += acceleration * dt + velocityChangeSum;
-			velocityValue *= 1f / (1f + m_Drag * dt);
 
 			angularVelocityValue += (torqueSum / m_Mass + angularAccelerationSum) * dt + angularVelocityChangeSum;
 			angularVelocityValue *= 1f / (1f + m_AngularDrag * dt);
@@ -258,7 +236,6 @@ namespace UnityEngine
 				angularVelocityValue = angularVelocityValue.normalized * MaxAngularSpeed;
 			}
 			ClearSums();
-			ApplyConstraints();
 
 			transform.position += velocityValue * dt;
 			float speed = angularVelocityValue.magnitude;
@@ -270,66 +247,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Position constraints hold world axes, rotation constraints the body's local axes.
-		/// </summary>
-		private void ApplyConstraints()
-		{
-			if (m_Constraints == RigidbodyConstraints.None)
-			{
-				return;
-			}
-			if ((m_Constraints & RigidbodyConstraints.FreezePositionX) != 0)
-			{
-				velocityValue.x = 0f;
-			}
-			if ((m_Constraints & RigidbodyConstraints.FreezePositionY) != 0)
-			{
-				velocityValue.y = 0f;
-			}
-			if ((m_Constraints & RigidbodyConstraints.FreezePositionZ) != 0)
-			{
-				velocityValue.z = 0f;
-			}
-			if ((m_Constraints & RigidbodyConstraints.FreezeRotation) != 0)
-			{
-				Quaternion rot = transform.rotation;
-				Vector3 local = Quaternion.Inverse(rot) * angularVelocityValue;
-				if ((m_Constraints & RigidbodyConstraints.FreezeRotationX) != 0)
-				{
-					local.x = 0f;
-				}
-				if ((m_Constraints & RigidbodyConstraints.FreezeRotationY) != 0)
-				{
-					local.y = 0f;
-				}
-				if ((m_Constraints & RigidbodyConstraints.FreezeRotationZ) != 0)
-				{
-					local.z = 0f;
-				}
-				angularVelocityValue = rot * local;
-			}
-		}
-
-		/// <summary>
 		/// Moves the body out of a contact and takes away its velocity into the surface.
 		/// </summary>
 		internal void Push(Vector3 offset, Vector3 velocityChange)
 		{
-			if ((m_Constraints & RigidbodyConstraints.FreezePositionX) != 0)
-			{
-				offset.x = 0f;
-			}
-			if ((m_Constraints & RigidbodyConstraints.FreezePositionY) != 0)
-			{
-				offset.y = 0f;
-			}
-			if ((m_Constraints & RigidbodyConstraints.FreezePositionZ) != 0)
-			{
-				offset.z = 0f;
-			}
 			transform.position += offset;
 			velocityValue += velocityChange;
-			ApplyConstraints();
 		}
 
 		private void ClearSums()
