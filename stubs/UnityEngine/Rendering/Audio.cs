@@ -1,9 +1,6 @@
 // Engine stand-in: AudioListener, AudioSource and AudioClip. Nothing is heard: a source keeps its
 // settings and plays its clip on a clock (unscaled time), so it reports playing until the clip's
 // length has passed or it is stopped.
-using System;
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
@@ -62,9 +59,6 @@ namespace UnityEngine
 		private float volumeValue = 1f;
 
 		[SerializeField]
-		private float pitchValue = 1f;
-
-		[SerializeField]
 		private bool loopValue;
 
 		[SerializeField]
@@ -75,25 +69,14 @@ namespace UnityEngine
 
 		private bool playing;
 
-		private bool paused;
-
 		/// <summary>
-		/// Where the clip was (seconds into it) at startClock.
+		/// When the clip started playing, on the clock.
 		/// </summary>
-		private float startPosition;
-
 		private float startClock;
-
-		private readonly List<float> oneShotEnds = new List<float>();
 
 		private float Clock
 		{
 			get { return Time.unscaledTime; }
-		}
-
-		private float Speed
-		{
-			get { return Math.Abs(pitchValue); }
 		}
 
 		public AudioClip clip
@@ -113,7 +96,7 @@ namespace UnityEngine
 			get { return loopValue; }
 			set
 			{
-				Checkpoint();
+				UpdateEnd();
 				loopValue = value;
 			}
 		}
@@ -130,58 +113,31 @@ namespace UnityEngine
 			set { playOnAwakeValue = value; }
 		}
 
-		/// <summary>
-		/// The clip's position in seconds; at the end a clip that does not loop stops.
-		/// </summary>
-		private float Position
-		{
-			get
-			{
-				float position = startPosition;
-				if (playing && !paused)
-				{
-					position += (Clock - startClock) * Speed;
-				}
-				return position;
-			}
-		}
-
 		private float Length
 		{
 			get { return clipValue != null ? clipValue.length : 0f; }
 		}
 
 		/// <summary>
-		/// Stores the position reached so far, before the clock or speed changes.
+		/// At the clip's end a clip that does not loop stops.
 		/// </summary>
-		private void Checkpoint()
-		{
-			UpdateEnd();
-			startPosition = Position;
-			startClock = Clock;
-		}
-
 		private void UpdateEnd()
 		{
-			if (playing && !loopValue && Position >= Length)
+			if (playing && !loopValue && Clock - startClock >= Length)
 			{
 				playing = false;
-				paused = false;
-				startPosition = 0f;
 			}
 		}
 
 		/// <summary>
-		/// True while the clip plays (paused or not counting as not) or a one-shot is sounding.
+		/// True while the clip plays.
 		/// </summary>
 		public bool isPlaying
 		{
 			get
 			{
 				UpdateEnd();
-				float now = Clock;
-				oneShotEnds.RemoveAll(end => end <= now);
-				return (playing && !paused) || oneShotEnds.Count > 0;
+				return playing;
 			}
 		}
 
@@ -195,17 +151,12 @@ namespace UnityEngine
 				return;
 			}
 			playing = true;
-			paused = false;
-			startPosition = 0f;
 			startClock = Clock;
 		}
 
 		public void Stop()
 		{
 			playing = false;
-			paused = false;
-			startPosition = 0f;
-			oneShotEnds.Clear();
 		}
 
 		/// <summary>
