@@ -1,6 +1,6 @@
 // Engine stand-in: Graphics, GL, ScreenCapture and StaticBatchingUtility. Nothing is drawn and no
-// screen image is kept: Blit copies pixels between textures that hold them, GL keeps its matrices,
-// and a screenshot is a blank (black) PNG file of the screen's size.
+// screen image is kept: GL keeps its matrices, and a screenshot is a blank (black) PNG file of the
+// screen's size.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,35 +10,10 @@ namespace UnityEngine
 	public static class Graphics
 	{
 		/// <summary>
-		/// Copies the source's pixels, scaled with its filter mode, into dest. A null dest is the
-		/// screen, which keeps nothing.
+		/// Textures hold no pixels here, so there is nothing to copy.
 		/// </summary>
 		public static void Blit(Texture source, RenderTexture dest)
 		{
-			Copy(source, dest);
-		}
-
-		private static void Copy(Texture source, RenderTexture dest)
-		{
-			if (source == null || dest == null)
-			{
-				return;
-			}
-			Color[] from = source.PixelStore;
-			Color[] to = dest.PixelStore;
-			if (from == null || to == null || ReferenceEquals(from, to))
-			{
-				return;
-			}
-			int w = dest.width;
-			int h = dest.height;
-			for (int y = 0; y < h; y++)
-			{
-				for (int x = 0; x < w; x++)
-				{
-					to[y * w + x] = source.SampleFiltered(from, (x + 0.5f) / w, (y + 0.5f) / h);
-				}
-			}
 		}
 
 		/// <summary>
