@@ -31,13 +31,6 @@ namespace UnityEngine.UI
 		private Rect m_BuiltRect;
 
 		/// <summary>
-		/// The mesh of the last rebuild.
-		/// </summary>
-		internal readonly List<UIVertex> builtVertices = new List<UIVertex>();
-
-		internal readonly List<int> builtIndices = new List<int>();
-
-		/// <summary>
 		/// The base colour; changing it rebuilds the mesh.
 		/// </summary>
 		public virtual Color color
@@ -162,7 +155,6 @@ namespace UnityEngine.UI
 					effect.ModifyMesh(vh);
 				}
 			}
-			vh.CopyTo(builtVertices, builtIndices);
 			vh.Clear();
 		}
 

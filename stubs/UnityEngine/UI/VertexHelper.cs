@@ -140,13 +140,5 @@ namespace UnityEngine.UI
 				stream.Add(m_Vertices[index]);
 			}
 		}
-
-		internal void CopyTo(List<UIVertex> vertices, List<int> indices)
-		{
-			vertices.Clear();
-			vertices.AddRange(m_Vertices);
-			indices.Clear();
-			indices.AddRange(m_Indices);
-		}
 	}
 }
