@@ -81,13 +81,14 @@ namespace UnityEngine
 		internal void Populate(string text, Rect extents, int fontSize, float lineSpacing, bool richText, TextAnchor anchor, bool bestFit, int minSize, int maxSize)
 		{
 			text = text ?? string.Empty;
+			bool[] zeroWidth = ZeroWidthCharacters(text, richText);
 			int size = fontSize;
 			if (bestFit)
 			{
 				size = Mathf.Max(1, minSize);
 				for (int s = maxSize; s >= minSize && s > 0; s--)
 				{
-					List<Line> trial = Layout(text, s, richText, extents.width);
+					List<Line> trial = Layout(text, zeroWidth, s, extents.width);
 					if (MaxWidth(trial) <= extents.width && trial.Count * s * lineSpacing <= extents.height)
 					{
 						size = s;
@@ -98,13 +99,12 @@ namespace UnityEngine
 			fontSizeUsedForBestFit = size;
 			m_Characters.Clear();
 			m_Lines.Clear();
-			List<Line> layout = Layout(text, size, richText, extents.width);
+			List<Line> layout = Layout(text, zeroWidth, size, extents.width);
 			float step = size * lineSpacing;
 			float blockHeight = layout.Count * step;
 			int row = (int)anchor / 3;
 			int column = (int)anchor % 3;
 			float top = row == 0 ? extents.yMax : (row == 1 ? extents.center.y + blockHeight / 2f : extents.yMin + blockHeight);
-			bool[] zeroWidth = ZeroWidthCharacters(text, richText);
 			for (int li = 0; li < layout.Count; li++)
 			{
 				Line line = layout[li];
@@ -130,12 +130,14 @@ namespace UnityEngine
 		/// </summary>
 		internal static float PreferredWidth(string text, int fontSize, bool richText)
 		{
-			return MaxWidth(Layout(text ?? string.Empty, fontSize, richText, 0f));
+			text = text ?? string.Empty;
+			return MaxWidth(Layout(text, ZeroWidthCharacters(text, richText), fontSize, 0f));
 		}
 
 		internal static float PreferredHeight(string text, int fontSize, float lineSpacing, bool richText, float wrapWidth)
 		{
-			return Layout(text ?? string.Empty, fontSize, richText, wrapWidth).Count * fontSize * lineSpacing;
+			text = text ?? string.Empty;
+			return Layout(text, ZeroWidthCharacters(text, richText), fontSize, wrapWidth).Count * fontSize * lineSpacing;
 		}
 
 		private static float MaxWidth(List<Line> lines)
@@ -186,9 +188,8 @@ namespace UnityEngine
 		/// Splits the text into lines at line breaks and, when wrapWidth is positive, after the
 		/// last space that keeps a line within it (or before the character that overflows).
 		/// </summary>
-		private static List<Line> Layout(string text, int size, bool richText, float wrapWidth)
+		private static List<Line> Layout(string text, bool[] zeroWidth, int size, float wrapWidth)
 		{
-			bool[] zeroWidth = ZeroWidthCharacters(text, richText);
 			List<Line> lines = new List<Line>();
 			int start = 0;
 			float width = 0f;
