@@ -82,15 +82,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return a.hiddenValue != b.hiddenValue;
 		}
 
-		public static ObscuredInt operator ++(ObscuredInt value)
-		{
-			return new ObscuredInt(value.hiddenValue + 1);
-		}
 
-		public static ObscuredInt operator --(ObscuredInt value)
-		{
-			return new ObscuredInt(value.hiddenValue - 1);
-		}
 
 		public bool Equals(ObscuredInt other)
 		{
@@ -171,15 +163,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return a.hiddenValue != b.hiddenValue;
 		}
 
-		public static ObscuredLong operator ++(ObscuredLong value)
-		{
-			return new ObscuredLong(value.hiddenValue + 1);
-		}
 
-		public static ObscuredLong operator --(ObscuredLong value)
-		{
-			return new ObscuredLong(value.hiddenValue - 1);
-		}
 
 		public bool Equals(ObscuredLong other)
 		{
@@ -260,15 +244,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return a.hiddenValue != b.hiddenValue;
 		}
 
-		public static ObscuredFloat operator ++(ObscuredFloat value)
-		{
-			return new ObscuredFloat(value.hiddenValue + 1);
-		}
 
-		public static ObscuredFloat operator --(ObscuredFloat value)
-		{
-			return new ObscuredFloat(value.hiddenValue - 1);
-		}
 
 		public bool Equals(ObscuredFloat other)
 		{
@@ -349,15 +325,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return a.hiddenValue != b.hiddenValue;
 		}
 
-		public static ObscuredDouble operator ++(ObscuredDouble value)
-		{
-			return new ObscuredDouble(value.hiddenValue + 1);
-		}
 
-		public static ObscuredDouble operator --(ObscuredDouble value)
-		{
-			return new ObscuredDouble(value.hiddenValue - 1);
-		}
 
 		public bool Equals(ObscuredDouble other)
 		{
