@@ -25,12 +25,5 @@ namespace SelriNex.Unity.Wallet.Events
 		public IReadOnlyList<TrackingCurrency> Currencies { get; private set; }
 
 		public IReadOnlyList<TrackingItem> Items { get; private set; }
-
-		public override string ToString()
-		{
-			return "reason=" + Reason + ", location=" + Location
-				+ ", currencies=[" + string.Join("; ", Currencies) + "]"
-				+ ", items=[" + string.Join("; ", Items) + "]";
-		}
 	}
 }
