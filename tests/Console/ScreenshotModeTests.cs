@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Console
 {
@@ -113,11 +114,6 @@ namespace Tests.Console
 			}
 		}
 
-		private static void Near(Vector3 expected, Vector3 actual)
-		{
-			Assert.True((expected - actual).magnitude < 1e-4f, "expected " + expected + " got " + actual);
-		}
-
 		[Fact]
 		public void ScreenshotMode_FreesTheCameraAndHidesTheHUD_WritesAPicture_AndLeavingPutsThemBack()
 		{
@@ -125,7 +121,7 @@ namespace Tests.Console
 			race.Navigation.PushViewController(race.View, true);
 			race.Show(race.View);
 			Assert.Null(race.Camera.transform.parent);
-			Near(new Vector3(0f, 2f, -10f), race.Camera.transform.position);
+			Near(new Vector3(0f, 2f, -10f), race.Camera.transform.position, 1e-4f);
 			Assert.False(race.Hud.gameObject.activeSelf);
 			Assert.Equal(0f, race.Hud.GetComponent<CanvasGroup>().alpha);
 
@@ -146,7 +142,7 @@ namespace Tests.Console
 			Assert.Equal(1f, hud.alpha);
 			Assert.True(hud.interactable);
 			Assert.Same(race.Attachment, race.Camera.transform.parent);
-			Near(Vector3.zero, race.Camera.transform.localPosition);
+			Near(Vector3.zero, race.Camera.transform.localPosition, 1e-4f);
 		}
 
 		[Fact]
@@ -176,14 +172,14 @@ namespace Tests.Console
 			ScreenshotModeInput input = race.View.Input;
 			input.OnBeginDrag(new PointerEventData(null) { position = new Vector2(500f, 500f) });
 			input.OnDrag(new PointerEventData(null) { position = new Vector2(527f, 500f) });
-			Near(new Vector3(-1f, 2f, -10f), race.Camera.transform.position);
+			Near(new Vector3(-1f, 2f, -10f), race.Camera.transform.position, 1e-4f);
 
 			race.View.ToggleExtraSettings();
 			Assert.False(race.Panel.Active);
 			race.View.OnBackButtonClick();
 			race.Show(race.Pause);
 			Assert.Same(race.Attachment, race.Camera.transform.parent);
-			Near(new Vector3(-1f, 2f, -10f), race.Camera.transform.position);
+			Near(new Vector3(-1f, 2f, -10f), race.Camera.transform.position, 1e-4f);
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using Topology;
 using UnityEngine;
 using Xunit;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Core
 {
@@ -11,11 +12,6 @@ namespace Tests.Core
 	[Collection("Game")]
 	public class TopologyTests
 	{
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-		{
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
-		}
-
 		[Fact]
 		public void Polynomial_EvaluatesAddsAndDifferentiates()
 		{

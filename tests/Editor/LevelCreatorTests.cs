@@ -5,6 +5,7 @@ using UnityEngine;
 using Xunit;
 using Newtonsoft.Json.Linq;
 using CreatorTab = LevelCreatorViewController.LevelCreatorType;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Editor
 {
@@ -42,11 +43,6 @@ namespace Tests.Editor
 				{ "AppVersion", appVersion }
 			};
 			return (string)JObject.Parse(fixture.Server.Post("ucl/upload", request.ToString()))["content"]["UclId"];
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-		{
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
 		}
 
 		/// <summary>

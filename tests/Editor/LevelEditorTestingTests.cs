@@ -2,6 +2,7 @@ using System;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Editor
 {
@@ -18,11 +19,6 @@ namespace Tests.Editor
 		public void Dispose()
 		{
 			PiecePrefabs.Release();
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-		{
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
 		}
 
 		private static Vector3 StartLine(EditorScene scene)

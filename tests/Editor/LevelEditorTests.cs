@@ -4,6 +4,7 @@ using Tests.Support;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Editor
 {
@@ -22,11 +23,6 @@ namespace Tests.Editor
 		public void Dispose()
 		{
 			PiecePrefabs.Release();
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-		{
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
 		}
 
 		private static PointerEventData Click()

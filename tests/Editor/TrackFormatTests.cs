@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Editor
 {
@@ -20,11 +21,6 @@ namespace Tests.Editor
 		public void Dispose()
 		{
 			PiecePrefabs.Release();
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-		{
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
 		}
 
 		private static PieceData Block(string id, string source, Vector3 position, Quaternion rotation, Vector3 scale, string previous, string next, int checkPointOrder = -1)

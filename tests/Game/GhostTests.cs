@@ -7,6 +7,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Game
 {
@@ -22,11 +23,6 @@ namespace Tests.Game
 		public GhostTests(GameFixture fixture)
 		{
 			this.fixture = fixture;
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-		{
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
 		}
 
 		/// <summary>

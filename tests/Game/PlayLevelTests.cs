@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Game
 {
@@ -22,11 +23,6 @@ namespace Tests.Game
 		private static PlayerData PlayerData
 		{
 			get { return RaceScene.PlayerData; }
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-		{
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
 		}
 
 		private static List<TrackLoadData> LoadedTracks(RaceScene race)
