@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Tests.Support;
 using TSGUI;
 using UnityEngine;
@@ -407,53 +406,5 @@ namespace Tests.Daily
 		}
 
 		#endregion
-	}
-
-	/// <summary>
-	/// What a finished prefab holds: every serialized reference to a plain UI element (a
-	/// GameObject, an engine component, an effect group) that is not set gets its own child
-	/// object. References to the game's own screens are left to the scene.
-	/// </summary>
-	internal static class Prefab
-	{
-		public static T Complete<T>(T target) where T : Component
-		{
-			for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
-			{
-				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					bool serialized = field.IsPublic || field.GetCustomAttribute<SerializeField>() != null;
-					if (!serialized || field.IsDefined(typeof(NonSerializedAttribute), false) || !(field.GetValue(target) is null))
-					{
-						continue;
-					}
-					Type fieldType = field.FieldType;
-					GameObject child = null;
-					if (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract
-						&& (fieldType.Namespace != null && fieldType.Namespace.StartsWith("UnityEngine") || fieldType == typeof(TSEffectsGroup)))
-					{
-						child = new GameObject(target.name + "." + field.Name);
-						child.transform.SetParent(target.transform, false);
-					}
-					if (child == null)
-					{
-						continue;
-					}
-					if (fieldType == typeof(GameObject))
-					{
-						field.SetValue(target, child);
-					}
-					else if (fieldType == typeof(Transform))
-					{
-						field.SetValue(target, child.transform);
-					}
-					else
-					{
-						field.SetValue(target, child.AddComponent(fieldType));
-					}
-				}
-			}
-			return target;
-		}
 	}
 }

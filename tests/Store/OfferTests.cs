@@ -108,7 +108,7 @@ namespace Tests.Store
 			foreach (SpecialOfferTier tier in new[] { SpecialOfferTier.Tier1, SpecialOfferTier.Tier2, SpecialOfferTier.Tier3 })
 			{
 				GiftPanel panel = new GiftPanel();
-				StoreSetup.Fill(panel);
+				Prefab.Fill(panel);
 				panel.GiftTierType = tier;
 				panels.Add(panel);
 			}

@@ -46,7 +46,7 @@ namespace Tests.Store
 				for (int i = 0; i < 4; i++)
 				{
 					GiftPanel panel = new GiftPanel();
-					StoreSetup.Fill(panel);
+					Prefab.Fill(panel);
 					panels.Add(panel);
 				}
 				s.Double = StoreSetup.Make<DoubleRewardsView>("DoubleRewards", s.Screen);

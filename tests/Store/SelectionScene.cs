@@ -160,7 +160,7 @@ namespace Tests.Store
 		public static StoreIcons StoreIcons()
 		{
 			StoreIcons icons = ScriptableObject.CreateInstance<StoreIcons>();
-			StoreSetup.Fill(icons);
+			Prefab.Fill(icons);
 			return icons;
 		}
 	}

@@ -1,7 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Reflection;
 using TSGUI;
 using Tests.Support;
 using UnityEngine;
@@ -128,7 +125,7 @@ namespace Tests.Store
 			{
 				component.transform.SetParent(parent.transform, false);
 			}
-			Fill(component);
+			Prefab.Fill(component);
 			return component;
 		}
 
@@ -140,106 +137,6 @@ namespace Tests.Store
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			return go.AddComponent<T>();
-		}
-
-		/// <summary>
-		/// Fills what the prefab holds under the component: every empty serialized reference to an
-		/// engine object (a child object, a text, an image, an effects group...), every
-		/// serializable field object (the engine never leaves those empty) and empty lists. The
-		/// game's own components are left for the test to set.
-		/// </summary>
-		public static void Fill(object target)
-		{
-			Fill(target, target as Component, 0);
-		}
-
-		private static void Fill(object target, Component owner, int depth)
-		{
-			if (depth > 4)
-			{
-				return;
-			}
-			for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
-			{
-				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (!IsSerialized(field))
-					{
-						continue;
-					}
-					object value = field.GetValue(target);
-					Type fieldType = field.FieldType;
-					if (value is UnityEngine.Object && (UnityEngine.Object)value != null)
-					{
-						continue;
-					}
-					if (fieldType == typeof(GameObject))
-					{
-						field.SetValue(target, ChildObject(owner, field.Name));
-					}
-					else if (typeof(Component).IsAssignableFrom(fieldType) && IsPrefabPart(fieldType))
-					{
-						GameObject go = ChildObject(owner, field.Name);
-						field.SetValue(target, go.GetComponent(fieldType) ?? go.AddComponent(fieldType));
-					}
-					else if (fieldType.IsArray && value == null)
-					{
-						field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
-					}
-					else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>) && value == null)
-					{
-						field.SetValue(target, Activator.CreateInstance(fieldType));
-					}
-					else if (IsSerializableObject(fieldType))
-					{
-						if (value == null)
-						{
-							value = Activator.CreateInstance(fieldType, true);
-							field.SetValue(target, value);
-						}
-						Fill(value, owner, depth + 1);
-					}
-				}
-			}
-		}
-
-		private static bool IsSerialized(FieldInfo field)
-		{
-			if (field.IsStatic || field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false))
-			{
-				return false;
-			}
-			return field.IsPublic || field.IsDefined(typeof(SerializeField), false);
-		}
-
-		/// <summary>
-		/// Engine and UI parts and the screens' effects groups; not the game's own components.
-		/// </summary>
-		private static bool IsPrefabPart(Type type)
-		{
-			if (type.IsAbstract)
-			{
-				return false;
-			}
-			string space = type.Namespace ?? string.Empty;
-			return space.StartsWith("UnityEngine", StringComparison.Ordinal) || type == typeof(TSEffectsGroup);
-		}
-
-		private static bool IsSerializableObject(Type type)
-		{
-			return type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(string)
-				&& type.IsDefined(typeof(SerializableAttribute), false) && !typeof(IEnumerable).IsAssignableFrom(type)
-				&& !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
-		}
-
-		private static GameObject ChildObject(Component owner, string name)
-		{
-			GameObject go = new GameObject(name);
-			if (owner != null)
-			{
-				go.transform.SetParent(owner.transform, false);
-			}
-			return go;
 		}
 
 		#endregion

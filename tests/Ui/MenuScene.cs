@@ -1,4 +1,5 @@
 using TSGUI;
+using Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
