@@ -60,15 +60,6 @@ namespace Tests.Daily
 			get { return GameController.PlayerData; }
 		}
 
-		/// <summary>
-		/// The player as the tutorial leaves it, so the player data is saved.
-		/// </summary>
-		public static void FinishTutorial()
-		{
-			PlayerData.didPlayTutorial = true;
-			Tutorial.ShouldPlay = false;
-		}
-
 		#region The day's challenge
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace Tests.Daily
 		protected DailyTest(GameFixture fixture)
 		{
 			this.fixture = fixture;
-			Challenge.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			DailyScenes.Menu(true);
 			Challenge.UploadTracks("Level_0001", "Level_0004", "Endless_0001", "Endless_0002");
 			Challenge.NextDay(fixture);

@@ -140,7 +140,7 @@ namespace Tests.Game
 		[Fact]
 		public void FinishingALevel_PaysStarsCoinsAndExperience_LevelsUp_AndSavesTheBestTime()
 		{
-			RaceScene.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			RaceScene.ClearLevelScore(1);
 			PlayerData.Experience.data.experience = 0;
 			int gold = PlayerData.Currencies.currencyData.goldAmount;
@@ -169,7 +169,7 @@ namespace Tests.Game
 				Assert.Equal(result.time, PlayerData.LevelScores.GetLevelFastestTimeById(1));
 				Assert.True(race.WaitForView(race.ResultsView));
 
-				PlayerData saved = JsonUtility.FromJson<PlayerData>(IOUtil.LoadText(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath));
+				PlayerData saved = PlayerSetup.SavedPlayerData();
 				Assert.Equal(result.time, saved.LevelScores.GetLevelFastestTimeById(1));
 				Assert.Equal(100, (int)saved.Experience.data.experience);
 			}
@@ -178,7 +178,7 @@ namespace Tests.Game
 		[Fact]
 		public void AFinishedLevel_PaysExperienceOnlyForNewStars_AndASlowRunOnlyItsCoins()
 		{
-			RaceScene.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			RaceScene.ClearLevelScore(1);
 			PlayerData.LevelScores.SetLevelScore(1, 0, 40f, false);
 			PlayerData.Experience.data.experience = 0;

@@ -46,7 +46,7 @@ namespace Tests.Game
 		/// </summary>
 		private static void GivePowerups()
 		{
-			RaceScene.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			SetPowerupCount(SHIELD, 1);
 			SetPowerupCount(COIN_DOUBLER, 1);
 			SetPowerupCount(SUPER_HERO, 0);

@@ -77,7 +77,7 @@ namespace Tests.Game
 		/// </summary>
 		public static RaceScene StartCampaignLevel(int level, bool withGhost = false, bool withObstacles = false)
 		{
-			FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			PlayerData.selectedLevelIndex = level;
 			Controller.InitializeNormalGameMode();
 			return Open(Controller.StartCampaignGameFromMenu, withGhost, withObstacles);
@@ -88,7 +88,7 @@ namespace Tests.Game
 		/// </summary>
 		public static RaceScene StartDailyChallenge(params string[] tracks)
 		{
-			FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			Controller.InitializeDailyChallengeGameMode();
 			Controller.SetEndlessTrackData(tracks);
 			return Open(Controller.StartCampaignGameFromMenu, false, false);
@@ -121,12 +121,6 @@ namespace Tests.Game
 			Check(EngineLoop.RunUntil(() => race.Level.IsLevelLoaded && race.Level.GameState == GameState.Playing, 600), "the level did not load");
 			EngineLoop.Run(3);
 			return race;
-		}
-
-		public static void FinishTutorial()
-		{
-			PlayerData.didPlayTutorial = true;
-			Tutorial.ShouldPlay = false;
 		}
 
 		/// <summary>

@@ -64,7 +64,7 @@ namespace Tests.Quests
 		public void Quests_ProgressAndTickets_SurviveSaveAndLoad_AndANewDayFillsTheFreeSlot()
 		{
 			QuestMenu menu = QuestMenu.Load();
-			QuestMenu.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			URQuest done = QuestMenu.StartDayWith("Q_Experience");
 			QuestMenu.Player.Experience.data.experience = 0;
 			QuestMenu.Player.Experience.AddExperience(30);

@@ -75,16 +75,5 @@ namespace Tests.Quests
 			}
 			throw new InvalidOperationException("No draw held " + identifier);
 		}
-
-		/// <summary>
-		/// Ends the tutorial as its last step does, so the player data can be saved.
-		/// </summary>
-		public static void FinishTutorial()
-		{
-			if (Tutorial.ShouldPlay || Tutorial.IsActive)
-			{
-				Singleton<Tutorial>.Instance.ShowStep("tutorial_done", GameController.DataSheet.Settings.GetInt(Constants.C_END_TUTORIAL_AFTER_STEP) + 1);
-			}
-		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Tests.Store
 	{
 		public RewardTests(GameFixture fixture)
 		{
-			StoreSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 		}
 
 		/// <summary>
@@ -278,7 +278,7 @@ namespace Tests.Store
 			Assert.Equal((int)bonus.goldAmount, StoreSetup.Gold);
 			Assert.Equal((int)bonus.diamondAmount, StoreSetup.Diamonds);
 			Assert.False(player.HasUsedForcedTryoutToday);
-			Assert.Contains("\"dailyLoginCount\":" + (streak + 1), StoreSetup.SavedPlayerData());
+			Assert.Contains("\"dailyLoginCount\":" + (streak + 1), PlayerSetup.SavedPlayerJson());
 
 			// Back to the menu later the same day: no second bonus.
 			EngineLoop.SendToAll("OnApplicationFocus", true);

@@ -14,7 +14,7 @@ namespace Tests.Store
 	{
 		public SelectionPurchaseTests(GameFixture fixture)
 		{
-			StoreSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace Tests.Store
 			Assert.Equal(600, StoreSetup.Gold);
 			Assert.True(StoreSetup.Diamonds >= 30);
 			Assert.Equal("CH_Girl", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
-			string saved = StoreSetup.SavedPlayerData();
+			string saved = PlayerSetup.SavedPlayerJson();
 			Assert.Contains("{\"identifier\":\"CH_Girl\",\"statOneUpgradeCounter\"", saved);
 			Assert.Contains("\"CharacterSkinSelections\":{\"mainSelectedSkin\":{\"identifier\":\"CH_Girl\"}}", saved);
 			Assert.False(s.InstantBuy.IsShowing);

@@ -22,18 +22,6 @@ namespace Tests.Store
 			get { return GameController.DataSheet; }
 		}
 
-		/// <summary>
-		/// Ends the tutorial as the game does when a step past its last one is shown: the player
-		/// data is marked as played, so it is saved from then on.
-		/// </summary>
-		public static void FinishTutorial()
-		{
-			if (Tutorial.ShouldPlay || Tutorial.IsActive || !Player.didPlayTutorial)
-			{
-				Singleton<Tutorial>.Instance.ShowStep("store_tests_done", int.MaxValue);
-			}
-		}
-
 		public static void SetMoney(int gold, int diamonds)
 		{
 			Player.Currencies.currencyData.goldAmount = gold;
@@ -51,19 +39,11 @@ namespace Tests.Store
 		}
 
 		/// <summary>
-		/// The player data as last saved on this device.
-		/// </summary>
-		public static string SavedPlayerData()
-		{
-			return IOUtil.LoadText(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath);
-		}
-
-		/// <summary>
 		/// The store is asked for the products once the tutorial is played, as on the next launch.
 		/// </summary>
 		public static void InitializeStore()
 		{
-			FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			if (!UnityIAP.IsInitialized)
 			{
 				Singleton<UnityIAP>.Instance.ReInitialize();

@@ -13,7 +13,7 @@ namespace Tests.Store
 	{
 		public TryOutTests(GameFixture fixture)
 		{
-			StoreSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 		}
 
 		private static string ActiveScene
@@ -59,7 +59,7 @@ namespace Tests.Store
 				Assert.Equal("RI_Rocket", (string)StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier);
 				Assert.Equal(races + 1, StoreSetup.Player.NumberOfTimesStartedNormalRace);
 				Assert.Equal(Constants.C_SCENE_GAMEENDLESS, ActiveScene);
-				Assert.Matches("\"triedOut\":\\[[^\\]]*\"RI_Rocket\"", StoreSetup.SavedPlayerData());
+				Assert.Matches("\"triedOut\":\\[[^\\]]*\"RI_Rocket\"", PlayerSetup.SavedPlayerJson());
 				BackToMenu();
 
 				// The one trial is used: a second try-out asks for no ad and starts nothing.

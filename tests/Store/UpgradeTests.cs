@@ -14,7 +14,7 @@ namespace Tests.Store
 	{
 		public UpgradeTests(GameFixture fixture)
 		{
-			StoreSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 		}
 
 		/// <summary>
@@ -76,7 +76,7 @@ namespace Tests.Store
 			}
 
 			Assert.Equal(200000 - spent, StoreSetup.Gold);
-			string saved = StoreSetup.SavedPlayerData();
+			string saved = PlayerSetup.SavedPlayerJson();
 			Assert.Contains("{\"identifier\":\"CH_Hero\",\"statOneUpgradeCounter\":18,\"statTwoUpgradeCounter\":18,\"statThreeUpgradeCounter\":18}", saved);
 			Assert.Contains("{\"identifier\":\"RI_Quad\",\"statOneUpgradeCounter\":19,\"statTwoUpgradeCounter\":19,\"statThreeUpgradeCounter\":19}", saved);
 		}

@@ -20,7 +20,7 @@ namespace Tests.Ui
 		[Fact]
 		public void MenuButtons_LeadWhereTheCodeSays_ThroughTheNavigationController()
 		{
-			UiScene.FinishTutorial();
+			Tests.Support.PlayerSetup.FinishTutorial();
 			// The connect tease was offered lately, so no popup comes up on the menu.
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			DailyChallengeRaces.Offer(game.Server);
@@ -91,7 +91,7 @@ namespace Tests.Ui
 		[Fact]
 		public void PendingTokens_PushTheirScreensBackToBackAtStart_AndAgainAfterAPopToRoot()
 		{
-			UiScene.FinishTutorial();
+			Tests.Support.PlayerSetup.FinishTutorial();
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			PlayerData player = GameController.PlayerData;
 			// Back from a try-out of a level that is finished: the next level is selected.
@@ -133,7 +133,7 @@ namespace Tests.Ui
 		[Fact]
 		public void DailyChallenge_AnOutdatedAppOffersTheUpdate_AFailedCheckShowsTheError_AndButtonsWaitMeanwhile()
 		{
-			UiScene.FinishTutorial();
+			Tests.Support.PlayerSetup.FinishTutorial();
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			string serverUrl = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 			using (LogRecorder log = new LogRecorder())
@@ -184,7 +184,7 @@ namespace Tests.Ui
 		[Fact]
 		public void RemoteSwitches_HideTheLevelEditorAndDailyChallengeButtons_AndShowTheWatchToEarnButtonWithAnAd()
 		{
-			UiScene.FinishTutorial();
+			Tests.Support.PlayerSetup.FinishTutorial();
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			TSLocalization localization = Singleton<TSLocalization>.Instance;
 			try
@@ -230,7 +230,7 @@ namespace Tests.Ui
 		[Fact]
 		public void ANewLoginDay_GivesTheDayBonus_OtherwiseTheConnectTeaseShowsOnceInItsCooldown()
 		{
-			UiScene.FinishTutorial();
+			Tests.Support.PlayerSetup.FinishTutorial();
 			PlayerData player = GameController.PlayerData;
 			player.CooldownTimes.SetCooldown("dailylogin", System.DateTime.Now.AddDays(-2));
 			player.CooldownTimes.SetCooldown("facebook_tease", System.DateTime.UtcNow.AddDays(-4));

@@ -55,7 +55,7 @@ namespace Tests.Ui
 		[Fact]
 		public void SoundAndMusicSwitches_AreAppliedToMixersAndWhatPlays_AndSaved()
 		{
-			UiScene.FinishTutorial();
+			Tests.Support.PlayerSetup.FinishTutorial();
 			GameController.PlayerData.sfxVolume = 1f;
 			GameController.PlayerData.musicVolume = 1f;
 			SettingsScene scene = new SettingsScene();
@@ -74,14 +74,14 @@ namespace Tests.Ui
 			Assert.Equal("music_MainTheme", AudioController.CurrentMusic);
 			Assert.True(scene.MusicOff.activeSelf);
 			Assert.False(scene.MusicOn.activeSelf);
-			Assert.Equal(0f, UiScene.SavedPlayerData().musicVolume);
+			Assert.Equal(0f, Tests.Support.PlayerSetup.SavedPlayerData().musicVolume);
 			Assert.False(AudioController.Play("sfx_gui_button").mute);
 
 			scene.Settings.OnSoundButtonClick();
 			Assert.Equal(-80f, scene.Db(scene.Sfx, "SFX-Volume"));
 			Assert.True(AudioController.Play("sfx_gui_button").mute);
 			Assert.True(scene.SoundOff.activeSelf);
-			PlayerData saved = UiScene.SavedPlayerData();
+			PlayerData saved = Tests.Support.PlayerSetup.SavedPlayerData();
 			Assert.Equal(0f, saved.sfxVolume);
 			Assert.Equal(0f, saved.musicVolume);
 
@@ -93,7 +93,7 @@ namespace Tests.Ui
 			Assert.False(music.mute);
 			Assert.Equal(1f, music.volume);
 			Assert.True(scene.SoundOn.activeSelf && scene.MusicOn.activeSelf);
-			saved = UiScene.SavedPlayerData();
+			saved = Tests.Support.PlayerSetup.SavedPlayerData();
 			Assert.Equal(1f, saved.sfxVolume);
 			Assert.Equal(1f, saved.musicVolume);
 		}

@@ -17,7 +17,7 @@ namespace Tests.Ui
 		/// </summary>
 		private static void MakeNewPlayer()
 		{
-			UiScene.FinishTutorial();
+			Tests.Support.PlayerSetup.FinishTutorial();
 			IOUtil.DeleteFileAt(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath);
 			GameController.PlayerData.didPlayTutorial = false;
 			Tutorial.ShouldPlay = true;
@@ -130,7 +130,7 @@ namespace Tests.Ui
 				Assert.False(dialogs["step_14"].activeSelf);
 				Assert.False(dialogs["step_3"].activeSelf);
 				Assert.True(GameController.PlayerData.didPlayTutorial);
-				Assert.True(UiScene.SavedPlayerData().didPlayTutorial);
+				Assert.True(Tests.Support.PlayerSetup.SavedPlayerData().didPlayTutorial);
 				Assert.True(log.Contains("[TUTORIAL] finished after step 14"));
 				log.AssertNoExceptionsThrough("Tutorial", "TSGUI.", "MainMenuViewController");
 			}
@@ -184,7 +184,7 @@ namespace Tests.Ui
 			// Hiding the last step's dialog ends it.
 			Singleton<Tutorial>.Instance.HideStep("step_14");
 			Assert.False(Tutorial.IsActive);
-			PlayerData saved = UiScene.SavedPlayerData();
+			PlayerData saved = Tests.Support.PlayerSetup.SavedPlayerData();
 			Assert.True(saved.didPlayTutorial);
 			Assert.Equal(0f, saved.musicVolume);
 			GameController.PlayerData.musicVolume = 1f;
@@ -193,7 +193,7 @@ namespace Tests.Ui
 		[Fact]
 		public void APlayedTutorial_DoesNotStartAgain_AndTheMenuStartsAsUsual()
 		{
-			UiScene.FinishTutorial();
+			Tests.Support.PlayerSetup.FinishTutorial();
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			using (LogRecorder log = new LogRecorder())
 			{

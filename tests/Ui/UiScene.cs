@@ -96,30 +96,6 @@ namespace Tests.Ui
 		}
 
 		/// <summary>
-		/// Ends the tutorial as the game does when a step after the last is asked for, or, when
-		/// it is not running, marks it played, so the player's data may be saved.
-		/// </summary>
-		public static void FinishTutorial()
-		{
-			if (Tutorial.IsActive)
-			{
-				Singleton<Tutorial>.Instance.ShowStep("end", int.MaxValue);
-			}
-			GameController.PlayerData.didPlayTutorial = true;
-			Tutorial.ShouldPlay = false;
-		}
-
-		/// <summary>
-		/// The player's data as saved in its file.
-		/// </summary>
-		public static PlayerData SavedPlayerData()
-		{
-			string json = IOUtil.LoadText(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath);
-			Assert.False(string.IsNullOrEmpty(json), "no player data saved");
-			return JsonUtility.FromJson<PlayerData>(json);
-		}
-
-		/// <summary>
 		/// A mixer asset, as the scene references it.
 		/// </summary>
 		public static UnityEngine.Audio.AudioMixer Mixer()

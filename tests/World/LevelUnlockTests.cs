@@ -15,11 +15,6 @@ namespace Tests.World
 		{
 		}
 
-		private static PlayerData SavedPlayerData()
-		{
-			return JsonUtility.FromJson<PlayerData>(IOUtil.LoadText(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath));
-		}
-
 		[Fact]
 		public void LockedLevel_CannotBeStarted_UntilTheLevelBeforeIsFinished_ThenTheReturnFromTheRaceSelectsIt()
 		{
@@ -44,7 +39,7 @@ namespace Tests.World
 				// The race of level 3 ends: its time is recorded and saved; back to the map.
 				player.LevelScores.SetLevelScore(3, 900, 52f, false);
 				Singleton<GameController>.Instance.SavePlayerData();
-				Assert.DoesNotContain(4, SavedPlayerData().WorldmapUnlocks.unlockedLevels);
+				Assert.DoesNotContain(4, PlayerSetup.SavedPlayerData().WorldmapUnlocks.unlockedLevels);
 				player.navigateToTokenTwo = NavigateToType.Worldmap_From_Game;
 				WorldScene.FreshMenu();
 				screens = MenuScreens.WithLevelSelection();
@@ -58,7 +53,7 @@ namespace Tests.World
 				Assert.False(map.Level(3).Selected);
 				Assert.Equal(4, (int)player.selectedLevelIndex);
 				Assert.Equal(NavigateToType.None, player.navigateToTokenTwo);
-				Assert.Contains(4, SavedPlayerData().WorldmapUnlocks.unlockedLevels);
+				Assert.Contains(4, PlayerSetup.SavedPlayerData().WorldmapUnlocks.unlockedLevels);
 				// The avatar jumps over to the new level.
 				Assert.True(EngineLoop.RunUntil(() => map.Avatar.transform.position == map.Level(4).transform.position, 100));
 				log.AssertClean();

@@ -47,11 +47,6 @@ namespace Tests.World
 			return screens;
 		}
 
-		private static PlayerData SavedPlayerData()
-		{
-			return JsonUtility.FromJson<PlayerData>(IOUtil.LoadText(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath));
-		}
-
 		[Fact]
 		public void CreatingALevel_LeadsThroughTheRideChoiceAndWorldPicker_ToTheEditorInAnOpenWorld()
 		{
@@ -90,7 +85,7 @@ namespace Tests.World
 				Assert.Null(player.selectedLocalTrackName);
 				Assert.Equal(NavigateToType.LevelCreator_Create, player.userCreatedSource);
 				Assert.Equal(GameMode.UserCreated, Singleton<GameController>.Instance.GameMode);
-				Assert.Equal(2, (int)SavedPlayerData().SelectedWorldIndex);
+				Assert.Equal(2, (int)PlayerSetup.SavedPlayerData().SelectedWorldIndex);
 				log.AssertClean();
 			}
 		}
