@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
+using Tests.Game;
 using Tests.Support;
 using TSGUI;
 using UnityEngine;
@@ -18,7 +18,7 @@ namespace Tests.Daily
 	/// </summary>
 	internal sealed class DailyScenes
 	{
-		public const float PieceLength = 20f;
+		public const float PieceLength = RacePrefabs.PieceLength;
 
 		public LevelManager Level;
 		public TrackManager Track;
@@ -192,7 +192,7 @@ namespace Tests.Daily
 			}
 
 			Track = Scene.Create<TrackManager>("TrackManager");
-			Scene.Set(Track, "segmentSets", new List<TrackSegmentSet> { SegmentSet() });
+			Scene.Set(Track, "segmentSets", new List<TrackSegmentSet> { RacePrefabs.SegmentSet("World 1") });
 			Dictionary<string, Piece> pieceCache = Scene.Get<Dictionary<string, Piece>>(Track, "cachedPiecePrefabs");
 			foreach (string source in new[] { "Start", "Straight", "Ramp", "CheckPoint", "Finish" })
 			{
@@ -219,7 +219,7 @@ namespace Tests.Daily
 			Scene.Set(Level, "gameHUD", Hud);
 			Scene.Set(Level, "gameOverViewController", GameOverView);
 			Scene.Set(Level, "dailyChallengeViewController", ResultsView);
-			Scene.Set(Level, "ghostPrefab", Ghost(prefabs));
+			Scene.Set(Level, "ghostPrefab", RacePrefabs.Ghost(prefabs));
 
 			foreach (Component component in new Component[] { particles, backgroundCamera, Track, player, Level, Navigation })
 			{
@@ -240,40 +240,6 @@ namespace Tests.Daily
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent.transform, false);
 			return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
-		}
-
-		/// <summary>
-		/// A slab one segment long along x, from y -1 up to the driving surface at 0.
-		/// </summary>
-		private static Mesh SegmentMesh(float length)
-		{
-			Mesh mesh = new Mesh();
-			Vector3[] vertices = new Vector3[8];
-			for (int i = 0; i < 8; i++)
-			{
-				vertices[i] = new Vector3((i & 1) == 0 ? 0f : length, (i & 2) == 0 ? -1f : 0f, (i & 4) == 0 ? -2f : 2f);
-			}
-			mesh.vertices = vertices;
-			mesh.normals = vertices.Select(v => v.y < 0f ? Vector3.down : Vector3.up).ToArray();
-			mesh.uv = vertices.Select(v => new Vector2(v.x / length, v.z)).ToArray();
-			mesh.uv2 = vertices.Select(v => new Vector2(v.x / length, 0f)).ToArray();
-			mesh.colors = vertices.Select(v => Color.gray).ToArray();
-			mesh.triangles = new[] { 2, 6, 3, 3, 6, 7, 0, 1, 4, 1, 5, 4, 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
-			return mesh;
-		}
-
-		private static TrackSegmentSet SegmentSet()
-		{
-			TrackSegmentSet set = ScriptableObject.CreateInstance<TrackSegmentSet>();
-			set.Name = "World 1";
-			set.Materials = new[] { new Material(Shader.Find("Track")) };
-			Mesh mesh = SegmentMesh(set.SegmentLength);
-			set.Segments = new TrackSegment[TrackSegmentKnot.typeCount * TrackSegmentKnot.typeCount];
-			for (int i = 0; i < set.Segments.Length; i++)
-			{
-				set.Segments[i] = new TrackSegment { ColliderMesh = mesh, SubMeshes = new[] { mesh }, Fixtures = new Fixture[0] };
-			}
-			return set;
 		}
 
 		/// <summary>
@@ -307,7 +273,7 @@ namespace Tests.Daily
 
 			if (source == "Straight")
 			{
-				Destructible plank = TallTrigger(go, "Plank").gameObject.AddComponent<Destructible>();
+				Destructible plank = RacePrefabs.TallTrigger(go, "Plank", PieceLength / 2f).gameObject.AddComponent<Destructible>();
 				Scene.Set(plank, "Identifier", "Plank");
 			}
 			else if (source == "Start")
@@ -318,48 +284,11 @@ namespace Tests.Daily
 			}
 			else if (source == "CheckPoint" || source == "Finish")
 			{
-				BoxCollider box = TallTrigger(go, source == "Finish" ? "FinishLine" : "CheckPoint");
+				BoxCollider box = RacePrefabs.TallTrigger(go, source == "Finish" ? "FinishLine" : "CheckPoint", PieceLength / 2f);
 				CheckPoint trigger = source == "Finish" ? box.gameObject.AddComponent<FinishLine>() : box.gameObject.AddComponent<CheckPoint>();
 				trigger.owner = piece;
 			}
 			return piece;
-		}
-
-		/// <summary>
-		/// A trigger across the piece halfway along, from 10 below it to 20 above.
-		/// </summary>
-		private static BoxCollider TallTrigger(GameObject piece, string name)
-		{
-			BoxCollider box = Child<BoxCollider>(piece, name);
-			box.transform.localPosition = new Vector3(PieceLength / 2f, 0f, 0f);
-			box.isTrigger = true;
-			box.center = new Vector3(0f, 5f, 0f);
-			box.size = new Vector3(1f, 30f, 10f);
-			return box;
-		}
-
-		/// <summary>
-		/// The rival ghost: containers for its character and ride, and the trigger that breaks it.
-		/// </summary>
-		private static GhostPlayer Ghost(GameObject holder)
-		{
-			GameObject go = new GameObject("Ghost");
-			go.transform.SetParent(holder.transform, false);
-			GhostPlayer ghost = go.AddComponent<GhostPlayer>();
-			Rigidbody body = go.AddComponent<Rigidbody>();
-			body.isKinematic = true;
-			Scene.Set(ghost, "Rigidbody", body);
-			Scene.Set(ghost, "characterContainer", Child<Transform>(go, "Character"));
-			Scene.Set(ghost, "rideContainer", Child<Transform>(go, "Ride"));
-			Scene.Set(ghost, "destructibleCollider", go.AddComponent<BoxCollider>());
-			Scene.Set(ghost, "ghostBreakCurve", AnimationCurve.Linear(0f, 0f, 1f, 4f));
-			SphereCollider triggerCollider = Child<SphereCollider>(go, "Trigger");
-			triggerCollider.isTrigger = true;
-			GhostPlayerTrigger trigger = triggerCollider.gameObject.AddComponent<GhostPlayerTrigger>();
-			Scene.Set(trigger, "ghostCollider", triggerCollider);
-			Scene.Set(trigger, "ghostPlayer", ghost);
-			Scene.Set(ghost, "ghostPlayerTrigger", trigger);
-			return ghost;
 		}
 
 		/// <summary>

@@ -141,7 +141,7 @@ namespace Tests.Game
 		/// <summary>
 		/// A trigger across the track at x, reaching from 10 below the piece to 20 above it.
 		/// </summary>
-		private static BoxCollider TallTrigger(GameObject piece, string name, float x)
+		public static BoxCollider TallTrigger(GameObject piece, string name, float x)
 		{
 			BoxCollider box = Child<BoxCollider>(piece, name);
 			box.transform.localPosition = new Vector3(x, 0f, 0f);
