@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Opencoding.Console;
-using Tests.Services;
 using Tests.Support;
 using UnityEngine;
 using Xunit;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using Tests.Support;
 using UnityEngine;
@@ -255,34 +254,6 @@ namespace Tests.Data
 		public static void Upload(ServerProcess server, string loginToken, string json)
 		{
 			server.Post("playerdata", new JObject { { "LoginToken", loginToken }, { "json", json } }.ToString());
-		}
-	}
-
-	/// <summary>
-	/// The game's log while a test runs.
-	/// </summary>
-	public sealed class LogCapture : IDisposable
-	{
-		private readonly StringBuilder text = new StringBuilder();
-
-		public LogCapture()
-		{
-			Application.logMessageReceived += OnLog;
-		}
-
-		public string Text
-		{
-			get { return text.ToString(); }
-		}
-
-		private void OnLog(string condition, string stackTrace, LogType type)
-		{
-			text.Append('[').Append(type).Append("] ").AppendLine(condition);
-		}
-
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
 		}
 	}
 }

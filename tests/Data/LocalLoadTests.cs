@@ -53,7 +53,7 @@ namespace Tests.Data
 		public void NextStart_LoadsTheSavedSheetAndTheSavedPlayerData()
 		{
 			using (LocalData data = new LocalData(fixture))
-			using (LogCapture log = new LogCapture())
+			using (GameLog log = new GameLog())
 			{
 				data.DeleteSavedFiles();
 				data.Load();

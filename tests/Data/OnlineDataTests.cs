@@ -41,7 +41,7 @@ namespace Tests.Data
 		public void DataSheetUpdate_KeepsTheLoadedSheet_WhenTheServersIsNotNewerOrNotServed()
 		{
 			using (LocalData data = new LocalData(fixture))
-			using (LogCapture log = new LogCapture())
+			using (GameLog log = new GameLog())
 			{
 				ParsedDataSheet loaded = DataManager.DataSheet;
 				data.ServeSheet(fixture.Server, "data-same", loaded.versionNumber, 999);
@@ -130,7 +130,7 @@ namespace Tests.Data
 		public void ServerUnreachable_TheChecksAndTransfersFailWithALog_AndTheLocalDataIsKept()
 		{
 			using (LocalData data = new LocalData(fixture))
-			using (LogCapture log = new LogCapture())
+			using (GameLog log = new GameLog())
 			{
 				data.UseServer(StartRun.ClosedServerUrl());
 				ParsedDataSheet sheet = DataManager.DataSheet;

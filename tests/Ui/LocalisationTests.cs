@@ -1,3 +1,4 @@
+using Tests.Support;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -14,7 +15,7 @@ namespace Tests.Ui
 		public void ATerm_ResolvesInTheChosenLanguage_FallsBackToTheFirstThatHasIt_ElseGivesTheTerm()
 		{
 			TSLocalization localization = Singleton<TSLocalization>.Instance;
-			using (LogRecorder log = new LogRecorder())
+			using (GameLog log = new GameLog())
 			{
 				try
 				{

@@ -1,4 +1,5 @@
 using TSGUI;
+using Tests.Support;
 using UnityEngine;
 using Xunit;
 
@@ -20,11 +21,11 @@ namespace Tests.Ui
 		[Fact]
 		public void MenuButtons_LeadWhereTheCodeSays_ThroughTheNavigationController()
 		{
-			Tests.Support.PlayerSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			// The connect tease was offered lately, so no popup comes up on the menu.
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			DailyChallengeRaces.Offer(game.Server);
-			using (LogRecorder log = new LogRecorder())
+			using (GameLog log = new GameLog())
 			{
 				MenuScene scene = MenuScene.Started();
 				Assert.Same(scene.Menu, scene.Navigation.TopViewController);
@@ -91,7 +92,7 @@ namespace Tests.Ui
 		[Fact]
 		public void PendingTokens_PushTheirScreensBackToBackAtStart_AndAgainAfterAPopToRoot()
 		{
-			Tests.Support.PlayerSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			PlayerData player = GameController.PlayerData;
 			// Back from a try-out of a level that is finished: the next level is selected.
@@ -133,10 +134,10 @@ namespace Tests.Ui
 		[Fact]
 		public void DailyChallenge_AnOutdatedAppOffersTheUpdate_AFailedCheckShowsTheError_AndButtonsWaitMeanwhile()
 		{
-			Tests.Support.PlayerSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			string serverUrl = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-			using (LogRecorder log = new LogRecorder())
+			using (GameLog log = new GameLog())
 			{
 				try
 				{
@@ -184,7 +185,7 @@ namespace Tests.Ui
 		[Fact]
 		public void RemoteSwitches_HideTheLevelEditorAndDailyChallengeButtons_AndShowTheWatchToEarnButtonWithAnAd()
 		{
-			Tests.Support.PlayerSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 			TSLocalization localization = Singleton<TSLocalization>.Instance;
 			try
@@ -230,7 +231,7 @@ namespace Tests.Ui
 		[Fact]
 		public void ANewLoginDay_GivesTheDayBonus_OtherwiseTheConnectTeaseShowsOnceInItsCooldown()
 		{
-			Tests.Support.PlayerSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			PlayerData player = GameController.PlayerData;
 			player.CooldownTimes.SetCooldown("dailylogin", System.DateTime.Now.AddDays(-2));
 			player.CooldownTimes.SetCooldown("facebook_tease", System.DateTime.UtcNow.AddDays(-4));

@@ -1,4 +1,5 @@
 using TSGUI;
+using Tests.Support;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +15,7 @@ namespace Tests.Ui
 		[Fact]
 		public void Push_ShowsTheScreenWithItsEventsInOrder_BackReturns_AndAPushMidTransitionIsQueuedOrRefused()
 		{
-			using (LogRecorder log = new LogRecorder())
+			using (GameLog log = new GameLog())
 			{
 				UiScene.FreshMenuScene();
 				RecordingViewController menu = UiScene.View<RecordingViewController>("Menu");

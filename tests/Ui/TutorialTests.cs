@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Tests.Support;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +18,7 @@ namespace Tests.Ui
 		/// </summary>
 		private static void MakeNewPlayer()
 		{
-			Tests.Support.PlayerSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			IOUtil.DeleteFileAt(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath);
 			GameController.PlayerData.didPlayTutorial = false;
 			Tutorial.ShouldPlay = true;
@@ -60,7 +61,7 @@ namespace Tests.Ui
 		[Fact]
 		public void ANewPlayersStart_PlaysTheTutorial_ItsStepsAdvanceInOrder_AndItsEndIsSaved()
 		{
-			using (LogRecorder log = new LogRecorder())
+			using (GameLog log = new GameLog())
 			{
 				MakeNewPlayer();
 				MenuScene scene = new MenuScene();
@@ -130,7 +131,7 @@ namespace Tests.Ui
 				Assert.False(dialogs["step_14"].activeSelf);
 				Assert.False(dialogs["step_3"].activeSelf);
 				Assert.True(GameController.PlayerData.didPlayTutorial);
-				Assert.True(Tests.Support.PlayerSetup.SavedPlayerData().didPlayTutorial);
+				Assert.True(PlayerSetup.SavedPlayerData().didPlayTutorial);
 				Assert.True(log.Contains("[TUTORIAL] finished after step 14"));
 				log.AssertNoExceptionsThrough("Tutorial", "TSGUI.", "MainMenuViewController");
 			}
@@ -184,7 +185,7 @@ namespace Tests.Ui
 			// Hiding the last step's dialog ends it.
 			Singleton<Tutorial>.Instance.HideStep("step_14");
 			Assert.False(Tutorial.IsActive);
-			PlayerData saved = Tests.Support.PlayerSetup.SavedPlayerData();
+			PlayerData saved = PlayerSetup.SavedPlayerData();
 			Assert.True(saved.didPlayTutorial);
 			Assert.Equal(0f, saved.musicVolume);
 			GameController.PlayerData.musicVolume = 1f;
@@ -193,9 +194,9 @@ namespace Tests.Ui
 		[Fact]
 		public void APlayedTutorial_DoesNotStartAgain_AndTheMenuStartsAsUsual()
 		{
-			Tests.Support.PlayerSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
-			using (LogRecorder log = new LogRecorder())
+			using (GameLog log = new GameLog())
 			{
 				MenuScene scene = MenuScene.Started();
 				Assert.Same(scene.Menu, scene.Navigation.TopViewController);

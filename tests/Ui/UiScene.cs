@@ -35,53 +35,6 @@ namespace Tests.Ui
 	}
 
 	/// <summary>
-	/// What the game printed while it is alive; exceptions apart.
-	/// </summary>
-	public sealed class LogRecorder : IDisposable
-	{
-		public readonly List<string> Messages = new List<string>();
-		public readonly List<string> Exceptions = new List<string>();
-
-		public LogRecorder()
-		{
-			Application.logMessageReceived += OnLog;
-		}
-
-		private void OnLog(string condition, string stackTrace, LogType type)
-		{
-			Messages.Add(condition);
-			if (type == LogType.Exception)
-			{
-				Exceptions.Add(type + ": " + condition + "\n" + stackTrace);
-			}
-		}
-
-		public bool Contains(string part)
-		{
-			return Messages.Exists(m => m != null && m.Contains(part));
-		}
-
-		/// <summary>
-		/// No exception was raised in code whose stack trace names one of the parts.
-		/// </summary>
-		public void AssertNoExceptionsThrough(params string[] parts)
-		{
-			List<string> found = Exceptions.FindAll(p => Array.Exists(parts, part => p.Contains(part)));
-			Assert.True(found.Count == 0, string.Join("\n", found));
-		}
-
-		public void AssertNoExceptions()
-		{
-			Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
-		}
-
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-		}
-	}
-
-	/// <summary>
 	/// Scene objects the UI tests make as a scene file would hold them.
 	/// </summary>
 	public static class UiScene

@@ -20,7 +20,7 @@ namespace Tests.World
 		public void TappingAnOpenLevel_OpensTheRideChoice_AndStartStartsThatLevelsRace()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1).Finished(1, 50f).Finished(2, 40f).Finished(3, 70f))
 			{
 				MenuScreens screens = MenuScreens.WithLevelSelection();
@@ -58,7 +58,7 @@ namespace Tests.World
 		public void TapEndingADrag_SelectsNothing_AndATapOnTheSelectedLevel_OpensTheRideChoiceAtOnce()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 2).Finished(1, 50f).Finished(2, 40f))
 			{
 				MenuScreens screens = MenuScreens.WithLevelSelection();

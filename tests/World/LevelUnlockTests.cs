@@ -19,7 +19,7 @@ namespace Tests.World
 		public void LockedLevel_CannotBeStarted_UntilTheLevelBeforeIsFinished_ThenTheReturnFromTheRaceSelectsIt()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 3).Finished(1, 50f).Finished(2, 40f))
 			{
 				MenuScreens screens = MenuScreens.WithLevelSelection();
@@ -64,7 +64,7 @@ namespace Tests.World
 		public void LevelGate_OpensWithBothLevels_NotAgainWhileShowing_AndClosesOnBack()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1))
 			{
 				WorldMap map = WorldMap.Create(3, 2);

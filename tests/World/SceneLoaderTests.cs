@@ -98,7 +98,7 @@ namespace Tests.World
 		{
 			Assert.Equal(GameType.ThrillRush, Constants.GAME_TYPE);
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (LoadRecorder loads = new LoadRecorder())
 			{
 				SceneInitializer initializer = Initializer();
@@ -152,7 +152,7 @@ namespace Tests.World
 		public void BackgroundLoader_AddsTheSelectedWorldsBackground_AndReportsIt()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 4))
 			using (LoadRecorder loads = new LoadRecorder())
 			{

@@ -19,7 +19,7 @@ namespace Tests.World
 		public void Map_ShowsEachLevelOfBothWorlds_WithTheStarsOfThePlayersTimes_AndOpensOnTheSelectedLevel()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 2).Finished(1, 25f).Finished(2, 60f))
 			{
 				WorldMap map = WorldMap.Create(3, 2);

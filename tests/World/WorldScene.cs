@@ -54,37 +54,6 @@ namespace Tests.World
 	}
 
 	/// <summary>
-	/// What the game printed while it is alive: errors and exceptions.
-	/// </summary>
-	public sealed class Log : IDisposable
-	{
-		public readonly List<string> Problems = new List<string>();
-
-		public Log()
-		{
-			Application.logMessageReceived += OnLog;
-		}
-
-		private void OnLog(string condition, string stackTrace, LogType type)
-		{
-			if (type == LogType.Exception || type == LogType.Error)
-			{
-				Problems.Add(type + ": " + condition + "\n" + stackTrace);
-			}
-		}
-
-		public void AssertClean()
-		{
-			Assert.True(Problems.Count == 0, string.Join("\n", Problems));
-		}
-
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-		}
-	}
-
-	/// <summary>
 	/// The level selection scenes as their files hold them: the map scenes of worlds 1 and 2
 	/// (a node container each, registered by the scene's name), the map's controller, camera and
 	/// avatar, the level gate popup and the scene's popup controller.

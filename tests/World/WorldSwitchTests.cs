@@ -51,7 +51,7 @@ namespace Tests.World
 		public void CreatingALevel_LeadsThroughTheRideChoiceAndWorldPicker_ToTheEditorInAnOpenWorld()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1))
 			{
 				PlayerData player = GameController.PlayerData;
@@ -123,7 +123,7 @@ namespace Tests.World
 		public void DownloadedLevel_FromTheLevelCreator_StartsItsUserCreatedRace()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1))
 			{
 				PlayerData player = GameController.PlayerData;
@@ -145,7 +145,7 @@ namespace Tests.World
 		public void BrowsingRidesFromTheLevelSelection_ShowsNoStart_ForAnOwnedRide()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1))
 			{
 				MenuScreens screens = MenuScreens.WithLevelSelection();
