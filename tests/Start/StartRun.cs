@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using Tests.Support;
 
@@ -67,11 +65,7 @@ namespace Tests.Start
 		/// </summary>
 		public static string ClosedServerUrl()
 		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return "http://127.0.0.1:" + port;
+			return "http://127.0.0.1:" + ServerProcess.FreePort();
 		}
 	}
 }

@@ -65,7 +65,10 @@ namespace Tests.Support
 			return started;
 		}
 
-		private static int FreePort()
+		/// <summary>
+		/// A port on this machine that nothing listens on at the moment.
+		/// </summary>
+		public static int FreePort()
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
