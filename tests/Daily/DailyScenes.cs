@@ -201,18 +201,8 @@ namespace Tests.Daily
 			Scene.Set(Track, "endlessStartPiece", (TrackPiece)pieceCache["Track Data/Pieces/Start"]);
 			Scene.Set(Track, "timeTrialStartPiece", (TrackPiece)pieceCache["Track Data/Pieces/Start"]);
 
-			Player player = Scene.Create<Player>("Player");
-			GameObject body = new GameObject("PhysicalPlayer");
-			body.transform.SetParent(player.transform, false);
-			body.layer = LayerMask.NameToLayer("Ride");
-			body.AddComponent<Rigidbody>().useGravity = false;
-			body.AddComponent<SphereCollider>().radius = 0.5f;
-			Rider = body.AddComponent<PhysicalPlayer>();
-			Rider.ShieldCollider = Child<SphereCollider>(body, "Shield");
-			Rider.ShieldCollider.gameObject.SetActive(false);
-			player.PhysicalPlayer = Rider;
-			player.characterContainer = Child<Transform>(body, "Character");
-			player.rideContainer = Child<Transform>(body, "Ride");
+			Player player = RaceScene.CreatePlayer();
+			Rider = player.PhysicalPlayer;
 
 			Level = Scene.Create<LevelManager>("LevelManager");
 			Scene.Set(Level, "player", player);

@@ -240,7 +240,7 @@ namespace Tests.Game
 		/// The racing player: a body (the ride's layer) with a shield bubble, and the containers the
 		/// character and the ride are put in.
 		/// </summary>
-		private static Player CreatePlayer()
+		public static Player CreatePlayer()
 		{
 			Player player = Scene.Create<Player>("Player");
 			GameObject body = new GameObject("PhysicalPlayer");
