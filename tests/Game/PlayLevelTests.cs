@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
+using static Tests.Support.VectorAssert;
 
 namespace Tests.Game
 {
@@ -22,11 +23,6 @@ namespace Tests.Game
 		private static PlayerData PlayerData
 		{
 			get { return RaceScene.PlayerData; }
-		}
-
-		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-		{
-			Assert.True((expected - actual).magnitude < tolerance, "expected " + expected + " got " + actual);
 		}
 
 		private static List<TrackLoadData> LoadedTracks(RaceScene race)
@@ -144,7 +140,7 @@ namespace Tests.Game
 		[Fact]
 		public void FinishingALevel_PaysStarsCoinsAndExperience_LevelsUp_AndSavesTheBestTime()
 		{
-			RaceScene.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			RaceScene.ClearLevelScore(1);
 			PlayerData.Experience.data.experience = 0;
 			int gold = PlayerData.Currencies.currencyData.goldAmount;
@@ -173,7 +169,7 @@ namespace Tests.Game
 				Assert.Equal(result.time, PlayerData.LevelScores.GetLevelFastestTimeById(1));
 				Assert.True(race.WaitForView(race.ResultsView));
 
-				PlayerData saved = JsonUtility.FromJson<PlayerData>(IOUtil.LoadText(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath));
+				PlayerData saved = PlayerSetup.SavedPlayerData();
 				Assert.Equal(result.time, saved.LevelScores.GetLevelFastestTimeById(1));
 				Assert.Equal(100, (int)saved.Experience.data.experience);
 			}
@@ -182,7 +178,7 @@ namespace Tests.Game
 		[Fact]
 		public void AFinishedLevel_PaysExperienceOnlyForNewStars_AndASlowRunOnlyItsCoins()
 		{
-			RaceScene.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			RaceScene.ClearLevelScore(1);
 			PlayerData.LevelScores.SetLevelScore(1, 0, 40f, false);
 			PlayerData.Experience.data.experience = 0;

@@ -77,7 +77,7 @@ namespace Tests.Game
 		/// </summary>
 		public static RaceScene StartCampaignLevel(int level, bool withGhost = false, bool withObstacles = false)
 		{
-			FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			PlayerData.selectedLevelIndex = level;
 			Controller.InitializeNormalGameMode();
 			return Open(Controller.StartCampaignGameFromMenu, withGhost, withObstacles);
@@ -88,7 +88,7 @@ namespace Tests.Game
 		/// </summary>
 		public static RaceScene StartDailyChallenge(params string[] tracks)
 		{
-			FinishTutorial();
+			PlayerSetup.FinishTutorial();
 			Controller.InitializeDailyChallengeGameMode();
 			Controller.SetEndlessTrackData(tracks);
 			return Open(Controller.StartCampaignGameFromMenu, false, false);
@@ -121,12 +121,6 @@ namespace Tests.Game
 			Check(EngineLoop.RunUntil(() => race.Level.IsLevelLoaded && race.Level.GameState == GameState.Playing, 600), "the level did not load");
 			EngineLoop.Run(3);
 			return race;
-		}
-
-		public static void FinishTutorial()
-		{
-			PlayerData.didPlayTutorial = true;
-			Tutorial.ShouldPlay = false;
 		}
 
 		/// <summary>
@@ -246,7 +240,7 @@ namespace Tests.Game
 		/// The racing player: a body (the ride's layer) with a shield bubble, and the containers the
 		/// character and the ride are put in.
 		/// </summary>
-		private static Player CreatePlayer()
+		public static Player CreatePlayer()
 		{
 			Player player = Scene.Create<Player>("Player");
 			GameObject body = new GameObject("PhysicalPlayer");

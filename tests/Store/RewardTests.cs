@@ -17,7 +17,7 @@ namespace Tests.Store
 	{
 		public RewardTests(GameFixture fixture)
 		{
-			StoreSetup.FinishTutorial();
+			PlayerSetup.FinishTutorial();
 		}
 
 		/// <summary>
@@ -46,7 +46,7 @@ namespace Tests.Store
 				for (int i = 0; i < 4; i++)
 				{
 					GiftPanel panel = new GiftPanel();
-					StoreSetup.Fill(panel);
+					Prefab.Fill(panel);
 					panels.Add(panel);
 				}
 				s.Double = StoreSetup.Make<DoubleRewardsView>("DoubleRewards", s.Screen);
@@ -278,7 +278,7 @@ namespace Tests.Store
 			Assert.Equal((int)bonus.goldAmount, StoreSetup.Gold);
 			Assert.Equal((int)bonus.diamondAmount, StoreSetup.Diamonds);
 			Assert.False(player.HasUsedForcedTryoutToday);
-			Assert.Contains("\"dailyLoginCount\":" + (streak + 1), StoreSetup.SavedPlayerData());
+			Assert.Contains("\"dailyLoginCount\":" + (streak + 1), PlayerSetup.SavedPlayerJson());
 
 			// Back to the menu later the same day: no second bonus.
 			EngineLoop.SendToAll("OnApplicationFocus", true);

@@ -47,16 +47,11 @@ namespace Tests.World
 			return screens;
 		}
 
-		private static PlayerData SavedPlayerData()
-		{
-			return JsonUtility.FromJson<PlayerData>(IOUtil.LoadText(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath));
-		}
-
 		[Fact]
 		public void CreatingALevel_LeadsThroughTheRideChoiceAndWorldPicker_ToTheEditorInAnOpenWorld()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1))
 			{
 				PlayerData player = GameController.PlayerData;
@@ -90,7 +85,7 @@ namespace Tests.World
 				Assert.Null(player.selectedLocalTrackName);
 				Assert.Equal(NavigateToType.LevelCreator_Create, player.userCreatedSource);
 				Assert.Equal(GameMode.UserCreated, Singleton<GameController>.Instance.GameMode);
-				Assert.Equal(2, (int)SavedPlayerData().SelectedWorldIndex);
+				Assert.Equal(2, (int)PlayerSetup.SavedPlayerData().SelectedWorldIndex);
 				log.AssertClean();
 			}
 		}
@@ -128,7 +123,7 @@ namespace Tests.World
 		public void DownloadedLevel_FromTheLevelCreator_StartsItsUserCreatedRace()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1))
 			{
 				PlayerData player = GameController.PlayerData;
@@ -150,7 +145,7 @@ namespace Tests.World
 		public void BrowsingRidesFromTheLevelSelection_ShowsNoStart_ForAnOwnedRide()
 		{
 			WorldScene.FreshMenu();
-			using (Log log = new Log())
+			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1))
 			{
 				MenuScreens screens = MenuScreens.WithLevelSelection();
