@@ -205,7 +205,8 @@ namespace Tests.Ui
 				Assert.True(scene.WatchToEarnButton.activeSelf);
 				Assert.Equal("2", scene.WatchToEarnButton.GetComponentInChildren<UnityEngine.UI.Text>().text);
 
-				// In English the editor button stays; the switch off, the watch button goes.
+				// In English the editor button stays; with the switch off the menu registers no ad callbacks, so
+				// the watch button keeps the state the scene gave it.
 				localization.SetLanguage("en-US");
 				RemoteSettings.SetValues(new System.Collections.Generic.Dictionary<string, object> { { "EnableDiamondsWatchAd", false } });
 				scene = MenuScene.Started();
