@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Facebook.Unity;
 using UnityEngine;
 
 /// <summary>
@@ -19,6 +20,17 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
         public string Name;
         public string LoginToken;
         public bool IsNewConnection;
+    }
+
+    /// <summary>
+    /// What the server is sent: the Facebook user and the access token that proves it.
+    /// </summary>
+    [Serializable]
+    public class LoginRequest : BaseRequest
+    {
+        public string FacebookId;
+        public string Name;
+        public string AccessToken;
     }
 
     private bool isFBLoggingIn;
@@ -48,6 +60,15 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
         // RaiseLoginCallback invokes this once and then clears it.
         this.loginCallback = loginCallback;
         this.isFBLoggingIn = false;
+
+        if( FB.IsInitialized )
+        {
+            InitCallback();
+        }
+        else
+        {
+            FB.Init( InitCallback, OnHideUnity );
+        }
     }
 
     public override void Logout()
@@ -58,6 +79,26 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
 
     private void InitCallback()
     {
+        this.isFBLoggingIn = true;
+        this.didCallLogin = true;
+        FB.LogInWithReadPermissions( facebookLoginOptions, OnFacebookLoginResult );
+    }
+
+    /// <summary>
+    /// A refused login answers the wrapper with its error; otherwise the own id and name are asked
+    /// for, and the server login follows them.
+    /// </summary>
+    private void OnFacebookLoginResult( ILoginResult result )
+    {
+        isFBLoggingIn = false;
+        if( !string.IsNullOrEmpty( result.Error ) )
+        {
+            RaiseLoginCallback( result.Error );
+            return;
+        }
+
+        GetFacebookOwnIdAndName();
+        GetOwnFacebookProfilePicture();
     }
 
     /// <summary>
@@ -83,7 +124,13 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
 
     private void LoginToServer()
     {
-
+        LoginRequest request = new LoginRequest
+        {
+            FacebookId = PlayerIdentifier,
+            Name = PlayerRealName,
+            AccessToken = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString
+        };
+        activeLoginRequest = new WebRequest<LoginResponse>( "login/facebook", HttpRequestMethod.POST, request );
     }
 
     public override void LoadingUpdate()
@@ -131,8 +178,10 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
         {
             // Clear login token so that new is received on next login attempt
             GameController.PlayerData.SetLoginToken( null );
-            // No callback is raised here, so the network stays in the wrapper's loading list.
+            // The player logs in to Facebook again for a new access token; the network stays in
+            // the wrapper's loading list meanwhile.
             isFBLoggingIn = true;
+            FB.LogInWithReadPermissions( facebookLoginOptions, OnFacebookLoginResult );
         }
         else
         {
@@ -158,10 +207,29 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
     private void GetOwnFacebookProfilePicture()
     {
         this.hasSentProfilePictureRequest = true;
+        FB.API( "/me/picture?type=square&width=128&height=128", HttpMethod.GET, result =>
+        {
+            if( string.IsNullOrEmpty( result.Error ) )
+            {
+                PlayerPicture = result.Texture;
+            }
+        } );
     }
 
     private void GetFacebookOwnIdAndName()
     {
         this.hasSentIdRequest = true;
+        FB.API( "/me?fields=id,name", HttpMethod.GET, result =>
+        {
+            if( !string.IsNullOrEmpty( result.Error ) )
+            {
+                RaiseLoginCallback( result.Error );
+                return;
+            }
+
+            PlayerIdentifier = result.ResultDictionary[ "id" ] as string;
+            PlayerRealName = result.ResultDictionary[ "name" ] as string;
+            LoginToServer();
+        } );
     }
 }

@@ -20,6 +20,7 @@ namespace GameServer
 			DataRoutes.Register(server);
 			DailyChallengeRoutes.Register(server);
 			LevelCreatorRoutes.Register(server);
+			LoginRoutes.Register(server);
 			server.Run();
 			return 0;
 		}

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using Facebook.Unity;
+using Tests.Data;
 using Tests.Support;
+using Tests.Ui;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -10,14 +13,16 @@ using LoadSceneMode = UnityEngine.SceneManagement.LoadSceneMode;
 namespace Tests.Services
 {
 	/// <summary>
-	/// The platform sign-in with its achievements and leaderboard, and the Facebook login of a
-	/// returning player.
+	/// The platform sign-in with its achievements and leaderboard, and the Facebook login.
 	/// </summary>
 	[Collection("Game")]
 	public class SocialTests
 	{
+		private readonly GameFixture game;
+
 		public SocialTests(GameFixture game)
 		{
+			this.game = game;
 		}
 
 		private static PlayerData Player
@@ -129,41 +134,125 @@ namespace Tests.Services
 		}
 
 		[Fact]
-		public void AReturningFacebookPlayer_IsLoggedInByTheTrigger_AndLoggingOutForgetsTheToken()
+		public void FacebookLogin_FromTheMenusTease_KeepsTheToken_RewardsTheFirstConnectionOnce_AndASecondDeviceSyncsThePlayerData()
+		{
+			SocialNetworkWrapper wrapper = Singleton<SocialNetworkWrapper>.Instance;
+			using (LocalData data = new LocalData(game))
+			{
+				try
+				{
+					FB.StandInUserId = NewFacebookUser();
+					data.LoadSavedPlayer(SavedPlayer.Json(0));
+					PlayerData firstDevice = Player;
+					firstDevice.CooldownTimes.SetCooldownUtcNow("facebook_tease");
+					MenuScene scene = MenuScene.Started();
+					// The connect tease is due when the menu shows again; its yes logs in.
+					firstDevice.CooldownTimes.SetCooldown("facebook_tease", System.DateTime.UtcNow.AddDays(-4));
+					scene.Press(scene.Menu.OnSettingsButtonClick);
+					scene.BackToMenu();
+					PopupViewController tease = scene.Popups.transform.Find(PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW).GetComponent<PopupViewController>();
+					UiScene.UntilShown(tease);
+					int diamonds = firstDevice.Currencies.currencyData.diamondAmount;
+					tease.OnYes();
+					Assert.True(EngineLoop.RunUntil(() => wrapper.IsLoggingInToNetwork(TSSocialNetwork.Facebook), 50));
+					string answer = null;
+					wrapper.LoginToNetwork(TSSocialNetwork.Facebook, (success, response) => answer = response);
+					Assert.Equal("already_loggingin", answer);
+					Assert.True(EngineLoop.RunUntil(() => wrapper.IsLoggedInToNetwork(TSSocialNetwork.Facebook), 300));
+					string token = firstDevice.LoginToken;
+					Assert.False(string.IsNullOrEmpty(token));
+					Assert.Equal(token, PlayerSetup.SavedPlayerData().LoginToken);
+					Assert.Equal(FB.StandInUserName, wrapper.GetNameFromNetwork(TSSocialNetwork.Facebook));
+					int reward = GameController.DataSheet.Rewards.GetById("facebook_connected").rewardData.diamondAmount;
+					Assert.Equal(diamonds + reward, (int)firstDevice.Currencies.currencyData.diamondAmount);
+					Assert.True(EngineLoop.RunUntil(() => ServerData.Player(game.Server, token) != null, 100));
+
+					// A later launch: the saved token has the trigger log in again, with no second reward.
+					wrapper.LogoutOfAllNetworks();
+					Assert.Equal(string.Empty, firstDevice.LoginToken);
+					firstDevice.SetLoginToken(token);
+					SceneManager.LoadScene("PopupScene", LoadSceneMode.Additive);
+					SocialLoginTrigger trigger = new GameObject("SocialLoginTrigger").AddComponent<SocialLoginTrigger>();
+					Assert.True(EngineLoop.RunUntil(() => trigger == null, 400));
+					Assert.True(wrapper.IsLoggedInToNetwork(TSSocialNetwork.Facebook));
+					Assert.Equal(token, firstDevice.LoginToken);
+					Assert.Equal(diamonds + reward, (int)firstDevice.Currencies.currencyData.diamondAmount);
+
+					// A second device logs in to the same account and takes the server's copy in.
+					wrapper.LogoutOfAllNetworks();
+					int uploaded = ServerData.Player(game.Server, token).Currencies.currencyData.diamondAmount;
+					data.LoadSavedPlayer(SavedPlayer.Json(5));
+					PlayerData secondDevice = Player;
+					bool? loggedIn = null;
+					wrapper.LoginToNetwork(TSSocialNetwork.Facebook, (success, response) => loggedIn = success);
+					Assert.True(EngineLoop.RunUntil(() => loggedIn.HasValue, 300));
+					Assert.True(loggedIn.Value);
+					Assert.NotSame(secondDevice, Player);
+					Assert.Equal(token, Player.LoginToken);
+					Assert.Equal(uploaded, (int)Player.Currencies.currencyData.diamondAmount);
+
+					// Logging out forgets the token, so a later launch has no one to log in again.
+					wrapper.LogoutOfAllNetworks();
+					Assert.Equal(string.Empty, Player.LoginToken);
+					SocialLoginTrigger idle = new GameObject("SocialLoginTrigger").AddComponent<SocialLoginTrigger>();
+					Assert.True(EngineLoop.RunUntil(() => idle == null, 200));
+					Assert.False(wrapper.IsLoggingInToNetwork(TSSocialNetwork.Facebook));
+				}
+				finally
+				{
+					wrapper.LogoutOfAllNetworks();
+				}
+			}
+		}
+
+		[Fact]
+		public void ARefusedFacebookLogin_AnswersWithItsError_AndAnExpiredTokenIsReplacedByLoggingInAgain()
 		{
 			LoadMenu();
-			SceneManager.LoadScene("PopupScene", LoadSceneMode.Additive);
-			EngineLoop.Step();
-			PopupController popups = Scene.Create<PopupController>("PopupController");
-			SceneManager.MoveGameObjectToScene(popups.gameObject, SceneManager.GetSceneByName("PopupScene"));
-			popups.gameObject.SetActive(true);
+			PopupController popups = UiScene.Popups();
 			SocialNetworkWrapper wrapper = Singleton<SocialNetworkWrapper>.Instance;
-			string token = Player.LoginToken;
-			Player.SetLoginToken("returning-player");
+			string bootToken = Player.LoginToken;
+			FB.StandInUserId = NewFacebookUser();
+			bool? loggedIn = null;
+			string answer = null;
 			try
 			{
-				SocialLoginTrigger trigger = new GameObject("SocialLoginTrigger").AddComponent<SocialLoginTrigger>();
-				Assert.True(EngineLoop.RunUntil(() => wrapper.IsLoggingInToNetwork(TSSocialNetwork.Facebook), 200));
-				Assert.Equal("social_logging_in", popups.ActivePopupIdentifier);
-				string answer = null;
-				wrapper.LoginToNetwork(TSSocialNetwork.Facebook, (success, response) => answer = response);
-				Assert.Equal("already_loggingin", answer);
-
-				wrapper.LogoutOfAllNetworks();
+				FB.StandInRefusal = "permissions_declined";
+				wrapper.LoginToNetwork(TSSocialNetwork.Facebook, (success, response) => { loggedIn = success; answer = response; });
+				Assert.True(EngineLoop.RunUntil(() => loggedIn.HasValue, 50));
+				Assert.False(loggedIn.Value);
+				Assert.Equal("permissions_declined", answer);
 				Assert.False(wrapper.IsLoggingInToNetwork(TSSocialNetwork.Facebook));
 				Assert.False(wrapper.IsLoggedInToNetwork(TSSocialNetwork.Facebook));
-				Assert.Equal(string.Empty, Player.LoginToken);
-				Object.Destroy(trigger.gameObject);
+				Assert.True(EngineLoop.RunUntil(() => popups.ActivePopupIdentifier == PopupUtil.POPUP_FACEBOOK_LOGIN_FAILED, 100));
+				FB.StandInRefusal = null;
 
-				// Without a token there is no one to log in again: the trigger removes itself.
-				SocialLoginTrigger idle = new GameObject("SocialLoginTrigger").AddComponent<SocialLoginTrigger>();
-				Assert.True(EngineLoop.RunUntil(() => idle == null, 200));
-				Assert.False(wrapper.IsLoggingInToNetwork(TSSocialNetwork.Facebook));
+				// The server refuses an expired token; the game logs in to Facebook again for a new one.
+				FB.StandInExpireNextToken();
+				loggedIn = null;
+				using (GameLog log = new GameLog())
+				{
+					wrapper.LoginToNetwork(TSSocialNetwork.Facebook, (success, response) => loggedIn = success);
+					Assert.True(EngineLoop.RunUntil(() => loggedIn.HasValue, 300));
+					Assert.True(log.Contains("Invalid token detected"));
+				}
+				Assert.True(loggedIn.Value);
+				Assert.False(string.IsNullOrEmpty(Player.LoginToken));
 			}
 			finally
 			{
-				Player.SetLoginToken(token);
+				FB.StandInRefusal = null;
+				wrapper.LogoutOfAllNetworks();
+				Player.LoginToken = bootToken;
 			}
+		}
+
+		/// <summary>
+		/// A Facebook account the server has not seen.
+		/// </summary>
+		private static string NewFacebookUser()
+		{
+			return "3000" + System.Guid.NewGuid().ToString("N").Substring(0, 12);
 		}
 	}
 }
