@@ -5,6 +5,8 @@ using UnityEngine.UI;
 
 public class AboutUI : MonoBehaviour
 {
+    private const string documents_url = "https://downloads.example/apk/raw/";
+
     CompanyName company;
 
     public Text companyName;
@@ -40,7 +42,19 @@ public class AboutUI : MonoBehaviour
 
             // The enum member's name becomes part of the request path. Renaming a member changes
             // which files are fetched, and an unmatched name requests files under "None".
-            Load("https://downloads.example/apk/raw/", company.ToString());
+            Load(DocumentsUrl, company.ToString());
+        }
+    }
+
+    /// <summary>
+    /// GAME_DOCS_URL, when set, takes the place of the fixed address the texts are fetched from.
+    /// </summary>
+    private static string DocumentsUrl
+    {
+        get
+        {
+            string url = System.Environment.GetEnvironmentVariable("GAME_DOCS_URL");
+            return string.IsNullOrEmpty(url) ? documents_url : url.TrimEnd('/') + "/";
         }
     }
 

@@ -52,6 +52,11 @@ namespace GameServer
 		public string Error;
 		public int Status = 200;
 
+		/// <summary>
+		/// Plain text answered as it is, in place of the envelope.
+		/// </summary>
+		public string Text;
+
 		public static Reply Ok(object content)
 		{
 			return new Reply { Content = content };
@@ -131,6 +136,23 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>
+		/// A text file at this path under the server's folder (the documents the game shows).
+		/// </summary>
+		private Reply TextFile(string path)
+		{
+			if (!string.IsNullOrEmpty(SheetsFolder))
+			{
+				string folder = Path.GetFullPath(SheetsFolder) + Path.DirectorySeparatorChar;
+				string file = Path.GetFullPath(Path.Combine(folder, Uri.UnescapeDataString(path)));
+				if (file.StartsWith(folder, StringComparison.Ordinal) && File.Exists(file))
+				{
+					return new Reply { Text = File.ReadAllText(file) };
+				}
+			}
+			return Reply.Fail("not_found", 404);
+		}
+
 		private void Handle(HttpListenerContext context)
 		{
 			Request request = new Request
@@ -161,6 +183,10 @@ namespace GameServer
 						reply = handler(request);
 					}
 				}
+				else if (request.Method == "GET" && request.Path.EndsWith(".txt", StringComparison.OrdinalIgnoreCase))
+				{
+					reply = TextFile(request.Path);
+				}
 				else
 				{
 					reply = Reply.Fail("not_found", 404);
@@ -179,11 +205,11 @@ namespace GameServer
 				{ "error", reply.Error ?? string.Empty },
 				{ "error_description", string.Empty }
 			};
-			byte[] bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(envelope));
+			byte[] bytes = Encoding.UTF8.GetBytes(reply.Text ?? JsonConvert.SerializeObject(envelope));
 			try
 			{
 				context.Response.StatusCode = reply.Status;
-				context.Response.ContentType = "application/json";
+				context.Response.ContentType = reply.Text == null ? "application/json" : "text/plain; charset=utf-8";
 				context.Response.ContentLength64 = bytes.Length;
 				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				context.Response.OutputStream.Close();
