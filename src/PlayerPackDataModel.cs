@@ -20,17 +20,56 @@ public class PlayerPackDataModel
 
     public bool DidBuyPack( int packId )
     {
-        return true;
+        return playerBoughtPacks.AnySafe( i => (int)i.identifier == packId );
     }
 
+    /// <summary>
+    /// Whether the pack has nothing left to sell: it was bought, or every ride and character it
+    /// holds is owned already. A pack of consumables only counts once it was bought.
+    /// </summary>
     public bool DidPlayerBuyPackContents( int packId )
     {
-        return true;
+        if ( DidBuyPack( packId ) )
+            return true;
+
+        List<SingleReward> packContents = DataSheet.IAPPacks.GetPackContents( packId );
+        bool holdsItems = false;
+        for ( int i = 0; packContents != null && i < packContents.Count; i++ )
+        {
+            SingleReward reward = packContents[i];
+            if ( reward.rewardType != "character" && reward.rewardType != "ride" )
+                continue;
+
+            holdsItems = true;
+            if ( !OwnsPackItem( reward.rewardType, reward.rewardValue ) )
+                return false;
+        }
+        return holdsItems;
     }
 
+    private bool OwnsPackItem( string rewardType, string identifier )
+    {
+        if ( identifier == "CH_ALL" )
+            return DataSheet.Characters.AvailableCharacters.TrueForAll( c => PlayerData.CharacterUnlocks.HasUnlocked( c.identifier ) );
+        if ( identifier == "RI_ALL" )
+            return DataSheet.Rides.AvailableRides.TrueForAll( r => PlayerData.RideUnlocks.HasUnlocked( r.identifier ) );
+        if ( rewardType == "character" )
+            return PlayerData.CharacterUnlocks.HasUnlocked( identifier );
+        return PlayerData.RideUnlocks.HasUnlocked( identifier );
+    }
+
+    /// <summary>
+    /// Whether a pack the player bought holds the ride or character.
+    /// </summary>
     public bool DidBuyOtherPrizeInPack( string identifier )
     {
-        return true;
+        for ( int i = 0; i < playerBoughtPacks.Count; i++ )
+        {
+            DataIAPPack pack = DataSheet.IAPPacks.GetById( playerBoughtPacks[i].identifier );
+            if ( pack != null && pack.ContainsContent( identifier ) )
+                return true;
+        }
+        return false;
     }
 
     public bool IsValidPack( int index )

@@ -73,29 +73,40 @@ namespace Tests.Store
 		}
 
 		/// <summary>
-		/// Every pack counts as bought (PlayerPackDataModel.DidBuyPack), so the starter pack of
-		/// the player's sex is never on offer, even with the offer switched on everywhere.
+		/// The starter pack of the player's sex is offered until it is bought; a paid purchase
+		/// gives its ride, and the pack is offered no more.
 		/// </summary>
 		[Fact]
-		public void StarterPacks_StayHidden_AsEveryPackCountsAsBought()
+		public void StarterPack_IsOfferedUntilBought_ThenItsRideIsOwned()
 		{
 			SetRemote("StarterPackOfferEnabledForAllCountries", true);
 			Sex sex = StoreSetup.Player.FirstChosenCharacterSex;
+			StoreSetup.Belongings belongings = new StoreSetup.Belongings();
 			try
 			{
 				StoreSetup.Player.FirstChosenCharacterSex = Sex.Male;
-				Assert.Equal((int)PackType.StarterPackM, StoreSetup.Player.Packs.StarterPackIndex());
-				Assert.True(RemoteSettingsUtil.StarterPackOfferEnabledForAllCountries);
+				int starter = (int)PackType.StarterPackM;
+				Assert.Equal(starter, StoreSetup.Player.Packs.StarterPackIndex());
+				Assert.True(Singleton<GameController>.Instance.StarterPackIsAvailable());
+				Assert.Equal(new[] { starter }, StoreSetup.Sheet.IAPPacks.GetActivePacksIdsForType(PackType.Other));
+				Assert.False(StoreSetup.Player.RideUnlocks.HasUnlocked("RI_Quad"));
 
-				Assert.True(StoreSetup.Player.Packs.DidBuyPack((int)PackType.StarterPackM));
-				Assert.False(Singleton<GameController>.Instance.StarterPackIsAvailable());
-				Assert.False(StoreSetup.Player.Packs.IsValidPack((int)PackType.StarterPackM));
-				Assert.Empty(StoreSetup.Sheet.IAPPacks.GetActivePacksIdsForType(PackType.Other));
 				SelectionScene s = SelectionScene.Open(SelectionType.IAPPack);
-				Assert.Empty(s.Listed());
+				s.View.ShowPackView(starter, "pack" + starter);
+				EngineLoop.Run(2);
+				AppStoreService.StandInPayNextPurchase();
+				s.PackView.OnPurchaseButtonClick();
+				EngineLoop.Run(5);
+
+				Assert.True(StoreSetup.Player.Packs.DidBuyPack(starter));
+				Assert.True(StoreSetup.Player.RideUnlocks.HasUnlocked("RI_Quad"));
+				Assert.False(Singleton<GameController>.Instance.StarterPackIsAvailable());
+				Assert.Empty(StoreSetup.Sheet.IAPPacks.GetActivePacksIdsForType(PackType.Other));
 			}
 			finally
 			{
+				belongings.Dispose();
+				StoreSetup.Player.purchasedAnyIAP.value = false;
 				StoreSetup.Player.FirstChosenCharacterSex = sex;
 				SetRemote("StarterPackOfferEnabledForAllCountries", false);
 			}
@@ -123,22 +134,24 @@ namespace Tests.Store
 
 		/// <summary>
 		/// The first tier offers gold or diamonds from the sheet's weighted rows; the second and
-		/// third offer the next locked character and ride, and there is none (every sheet item
-		/// counts as owned), so their panels stay hidden. A gift bought is given once and its panel
-		/// hides.
+		/// third offer the next locked character and ride that no pack sells: the girl (her pack is
+		/// for girls), and no ride (each locked ride is in a pack the boy is offered). A gift bought
+		/// is given once and its panel hides.
 		/// </summary>
 		[Fact]
-		public void SpecialOffers_ShowTheCurrencyGift_HideTheCharacterAndRideGifts_AndGiveABoughtGiftOnce()
+		public void SpecialOffers_ShowTheCurrencyGiftAndTheNextLockedCharacter_AndGiveABoughtGiftOnce()
 		{
 			SelectionScene s = SelectionScene.Open(SelectionType.Character);
 			StoreSetup.SetMoney(2000, 10);
 			ResultsSpecialOfferViewController offers = OpenSpecialOffers(s.InstantBuy);
 			List<GiftPanel> panels = Scene.Get<List<GiftPanel>>(offers, "giftPanels");
 
+			Dictionary<SpecialOfferTier, DataSpecialOffer> tiers = Scene.Get<Dictionary<SpecialOfferTier, DataSpecialOffer>>(offers, "tierDictionary");
 			Assert.True(panels[0].ParentObj.activeSelf);
-			Assert.False(panels[1].ParentObj.activeSelf);
+			Assert.True(panels[1].ParentObj.activeSelf);
 			Assert.False(panels[2].ParentObj.activeSelf);
-			DataSpecialOffer gift = Scene.Get<Dictionary<SpecialOfferTier, DataSpecialOffer>>(offers, "tierDictionary")[SpecialOfferTier.Tier1];
+			Assert.Equal("CH_Girl", (string)tiers[SpecialOfferTier.Tier2].RewardData.otherPrizes);
+			DataSpecialOffer gift = tiers[SpecialOfferTier.Tier1];
 			bool isGold = gift.RewardData.goldAmount != 0;
 			// The sheet: 500 gold for 5 diamonds, or 5 diamonds for 1000 gold.
 			Assert.Equal(isGold ? "500" : "5", panels[0].AmountText.text);

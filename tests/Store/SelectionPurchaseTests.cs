@@ -18,35 +18,38 @@ namespace Tests.Store
 		}
 
 		/// <summary>
-		/// The pack queries of the player data answer "bought" for every pack and every item
-		/// (PlayerPackDataModel.DidBuyOtherPrizeInPack returns true), so each character and ride of
-		/// the sheet counts as owned on its first look-up: buying one at its sheet price takes no
-		/// money, and the unlock the look-up adds is what is saved.
+		/// A character not owned shows its buy buttons; buying it takes its sheet price once, and
+		/// the unlock and the new selection are saved.
 		/// </summary>
 		[Fact]
-		public void BuyCharacter_WithGold_CostsNothingAsEveryItemCountsAsBought_AndTheUnlockIsSaved()
+		public void BuyCharacter_WithGold_CostsItsPrice_AndTheUnlockIsSaved()
 		{
-			SelectionScene s = SelectionScene.Open(SelectionType.Character);
-			StoreSetup.SetMoney(600, 30);
-			DataCharacter girl = StoreSetup.Sheet.Characters.GetCharacterByIdentifier("CH_Girl");
-			Assert.Equal(500, (int)girl.goldCost);
+			using (new StoreSetup.Belongings())
+			{
+				SelectionScene s = SelectionScene.Open(SelectionType.Character);
+				StoreSetup.SetMoney(600, 30);
+				DataCharacter girl = StoreSetup.Sheet.Characters.GetCharacterByIdentifier("CH_Girl");
+				Assert.Equal(500, (int)girl.goldCost);
 
-			s.Tap("CH_Girl");
-			// Owned, the girl shows the start button instead of the buy buttons.
-			Assert.True(s.StartView.activeSelf);
-			Assert.False(s.BuyButtons.activeSelf);
-			s.View.OnPurchaseSkinButtonClick("gold");
-			s.View.OnPurchaseSkinButtonClick("diamonds");
-			EngineLoop.Run(5);
+				s.Tap("CH_Girl");
+				Assert.False(s.StartView.activeSelf);
+				Assert.True(s.BuyButtons.activeSelf);
+				s.View.OnPurchaseSkinButtonClick("gold");
+				EngineLoop.Run(5);
+				// Owned now, the diamonds button takes nothing more.
+				s.View.OnPurchaseSkinButtonClick("diamonds");
+				EngineLoop.Run(5);
 
-			// Nothing was charged (a first character bought may add its achievement's diamonds).
-			Assert.Equal(600, StoreSetup.Gold);
-			Assert.True(StoreSetup.Diamonds >= 30);
-			Assert.Equal("CH_Girl", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
-			string saved = PlayerSetup.SavedPlayerJson();
-			Assert.Contains("{\"identifier\":\"CH_Girl\",\"statOneUpgradeCounter\"", saved);
-			Assert.Contains("\"CharacterSkinSelections\":{\"mainSelectedSkin\":{\"identifier\":\"CH_Girl\"}}", saved);
-			Assert.False(s.InstantBuy.IsShowing);
+				// (A first character bought may add its achievement's diamonds.)
+				Assert.Equal(100, StoreSetup.Gold);
+				Assert.True(StoreSetup.Diamonds >= 30);
+				Assert.True(s.StartView.activeSelf);
+				Assert.Equal("CH_Girl", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
+				string saved = PlayerSetup.SavedPlayerJson();
+				Assert.Contains("{\"identifier\":\"CH_Girl\",\"statOneUpgradeCounter\"", saved);
+				Assert.Contains("\"CharacterSkinSelections\":{\"mainSelectedSkin\":{\"identifier\":\"CH_Girl\"}}", saved);
+				Assert.False(s.InstantBuy.IsShowing);
+			}
 		}
 
 		[Fact]
@@ -92,6 +95,7 @@ namespace Tests.Store
 			Assert.True(s.StorePopup.IsShowing);
 			Assert.Equal(0, StoreSetup.Gold);
 			Assert.Equal(3, StoreSetup.Diamonds);
+			Assert.False(StoreSetup.Player.CharacterUnlocks.HasUnlocked("CH_Hero"));
 		}
 
 		[Fact]

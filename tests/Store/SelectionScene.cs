@@ -77,6 +77,8 @@ namespace Tests.Store
 			s.Table = StoreSetup.Make<SelectableTableViewHandler>("SelectableTable", s.View);
 			s.Scroller = StoreSetup.Child<EnhancedScroller>(s.Table, "Scroller");
 			PackPurchasePanel packPanel = StoreSetup.Make<PackPurchasePanel>("PackPurchasePanel", s.Table);
+			Scene.Set(packPanel, "packContents", StoreSetup.Child<PackContentsDoubleLine>(packPanel, "PackContents"));
+			Scene.Set(packPanel, "productPriceButton", StoreSetup.Make<ProductPriceButton>("ProductPriceButton", packPanel));
 			Scene.Set(s.Table, "selectionViewController", s.View);
 			Scene.Set(s.Table, "enhancedScroller", s.Scroller);
 			Scene.Set(s.Table, "packPurchasePanel", packPanel);

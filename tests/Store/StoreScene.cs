@@ -62,6 +62,8 @@ namespace Tests.Store
 			}
 			StorePackViewCell packCell = StoreSetup.Make<StorePackViewCell>("packCellPrefab");
 			packCell.cellIdentifier = "packCellPrefab";
+			Scene.Set(packCell, "packContents", StoreSetup.Child<PackContentsDoubleLine>(packCell, "PackContents"));
+			Scene.Set(packCell, "productPriceButton", StoreSetup.Make<ProductPriceButton>("ProductPriceButton", packCell));
 			Scene.Set(s.Table, "packCellPrefab", packCell);
 			s.Table.gameObject.SetActive(true);
 

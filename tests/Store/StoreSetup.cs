@@ -39,6 +39,33 @@ namespace Tests.Store
 		}
 
 		/// <summary>
+		/// The player's rides, characters, bought packs, selections, try-outs and money as they are
+		/// now; Dispose puts them back, so what a test bought stays out of the next test.
+		/// </summary>
+		public sealed class Belongings : IDisposable
+		{
+			private readonly string rides = JsonUtility.ToJson(Player.RideUnlocks);
+			private readonly string characters = JsonUtility.ToJson(Player.CharacterUnlocks);
+			private readonly string packs = JsonUtility.ToJson(Player.Packs);
+			private readonly string rideSkin = JsonUtility.ToJson(Player.RideSkinSelections);
+			private readonly string characterSkin = JsonUtility.ToJson(Player.CharacterSkinSelections);
+			private readonly string tryOuts = JsonUtility.ToJson(Player.TryOuts);
+			private readonly int gold = Gold;
+			private readonly int diamonds = Diamonds;
+
+			public void Dispose()
+			{
+				Player.RideUnlocks = JsonUtility.FromJson<PlayerRideUnlockModel>(rides);
+				Player.CharacterUnlocks = JsonUtility.FromJson<PlayerCharacterUnlockModel>(characters);
+				Player.Packs = JsonUtility.FromJson<PlayerPackDataModel>(packs);
+				Player.RideSkinSelections = JsonUtility.FromJson<PlayerSkinSelectionModel>(rideSkin);
+				Player.CharacterSkinSelections = JsonUtility.FromJson<PlayerSkinSelectionModel>(characterSkin);
+				Player.TryOuts = JsonUtility.FromJson<PlayerTryOutModel>(tryOuts);
+				SetMoney(gold, diamonds);
+			}
+		}
+
+		/// <summary>
 		/// The store is asked for the products once the tutorial is played, as on the next launch.
 		/// </summary>
 		public static void InitializeStore()

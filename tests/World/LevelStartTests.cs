@@ -22,7 +22,10 @@ namespace Tests.World
 			WorldScene.FreshMenu();
 			using (GameLog log = new GameLog())
 			using (new Progress(selectedLevel: 1).Finished(1, 50f).Finished(2, 40f).Finished(3, 70f))
+			using (new Tests.Store.StoreSetup.Belongings())
 			{
+				// Level 4 recommends the quad: owned, the start offers no try-out of it.
+				GameController.PlayerData.RideUnlocks.UnlockRide("RI_Quad", DaltavikWalletUtil.Reason_ItemBought, "Test");
 				MenuScreens screens = MenuScreens.WithLevelSelection();
 				WorldMap map = WorldMap.Create(3, 2);
 				map.Open();
