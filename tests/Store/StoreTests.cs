@@ -37,10 +37,13 @@ namespace Tests.Store
 			StoreScene s = StoreScene.Open();
 			s.Push((int)StoreTabType.Gold);
 
-			// The sheet's gold and diamond items, in its order; the VIP row stays out (below).
+			// The sheet's gold and diamond items, in its order, with the pack not bought after the
+			// first diamond row; the VIP row stays out (below). The channel sells the larger
+			// diamond pack in its popups only, so the table draws no cell for it.
 			List<string> rows = s.Rows.ConvertAll(r => r.category + " " + r.title);
-			Assert.Equal(new[] { "gold 1000", "gold 5000", "diamonds 50", "diamonds 300" }, rows);
-			Assert.Equal(4, s.Cells.Count);
+			Assert.Equal(new[] { "gold 1000", "gold 5000", "diamonds 50", "pack pack_hero_title", "diamonds 300" }, rows);
+			Assert.Equal(3, s.Cells.Count);
+			Assert.NotNull(s.Scroller.GetComponentInChildren<StorePackViewCell>());
 			StoreTableViewCell chest = s.Cells.Find(c => c.cachedData.title == "5000");
 			Assert.Equal("40", Scene.Get<StoreTableViewCell.PurchaseButton>(chest, "purchaseButtonNormal").currentPrice.text);
 			Assert.True(Scene.Get<Image>(chest, "imagePurchaseWith").gameObject.activeSelf);
@@ -77,15 +80,39 @@ namespace Tests.Store
 		}
 
 		/// <summary>
-		/// The pack popup of the selection's pack cells sells a pack at the app store. Every pack
-		/// counts as bought already (PlayerPackDataModel), so the pack tab lists none and the pack is
-		/// not added to the player's bought packs; a paid purchase still grants its contents.
+		/// The real-money rows (the small diamond pack, the hero pack) are sold through the
+		/// channel's billing, which answers unpaid: nothing is given.
+		/// </summary>
+		[Fact]
+		public void RealMoneyRows_GoToTheChannelBilling_AndUnpaidGiveNothing()
+		{
+			StoreScene s = StoreScene.Open();
+			s.Push((int)StoreTabType.Diamonds);
+			StoreSetup.SetMoney(0, 0);
+			using (GameLog log = new GameLog())
+			{
+				s.Cells.Find(c => c.cachedData.title == "50").OnPurchaseClicked();
+				s.Scroller.GetComponentInChildren<StorePackViewCell>().OnPress_BuyPack();
+				EngineLoop.Run(5);
+				Assert.Contains("[UnityCallSDK] FreeGems: not paid", log.Messages);
+				Assert.Contains("[UnityCallSDK] MechanicalPack: not paid", log.Messages);
+			}
+			Assert.Equal(0, StoreSetup.Gold);
+			Assert.Equal(0, StoreSetup.Diamonds);
+			Assert.False(StoreSetup.Player.Packs.DidBuyPack(1));
+		}
+
+		/// <summary>
+		/// The pack popup of the selection's pack cells sells a pack at the app store. A paid
+		/// purchase grants its contents, its hero and rocket included, and the pack, bought, is
+		/// listed no more.
 		/// </summary>
 		[Fact]
 		public void BuyPack_AtTheAppStore_UnpaidGrantsNothing_PaidGrantsItsContentsAndKeepsTheReceipt()
 		{
+			StoreSetup.Belongings belongings = new StoreSetup.Belongings();
 			SelectionScene s = SelectionScene.Open(SelectionType.IAPPack);
-			Assert.Empty(s.Listed());
+			Assert.Equal(new[] { "pack1" }, s.Listed());
 			ViewControllerReferencer referencer = StoreSetup.Make<ViewControllerReferencer>("ViewControllerReferencer");
 			Scene.Set(referencer, "selectionViewController", s.View);
 			referencer.gameObject.SetActive(true);
@@ -103,13 +130,16 @@ namespace Tests.Store
 			int coinDoublers = PowerupCount("PU_CoinDoubler");
 			int shields = PowerupCount("PU_Shield");
 			int receipts = AppStoreService.StandInReceipts.Count;
+			string product = (string)StoreSetup.Sheet.IAPPacks.GetById(1).iap;
+			Assert.Contains(product, URIAPIds.PackProducts);
 			StoreSetup.Player.purchasedAnyIAP.value = false;
 			try
 			{
 				s.PackView.OnPurchaseButtonClick();
 				EngineLoop.Run(5);
-				Assert.Equal("com.game.pack_hero (unpaid)", AppStoreService.StandInPurchases[AppStoreService.StandInPurchases.Count - 1].ToString());
+				Assert.Equal(product + " (unpaid)", AppStoreService.StandInPurchases[AppStoreService.StandInPurchases.Count - 1].ToString());
 				Assert.Equal(0, StoreSetup.Gold);
+				Assert.False(StoreSetup.Player.CharacterUnlocks.HasUnlocked("CH_Hero"));
 				Assert.Equal(receipts, AppStoreService.StandInReceipts.Count);
 				Assert.True(s.PackView.IsShowing);
 				Assert.False(StoreSetup.Player.purchasedAnyIAP.value);
@@ -118,23 +148,26 @@ namespace Tests.Store
 				s.PackView.OnPurchaseButtonClick();
 				EngineLoop.Run(5);
 
-				// PACK_1: 20 diamonds, 1000 gold, a coin doubler and a shield (its hero and rocket
-				// count as owned already).
+				// PACK_1: 20 diamonds, 1000 gold, a coin doubler, a shield, the hero and the rocket.
 				Assert.Equal(1000, StoreSetup.Gold);
 				Assert.Equal(20, StoreSetup.Diamonds);
 				Assert.Equal(coinDoublers + 1, PowerupCount("PU_CoinDoubler"));
 				Assert.Equal(shields + 1, PowerupCount("PU_Shield"));
+				Assert.True(StoreSetup.Player.CharacterUnlocks.HasUnlocked("CH_Hero"));
+				Assert.True(StoreSetup.Player.RideUnlocks.HasUnlocked("RI_Rocket"));
 				Assert.False(s.PackView.IsShowing);
 				Assert.True(StoreSetup.Player.purchasedAnyIAP.value);
-				Assert.Empty(StoreSetup.Player.Packs.playerBoughtPacks);
+				Assert.True(StoreSetup.Player.Packs.DidBuyPack(1));
+				Assert.Empty(StoreSetup.Sheet.IAPPacks.GetActivePacksIdsForType(PackType.CharacterRide));
 
 				PurchaseReceipt receipt = AppStoreService.StandInReceipts[AppStoreService.StandInReceipts.Count - 1];
 				Assert.Equal(receipts + 1, AppStoreService.StandInReceipts.Count);
-				Assert.Equal("com.game.pack_hero", receipt.ProductId);
-				Assert.Contains(GameReceipts(), r => r.transactionId == receipt.TransactionId && r.productId == "com.game.pack_hero");
+				Assert.Equal(product, receipt.ProductId);
+				Assert.Contains(GameReceipts(), r => r.transactionId == receipt.TransactionId && r.productId == receipt.ProductId);
 			}
 			finally
 			{
+				belongings.Dispose();
 				StoreSetup.Player.purchasedAnyIAP.value = false;
 			}
 		}
