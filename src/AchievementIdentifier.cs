@@ -29,7 +29,7 @@ public enum AchievementIdentifier : short
 	PurchaseACharacter			= 7,
 
 	[Identifier("Guacamole Master")]
-	Special_GuacamoleMaster		= 8,
+	Special_GuacamoleMaster		= 18,
 
 	[Identifier("Max Out A Ride")]
 	MaxOutARide					= 8,

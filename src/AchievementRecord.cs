@@ -63,7 +63,10 @@ public class AchievementRecord : DataSheetRecord<AchievementRecordRaw, Achieveme
 
         name = recordRaw.name;
 
-        rewardData = DataSheetManager.RewardDataModel.GetDataSheetRecord(recordRaw.rewarddataidentifier);
+        // A row whose reward is "None" has no reward record.
+        RewardDataRecord reward;
+        DataSheetManager.RewardDataModel.TryGetDataSheetRecord(recordRaw.rewarddataidentifier, out reward);
+        rewardData = reward;
     }
 
     public override bool ValidateData()

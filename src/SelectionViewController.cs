@@ -1705,6 +1705,7 @@ public sealed class SelectionViewController : TSViewController
     private void OnStatUpgraded()
     {
         UpdateUserValues(true);
+        CheckStatUpgradeAchievement();
     }
 
     private void OnBoostViewCloseRequest()

@@ -116,7 +116,8 @@ namespace Tests.Services
 				Social.SetSignInAvailable(true);
 			}
 			Assert.True(SignIn(true));
-			Assert.Null(Reported("ach_0"));
+			// The platform lists the game's achievement, not reported.
+			Assert.Equal(0.0, Reported("ach_0").percentCompleted);
 
 			using (GameLog log = new GameLog())
 			{
@@ -125,6 +126,45 @@ namespace Tests.Services
 				EngineLoop.Run(2);
 				Assert.False(submitted.Value);
 				Assert.Contains(log.Errors, e => e.Contains("Invalid endless id"));
+			}
+		}
+
+		/// <summary>
+		/// Levels 3 and 5 unlock the silver and gold leagues: each gives its level's reward and
+		/// reports its league's achievement, which gives its own.
+		/// </summary>
+		[Fact]
+		public void ReachingLevels3And5_GivesTheLevelRewards_AndTheLeagueAchievements()
+		{
+			LoadMenu();
+			int experience = Player.Experience.data.experience;
+			try
+			{
+				Player.Experience.data.experience = 200;
+				Player.Achievements.SetAchievementProgress(AchievementIdentifier.UnlockSilverLeague, 0.0);
+				Player.Achievements.SetAchievementProgress(AchievementIdentifier.UnlockGoldLeague, 0.0);
+				int gold = Player.Currencies.currencyData.goldAmount;
+				int diamonds = Player.Currencies.currencyData.diamondAmount;
+
+				// Level 3: 200 gold and 3 diamonds; the silver league: 500 gold and 5 diamonds.
+				Player.Experience.AddExperience(100);
+				EngineLoop.Run(3);
+				Assert.Equal(3, Player.Experience.PlayerLevel);
+				Assert.True(Player.Achievements.DidCompleteAchievement(AchievementIdentifier.UnlockSilverLeague));
+				Assert.Equal(gold + 700, (int)Player.Currencies.currencyData.goldAmount);
+				Assert.Equal(diamonds + 8, (int)Player.Currencies.currencyData.diamondAmount);
+
+				// Level 5: 500 gold and 10 diamonds; the gold league: 1000 gold and 10 diamonds.
+				Player.Experience.AddExperience(1200);
+				EngineLoop.Run(3);
+				Assert.Equal(5, Player.Experience.PlayerLevel);
+				Assert.True(Player.Achievements.DidCompleteAchievement(AchievementIdentifier.UnlockGoldLeague));
+				Assert.Equal(gold + 2200, (int)Player.Currencies.currencyData.goldAmount);
+				Assert.Equal(diamonds + 28, (int)Player.Currencies.currencyData.diamondAmount);
+			}
+			finally
+			{
+				Player.Experience.data.experience = experience;
 			}
 		}
 

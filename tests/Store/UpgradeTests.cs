@@ -48,37 +48,54 @@ namespace Tests.Store
 			return spent;
 		}
 
+		/// <summary>
+		/// The hero and the quad are bought at their prices, then every stat is upgraded to the
+		/// top; maxing them reports their achievements, and nothing that counts as a payment.
+		/// </summary>
 		[Fact]
-		public void SelectSkin_ThenUpgradeEveryStatAtTheModelsPrices_UpToTheLastLevel()
+		public void BuySkin_ThenUpgradeEveryStatAtTheModelsPrices_UpToTheLastLevel()
 		{
-			StoreSetup.SetMoney(200000, 0);
-			SelectionScene s = SelectionScene.Open(SelectionType.Character);
-			s.Tap("CH_Hero");
-			Assert.Equal("CH_Hero", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
-
-			// Balance, boost and special of the hero start at level 2 of the twenty-level models:
-			// 200 + 300 + ... + 1900 gold each.
-			int spent = 0;
-			for (int stat = 1; stat <= 3; stat++)
+			using (new StoreSetup.Belongings())
 			{
-				spent += UpgradeToTop(s, "CH_Hero", DataSelectableType.Character, stat);
-				Assert.Equal(20, UpgradeModel.GetUpgradeRecord("CH_Hero", DataSelectableType.Character, stat).upgradeLevel);
-			}
+				StoreSetup.SetMoney(200000, 0);
+				StoreSetup.Player.purchasedAnyIAP.value = false;
+				SelectionScene s = SelectionScene.Open(SelectionType.Character);
+				s.Tap("CH_Hero");
+				s.View.OnPurchaseSkinButtonClick("gold");
+				EngineLoop.Run(2);
+				Assert.Equal("CH_Hero", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
 
-			s.Tabs.OnTabButtonClick(1);
-			EngineLoop.Run(20);
-			s.Tap("RI_Quad");
-			Assert.Equal("RI_Quad", (string)StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier);
-			for (int stat = 1; stat <= 3; stat++)
-			{
-				spent += UpgradeToTop(s, "RI_Quad", DataSelectableType.Ride, stat);
-				Assert.Equal(20, UpgradeModel.GetUpgradeRecord("RI_Quad", DataSelectableType.Ride, stat).upgradeLevel);
-			}
+				// Balance, boost and special of the hero start at level 2 of the twenty-level
+				// models: 200 + 300 + ... + 1900 gold each.
+				int spent = 1500;
+				for (int stat = 1; stat <= 3; stat++)
+				{
+					spent += UpgradeToTop(s, "CH_Hero", DataSelectableType.Character, stat);
+					Assert.Equal(20, UpgradeModel.GetUpgradeRecord("CH_Hero", DataSelectableType.Character, stat).upgradeLevel);
+				}
 
-			Assert.Equal(200000 - spent, StoreSetup.Gold);
-			string saved = PlayerSetup.SavedPlayerJson();
-			Assert.Contains("{\"identifier\":\"CH_Hero\",\"statOneUpgradeCounter\":18,\"statTwoUpgradeCounter\":18,\"statThreeUpgradeCounter\":18}", saved);
-			Assert.Contains("{\"identifier\":\"RI_Quad\",\"statOneUpgradeCounter\":19,\"statTwoUpgradeCounter\":19,\"statThreeUpgradeCounter\":19}", saved);
+				s.Tabs.OnTabButtonClick(1);
+				EngineLoop.Run(20);
+				s.Tap("RI_Quad");
+				s.View.OnPurchaseSkinButtonClick("gold");
+				EngineLoop.Run(2);
+				spent += 600;
+				Assert.Equal("RI_Quad", (string)StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier);
+				for (int stat = 1; stat <= 3; stat++)
+				{
+					spent += UpgradeToTop(s, "RI_Quad", DataSelectableType.Ride, stat);
+					Assert.Equal(20, UpgradeModel.GetUpgradeRecord("RI_Quad", DataSelectableType.Ride, stat).upgradeLevel);
+				}
+
+				Assert.Equal(200000 - spent, StoreSetup.Gold);
+				string saved = PlayerSetup.SavedPlayerJson();
+				Assert.Contains("{\"identifier\":\"CH_Hero\",\"statOneUpgradeCounter\":18,\"statTwoUpgradeCounter\":18,\"statThreeUpgradeCounter\":18}", saved);
+				Assert.Contains("{\"identifier\":\"RI_Quad\",\"statOneUpgradeCounter\":19,\"statTwoUpgradeCounter\":19,\"statThreeUpgradeCounter\":19}", saved);
+				Assert.True(StoreSetup.Player.Achievements.DidCompleteAchievement(AchievementIdentifier.MaxOutACharacter));
+				Assert.True(StoreSetup.Player.Achievements.DidCompleteAchievement(AchievementIdentifier.MaxOutARide));
+				Assert.False(StoreSetup.Player.Achievements.DidCompleteAchievement(AchievementIdentifier.Special_GuacamoleMaster));
+				Assert.False(StoreSetup.Player.purchasedAnyIAP.value);
+			}
 		}
 
 		[Fact]

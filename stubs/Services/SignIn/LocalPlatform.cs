@@ -1,5 +1,5 @@
-// Stand-in for the sign-in service behind Social: one local user and the achievements and scores
-// it reports, kept in memory.
+// Stand-in for the sign-in service behind Social: one local user, the game's achievements with the
+// progress it reports, and its scores, kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -154,7 +154,7 @@ namespace UnityEngine.SocialPlatforms
 	}
 
 	/// <summary>
-	/// What the service keeps: the local user, its achievements and every score it reported.
+	/// What the service keeps: the local user, the game's achievements and every score it reported.
 	/// </summary>
 	internal static class LocalPlatform
 	{
@@ -162,7 +162,12 @@ namespace UnityEngine.SocialPlatforms
 
 		internal static bool signInAvailable = true;
 
-		internal static readonly List<LocalAchievement> achievements = new List<LocalAchievement>();
+		/// <summary>
+		/// The achievements the game has on the platform (the social ids of its data sheet's
+		/// achievement rows), each at 0% until progress is reported.
+		/// </summary>
+		internal static readonly List<LocalAchievement> achievements = new[] { "ach_0", "ach_1", "ach_2", "ach_3", "ach_4", "ach_5", "ach_6", "ach_7", "ach_8" }
+			.Select(id => new LocalAchievement { id = id }).ToList();
 
 		internal static readonly List<LocalScore> scores = new List<LocalScore>();
 

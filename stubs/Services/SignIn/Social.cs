@@ -1,5 +1,5 @@
 // Stand-in for the platform sign-in service behind Social (UnityEngine.Social): a local user that
-// signs in, and the achievements and scores it reports, kept in memory.
+// signs in, the game's achievements with the progress it reports, and its scores, kept in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,7 +52,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Answers with the achievements reported so far (none when not signed in).
+		/// Answers with the game's achievements and their progress, unreported ones at 0% (none when
+		/// not signed in).
 		/// </summary>
 		public static void LoadAchievements(Action<IAchievement[]> callback)
 		{
