@@ -111,15 +111,6 @@ public class UphillRushConsoleCommands : MonoBehaviour
         }
     }
 
-    [CommandHandler(Description = "Acts as if the player had a VIP subscription, or not")]
-    void SetVIP(bool isVIP)
-    {
-        if (HasPlayerData())
-        {
-            GameController.PlayerData.VIPCheat = isVIP;
-        }
-    }
-
     [CommandHandler(Description = "Leaves 10 seconds of play until the super prize")]
     void SuperPrizeTo10s()
     {

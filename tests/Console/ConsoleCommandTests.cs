@@ -97,11 +97,6 @@ namespace Tests.Console
 			{
 				Assert.True(DebugConsole.RunCommand("SetStarCount 5"));
 				Assert.Equal(stars + 5, Player.LevelScores.GetTotalLevelStars());
-				Assert.True(DebugConsole.RunCommand("SetVIP true"));
-				Assert.True(Player.HasVIPSubscription);
-				Assert.False(GameController.ShouldShowBanners);
-				Assert.True(DebugConsole.RunCommand("SetVIP off"));
-				Assert.False(Player.HasVIPSubscription);
 			}
 			finally
 			{
