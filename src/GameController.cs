@@ -365,13 +365,14 @@ public class GameController : Singleton<GameController>
 	}
 
 	/// <summary>
-	/// Leaves the race for the main menu: time runs again, watching ends, the player data is saved
-	/// and the menu scene is loaded.
+	/// Leaves the race for the main menu: time runs again, watching ends, a try-out ends, the player
+	/// data is saved and the menu scene is loaded.
 	/// </summary>
 	public void NavigateToMainMenuFromGame()
 	{
 		ResumeGame();
 		isObserving = false;
+		PlayerData.TryOuts.EndTryOut();
 		SavePlayerData();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 	}
@@ -461,12 +462,13 @@ public class GameController : Singleton<GameController>
 	/// promotions once it is up; showUi lets the menu's player stats bar play its entry (which a
 	/// menu reached from another scene otherwise waits for); animateOnResponse loads over the
 	/// following frames (behind the loading screen) instead of at once. Time runs again, watching
-	/// ends and the player data is saved first.
+	/// ends, a try-out ends and the player data is saved first.
 	/// </summary>
 	public void LoadMainMenuScene(bool fillStockpile, bool showUi, bool animateOnResponse = false)
 	{
 		ResumeGame();
 		isObserving = false;
+		PlayerData.TryOuts.EndTryOut();
 		SavePlayerData();
 
 		MainMenuViewController.ShowPromo = fillStockpile;

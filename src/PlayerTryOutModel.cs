@@ -60,6 +60,24 @@ public class PlayerTryOutModel
 	}
 
 	/// <summary>
+	/// Ends the running try-out, if any: the selection it replaced is the main one again.
+	/// </summary>
+	public void EndTryOut()
+	{
+		if (string.IsNullOrEmpty(CurrentTryingOutIdentifier))
+		{
+			return;
+		}
+		if (!string.IsNullOrEmpty(previousIdentifier))
+		{
+			PlayerSkinSelectionModel selections = IdentifierUtil.IsRideId(CurrentTryingOutIdentifier) ? GameController.PlayerData.RideSkinSelections : GameController.PlayerData.CharacterSkinSelections;
+			selections.SelectSkin(previousIdentifier);
+		}
+		CurrentTryingOutIdentifier = string.Empty;
+		previousIdentifier = string.Empty;
+	}
+
+	/// <summary>
 	/// Tried-out items of both; the state of the running try-out comes from primary.
 	/// </summary>
 	public static PlayerTryOutModel Merge(PlayerTryOutModel primary, PlayerTryOutModel secondary)

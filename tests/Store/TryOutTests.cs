@@ -35,7 +35,8 @@ namespace Tests.Store
 		{
 			SelectionScene s = SelectionScene.Open(SelectionType.Ride);
 			Assert.False(StoreSetup.Player.TryOuts.DidTryOutId("RI_Rocket"), "the rocket was not tried out before");
-			try
+			string ride = StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier;
+			using (new StoreSetup.Belongings())
 			{
 				s.Tap("RI_Rocket");
 				int races = StoreSetup.Player.NumberOfTimesStartedNormalRace;
@@ -53,14 +54,17 @@ namespace Tests.Store
 				PlayerTryOutModel tryOuts = StoreSetup.Player.TryOuts;
 				Assert.True(tryOuts.DidTryOutId("RI_Rocket"));
 				Assert.Equal("RI_Rocket", (string)tryOuts.CurrentTryingOutIdentifier);
-				// Every sheet item counts as owned, so tapping the rocket already made it the main
-				// ride: the try-out replaces the rocket itself.
-				Assert.Equal("RI_Rocket", (string)tryOuts.previousIdentifier);
+				Assert.Equal(ride, (string)tryOuts.previousIdentifier);
 				Assert.Equal("RI_Rocket", (string)StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier);
 				Assert.Equal(races + 1, StoreSetup.Player.NumberOfTimesStartedNormalRace);
 				Assert.Equal(Constants.C_SCENE_GAMEENDLESS, ActiveScene);
 				Assert.Matches("\"triedOut\":\\[[^\\]]*\"RI_Rocket\"", PlayerSetup.SavedPlayerJson());
 				BackToMenu();
+
+				// The race over, the try-out ends: the ride chosen before is back, the rocket not owned.
+				Assert.Equal(string.Empty, (string)tryOuts.CurrentTryingOutIdentifier);
+				Assert.Equal(ride, (string)StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier);
+				Assert.False(StoreSetup.Player.RideUnlocks.HasUnlocked("RI_Rocket"));
 
 				// The one trial is used: a second try-out asks for no ad and starts nothing.
 				s = SelectionScene.Open(SelectionType.Ride);
@@ -71,11 +75,6 @@ namespace Tests.Store
 				Assert.Equal(adsAsked, DaltavikAds.RewardedAdsRequested);
 				Assert.Equal(races + 1, StoreSetup.Player.NumberOfTimesStartedNormalRace);
 				Assert.Equal(Constants.C_SCENE_MAINMENU, ActiveScene);
-			}
-			finally
-			{
-				// Nothing in the game ends a try-out; it is ended here so later tests start clear.
-				StoreSetup.Player.TryOuts.CurrentTryingOutIdentifier = string.Empty;
 			}
 		}
 	}
