@@ -516,12 +516,14 @@ public class RewardManager : SingleSceneSingleton<RewardManager>
 
 	/// <summary>
 	/// Shows the waiting screens one at a time, highest priority first (in order of arrival
-	/// among equals), each once the navigation is idle; an entry is done when its screen is no
-	/// longer on top. Entries without a screen are done on the next frame.
+	/// among equals), each once the scene's initializer has completed (a screen pushed over one
+	/// still starting would end its start) and the navigation is idle; an entry is done when its
+	/// screen is no longer on top. Entries without a screen are done on the next frame.
 	/// </summary>
 	private IEnumerator ShowScreensRoutine()
 	{
 		yield return null;
+		SceneInitializer sceneInitializer = FindObjectOfType<SceneInitializer>();
 
 		while (pendingEntries.Count > 0)
 		{
@@ -530,7 +532,7 @@ public class RewardManager : SingleSceneSingleton<RewardManager>
 
 			if (entry.screen != null && navigationController != null)
 			{
-				while (navigationController.IsInTransition)
+				while (navigationController.IsInTransition || (sceneInitializer != null && !sceneInitializer.IsInitialized))
 				{
 					yield return null;
 				}

@@ -78,12 +78,12 @@ namespace Tests.Ui
 				Assert.True(EngineLoop.RunUntil(() => log.Contains("Social.ShowAchievementsUI"), 200));
 				Assert.False(scene.InputBlockOverlay.activeSelf);
 
-				// Watch video: a watched ad gives the menu's video reward.
+				// Watch video: a watched ad gives the menu's video reward, shown on the rewards screen.
 				int diamonds = (int)GameController.PlayerData.Currencies.currencyData.diamondAmount;
 				DaltavikAds.StandInMakeNextRewardedAdWatched();
-				scene.Press(scene.Menu.OnWatchVideoButtonClick);
+				Assert.Same(scene.RewardScreen, scene.Press(scene.Menu.OnWatchVideoButtonClick));
 				Assert.Equal(diamonds + 2, (int)GameController.PlayerData.Currencies.currencyData.diamondAmount);
-				Assert.Same(scene.Menu, scene.Navigation.TopViewController);
+				Assert.Same(scene.Menu, scene.Press(scene.RewardScreen.OnContinueClick));
 
 				log.AssertNoExceptionsThrough("TSGUI.", "MainMenuViewController", "PopupController");
 			}
@@ -245,6 +245,9 @@ namespace Tests.Ui
 			Assert.Equal(logins + 1, player.DailyLogins.DailyLoginCount);
 			Assert.Equal(gold + bonus, (int)player.Currencies.currencyData.goldAmount);
 			Assert.False(PopupUtil.IsShowingAnyPopup);
+			// Its screen comes once the menu has started, over the menu.
+			Assert.Same(scene.RewardScreen, scene.Navigation.TopViewController);
+			Assert.Same(scene.Menu, scene.Press(scene.RewardScreen.OnContinueClick));
 
 			// Back on the menu the same day: the connect tease, once.
 			scene.Press(scene.Menu.OnSettingsButtonClick);

@@ -10,7 +10,7 @@ namespace Tests.Ui
 	/// <summary>
 	/// The main menu scene as its file holds it: the menu screen as the root of the navigation
 	/// controller, the screens its fields reference, the player stats header, the pack teaser,
-	/// the popup controller, the reward manager, the world map containers and the scene
+	/// the popup controller, the reward manager with its reward screens, the world map containers and the scene
 	/// initializer. Made in a freshly loaded main menu scene.
 	/// </summary>
 	public sealed class MenuScene
@@ -20,6 +20,7 @@ namespace Tests.Ui
 		public readonly SceneInitializer Initializer;
 		public readonly PopupController Popups;
 		public readonly RewardManager Rewards;
+		public readonly MultipleRewardsViewController RewardScreen;
 		public readonly PlayerStatsViewController PlayerStats;
 		public readonly PackContentDisplay PackDisplay;
 		public readonly LevelSelectionViewController LevelSelection;
@@ -65,6 +66,9 @@ namespace Tests.Ui
 			CreatorDownload = UiScene.View<DownloadLevelCreatorViewController>("LevelCreatorDownload");
 			CreatorCreate = UiScene.View<LevelCreatorViewController>("LevelCreatorCreate");
 			TutorialScreen = UiScene.View<TutorialViewController>("TutorialCharacterSelect");
+			RewardScreen = UiScene.View<MultipleRewardsViewController>("MultipleRewards");
+			Set(Rewards, "multipleRewardsViewController", RewardScreen);
+			Set(Rewards, "levelUpViewController", UiScene.View<LevelUpViewController>("LevelUp"));
 
 			// The player stats header.
 			Set(PlayerStats, "navController", Navigation);
@@ -227,7 +231,7 @@ namespace Tests.Ui
 			// The track manager takes the daily challenge's track order before the race loads.
 			new GameObject("TrackManager").AddComponent<TrackManager>();
 
-			foreach (Component made in new Component[] { PlayerStats, Menu, LevelSelection, Selection, selectionTable, Store, storeTable, Settings, Missions, DailyChallenge, CreatorTopRated, CreatorNew, CreatorDownload, CreatorCreate, TutorialScreen })
+			foreach (Component made in new Component[] { PlayerStats, Menu, LevelSelection, Selection, selectionTable, Store, storeTable, Settings, Missions, DailyChallenge, CreatorTopRated, CreatorNew, CreatorDownload, CreatorCreate, TutorialScreen, RewardScreen, Get<LevelUpViewController>(Rewards, "levelUpViewController") })
 			{
 				Prefab.Complete(made);
 			}

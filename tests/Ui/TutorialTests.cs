@@ -14,13 +14,15 @@ namespace Tests.Ui
 		private static readonly string[] StepIds = { "step_1", "step_2", "step_3", "step_4", "step_7", "step_9", "step_14" };
 
 		/// <summary>
-		/// A player as a first start leaves it: no saved data, the tutorial to play.
+		/// A player as a first start leaves it: no saved data, no day logged in, the tutorial to play.
 		/// </summary>
 		private static void MakeNewPlayer()
 		{
 			PlayerSetup.FinishTutorial();
 			IOUtil.DeleteFileAt(DataManager.playerDataLocalFileName, DataManager.playerDataLocalSubPath);
 			GameController.PlayerData.didPlayTutorial = false;
+			GameController.PlayerData.CooldownTimes.SetCooldown("dailylogin", new System.DateTime());
+			GameController.PlayerData.DailyLogins.dailyLoginData.dailyLoginCount = 0;
 			Tutorial.ShouldPlay = true;
 		}
 
@@ -64,12 +66,16 @@ namespace Tests.Ui
 			using (GameLog log = new GameLog())
 			{
 				MakeNewPlayer();
+				int gold = GameController.PlayerData.Currencies.currencyData.goldAmount;
 				MenuScene scene = new MenuScene();
 				Dictionary<string, GameObject> dialogs = StepDialogs();
 				scene.UntilStarted();
 
-				// The menu leads a new player to the character select, which starts step 1.
-				Assert.Same(scene.TutorialScreen, scene.Navigation.TopViewController);
+				// The menu leads a new player to the character select, which starts step 1; the day's
+				// bonus the menu gave shows over it once the menu has started.
+				Assert.Same(scene.RewardScreen, scene.Navigation.TopViewController);
+				Assert.Equal(gold + GameController.DataSheet.Rewards.GetById("day_1_bonus").rewardData.goldAmount, (int)GameController.PlayerData.Currencies.currencyData.goldAmount);
+				Assert.Same(scene.TutorialScreen, scene.Press(scene.RewardScreen.OnContinueClick));
 				Assert.True(Tutorial.IsActive);
 				Assert.False(Tutorial.ShouldPlay);
 				Assert.Equal(1, Tutorial.Step);
@@ -149,6 +155,7 @@ namespace Tests.Ui
 			Tests.Support.Scene.Set(scene.Settings, "backButton", settingsBack);
 			scene.UntilStarted();
 			Assert.True(dialogs["step_1"].activeSelf);
+			scene.Press(scene.RewardScreen.OnContinueClick);
 
 			// While the tutorial runs, the menu's shop and the header's store and back do nothing.
 			scene.Menu.OnShopButtonClick();
