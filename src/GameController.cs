@@ -366,12 +366,18 @@ public class GameController : Singleton<GameController>
 
 	/// <summary>
 	/// Leaves the race for the main menu: time runs again, watching ends, the player data is saved
-	/// and the menu scene is loaded.
+	/// and the menu scene is loaded. After a campaign race the menu opens the world map with the
+	/// level after the one raced selected, unless another destination is already pending.
 	/// </summary>
 	public void NavigateToMainMenuFromGame()
 	{
 		ResumeGame();
 		isObserving = false;
+		if (gameMode == GameMode.Normal && PlayerData != null && PlayerData.navigateToTokenTwo == NavigateToType.None)
+		{
+			PlayerData.navigateToToken = NavigateToType.Worldmap;
+			PlayerData.navigateToTokenTwo = NavigateToType.Worldmap_From_Game;
+		}
 		SavePlayerData();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 	}

@@ -289,11 +289,14 @@ namespace Tests.Game
 				Assert.Equal(GameState.Playing, race.Level.GameState);
 				Assert.True(race.Level.GameTime > time);
 
+				// Quit: the menu it goes to opens the map, with the next level selected.
 				race.Hud.OnPauseButtonClick();
 				race.Hud.OnQuitButtonClick();
 				Assert.False(GameController.IsPaused);
 				EngineLoop.Run(3);
 				Assert.Equal(Constants.C_SCENE_MAINMENU, SceneManager.GetActiveScene().name);
+				Assert.Equal(NavigateToType.Worldmap, PlayerData.navigateToToken);
+				Assert.Equal(NavigateToType.Worldmap_From_Game, PlayerData.navigateToTokenTwo);
 				Assert.False(SingleSceneSingleton<LevelManager>.Exists);
 			}
 		}

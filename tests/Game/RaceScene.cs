@@ -359,6 +359,9 @@ namespace Tests.Game
 				Controller.NavigateToMainMenuFromGame();
 				EngineLoop.Step();
 			}
+			// No menu is made after: the screens it would open are dropped.
+			GameController.PlayerData.navigateToToken = NavigateToType.None;
+			GameController.PlayerData.navigateToTokenTwo = NavigateToType.None;
 			GameController.ResumeGame();
 			Controller.InitializeNormalGameMode();
 			Controller.SetEndlessTrackData(null);

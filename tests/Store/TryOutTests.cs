@@ -22,12 +22,15 @@ namespace Tests.Store
 		}
 
 		/// <summary>
-		/// The race the try-out starts is left for the menu again, as after a race.
+		/// The race the try-out starts is left for the menu again, as after a race; no menu is made,
+		/// so the screens it would open are dropped.
 		/// </summary>
 		private static void BackToMenu()
 		{
 			Singleton<GameController>.Instance.NavigateToMainMenuFromGame();
 			EngineLoop.Run(3);
+			StoreSetup.Player.navigateToToken = NavigateToType.None;
+			StoreSetup.Player.navigateToTokenTwo = NavigateToType.None;
 		}
 
 		[Fact]

@@ -36,11 +36,16 @@ namespace Tests.World
 				Assert.Equal(3, (int)player.selectedLevelIndex);
 				Assert.Same(screens.LevelSelection, screens.Top);
 
-				// The race of level 3 ends: its time is recorded and saved; back to the map.
+				// The race of level 3 ends: its time is recorded and saved; the race returns to the
+				// menu, which opens the map.
 				player.LevelScores.SetLevelScore(3, 900, 52f, false);
 				Singleton<GameController>.Instance.SavePlayerData();
 				Assert.DoesNotContain(4, PlayerSetup.SavedPlayerData().WorldmapUnlocks.unlockedLevels);
-				player.navigateToTokenTwo = NavigateToType.Worldmap_From_Game;
+				Singleton<GameController>.Instance.InitializeNormalGameMode();
+				Singleton<GameController>.Instance.NavigateToMainMenuFromGame();
+				// The menu pushes the map for its token; here the map screens are made instead.
+				Assert.Equal(NavigateToType.Worldmap, player.navigateToToken);
+				player.navigateToToken = NavigateToType.None;
 				WorldScene.FreshMenu();
 				screens = MenuScreens.WithLevelSelection();
 				map = WorldMap.Create(3, 2);
