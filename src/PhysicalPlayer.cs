@@ -3,8 +3,9 @@ using UnityEngine;
 /// <summary>
 /// The physics body of a player: the rigidbody that carries ride and character. In a race it
 /// drives along the track (the body's local x) with the input's movement, leans around the depth
-/// axis with the input's rotation, counts its ground contacts and scores flips made in the air.
-/// Menu and preview players are only carried, never driven.
+/// axis with the input's rotation, boosts forward when the powerup button is pressed, counts its
+/// ground contacts and scores flips made in the air. Menu and preview players are only carried,
+/// never driven.
 /// </summary>
 [RequireComponent(typeof(Rigidbody))]
 public class PhysicalPlayer : MonoBehaviour
@@ -50,6 +51,18 @@ public class PhysicalPlayer : MonoBehaviour
 	[SerializeField]
 	private float leanDamping = 0.1f;
 
+	[Header("Boost")]
+	[Tooltip("Seconds a boost lasts, plus boostDurationPerLevel for each point of the character's boost.")]
+	[SerializeField]
+	private float baseBoostDuration = 1f;
+	[SerializeField]
+	private float boostDurationPerLevel = 0.1f;
+	[Tooltip("Forward acceleration of a boost, plus boostAccelerationPerLevel for each point of the character's boost chain.")]
+	[SerializeField]
+	private float baseBoostAcceleration = 6f;
+	[SerializeField]
+	private float boostAccelerationPerLevel = 0.6f;
+
 	[Header("Score")]
 	[SerializeField]
 	private int flipScore = 50;
@@ -65,6 +78,8 @@ public class PhysicalPlayer : MonoBehaviour
 	private float airRotation;
 	private bool wasGrounded = true;
 	private int waterLayer = -1;
+	private float boostTimeLeft;
+	private float boostAcceleration;
 
 	public Rigidbody Rigidbody
 	{
@@ -158,6 +173,7 @@ public class PhysicalPlayer : MonoBehaviour
 		speedRelativeToTrack = 0f;
 		airRotation = 0f;
 		wasGrounded = true;
+		boostTimeLeft = 0f;
 	}
 
 	/// <summary>
@@ -196,6 +212,21 @@ public class PhysicalPlayer : MonoBehaviour
 		float movement = input.Movement;
 		float rotation = input.Rotation;
 
+		// The button's press stays set until read; a press during a boost is spent without effect.
+		if (input.DidPressPowerup)
+		{
+			input.menuPowerupUsed = false;
+			if (boostTimeLeft <= 0f)
+			{
+				StartBoost();
+			}
+		}
+		if (boostTimeLeft > 0f)
+		{
+			rb.AddForce(forward * boostAcceleration, ForceMode.Acceleration);
+			boostTimeLeft -= deltaTime;
+		}
+
 		if (contactPoints > 0)
 		{
 			// Forward drive stops adding once the top speed is reached; braking always works.
@@ -225,6 +256,24 @@ public class PhysicalPlayer : MonoBehaviour
 		rb.angularVelocity = angular;
 
 		UpdateFlips(spin * deltaTime);
+	}
+
+	/// <summary>
+	/// Starts a boost as the selected character's boost upgrade says: its boost makes it last
+	/// longer, its boost chain push harder.
+	/// </summary>
+	private void StartBoost()
+	{
+		PlayerData playerData = GameController.PlayerData;
+		string characterId = playerData == null ? null : playerData.CharacterSkinSelections.GetSelectedIdentifier();
+		if (characterId == null || GameController.DataSheet.Characters.GetCharacterByIdentifier(characterId) == null)
+		{
+			return;
+		}
+
+		BoostUpgradeRecord record = playerData.CharacterUnlocks.GetBoostRecord(characterId);
+		boostTimeLeft = baseBoostDuration + boostDurationPerLevel * record.boost;
+		boostAcceleration = baseBoostAcceleration + boostAccelerationPerLevel * record.boostChain;
 	}
 
 	/// <summary>

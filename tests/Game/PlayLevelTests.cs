@@ -260,6 +260,32 @@ namespace Tests.Game
 		}
 
 		[Fact]
+		public void BoostButton_PushesTheRiderOnAsTheCharactersBoostUpgradeSays_APressDuringTheBoostIsSpent()
+		{
+			using (RaceScene race = RaceScene.StartCampaignLevel(1))
+			{
+				race.ContinueFromPowerups();
+				BoostUpgradeRecord boost = PlayerData.CharacterUnlocks.GetBoostRecord(PlayerData.CharacterSkinSelections.GetSelectedIdentifier());
+				// The body's boost lasts 1 s and 0.1 s a boost point, and pushes with 6 and 0.6 a chain point.
+				float duration = 1f + 0.1f * boost.boost;
+				float acceleration = 6f + 0.6f * boost.boostChain;
+				Assert.Equal(0f, race.Rider.SpeedRelativeToTrack);
+
+				race.Hud.OnPowerupPressed();
+				EngineLoop.Run(10);
+				Assert.True(race.Rider.SpeedRelativeToTrack > 0f);
+				race.Hud.OnPowerupPressed();
+				EngineLoop.Run(Mathf.CeilToInt(duration / Time.fixedDeltaTime));
+				// The boost is over (within a physics step), and the second press did not start another.
+				float boosted = race.Rider.SpeedRelativeToTrack;
+				Assert.InRange(boosted, acceleration * (duration - Time.fixedDeltaTime), acceleration * (duration + Time.fixedDeltaTime));
+				EngineLoop.Run(20);
+				Assert.Equal(boosted, race.Rider.SpeedRelativeToTrack, 3);
+				Assert.False(Singleton<InputController>.Instance.menuPowerupUsed);
+			}
+		}
+
+		[Fact]
 		public void PauseStopsTheRace_ResumeGoesOn_AndQuitGoesToTheMainMenu()
 		{
 			using (RaceScene race = RaceScene.StartCampaignLevel(1))
