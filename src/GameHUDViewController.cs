@@ -37,6 +37,16 @@ public class GameHUDViewController : TSViewController
 		get { return Singleton<InputController>.Instance; }
 	}
 
+	/// <summary>
+	/// The race steers by tilting the device when the player chose it in the settings, else by the
+	/// lean buttons only.
+	/// </summary>
+	public override void ViewWillAppear(bool animated)
+	{
+		base.ViewWillAppear(animated);
+		Controls.SetTilt(GameController.PlayerData != null && GameController.PlayerData.activeControlType == PlayerControlType.Tilt);
+	}
+
 	private void Update()
 	{
 		LevelManager levelManager = LevelManager;

@@ -4,8 +4,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The settings screen: sound effects and music switch on and off (kept in the player's data as
-/// full or zero volume, applied at once to the mixers and to what plays), and the language
-/// steps through the table's languages. Its own back button shows only when asked for (the
+/// full or zero volume, applied at once to the mixers and to what plays), the race's steering
+/// switches between the lean buttons and tilting the device (kept in the player's data, applied
+/// by the race screen), and the language steps through the table's languages. Its own back button shows only when asked for (the
 /// tutorial does); it is hidden again when the screen has gone.
 /// </summary>
 public class SettingsViewController : TSViewController
@@ -15,6 +16,10 @@ public class SettingsViewController : TSViewController
 	[SerializeField] private GameObject soundOffObject;
 	[SerializeField] private GameObject musicOnObject;
 	[SerializeField] private GameObject musicOffObject;
+
+	[Header("Controls")]
+	[SerializeField] private GameObject buttonsControlObject;
+	[SerializeField] private GameObject tiltControlObject;
 
 	[Header("Language")]
 	[SerializeField] private Text languageText;
@@ -79,6 +84,20 @@ public class SettingsViewController : TSViewController
 	}
 
 	/// <summary>
+	/// Switches the race's steering between the buttons and tilting the device.
+	/// </summary>
+	public void OnControlTypeButtonClick()
+	{
+		if (PlayerData == null)
+		{
+			return;
+		}
+		PlayerData.activeControlType = PlayerData.activeControlType == PlayerControlType.Tilt ? PlayerControlType.Buttons : PlayerControlType.Tilt;
+		Singleton<GameController>.Instance.SavePlayerData();
+		UpdateValues();
+	}
+
+	/// <summary>
 	/// Moves to the next language of the table, after the last back to the first.
 	/// </summary>
 	public void OnLanguageButtonClick()
@@ -138,6 +157,9 @@ public class SettingsViewController : TSViewController
 		SetObjectActive(soundOffObject, !IsSoundOn);
 		SetObjectActive(musicOnObject, IsMusicOn);
 		SetObjectActive(musicOffObject, !IsMusicOn);
+		bool isTilt = PlayerData != null && PlayerData.activeControlType == PlayerControlType.Tilt;
+		SetObjectActive(buttonsControlObject, !isTilt);
+		SetObjectActive(tiltControlObject, isTilt);
 		if (languageText != null && Singleton<TSLocalization>.Instance != null && Singleton<TSLocalization>.Instance.localizationSetting != null)
 		{
 			languageText.text = Singleton<TSLocalization>.Instance.localizationSetting.value.languageName;

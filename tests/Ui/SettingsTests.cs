@@ -8,7 +8,7 @@ namespace Tests.Ui
 {
 	/// <summary>
 	/// The settings screen's sound and music switches: applied to the mixers and to what plays,
-	/// and kept in the player's saved data.
+	/// and kept in the player's saved data; its control switch, which the race steers by.
 	/// </summary>
 	[Collection("Game")]
 	public class SettingsTests
@@ -23,6 +23,8 @@ namespace Tests.Ui
 			public GameObject SoundOff;
 			public GameObject MusicOn;
 			public GameObject MusicOff;
+			public GameObject ButtonsControl;
+			public GameObject TiltControl;
 			public TSNavigationController Navigation;
 
 			public SettingsScene()
@@ -32,6 +34,8 @@ namespace Tests.Ui
 				SoundOff = new GameObject("SoundOff");
 				MusicOn = new GameObject("MusicOn");
 				MusicOff = new GameObject("MusicOff");
+				ButtonsControl = new GameObject("ButtonsControl");
+				TiltControl = new GameObject("TiltControl");
 				Applier = Tests.Support.Scene.Create<PlayerAudioSettingApplier>("PlayerAudioSettingApplier");
 				Tests.Support.Scene.Set(Applier, "musicAudioMixer", Music);
 				Tests.Support.Scene.Set(Applier, "sfxAudioMixer", Sfx);
@@ -41,6 +45,8 @@ namespace Tests.Ui
 				Tests.Support.Scene.Set(Settings, "soundOffObject", SoundOff);
 				Tests.Support.Scene.Set(Settings, "musicOnObject", MusicOn);
 				Tests.Support.Scene.Set(Settings, "musicOffObject", MusicOff);
+				Tests.Support.Scene.Set(Settings, "buttonsControlObject", ButtonsControl);
+				Tests.Support.Scene.Set(Settings, "tiltControlObject", TiltControl);
 				Navigation = UiScene.Navigation(UiScene.View<RecordingViewController>("Menu"));
 			}
 
@@ -96,6 +102,49 @@ namespace Tests.Ui
 			saved = Tests.Support.PlayerSetup.SavedPlayerData();
 			Assert.Equal(1f, saved.sfxVolume);
 			Assert.Equal(1f, saved.musicVolume);
+		}
+
+		[Fact]
+		public void ControlSwitch_ChoosesTiltOrTheButtons_IsSaved_AndTheRaceSteersByIt()
+		{
+			Tests.Support.PlayerSetup.FinishTutorial();
+			GameController.PlayerData.activeControlType = PlayerControlType.Buttons;
+			SettingsScene scene = new SettingsScene();
+			scene.Navigation.PushViewController(scene.Settings, true);
+			UiScene.Settle(scene.Navigation);
+			Assert.True(scene.ButtonsControl.activeSelf);
+			Assert.False(scene.TiltControl.activeSelf);
+			try
+			{
+				// The device leans a little to the right.
+				Input.SetAcceleration(new Vector3(0.3f, 0f, 0f));
+				scene.Settings.OnControlTypeButtonClick();
+				Assert.Equal(PlayerControlType.Tilt, Tests.Support.PlayerSetup.SavedPlayerData().activeControlType);
+				Assert.True(scene.TiltControl.activeSelf);
+				Assert.False(scene.ButtonsControl.activeSelf);
+				using (Tests.Game.RaceScene race = Tests.Game.RaceScene.StartCampaignLevel(1))
+				{
+					race.ContinueFromPowerups();
+					EngineLoop.Run(2);
+					Assert.Equal(0.6f, Singleton<InputController>.Instance.Rotation, 3);
+				}
+
+				// Back to the buttons: the tilt is not read.
+				scene = new SettingsScene();
+				scene.Settings.OnControlTypeButtonClick();
+				Assert.Equal(PlayerControlType.Buttons, Tests.Support.PlayerSetup.SavedPlayerData().activeControlType);
+				using (Tests.Game.RaceScene race = Tests.Game.RaceScene.StartCampaignLevel(1))
+				{
+					race.ContinueFromPowerups();
+					EngineLoop.Run(2);
+					Assert.Equal(0f, Singleton<InputController>.Instance.Rotation);
+				}
+			}
+			finally
+			{
+				Input.ResetAll();
+				GameController.PlayerData.activeControlType = PlayerControlType.Buttons;
+			}
 		}
 
 		[Fact]

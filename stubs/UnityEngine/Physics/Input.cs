@@ -91,12 +91,14 @@ namespace UnityEngine
 			return touchList[index];
 		}
 
+		private static Vector3 accelerationReading;
+
 		/// <summary>
-		/// The accelerometer's reading, in g: none.
+		/// The accelerometer's reading, in g: what a test set, else none.
 		/// </summary>
 		public static Vector3 acceleration
 		{
-			get { return Vector3.zero; }
+			get { return accelerationReading; }
 		}
 
 		public static Gyroscope gyro
@@ -120,10 +122,19 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Stand-in only: releases every key.
+		/// Stand-in only: sets the accelerometer's reading (a device tilted sideways reads x).
+		/// </summary>
+		public static void SetAcceleration(Vector3 reading)
+		{
+			accelerationReading = reading;
+		}
+
+		/// <summary>
+		/// Stand-in only: releases every key and levels the device.
 		/// </summary>
 		public static void ResetAll()
 		{
+			accelerationReading = Vector3.zero;
 			held.Clear();
 			thisFrame = new HashSet<KeyCode>();
 			lastFrame = new HashSet<KeyCode>();
