@@ -42,7 +42,8 @@ namespace Tests.Game
 				race.PowerupView.OnContinueButtonClick();
 				Assert.True(race.DriveUntil(() =>
 				{
-					positions[race.Level.GameTime] = race.Rider.transform.position;
+					// The game time stops at the finish while frames go on: the first frame's place counts.
+					positions.TryAdd(race.Level.GameTime, race.Rider.transform.position);
 					return race.Level.LastResult != null;
 				}, 1000));
 				race.Rider.GetComponent<GhostRecorder>().SaveRecordingFile();
