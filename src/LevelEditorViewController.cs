@@ -1,24 +1,17 @@
-using System;
 using System.Collections;
-using System.Collections.Generic;
 using TSGUI;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The level editor's screen. It holds the piece list (whose cells are dragged or tapped to place
-/// pieces), the delete button and the editor camera, and it saves the edited track under the
-/// player's selected local track name, races it as a test (the editing controls hide meanwhile and
-/// come back when the test ends), shares it on the level creator server and leaves for the level
-/// creator menu.
+/// pieces), the delete button and the editor camera, and it saves the edited track through the
+/// track manager (its name becomes the player's selected local track), races it as a test (the
+/// editing controls hide meanwhile and come back when the test ends), shares it on the level
+/// creator server and leaves for the level creator menu.
 /// </summary>
 public class LevelEditorViewController : TSViewController
 {
-	/// <summary>
-	/// Name the level creator gives a downloaded level; it is never saved over.
-	/// </summary>
-	private const string DOWNLOADED_TRACK_NAME = "ucl_downloaded";
-	private const string NEW_TRACK_NAME_FORMAT = "MyLevel_{0}";
 	private const string UCL_PREFIX = "UCL_";
 
 	[Header("Editing")]
@@ -243,134 +236,26 @@ public class LevelEditorViewController : TSViewController
 	#region Saving
 
 	/// <summary>
-	/// Saves the edited track (in the stored form of version 1) under the player's selected local
-	/// track name. A new level, or a downloaded one, gets a new name first, which becomes the
-	/// selected one. Returns the name.
+	/// Saves the edited track through the track manager, under the name it was opened by (a new
+	/// level, opened from the template, gets a new local name there), and makes that name the
+	/// player's selected local track. Returns the name.
 	/// </summary>
 	public string SaveTrack()
 	{
-		string trackName = PlayerData.selectedLocalTrackName;
-		if (string.IsNullOrEmpty(trackName) || trackName.StartsWith(UCL_PREFIX) || trackName == DOWNLOADED_TRACK_NAME)
+		TrackManager trackManager = SingleSceneSingleton<TrackManager>.Instance;
+		trackManager.Save();
+		string trackName = trackManager.GetTrackName(0);
+		if (PlayerData.selectedLocalTrackName != trackName)
 		{
-			trackName = GetNewTrackName();
 			PlayerData.selectedLocalTrackName = trackName;
 			GameController.SavePlayerData();
 		}
-
-		BuildTrack().SaveAs(trackName);
 
 		if (GameController.debugMessagesActive)
 		{
 			Debug.Log("Level editor: saved track " + trackName);
 		}
 		return trackName;
-	}
-
-	/// <summary>
-	/// The edited track as it stands: the pieces of the editor's track container where they are
-	/// now, in the selected world, with the loaded track's offset and orientation. Links to pieces
-	/// that are gone are dropped.
-	/// </summary>
-	public Track BuildTrack()
-	{
-		Track track = new Track();
-		int worldIndex = (int)PlayerData.SelectedWorldIndex;
-		track.WorldIndex = worldIndex == 0 ? 1 : worldIndex;
-
-		TrackManager trackManager = SingleSceneSingleton<TrackManager>.Exists ? SingleSceneSingleton<TrackManager>.Instance : null;
-		if (trackManager == null || trackManager.trackContainers == null || trackManager.trackContainers.Length == 0)
-		{
-			return track;
-		}
-
-		TrackHeader header = ReadHeader(trackManager.GetSavedTrackData(0));
-		if (header != null)
-		{
-			track.Offset = header.Offset;
-			track.Orientation = header.Orientation;
-		}
-
-		TrackContainer container = trackManager.trackContainers[0];
-		List<Piece> pieces = new List<Piece>();
-		HashSet<string> ids = new HashSet<string>();
-		for (int i = 0; i < Piece.Blocks.Count; i++)
-		{
-			Piece piece = Piece.Blocks[i];
-			if (piece == null || piece.trackContainer != container)
-			{
-				continue;
-			}
-
-			if (string.IsNullOrEmpty(piece.Data.ID))
-			{
-				piece.Data.ID = Guid.NewGuid().ToString();
-			}
-			pieces.Add(piece);
-			ids.Add(piece.Data.ID);
-		}
-
-		for (int i = 0; i < pieces.Count; i++)
-		{
-			Piece piece = pieces[i];
-			PieceData data = piece.Data;
-			data.Position = piece.transform.localPosition;
-			data.Rotation = piece.transform.localRotation;
-			data.Scale = piece.transform.localScale;
-
-			string[] neighbors = new string[2];
-			for (int n = 0; n < neighbors.Length; n++)
-			{
-				string neighbor = piece.Data.Neighbors != null && n < piece.Data.Neighbors.Length ? piece.Data.Neighbors[n] : null;
-				neighbors[n] = !string.IsNullOrEmpty(neighbor) && ids.Contains(neighbor) ? neighbor : string.Empty;
-			}
-			data.Neighbors = neighbors;
-
-			track.Blocks.Add(data);
-		}
-
-		return track;
-	}
-
-	/// <summary>
-	/// The first free name of the form MyLevel_1, MyLevel_2... among the local tracks.
-	/// </summary>
-	private static string GetNewTrackName()
-	{
-		int number = 1;
-		string trackName = string.Format(NEW_TRACK_NAME_FORMAT, number);
-		while (IOUtil.FileExists(trackName + Track.fileExtension, Track.fileSubPath))
-		{
-			number++;
-			trackName = string.Format(NEW_TRACK_NAME_FORMAT, number);
-		}
-		return trackName;
-	}
-
-	private static TrackHeader ReadHeader(string json)
-	{
-		if (string.IsNullOrEmpty(json))
-		{
-			return null;
-		}
-
-		try
-		{
-			return JsonUtility.FromJson<TrackHeader>(json);
-		}
-		catch (Exception)
-		{
-			return null;
-		}
-	}
-
-	/// <summary>
-	/// The part every stored track form shares besides its version: where the track sits.
-	/// </summary>
-	[Serializable]
-	private class TrackHeader
-	{
-		public Vector3 Offset;
-		public Vector3 Orientation;
 	}
 
 	#endregion

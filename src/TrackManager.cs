@@ -1148,6 +1148,16 @@ public class TrackManager : SingleSceneSingleton<TrackManager>
 		return Track.LoadJson(track.levelName, track.trackFileLocation);
 	}
 
+	/// <summary>
+	/// The name the track is saved under; Save gives a track loaded from the template a new one.
+	/// </summary>
+	public string GetTrackName(int trackIndex)
+	{
+		if (trackIndex >= tracks.Count)
+			return null;
+		return tracks[trackIndex].levelName;
+	}
+
 	public bool RenameTrackFile(int trackIndex, string fileName)
 	{
 		if (trackIndex >= tracks.Count)

@@ -105,7 +105,7 @@ namespace Tests.Editor
 		[Fact]
 		public void DownloadByCode_OfAWrongOrUnknownCode_TellsThePlayer_AndKeepsTheSelection()
 		{
-			GameController.PlayerData.selectedLocalTrackName = "MyLevel_1";
+			GameController.PlayerData.selectedLocalTrackName = "local_1";
 			LevelCreatorMenu menu = LevelCreatorMenu.Open(CreatorTab.Download);
 
 			menu.Download.Download_EnterCodeValueSubmitted("ABC");
@@ -115,7 +115,7 @@ namespace Tests.Editor
 
 			menu.Download.Download_EnterCodeValueSubmitted("ZZZZZZZZ");
 			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_ERROR_LEVEL_CREATOR_NOT_FOUND, 400));
-			Assert.Equal("MyLevel_1", GameController.PlayerData.selectedLocalTrackName);
+			Assert.Equal("local_1", GameController.PlayerData.selectedLocalTrackName);
 			Assert.Same(menu.Download, menu.Navigation.TopViewController);
 		}
 
@@ -141,7 +141,7 @@ namespace Tests.Editor
 		public void LevelOfANewerGameVersion_AsksForAnUpdate_AndIsNotHandedOn()
 		{
 			string id = UploadLevel("999.0");
-			GameController.PlayerData.selectedLocalTrackName = "MyLevel_1";
+			GameController.PlayerData.selectedLocalTrackName = "local_1";
 
 			LevelCreatorMenu menu = LevelCreatorMenu.Open(CreatorTab.New);
 			LevelCreatorMenu.Cell(menu.NewScroller, 0).OnPlayButtonClick();
@@ -151,7 +151,7 @@ namespace Tests.Editor
 			menu.Download.Download_EnterCodeValueSubmitted(id.Substring(4));
 			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_UCL_APP_UPDATE, 400));
 			Assert.Same(menu.Download, menu.Navigation.TopViewController);
-			Assert.Equal("MyLevel_1", GameController.PlayerData.selectedLocalTrackName);
+			Assert.Equal("local_1", GameController.PlayerData.selectedLocalTrackName);
 			Assert.False(IOUtil.FileExists(id + Track.fileExtension, Track.fileSubPath));
 		}
 

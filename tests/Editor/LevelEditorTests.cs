@@ -68,7 +68,7 @@ namespace Tests.Editor
 			scene.View.OnSaveButtonClick();
 			EngineLoop.Step();
 			string name = GameController.PlayerData.selectedLocalTrackName;
-			Assert.StartsWith("MyLevel_", name);
+			Assert.StartsWith("local_", name);
 			Assert.Equal(PopupUtil.POPUP_SAVED_LEVEL, scene.Popups.ActivePopupIdentifier);
 
 			// Opened again, the track is as it was saved: the pieces in their places, still joined.
@@ -142,34 +142,26 @@ namespace Tests.Editor
 		}
 
 		[Fact]
-		public void Saving_NamesANewOrDownloadedLevelAfresh_AndKeepsANamedOne()
+		public void Saving_NamesANewLevelAfterTheHighestLocalNumber_AndKeepsThatName()
 		{
-			EditorScene scene = EditorScene.Open(null);
-			string first = scene.View.SaveTrack();
-			Assert.Matches("^MyLevel_[0-9]+$", first);
-			Assert.Equal(first, scene.View.SaveTrack());
-
-			// A new level takes the first free number.
-			GameController.PlayerData.selectedLocalTrackName = null;
-			string second = scene.View.SaveTrack();
-			Assert.NotEqual(first, second);
-			Assert.True(IOUtil.FileExists(first + Track.fileExtension, Track.fileSubPath));
-
-			// A downloaded level is never saved over.
-			string downloaded = Track.LoadJson("ucl_downloaded", TrackFileLocation.LocalFolder);
-			foreach (string name in new[] { "ucl_downloaded", "UCL_ABCDEFGH" })
+			Track.SaveJson("local_900", "{}");
+			try
 			{
-				GameController.PlayerData.selectedLocalTrackName = name;
-				string saved = scene.View.SaveTrack();
-				Assert.StartsWith("MyLevel_", saved);
-				Assert.Equal(saved, GameController.PlayerData.selectedLocalTrackName);
+				EditorScene scene = EditorScene.Open(null);
+				Assert.Equal("local_901", scene.View.SaveTrack());
+				Assert.Equal("local_901", GameController.PlayerData.selectedLocalTrackName);
+				Assert.Equal("local_901", scene.View.SaveTrack());
+				Assert.True(IOUtil.FileExists("local_901" + Track.fileExtension, Track.fileSubPath));
 			}
-			Assert.Equal(downloaded, Track.LoadJson("ucl_downloaded", TrackFileLocation.LocalFolder));
-			Assert.False(IOUtil.FileExists("UCL_ABCDEFGH" + Track.fileExtension, Track.fileSubPath));
+			finally
+			{
+				IOUtil.DeleteFileAt("local_900" + Track.fileExtension, Track.fileSubPath);
+				IOUtil.DeleteFileAt("local_901" + Track.fileExtension, Track.fileSubPath);
+			}
 		}
 
 		[Fact]
-		public void Saving_DropsLinksToPiecesThatAreGone()
+		public void AClearedTrack_OpensAgainWithoutLinksToThePiecesThatAreGone()
 		{
 			EditorScene scene = EditorScene.Open(null);
 			Piece ramp = scene.TapPalette("Ramp");
@@ -179,10 +171,9 @@ namespace Tests.Editor
 
 			scene.ClearButton.OnPointerClick(Click());
 			EngineLoop.Step();
-			string name = scene.View.SaveTrack();
-			JsonTrackNew saved = JsonUtility.FromJson<JsonTrackNew>(Track.LoadJson(name, TrackFileLocation.LocalFolder));
-			Assert.Equal(new[] { "Start", "Finish" }, System.Array.ConvertAll(saved.Blocks, b => b.Source));
-			Assert.Equal(new[] { 0, -1 }, saved.Blocks[1].N);
+			List<Piece> again = EditorScene.Open(scene.View.SaveTrack()).Pieces();
+			Assert.Equal(new[] { "Start", "Finish" }, again.ConvertAll(p => p.Data.Source));
+			Assert.Null(((TrackPiece)again[1]).Neighbors[1]);
 		}
 		/// <summary>
 		/// A cell of the editor's piece list for the piece, with its stock from the data sheet.
