@@ -367,7 +367,8 @@ public class GameController : Singleton<GameController>
 	/// <summary>
 	/// Leaves the race for the main menu: time runs again, watching ends, the player data is saved
 	/// and the menu scene is loaded. After a campaign race the menu opens the world map with the
-	/// level after the one raced selected, unless another destination is already pending.
+	/// level after the one raced selected, unless a follow-up destination (navigateToTokenTwo) is
+	/// already pending.
 	/// </summary>
 	public void NavigateToMainMenuFromGame()
 	{

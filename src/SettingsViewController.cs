@@ -6,8 +6,9 @@ using UnityEngine.UI;
 /// The settings screen: sound effects and music switch on and off (kept in the player's data as
 /// full or zero volume, applied at once to the mixers and to what plays), the race's steering
 /// switches between the lean buttons and tilting the device (kept in the player's data, applied
-/// by the race screen), and the language steps through the table's languages. Its own back button shows only when asked for (the
-/// tutorial does); it is hidden again when the screen has gone.
+/// by the race screen), and the language steps through the table's languages. Its own back
+/// button shows only when asked for (the tutorial does); it is hidden again when the screen has
+/// gone.
 /// </summary>
 public class SettingsViewController : TSViewController
 {

@@ -10,8 +10,8 @@ namespace Tests.Ui
 	/// <summary>
 	/// The main menu scene as its file holds it: the menu screen as the root of the navigation
 	/// controller, the screens its fields reference, the player stats header, the pack teaser,
-	/// the popup controller, the reward manager with its reward screens, the world map containers and the scene
-	/// initializer. Made in a freshly loaded main menu scene.
+	/// the popup controller, the reward manager with its reward screens, the world map
+	/// containers and the scene initializer. Made in a freshly loaded main menu scene.
 	/// </summary>
 	public sealed class MenuScene
 	{
