@@ -366,13 +366,20 @@ public class GameController : Singleton<GameController>
 
 	/// <summary>
 	/// Leaves the race for the main menu: time runs again, watching ends, a try-out ends, the player
-	/// data is saved and the menu scene is loaded.
+	/// data is saved and the menu scene is loaded. After a campaign race the menu opens the world map
+	/// with the level after the one raced selected, unless a follow-up destination
+	/// (navigateToTokenTwo) is already pending.
 	/// </summary>
 	public void NavigateToMainMenuFromGame()
 	{
 		ResumeGame();
 		isObserving = false;
 		PlayerData.TryOuts.EndTryOut();
+		if (gameMode == GameMode.Normal && PlayerData.navigateToTokenTwo == NavigateToType.None)
+		{
+			PlayerData.navigateToToken = NavigateToType.Worldmap;
+			PlayerData.navigateToTokenTwo = NavigateToType.Worldmap_From_Game;
+		}
 		SavePlayerData();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 	}

@@ -186,6 +186,8 @@ namespace Tests.Services
 					PlayerData firstDevice = Player;
 					firstDevice.CooldownTimes.SetCooldownUtcNow("facebook_tease");
 					MenuScene scene = MenuScene.Started();
+					// The day's login bonus screen comes first.
+					Assert.Same(scene.Menu, scene.Press(scene.RewardScreen.OnContinueClick));
 					// The connect tease is due when the menu shows again; its yes logs in.
 					firstDevice.CooldownTimes.SetCooldown("facebook_tease", System.DateTime.UtcNow.AddDays(-4));
 					scene.Press(scene.Menu.OnSettingsButtonClick);
