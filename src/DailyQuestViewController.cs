@@ -510,6 +510,25 @@ public class DailyQuestViewController : TSViewController
     #endregion
 
     #region view lifecycle
+    /// <summary>
+    /// Fills the panels, tickets and chest before the view shows, and hands the stats bar's back
+    /// button to this view's Back.
+    /// </summary>
+    public override void ViewWillAppear(bool animated)
+    {
+        base.ViewWillAppear(animated);
+
+        // The delegate is created once, so ViewWillDisappear can recognise it as this view's.
+        if (externalBackButtonAction == null)
+        {
+            externalBackButtonAction = Back;
+        }
+        PlayerStatsViewController.CurrentBackAction = externalBackButtonAction;
+
+        SetSpriteValues();
+        RefreshItems(true);
+    }
+
     public override void ViewDidAppear(bool animated)
     {
         base.ViewDidAppear(animated);

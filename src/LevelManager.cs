@@ -822,7 +822,8 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 
 	/// <summary>
 	/// Stores the restart point. A checkpoint (once per checkpoint) keeps the time, score and coins
-	/// it is reached with and is noted in the recording; no checkpoint means the start.
+	/// it is reached with, is noted in the recording and counts for the daily quests; no checkpoint
+	/// means the start.
 	/// </summary>
 	public void SetCheckPoint(CheckPoint checkPoint, Vector3 position, Quaternion rotation)
 	{
@@ -841,6 +842,7 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 		}
 
 		StoreCheckpoint(checkPoint.Id, gameTime);
+		GameController.QuestManager.AddProgressForType(QuestType.CHECKPOINT);
 	}
 
 	/// <summary>
@@ -947,8 +949,9 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 	}
 
 	/// <summary>
-	/// The racer crossed the finish: the run ends, waiting points count and the rewards are given
-	/// (not for a daily score race, whose results screen settles it, nor for an editor test).
+	/// The racer crossed the finish: the run ends, waiting points count, the race counts for the
+	/// daily quests and the rewards are given (not for a daily score race, whose results screen
+	/// settles it, nor for an editor test).
 	/// </summary>
 	public void FinishLevel()
 	{
@@ -967,6 +970,8 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 			ghostRecorder.StopRecording();
 		}
 
+		GameController.QuestManager.AddProgressForType(QuestType.RACES);
+
 		if (!IsLevelEditorTesting && GameController.GameMode != GameMode.DailyChallenge && GameController.GameMode != GameMode.DailyScoreChallenge)
 		{
 			lastResult = GiveFinishRewards();
@@ -977,8 +982,9 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 
 	/// <summary>
 	/// Stars for the time; the level's best time and score; gold for the stars and the coins
-	/// picked up; experience for the stars not earned before (which can level the player up); a
-	/// diamond the first time the level's diamond is taken. The player data is saved after.
+	/// picked up; experience for the stars not earned before (which can level the player up), each
+	/// of which also counts for the daily quests; a diamond the first time the level's diamond is
+	/// taken. The player data is saved after.
 	/// </summary>
 	private LevelResult GiveFinishRewards()
 	{
@@ -1013,6 +1019,7 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 		for (int star = previousStars + 1; star <= result.stars; star++)
 		{
 			result.experience += DataSheet.Rewards.GetSingleXPRewardForStar(star, mode);
+			GameController.QuestManager.AddProgressForType(QuestType.STARS);
 		}
 		result.diamonds = (diamondCollected && !hadDiamond) ? 1 : 0;
 

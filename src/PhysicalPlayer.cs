@@ -229,7 +229,8 @@ public class PhysicalPlayer : MonoBehaviour
 
 	/// <summary>
 	/// Sums the spin made in the air; every full turn adds flip score that is only kept once the
-	/// ride lands.
+	/// ride lands, and counts for the daily quests as a front flip (clockwise, nose down) or a back
+	/// flip.
 	/// </summary>
 	private void UpdateFlips(float degreesThisStep)
 	{
@@ -249,8 +250,10 @@ public class PhysicalPlayer : MonoBehaviour
 			airRotation += degreesThisStep;
 			while (Mathf.Abs(airRotation) >= 360f)
 			{
+				QuestType flip = airRotation < 0f ? QuestType.FRONTFLIPS : QuestType.BACKFLIPS;
 				airRotation -= Mathf.Sign(airRotation) * 360f;
 				levelManager.scoreManager.AddDelayedScore(flipScore);
+				GameController.QuestManager.AddProgressForType(flip);
 			}
 		}
 

@@ -85,9 +85,10 @@ public class PlayerCurrencyModel
         }
 
         // The earn event fires only for positive deltas when trackEarnedCurrency is set. The spend
-        // event fires for every negative delta.
+        // event fires for every negative delta. Earned gold counts for the daily quests.
         if (trackEarnedCurrency && delta > 0) {
             UREvents.AddGoldEvent(delta, reason, location);
+            QuestManager.AddProgressForType(QuestType.GOLD, delta);
         }
 
         if (delta < 0) {

@@ -96,6 +96,7 @@ namespace Tests.Daily
 			Assert.True(EngineLoop.RunUntil(() => DailyScenes.Rows(view).Count == 1, 300));
 			Assert.Equal(new[] { "1", Shown(silver), "900m" }, DailyScenes.Rows(view)[0]);
 			Assert.Equal(DailyChallengeLeague.Silver, Challenge.Get<DailyChallengeLeague>("league"));
+			Assert.Equal("Silver League", Scene.Get<Text>(view, "titleText").text);
 			List<LeagueTabObject> tabs = Scene.Get<List<LeagueTabObject>>(view, "leagueTabs");
 			Assert.Equal(new[] { false, true, false }, tabs.Select(tab => tab.ActiveTab.activeSelf));
 			Assert.True(Scene.Get<GameObject>(view, "raceButtonParentObject").activeSelf);

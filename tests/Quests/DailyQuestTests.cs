@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Tests.Game;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -58,6 +59,53 @@ namespace Tests.Quests
 			Assert.Equal(diamonds + 2, QuestMenu.Diamonds);
 			Assert.DoesNotContain(quest, QuestMenu.Quests.GetAllQuests());
 			Assert.Equal(2, QuestMenu.Quests.GetAllQuests().Count);
+		}
+
+		[Fact]
+		public void ARace_MovesTheQuestsOfItsCheckpoints_Flips_Finish_Stars_AndTheGoldItPays()
+		{
+			PlayerSetup.FinishTutorial();
+			RaceScene.ClearLevelScore(1);
+			QuestMenu.Player.Experience.data.experience = 0;
+			string[] identifiers = { "Q_Races", "Q_Stars", "Q_Checkpoints", "Q_Gold", "Q_Flips" };
+			QuestMenu.Quests.Load(new URQuestManagerSaveData
+			{
+				questsRenewedTimestamp = DateTime.UtcNow.Ticks,
+				quests = identifiers.Select((id, slot) => new URQuestSaveData { identifier = id, quantity = Sheet.QuestModel.GetQuestById(id).quantity, slotIndex = slot }).ToList(),
+				questsOnCooldown = new List<URQuestSaveData>(),
+				tickets = new List<URQuestTicketSaveData>()
+			});
+			Dictionary<string, URQuest> quests = QuestMenu.Quests.GetAllQuests().ToDictionary(q => q.Identifier);
+			int gold = QuestMenu.Gold;
+
+			using (RaceScene race = RaceScene.StartCampaignLevel(1))
+			{
+				race.ContinueFromPowerups();
+				Assert.True(race.DriveUntil(() => race.Level.currentCheckpointIdentifier != null, 500));
+				Assert.Equal(0.25f, quests["Q_Checkpoints"].Progress, 4);
+
+				// Lifted off the track, leaning forward for a full turn: one front flip. Then back
+				// where it was, moving as it was.
+				Vector3 position = race.Rider.transform.position;
+				Quaternion rotation = race.Rider.transform.rotation;
+				Vector3 velocity = race.Rider.Rigidbody.velocity;
+				race.Rider.Rigidbody.position = position + Vector3.up * 20f;
+				race.Hud.OnRotateRightPressed(true);
+				Assert.True(EngineLoop.RunUntil(() => quests["Q_Flips"].Progress > 0f, 300));
+				race.Hud.OnRotateRightPressed(false);
+				Assert.Equal(0.1f, quests["Q_Flips"].Progress, 4);
+				race.Rider.PlaceAt(position, rotation);
+				race.Rider.Rigidbody.velocity = velocity;
+
+				Assert.True(race.DriveUntil(() => race.Level.LastResult != null, 1000));
+				Assert.Equal(3, race.Level.LastResult.stars);
+			}
+
+			Assert.Equal(1f / 3f, quests["Q_Races"].Progress, 4);
+			Assert.Equal(3f / 5f, quests["Q_Stars"].Progress, 4);
+			Assert.Equal(0.25f, quests["Q_Checkpoints"].Progress, 4);
+			Assert.Equal((QuestMenu.Gold - gold) / 500f, quests["Q_Gold"].Progress, 4);
+			Assert.True(quests["Q_Gold"].Progress > 0f);
 		}
 
 		[Fact]
@@ -129,11 +177,16 @@ namespace Tests.Quests
 			QuestMenu.Quests.AddProgress(active[2].Identifier, 1f);
 			Assert.True(QuestMenu.Quests.HasEnoughTickets());
 			int diamonds = QuestMenu.Diamonds;
+			// The chest holds a spin of the daily prize wheel, whose prize comes on top.
+			UnityEngine.Random.InitState(1);
+			PrizeWheelOptionData spin = Sheet.PrizeWheel.GetById("PW_Daily").options[Sheet.PrizeWheel.GetRandomPrizeIndex("PW_Daily")];
+			UnityEngine.Random.InitState(1);
 			menu.View.OnClickedGrandPrizeButton();
 			EngineLoop.Run(2);
 
-			Assert.Equal(gold + prize.rewardData.goldAmount, QuestMenu.Gold);
-			Assert.Equal(diamonds + prize.rewardData.diamondAmount, QuestMenu.Diamonds);
+			Assert.Equal("PW_Daily", menu.Rewards.LastPrizeWheelIdentifer);
+			Assert.Equal(gold + prize.rewardData.goldAmount + (spin.type == "gold" ? spin.amount : 0), QuestMenu.Gold);
+			Assert.Equal(diamonds + prize.rewardData.diamondAmount + (spin.type == "diamond" ? spin.amount : 0), QuestMenu.Diamonds);
 			Assert.Equal(Sheet.DailyQuestGrandPrize.GetGrandPrizeChestTypeFromString(prize.chestType), RewardManager.activeRewardChestType);
 			Assert.Empty(QuestMenu.Quests.Tickets);
 			Assert.NotSame(prize, QuestMenu.Quests.GetCurrentGrandPrize());

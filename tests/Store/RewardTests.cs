@@ -96,7 +96,9 @@ namespace Tests.Store
 			DataDailyQuestGrandPrize chest = StoreSetup.Sheet.DailyQuestGrandPrize.data.Find(c => c.chestType == "BRONZE");
 			int done = 0;
 
-			// What the daily quests' grand prize button hands over for its chest.
+			// What the daily quests' grand prize button hands over for its chest. Its prize wheel
+			// lands on a shield here, which leaves gold, diamonds and experience to the chest.
+			UnityEngine.Random.InitState(2);
 			RewardManager.activeRewardChestType = StoreSetup.Sheet.DailyQuestGrandPrize.GetGrandPrizeChestTypeFromString(chest.chestType);
 			s.Rewards.Reward(RewardSource.DailyQuestGrandPrizeChest, chest.rewardData, "Daily Quests", string.Empty, () => done++);
 			Assert.Equal(500, StoreSetup.Gold);

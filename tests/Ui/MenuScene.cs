@@ -114,6 +114,13 @@ namespace Tests.Ui
 			Set(Menu, "levelSelectionViewController", LevelSelection);
 			Set(Menu, "settingsViewController", Settings);
 			Set(Menu, "dailyquestViewController", Missions);
+			System.Collections.Generic.List<DailyQuestViewController.QuestPanel> questPanels = new System.Collections.Generic.List<DailyQuestViewController.QuestPanel>();
+			for (int i = 0; i < 3; i++)
+			{
+				questPanels.Add(new DailyQuestViewController.QuestPanel());
+				Prefab.Fill(questPanels[i]);
+			}
+			Set(Missions, "questPanels", questPanels);
 			Set(Menu, "storeViewController", Store);
 			Set(Menu, "tutorialCharacterSelectViewController", TutorialScreen);
 			Set(Menu, "playerStatsViewController", PlayerStats);
