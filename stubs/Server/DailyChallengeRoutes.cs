@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -265,6 +266,22 @@ namespace GameServer
 			endlessIndexOrder = order.ToArray();
 			endlessTracksAppVersion = request.Get("AppVersion");
 			return Reply.Data(true);
+		}
+
+		/// <summary>
+		/// Holds the names of the endless tracks among the game's track files in a folder
+		/// (Endless*.json), as an upload of them with no track order and no app version would.
+		/// </summary>
+		public static void HoldEndlessTracks(string folder)
+		{
+			string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, "Endless*.json") : new string[0];
+			Array.Sort(files, StringComparer.Ordinal);
+			endlessTrackFilenames.Clear();
+			foreach (string file in files)
+			{
+				endlessTrackFilenames.Add(Path.GetFileNameWithoutExtension(file));
+			}
+			Console.WriteLine("Endless tracks from " + folder + ": " + string.Join(", ", endlessTrackFilenames));
 		}
 
 		/// <summary>

@@ -11,7 +11,8 @@ namespace Tests.Support
 {
 	/// <summary>
 	/// The game server stand-in (stubs/Server) run as its own process on a free 127.0.0.1 port,
-	/// with a folder of data sheets it offers.
+	/// with a folder of data sheets it offers and, as the README starts it, the game's endless
+	/// tracks.
 	/// </summary>
 	public sealed class ServerProcess : IDisposable
 	{
@@ -59,6 +60,8 @@ namespace Tests.Support
 			start.ArgumentList.Add(dll);
 			start.ArgumentList.Add(Port.ToString());
 			start.ArgumentList.Add(SheetsFolder);
+			start.ArgumentList.Add("--endless-tracks");
+			start.ArgumentList.Add(Path.Combine(Repo.Root, "src", "Resources", "IPSpecific", "Track Data", "Tracks"));
 			Process started = Process.Start(start);
 			started.BeginOutputReadLine();
 			started.BeginErrorReadLine();

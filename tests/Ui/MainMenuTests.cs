@@ -9,7 +9,7 @@ namespace Tests.Ui
 	/// The main menu's buttons and the rules its start and its buttons follow.
 	/// </summary>
 	[Collection("Game")]
-	public class MainMenuTests
+	public class MainMenuTests : System.IDisposable
 	{
 		private readonly Tests.Support.GameFixture game;
 
@@ -18,15 +18,22 @@ namespace Tests.Ui
 			this.game = game;
 		}
 
+		public void Dispose()
+		{
+			System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", game.Server.Url);
+		}
+
 		[Fact]
 		public void MenuButtons_LeadWhereTheCodeSays_ThroughTheNavigationController()
 		{
 			PlayerSetup.FinishTutorial();
 			// The connect tease was offered lately, so no popup comes up on the menu.
 			GameController.PlayerData.CooldownTimes.SetCooldownUtcNow("facebook_tease");
-			DailyChallengeRaces.Offer(game.Server);
+			// A server started as the README starts it, given nothing since.
+			using (ServerProcess plain = new ServerProcess())
 			using (GameLog log = new GameLog())
 			{
+				System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", plain.Url);
 				MenuScene scene = MenuScene.Started();
 				Assert.Same(scene.Menu, scene.Navigation.TopViewController);
 
@@ -48,8 +55,20 @@ namespace Tests.Ui
 				Assert.Same(scene.Settings, scene.Press(scene.Menu.OnSettingsButtonClick));
 				scene.BackToMenu();
 
+				// The quest screen shows the day's quests in words, each in the panel of its slot.
+				GameController.QuestManager.RenewQuests();
 				Assert.Same(scene.Missions, scene.Press(scene.Menu.OnMissionsButtonClick));
 				Assert.True(GameController.QuestManager.HasSeenQuestsForToday);
+				System.Collections.Generic.List<DailyQuestViewController.QuestPanel> panels = Scene.Get<System.Collections.Generic.List<DailyQuestViewController.QuestPanel>>(scene.Missions, "questPanels");
+				for (int slot = 0; slot < panels.Count; slot++)
+				{
+					URQuest quest = GameController.QuestManager.GetAllQuests().Find(q => q.SlotIndex == slot);
+					Assert.NotNull(quest);
+					Assert.Equal(quest.GetTitle(), panels[slot].title.text);
+					Assert.Equal(quest.GetDescription(), panels[slot].description.text);
+					Assert.Equal(quest.RewardQuantity.ToString(), panels[slot].reward.text);
+					Assert.DoesNotContain("DQ_", quest.GetTitle() + quest.GetDescription());
+				}
 				scene.BackToMenu();
 
 				Assert.Same(scene.DailyChallenge, scene.Press(scene.Menu.OnDailyChallengeLeaderboardButtonClick));
@@ -226,6 +245,39 @@ namespace Tests.Ui
 				});
 				localization.SetLanguage("en-US");
 				DaltavikAds.StandInReset();
+			}
+		}
+
+		[Fact]
+		public void BackFromARace_TheMenuShowsTheBundledSheetsFirstPromo_TheRatePrompt()
+		{
+			PlayerSetup.FinishTutorial();
+			PlayerData player = GameController.PlayerData;
+			player.CooldownTimes.SetCooldownUtcNow("facebook_tease");
+			player.PromotypeToShowIndex = 0;
+			player.HasSeenUserRateAppToday = false;
+			player.DidUserRateApp = false;
+			MainMenuViewController.ShowPromo = true;
+			try
+			{
+				MenuScene scene = new MenuScene();
+				PromoScreenShower promos = Tests.Support.Scene.Create<PromoScreenShower>("PromoScreenShower");
+				RateAppPromoViewController rate = Prefab.Complete(UiScene.View<RateAppPromoViewController>("RateAppPromo"));
+				TSNavigationController promoNavigation = UiScene.Navigation(UiScene.View<TSViewController>("PromoRoot"));
+				Tests.Support.Scene.Set(promos, "mainNavigationController", scene.Navigation);
+				Tests.Support.Scene.Set(promos, "promoNavigationController", promoNavigation);
+				Tests.Support.Scene.Set(promos, "rateAppPromo", rate);
+				Prefab.Complete(promos).gameObject.SetActive(true);
+				Tests.Support.Scene.Set(scene.Menu, "promoscreenShower", promos);
+				scene.UntilStarted();
+
+				Assert.True(EngineLoop.RunUntil(() => promoNavigation.TopViewController == rate && !promoNavigation.IsInTransition, 300));
+				Assert.True(player.HasSeenUserRateAppToday);
+				Assert.Equal(1, player.PromotypeToShowIndex);
+			}
+			finally
+			{
+				MainMenuViewController.ShowPromo = false;
 			}
 		}
 
