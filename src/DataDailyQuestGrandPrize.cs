@@ -34,15 +34,16 @@ public class DataDailyQuestGrandPrizeModel
 	}
 
 	/// <summary>
-	/// The prize for the chest opened after timesOpened others; null past the last row.
+	/// The prize for the chest opened after timesOpened others; past the last row the last chest
+	/// comes again. Null only for a sheet without chests.
 	/// </summary>
 	public DataDailyQuestGrandPrize GetGrandPrize(int timesOpened)
 	{
-		if (timesOpened < 0 || timesOpened >= data.Count)
+		if (timesOpened < 0 || data.Count == 0)
 		{
 			return null;
 		}
-		return data[timesOpened];
+		return data[Math.Min(timesOpened, data.Count - 1)];
 	}
 
 	/// <summary>

@@ -189,7 +189,13 @@ namespace Tests.Quests
 			Assert.Equal(diamonds + prize.rewardData.diamondAmount + (spin.type == "diamond" ? spin.amount : 0), QuestMenu.Diamonds);
 			Assert.Equal(Sheet.DailyQuestGrandPrize.GetGrandPrizeChestTypeFromString(prize.chestType), RewardManager.activeRewardChestType);
 			Assert.Empty(QuestMenu.Quests.Tickets);
-			Assert.NotSame(prize, QuestMenu.Quests.GetCurrentGrandPrize());
+
+			// Past the sheet's last chest the last one comes again, and the screen still fills.
+			int opened = Scene.Get<int>(QuestMenu.Quests, "numberOfTimesOpenedGrandPrize");
+			Scene.Set(QuestMenu.Quests, "numberOfTimesOpenedGrandPrize", Sheet.DailyQuestGrandPrize.data.Count + 1);
+			Assert.Same(Sheet.DailyQuestGrandPrize.data.Last(), QuestMenu.Quests.GetCurrentGrandPrize());
+			menu.View.ViewWillAppear(false);
+			Scene.Set(QuestMenu.Quests, "numberOfTimesOpenedGrandPrize", opened);
 		}
 
 		[Fact]
