@@ -195,6 +195,7 @@ namespace Tests.Quests
 			Scene.Set(QuestMenu.Quests, "numberOfTimesOpenedGrandPrize", Sheet.DailyQuestGrandPrize.data.Count + 1);
 			Assert.Same(Sheet.DailyQuestGrandPrize.data.Last(), QuestMenu.Quests.GetCurrentGrandPrize());
 			menu.View.ViewWillAppear(false);
+			menu.View.ViewWillDisappear(false);
 			Scene.Set(QuestMenu.Quests, "numberOfTimesOpenedGrandPrize", opened);
 		}
 
