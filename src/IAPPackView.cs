@@ -1,7 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using TSGUI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,7 +7,7 @@ using UnityEngine.UI;
 /// packs with an animated preview) or the buttons that buy it. A paid purchase grants the pack
 /// through the RewardManager; an unpaid one grants nothing and leaves the popup open.
 /// </summary>
-public class IAPPackView : MonoBehaviour
+public class IAPPackView : EffectsPopup
 {
 	[Serializable]
 	public class PurchaseButton
@@ -38,10 +35,6 @@ public class IAPPackView : MonoBehaviour
 
 	private const float REFRESH_INTERVAL = 0.2f;
 
-	[Header("Effects")]
-	[SerializeField] private List<TSEffectsGroup> inEffects = new List<TSEffectsGroup>();
-	[SerializeField] private List<TSEffectsGroup> outEffects = new List<TSEffectsGroup>();
-
 	[Header("Buttons")]
 	[SerializeField] private PurchaseButton purchaseButtonNormal;
 	[SerializeField] private PurchaseButton purchaseButtonSale;
@@ -67,8 +60,6 @@ public class IAPPackView : MonoBehaviour
 	private Action onPreview;
 	private Action onPurchased;
 	private Action onClose;
-
-	public bool IsShowing { get; private set; }
 
 	private PlayerData PlayerData
 	{
@@ -117,40 +108,12 @@ public class IAPPackView : MonoBehaviour
 		this.onClose = onClose;
 
 		UpdateValues();
-
-		if (!gameObject.activeSelf)
-		{
-			gameObject.SetActive(true);
-		}
-
-		StartCoroutine(ShowRoutine());
+		ShowPopup();
 	}
 
-	private IEnumerator ShowRoutine()
+	public override void Hide()
 	{
-		// Showing again while shown only updates the content.
-		if (!IsShowing)
-		{
-			yield return null;
-			IsShowing = true;
-			for (int i = 0; i < inEffects.Count; i++)
-			{
-				inEffects[i].Play(true);
-			}
-		}
-	}
-
-	public void Hide()
-	{
-		if (IsShowing)
-		{
-			IsShowing = false;
-			for (int i = 0; i < outEffects.Count; i++)
-			{
-				outEffects[i].Play(true);
-			}
-		}
-
+		base.Hide();
 		isShowingLimitedOffer = false;
 	}
 

@@ -1,7 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using TSGUI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,14 +8,10 @@ using UnityEngine.UI;
 /// (PlayerTryOutModel): an item already tried out is not offered again and the level starts as it
 /// is.
 /// </summary>
-public class TryOutRecommandedRideOrCharacterPopup : MonoBehaviour
+public class TryOutRecommandedRideOrCharacterPopup : EffectsPopup
 {
 	private const string RECOMMENDED_TITLE_KEY = "popup_tryout_recommended_title_txt";
 	private const string FORCED_TITLE_KEY = "popup_tryout_forced_title_txt";
-
-	[Header("Effects")]
-	[SerializeField] private List<TSEffectsGroup> inEffects = new List<TSEffectsGroup>();
-	[SerializeField] private List<TSEffectsGroup> outEffects = new List<TSEffectsGroup>();
 
 	[Header("Texts")]
 	[SerializeField] private Text titleText;
@@ -34,8 +27,6 @@ public class TryOutRecommandedRideOrCharacterPopup : MonoBehaviour
 	private Action onTryOut;
 	private Action onDecline;
 	private string shownIdentifier;
-
-	public bool IsShowing { get; private set; }
 
 	private PlayerData PlayerData
 	{
@@ -115,8 +106,7 @@ public class TryOutRecommandedRideOrCharacterPopup : MonoBehaviour
 			});
 		}
 
-		gameObject.SetActive(true);
-		StartCoroutine(ShowRoutine());
+		ShowPopup();
 	}
 
 	private bool IsUnlocked(DataSelectable selectable)
@@ -126,34 +116,6 @@ public class TryOutRecommandedRideOrCharacterPopup : MonoBehaviour
 			return PlayerData.RideUnlocks.HasUnlocked(selectable.identifier);
 		}
 		return PlayerData.CharacterUnlocks.HasUnlocked(selectable.identifier);
-	}
-
-	private IEnumerator ShowRoutine()
-	{
-		if (!IsShowing)
-		{
-			// One frame passes before the popup counts as shown and plays in.
-			yield return null;
-			IsShowing = true;
-			for (int i = 0; i < inEffects.Count; i++)
-			{
-				inEffects[i].Play(true);
-			}
-		}
-	}
-
-	public void Hide()
-	{
-		if (!IsShowing)
-		{
-			return;
-		}
-
-		IsShowing = false;
-		for (int i = 0; i < outEffects.Count; i++)
-		{
-			outEffects[i].Play(true);
-		}
 	}
 
 	public void OnTryOutButtonClick()
