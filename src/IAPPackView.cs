@@ -133,6 +133,24 @@ public class IAPPackView : EffectsPopup
 
 	private void UpdateValues()
 	{
+		ShowPackDetails(pack, titleText, flavorText, packImage, packContents);
+
+		isShowingLimitedOffer = pack.IsLimitedOfferRunning;
+		if (limitedOfferContainer != null)
+		{
+			limitedOfferContainer.SetActive(isShowingLimitedOffer);
+		}
+		refreshCooldown = 0f;
+
+		UpdateButtons();
+	}
+
+	/// <summary>
+	/// Shows the pack's title, its flavor text (hidden when it has none), its banner and its
+	/// contents; parts that are not assigned are skipped.
+	/// </summary>
+	public static void ShowPackDetails(DataIAPPack pack, Text titleText, Text flavorText, Image packImage, PackContentsDoubleLine packContents)
+	{
 		if (titleText != null)
 		{
 			titleText.text = TSLocalization.GetTranslation(pack.titleKey);
@@ -151,22 +169,13 @@ public class IAPPackView : EffectsPopup
 		if (packImage != null)
 		{
 			packImage.sprite = PackIcons.GetInstance().GetSpriteBannerByPackId(pack);
-			packImage = PackIcons.GetInstance().UpdateMaterialOfImageWithPack(packImage, pack);
+			PackIcons.GetInstance().UpdateMaterialOfImageWithPack(packImage, pack);
 		}
 
 		if (packContents != null)
 		{
 			packContents.SetData(new PackContentsLineData(pack));
 		}
-
-		isShowingLimitedOffer = pack.IsLimitedOfferRunning;
-		if (limitedOfferContainer != null)
-		{
-			limitedOfferContainer.SetActive(isShowingLimitedOffer);
-		}
-		refreshCooldown = 0f;
-
-		UpdateButtons();
 	}
 
 	/// <summary>

@@ -67,31 +67,7 @@ public class PackContentsViewController : TSViewController
 			return;
 		}
 
-		if (textPackTitle != null)
-		{
-			textPackTitle.text = TSLocalization.GetTranslation(shownPack.titleKey);
-		}
-
-		if (textFlavor != null)
-		{
-			bool hasFlavor = !string.IsNullOrEmpty(shownPack.flavorTextKey);
-			textFlavor.gameObject.SetActive(hasFlavor);
-			if (hasFlavor)
-			{
-				textFlavor.text = TSLocalization.GetTranslation(shownPack.flavorTextKey);
-			}
-		}
-
-		if (imagePack != null)
-		{
-			imagePack.sprite = PackIcons.GetInstance().GetSpriteBannerByPackId(shownPack);
-			imagePack = PackIcons.GetInstance().UpdateMaterialOfImageWithPack(imagePack, shownPack);
-		}
-
-		if (packContents != null)
-		{
-			packContents.SetData(new PackContentsLineData(shownPack));
-		}
+		IAPPackView.ShowPackDetails(shownPack, textPackTitle, textFlavor, imagePack, packContents);
 
 		if (productPriceButton != null)
 		{
