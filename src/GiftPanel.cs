@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -54,6 +55,31 @@ public class GiftPanel
             else
             {
                 AmountText.text = currencyAmount.ToString();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Fills the panels in order, one reward each; the panels past the last reward are hidden.
+    /// </summary>
+    public static void SetRewards(List<GiftPanel> panels, List<SingleReward> rewards)
+    {
+        for (int i = 0; i < panels.Count; i++)
+        {
+            GiftPanel panel = panels[i];
+            if (panel == null)
+            {
+                continue;
+            }
+
+            bool hasReward = i < rewards.Count;
+            if (panel.ParentObj != null)
+            {
+                panel.ParentObj.SetActive(hasReward);
+            }
+            if (hasReward)
+            {
+                panel.SetReward(rewards[i]);
             }
         }
     }

@@ -112,24 +112,7 @@ public class MultipleRewardsViewController : TSViewController
 		List<SingleReward> parts = shownReward == null ? new List<SingleReward>() : shownReward.CreateRewardCollection();
 		parts.RemoveAll(part => string.IsNullOrEmpty(part.rewardType));
 
-		for (int i = 0; i < rewardPanels.Count; i++)
-		{
-			GiftPanel panel = rewardPanels[i];
-			if (panel == null)
-			{
-				continue;
-			}
-
-			bool hasPart = i < parts.Count;
-			if (panel.ParentObj != null)
-			{
-				panel.ParentObj.SetActive(hasPart);
-			}
-			if (hasPart)
-			{
-				panel.SetReward(parts[i]);
-			}
-		}
+		GiftPanel.SetRewards(rewardPanels, parts);
 	}
 
 	private void UpdateDoubleRewardsView()

@@ -44,26 +44,11 @@ public class PackContentsDoubleLine : MonoBehaviour
 			Debug.LogWarningFormat("PackContentsDoubleLine: {0} contents for {1} slots; the rest is not shown.", contents.Count, slots.Count);
 		}
 
-		for (int i = 0; i < slots.Count; i++)
+		GiftPanel.SetRewards(slots, contents);
+		for (int i = 0; i < slots.Count && i < contents.Count; i++)
 		{
 			GiftPanel slot = slots[i];
-			if (slot == null)
-			{
-				continue;
-			}
-
-			bool hasContent = i < contents.Count;
-			if (slot.ParentObj != null)
-			{
-				slot.ParentObj.SetActive(hasContent);
-			}
-			if (!hasContent)
-			{
-				continue;
-			}
-
-			slot.SetReward(contents[i]);
-			if (slot.RewardImg != null)
+			if (slot != null && slot.RewardImg != null)
 			{
 				Color color = slot.RewardImg.color;
 				color.a = (!data.isRewardDisplay && data.IsOwned(contents[i])) ? ownedItemAlpha : 1f;

@@ -124,23 +124,6 @@ public class SuperPrizeViewController : TSViewController
 		DataRewards row = DataSheet == null ? null : DataSheet.Rewards.GetById(SUPERPRIZE_REWARD);
 		List<SingleReward> parts = row == null ? new List<SingleReward>() : row.rewardData.CreateRewardCollection();
 
-		for (int i = 0; i < rewardPanels.Count; i++)
-		{
-			GiftPanel panel = rewardPanels[i];
-			if (panel == null)
-			{
-				continue;
-			}
-
-			bool hasPart = i < parts.Count;
-			if (panel.ParentObj != null)
-			{
-				panel.ParentObj.SetActive(hasPart);
-			}
-			if (hasPart)
-			{
-				panel.SetReward(parts[i]);
-			}
-		}
+		GiftPanel.SetRewards(rewardPanels, parts);
 	}
 }
