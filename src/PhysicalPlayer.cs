@@ -10,8 +10,7 @@ using UnityEngine;
 [RequireComponent(typeof(Rigidbody))]
 public class PhysicalPlayer : MonoBehaviour
 {
-	[SerializeField]
-	private Rigidbody body;
+	[SerializeField] private Rigidbody body;
 
 	[Tooltip("Collider of the shield bubble, active while the shield powerup is on.")]
 	public Collider ShieldCollider;
@@ -29,47 +28,33 @@ public class PhysicalPlayer : MonoBehaviour
 	public bool IsPreviewPlayer;
 
 	[Header("Driving")]
-	[SerializeField]
-	private float baseAcceleration = 6f;
-	[SerializeField]
-	private float accelerationPerLevel = 0.6f;
-	[SerializeField]
-	private float baseTopSpeed = 10f;
-	[SerializeField]
-	private float topSpeedPerLevel = 0.75f;
+	[SerializeField] private float baseAcceleration = 6f;
+	[SerializeField] private float accelerationPerLevel = 0.6f;
+	[SerializeField] private float baseTopSpeed = 10f;
+	[SerializeField] private float topSpeedPerLevel = 0.75f;
 	[Tooltip("Braking and reversing use this share of the acceleration.")]
-	[SerializeField]
-	private float brakeFactor = 0.75f;
+	[SerializeField] private float brakeFactor = 0.75f;
 
 	[Header("Leaning")]
 	[Tooltip("Angular acceleration around the depth axis at full rotation input, in degrees per second squared.")]
-	[SerializeField]
-	private float leanAcceleration = 540f;
-	[SerializeField]
-	private float maxLeanSpeed = 360f;
+	[SerializeField] private float leanAcceleration = 540f;
+	[SerializeField] private float maxLeanSpeed = 360f;
 	[Tooltip("Share of the spin kept per second when there is no rotation input.")]
-	[SerializeField]
-	private float leanDamping = 0.1f;
+	[SerializeField] private float leanDamping = 0.1f;
 
 	[Header("Boost")]
 	[Tooltip("Seconds a boost lasts, plus boostDurationPerLevel for each point of the character's boost.")]
-	[SerializeField]
-	private float baseBoostDuration = 1f;
-	[SerializeField]
-	private float boostDurationPerLevel = 0.1f;
+	[SerializeField] private float baseBoostDuration = 1f;
+	[SerializeField] private float boostDurationPerLevel = 0.1f;
 	[Tooltip("Forward acceleration of a boost, plus boostAccelerationPerLevel for each point of the character's boost chain.")]
-	[SerializeField]
-	private float baseBoostAcceleration = 6f;
-	[SerializeField]
-	private float boostAccelerationPerLevel = 0.6f;
+	[SerializeField] private float baseBoostAcceleration = 6f;
+	[SerializeField] private float boostAccelerationPerLevel = 0.6f;
 
 	[Header("Score")]
-	[SerializeField]
-	private int flipScore = 50;
+	[SerializeField] private int flipScore = 50;
 
 	[Header("Water")]
-	[SerializeField]
-	private float submersionDepth = 1f;
+	[SerializeField] private float submersionDepth = 1f;
 
 	private int contactPoints;
 	private int contactsThisStep;
