@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Tests.Game;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -95,12 +96,15 @@ namespace Tests.Editor
 			Assert.Equal("UCL_" + code, GameController.PlayerData.selectedLocalTrackName);
 			Assert.Equal(NavigateToType.LevelCreator_Download, GameController.PlayerData.userCreatedSource);
 
-			RaceScene race = RaceScene.Start();
-			List<Piece> pieces = race.Pieces();
-			Assert.Equal(new[] { "Start", "Finish", "Ramp" }, pieces.ConvertAll(p => p.Data.Source));
-			Near(new Vector3(40f, 0f, 0f), pieces[2].transform.localPosition);
-			Assert.True(race.LevelManager.IsTimerRunning);
-			Near(pieces[0].GetComponentInChildren<StartLine>().transform.position, race.Player.PhysicalPlayer.transform.position, 0.1f);
+			using (RaceScene race = RaceScene.StartUserCreatedLevel())
+			{
+				List<Piece> pieces = Piece.Blocks.FindAll(p => p.trackContainer == race.Track.trackContainers[0]);
+				Assert.Equal(new[] { "Start", "Finish", "Ramp" }, pieces.ConvertAll(p => p.Data.Source));
+				Near(new Vector3(40f, 0f, 0f), pieces[2].transform.localPosition);
+				race.ContinueFromPowerups();
+				Assert.True(race.Level.IsTimerRunning);
+				Near(race.StartLinePosition, race.Rider.transform.position, 0.1f);
+			}
 		}
 		[Fact]
 		public void DownloadByCode_OfAWrongOrUnknownCode_TellsThePlayer_AndKeepsTheSelection()

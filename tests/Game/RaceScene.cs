@@ -43,6 +43,7 @@ namespace Tests.Game
 		public readonly Dictionary<PowerupType, PowerupContainer> PowerupContainers = new Dictionary<PowerupType, PowerupContainer>();
 
 		private GameObject prefabs;
+		private string sceneName;
 		private readonly List<string> registeredResources = new List<string>();
 
 		public PhysicalPlayer Rider
@@ -80,7 +81,7 @@ namespace Tests.Game
 			PlayerSetup.FinishTutorial();
 			PlayerData.selectedLevelIndex = level;
 			Controller.InitializeNormalGameMode();
-			return Open(Controller.StartCampaignGameFromMenu, withGhost, withObstacles);
+			return Open(Controller.StartCampaignGameFromMenu, Constants.C_SCENE_GAMEENDLESS, withGhost, withObstacles);
 		}
 
 		/// <summary>
@@ -91,19 +92,29 @@ namespace Tests.Game
 			PlayerSetup.FinishTutorial();
 			Controller.InitializeDailyChallengeGameMode();
 			Controller.SetEndlessTrackData(tracks);
-			return Open(Controller.StartCampaignGameFromMenu, false, false);
+			return Open(Controller.StartCampaignGameFromMenu, Constants.C_SCENE_GAMEENDLESS, false, false);
+		}
+
+		/// <summary>
+		/// The player's selected user created level, loaded as the ride selection's start button
+		/// loads a downloaded one.
+		/// </summary>
+		public static RaceScene StartUserCreatedLevel()
+		{
+			Controller.InitializeUserCreatedGameMode();
+			return Open(() => Controller.LoadUserCreatedScene(false, true), Constants.C_SCENE_GAMEUSERCREATED, false, false);
 		}
 
 		/// <summary>
 		/// Starts the race with the given call, waits for the race scene to load, then makes its
 		/// objects and waits until the level is loaded.
 		/// </summary>
-		private static RaceScene Open(Action startRace, bool withGhost, bool withObstacles)
+		private static RaceScene Open(Action startRace, string sceneName, bool withGhost, bool withObstacles)
 		{
 			bool loaded = false;
 			UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (scene, mode) =>
 			{
-				loaded |= scene.name == Constants.C_SCENE_GAMEENDLESS;
+				loaded |= scene.name == sceneName;
 			};
 			SceneManager.sceneLoaded += onLoaded;
 			try
@@ -116,7 +127,7 @@ namespace Tests.Game
 				SceneManager.sceneLoaded -= onLoaded;
 			}
 
-			RaceScene race = new RaceScene();
+			RaceScene race = new RaceScene { sceneName = sceneName };
 			race.Build(withGhost, withObstacles);
 			Check(EngineLoop.RunUntil(() => race.Level.IsLevelLoaded && race.Level.GameState == GameState.Playing, 600), "the level did not load");
 			EngineLoop.Run(3);
@@ -354,7 +365,7 @@ namespace Tests.Game
 		/// </summary>
 		public void Dispose()
 		{
-			if (SceneManager.GetActiveScene().name == Constants.C_SCENE_GAMEENDLESS)
+			if (SceneManager.GetActiveScene().name == sceneName)
 			{
 				Controller.NavigateToMainMenuFromGame();
 				EngineLoop.Step();
