@@ -51,7 +51,7 @@ namespace Tests.Console
 				RaceScene race = new RaceScene();
 				race.Attachment = new GameObject("CameraAttachment").transform;
 				race.Attachment.position = new Vector3(0f, 2f, -10f);
-				GameObject camera = Child(race.Attachment, "MainCamera");
+				GameObject camera = Scene.Child<Transform>(race.Attachment, "MainCamera").gameObject;
 				camera.AddComponent<Camera>();
 				race.Camera = camera.AddComponent<MainCamera>();
 				race.Hud = Scene.Create<GameHUDViewController>("GameHUD");
@@ -63,18 +63,18 @@ namespace Tests.Console
 				Scene.Set(race.Navigation, "rootViewController", race.Pause);
 				race.View = Scene.Create<ScreenshotViewController>("ScreenshotViewController");
 				race.View.gameObject.AddComponent<CanvasGroup>();
-				ScreenshotModeInput input = Child(race.View.transform, "Input").AddComponent<ScreenshotModeInput>();
-				input.RotateModifierButton = Child(race.View.transform, "Rotate").AddComponent<ModifierButton>();
-				input.RollModifierButton = Child(race.View.transform, "Roll").AddComponent<ModifierButton>();
+				ScreenshotModeInput input = Scene.Child<ScreenshotModeInput>(race.View.transform, "Input");
+				input.RotateModifierButton = Scene.Child<ModifierButton>(race.View.transform, "Rotate");
+				input.RollModifierButton = Scene.Child<ModifierButton>(race.View.transform, "Roll");
 				race.View.Input = input;
-				race.View.LogMessageText = Child(race.View.transform, "Log").AddComponent<Text>();
+				race.View.LogMessageText = Scene.Child<Text>(race.View.transform, "Log");
 				race.View.GameHUD = race.Hud;
 
-				GameObject panelObject = Child(race.View.transform, "ExtraSettings");
+				GameObject panelObject = Scene.Child<Transform>(race.View.transform, "ExtraSettings").gameObject;
 				panelObject.SetActive(false);
 				race.Panel = panelObject.AddComponent<ScreenshotModeSettingsPanel>();
-				race.Panel.SensitivityText = Child(panelObject.transform, "Sensitivity").AddComponent<Text>();
-				race.Slider = race.Panel.SensitivitySlider = Child(panelObject.transform, "SensitivitySlider").AddComponent<Slider>();
+				race.Panel.SensitivityText = Scene.Child<Text>(panelObject.transform, "Sensitivity");
+				race.Slider = race.Panel.SensitivitySlider = Scene.Child<Slider>(panelObject.transform, "SensitivitySlider");
 				race.HudButton = race.Panel.ToggleGameHUDButton = ImageButton(panelObject.transform, "ToggleHUD");
 				race.KeepButton = race.Panel.ToggleKeepTransformButton = ImageButton(panelObject.transform, "ToggleKeepTransform");
 				race.Panel.SnowParticleButton = ImageButton(panelObject.transform, "Snow");
@@ -88,16 +88,9 @@ namespace Tests.Console
 				return race;
 			}
 
-			private static GameObject Child(Transform parent, string name)
-			{
-				GameObject child = new GameObject(name);
-				child.transform.SetParent(parent, false);
-				return child;
-			}
-
 			private static Button ImageButton(Transform parent, string name)
 			{
-				GameObject buttonObject = Child(parent, name);
+				GameObject buttonObject = Scene.Child<Transform>(parent, name).gameObject;
 				Button button = buttonObject.AddComponent<Button>();
 				button.targetGraphic = buttonObject.AddComponent<Image>();
 				return button;

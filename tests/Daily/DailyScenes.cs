@@ -4,7 +4,6 @@ using Tests.Game;
 using Tests.Support;
 using TSGUI;
 using UnityEngine;
-using Topology;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
 
 namespace Tests.Daily
@@ -73,9 +72,9 @@ namespace Tests.Daily
 			GameObject cells = new GameObject("Cells");
 			cells.SetActive(false);
 			cells.transform.SetParent(go.transform, false);
-			DailyChallengeTableViewHandler table = Child<DailyChallengeTableViewHandler>(go, "MatchList");
-			Scene.Set(table, "cellPrefab", Prefab.Complete(Child<DailyChallengeTableViewCell>(cells, "Cell")));
-			Scene.Set(table, "playerCell", Prefab.Complete(Child<DailyChallengeTableViewCell>(table.gameObject, "PlayerCell")));
+			DailyChallengeTableViewHandler table = Scene.Child<DailyChallengeTableViewHandler>(go, "MatchList");
+			Scene.Set(table, "cellPrefab", Prefab.Complete(Scene.Child<DailyChallengeTableViewCell>(cells, "Cell")));
+			Scene.Set(table, "playerCell", Prefab.Complete(Scene.Child<DailyChallengeTableViewCell>(table.gameObject, "PlayerCell")));
 			GameObject scroller = new GameObject("Scroller");
 			scroller.transform.SetParent(table.transform, false);
 			scroller.AddComponent<UnityEngine.UI.ScrollRect>();
@@ -86,7 +85,7 @@ namespace Tests.Daily
 			List<LeagueTabObject> tabs = new List<LeagueTabObject>();
 			foreach (DailyChallengeLeague league in new[] { DailyChallengeLeague.Bronze, DailyChallengeLeague.Silver, DailyChallengeLeague.Gold })
 			{
-				LeagueTabObject tab = Child<LeagueTabObject>(go, league + "Tab");
+				LeagueTabObject tab = Scene.Child<LeagueTabObject>(go, league + "Tab");
 				Scene.Set(tab, "league", league);
 				tabs.Add(Prefab.Complete(tab));
 			}
@@ -97,9 +96,9 @@ namespace Tests.Daily
 				DailyChallengeViewController.YesterdayTopPlayerEntry entry = new DailyChallengeViewController.YesterdayTopPlayerEntry();
 				entry.parentObj = new GameObject("Yesterday" + rank);
 				entry.parentObj.transform.SetParent(go.transform, false);
-				entry.playerlevelParentObj = Child<Transform>(entry.parentObj, "Level").gameObject;
-				entry.playerName = Child<UnityEngine.UI.Text>(entry.parentObj, "Name");
-				entry.playerLevel = Child<UnityEngine.UI.Text>(entry.playerlevelParentObj, "LevelText");
+				entry.playerlevelParentObj = Scene.Child<Transform>(entry.parentObj, "Level").gameObject;
+				entry.playerName = Scene.Child<UnityEngine.UI.Text>(entry.parentObj, "Name");
+				entry.playerLevel = Scene.Child<UnityEngine.UI.Text>(entry.playerlevelParentObj, "LevelText");
 				topPlayers.Add(entry);
 			}
 			Scene.Set(view, "yesterdayTopPlayers", topPlayers);
@@ -181,14 +180,14 @@ namespace Tests.Daily
 			Hud = View<GameHUDViewController>("GameHUD");
 			GameOverView = View<GameOverNoLivesViewController>("GameOver");
 			ResultsView = View<IngameDailyChallengeViewController>("DailyChallengeResults");
-			Scene.Set(ResultsView, "particleToTargetEmitterPrefab", Child<ParticleToTargetEmitter>(prefabs, "CoinParticles"));
+			Scene.Set(ResultsView, "particleToTargetEmitterPrefab", Scene.Child<ParticleToTargetEmitter>(prefabs, "CoinParticles"));
 			Scene.Set(Navigation, "rootViewController", Hud);
 			UIParticleMoveToPlayer particles = Scene.Create<UIParticleMoveToPlayer>("UIParticles");
 			Camera backgroundCamera = Scene.Create<Camera>("BackgroundCamera");
 			BackgroundCamera background = backgroundCamera.gameObject.AddComponent<BackgroundCamera>();
 			foreach (string probes in new[] { "BackgroundProbes", "ForegroundProbes", "EditorBGProbes" })
 			{
-				Scene.Set(background, probes, Child<LightProbes>(backgroundCamera.gameObject, probes));
+				Scene.Set(background, probes, Scene.Child<LightProbes>(backgroundCamera.gameObject, probes));
 			}
 
 			Track = Scene.Create<TrackManager>("TrackManager");
@@ -225,58 +224,17 @@ namespace Tests.Daily
 			return Prefab.Complete(go.AddComponent<T>());
 		}
 
-		private static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
-		}
-
 		/// <summary>
-		/// A track piece one piece length long along x (the ramp rising 5), on the track layer. The
-		/// start holds its start line; the checkpoint and the finish hold a tall trigger halfway; a
-		/// straight holds a plank there that breaks as the rider passes.
+		/// A track piece (RacePrefabs.BarePiece) whose straight holds a plank halfway that breaks as
+		/// the rider passes.
 		/// </summary>
 		private static TrackPiece Piece(GameObject holder, string source)
 		{
-			float rise = source == "Ramp" ? 5f : 0f;
-			GameObject go = new GameObject(source);
-			go.transform.SetParent(holder.transform, false);
-			go.layer = LayerMask.NameToLayer("Track");
-			TrackPiece piece = go.AddComponent<TrackPiece>();
-			piece.Persistent = source == "Start" || source == "Finish";
-			CubicBSpline3D curve = ScriptableObject.CreateInstance<CubicBSpline3D>();
-			curve.Positions.Clear();
-			curve.UpVectors.Clear();
-			Vector3 end = new Vector3(PieceLength, rise, 0f);
-			foreach (Vector3 knot in new[] { Vector3.zero, Vector3.zero, end / 2f, end, Vector3.zero })
-			{
-				curve.Positions.Add(knot);
-				curve.UpVectors.Add(Vector3.up);
-			}
-			curve.OnValidate();
-			piece.Curve = curve;
-			piece.Nodes = new[] { Vector3.zero, end };
-			TrackPiece.WorldSpecificSettings settings = new TrackPiece.WorldSpecificSettings();
-			settings.Knots.Add(new TrackSegmentKnot(KnotType.Open, Color.gray, 1f));
-			piece.WorldSettings.Add(settings);
-
+			TrackPiece piece = RacePrefabs.BarePiece(holder, source);
 			if (source == "Straight")
 			{
-				Destructible plank = RacePrefabs.TallTrigger(go, "Plank", PieceLength / 2f).gameObject.AddComponent<Destructible>();
+				Destructible plank = RacePrefabs.TallTrigger(piece.gameObject, "Plank", PieceLength / 2f).gameObject.AddComponent<Destructible>();
 				Scene.Set(plank, "Identifier", "Plank");
-			}
-			else if (source == "Start")
-			{
-				StartLine line = Child<StartLine>(go, "StartLine");
-				line.transform.localPosition = new Vector3(5f, 0.3f, 0f);
-				line.owner = piece;
-			}
-			else if (source == "CheckPoint" || source == "Finish")
-			{
-				BoxCollider box = RacePrefabs.TallTrigger(go, source == "Finish" ? "FinishLine" : "CheckPoint", PieceLength / 2f);
-				CheckPoint trigger = source == "Finish" ? box.gameObject.AddComponent<FinishLine>() : box.gameObject.AddComponent<CheckPoint>();
-				trigger.owner = piece;
 			}
 			return piece;
 		}

@@ -55,8 +55,8 @@ namespace Tests.Editor
 
 			GameObject selectionHolder = new GameObject("Selection (not shown)");
 			selectionHolder.SetActive(false);
-			RideSelection = Child<SelectionViewController>(selectionHolder, "Selection");
-			PlayerStatsViewController stats = Child<PlayerStatsViewController>(selectionHolder, "Player Stats");
+			RideSelection = Scene.Child<SelectionViewController>(selectionHolder, "Selection");
+			PlayerStatsViewController stats = Scene.Child<PlayerStatsViewController>(selectionHolder, "Player Stats");
 			stats.gameObject.SetActive(false);
 			CanvasGroup backButton = stats.gameObject.AddComponent<CanvasGroup>();
 			backButton.blocksRaycasts = true;
@@ -126,18 +126,11 @@ namespace Tests.Editor
 			GameObject cell = new GameObject("Level Cell");
 			cell.transform.SetParent(holder.transform, false);
 			cellPrefab = cell.AddComponent<LCTableViewCell>();
-			Scene.Set(cellPrefab, "codeText", Child<Text>(cell, "Code"));
-			Scene.Set(cellPrefab, "ratingText", Child<Text>(cell, "Rating"));
-			Scene.Set(cellPrefab, "dateText", Child<Text>(cell, "Date"));
-			Scene.Set(cellPrefab, "rateButton", Child<Button>(cell, "Rate"));
+			Scene.Set(cellPrefab, "codeText", Scene.Child<Text>(cell, "Code"));
+			Scene.Set(cellPrefab, "ratingText", Scene.Child<Text>(cell, "Rating"));
+			Scene.Set(cellPrefab, "dateText", Scene.Child<Text>(cell, "Date"));
+			Scene.Set(cellPrefab, "rateButton", Scene.Child<Button>(cell, "Rate"));
 			return cellPrefab;
-		}
-
-		private static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
 		}
 
 		/// <summary>

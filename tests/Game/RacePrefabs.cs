@@ -22,20 +22,6 @@ namespace Tests.Game
 			return holder;
 		}
 
-		public static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
-		}
-
-		public static Transform ChildTransform(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.transform;
-		}
-
 		#region Track
 
 		/// <summary>
@@ -77,58 +63,22 @@ namespace Tests.Game
 		}
 
 		/// <summary>
-		/// A straight track piece one piece length long along x, on the track layer, with a knot per
-		/// world. The start holds its start line just above the surface; a checkpoint and the finish
-		/// hold a tall trigger halfway; a straight holds a coin on its surface. With obstacles a
+		/// A track piece (BarePiece) whose straight holds a coin on its surface. With obstacles a
 		/// checkpoint also holds a plank after its trigger.
 		/// </summary>
 		public static TrackPiece Piece(GameObject holder, string source, bool withObstacles = false)
 		{
-			GameObject go = new GameObject(source);
-			go.transform.SetParent(holder.transform, false);
-			go.layer = LayerMask.NameToLayer("Track");
-			TrackPiece piece = go.AddComponent<TrackPiece>();
-			piece.Persistent = source == "Start" || source == "Finish";
-
-			CubicBSpline3D curve = ScriptableObject.CreateInstance<CubicBSpline3D>();
-			curve.Positions.Clear();
-			curve.UpVectors.Clear();
-			for (int i = 0; i < 5; i++)
+			TrackPiece piece = BarePiece(holder, source);
+			GameObject go = piece.gameObject;
+			if (source == "CheckPoint" && withObstacles)
 			{
-				curve.Positions.Add(new Vector3(Mathf.Clamp(i - 1, 0, 2) * PieceLength / 2f, 0f, 0f));
-				curve.UpVectors.Add(Vector3.up);
-			}
-			curve.OnValidate();
-			piece.Curve = curve;
-			piece.Nodes = new[] { Vector3.zero, new Vector3(PieceLength, 0f, 0f) };
-			for (int world = 0; world < 2; world++)
-			{
-				TrackPiece.WorldSpecificSettings settings = new TrackPiece.WorldSpecificSettings();
-				settings.Knots.Add(new TrackSegmentKnot(KnotType.Open, Color.gray, 1f));
-				piece.WorldSettings.Add(settings);
-			}
-
-			if (source == "Start")
-			{
-				StartLine line = Child<StartLine>(go, "StartLine");
-				line.transform.localPosition = new Vector3(5f, 0.3f, 0f);
-				line.owner = piece;
-			}
-			else if (source == "CheckPoint" || source == "Finish")
-			{
-				BoxCollider box = TallTrigger(go, source == "Finish" ? "FinishLine" : "CheckPoint", PieceLength / 2f);
-				CheckPoint trigger = source == "Finish" ? box.gameObject.AddComponent<FinishLine>() : box.gameObject.AddComponent<CheckPoint>();
-				trigger.owner = piece;
-				if (source == "CheckPoint" && withObstacles)
-				{
-					Destructible plank = TallTrigger(go, "Plank", PieceLength * 0.75f).gameObject.AddComponent<Destructible>();
-					Scene.Set(plank, "Identifier", "Plank");
-					Scene.Set(plank, "TriggerUIIfNotEnoughStrength", true);
-				}
+				Destructible plank = TallTrigger(go, "Plank", PieceLength * 0.75f).gameObject.AddComponent<Destructible>();
+				Scene.Set(plank, "Identifier", "Plank");
+				Scene.Set(plank, "TriggerUIIfNotEnoughStrength", true);
 			}
 			else if (source == "Straight")
 			{
-				SphereCollider coin = Child<SphereCollider>(go, "Coin");
+				SphereCollider coin = Scene.Child<SphereCollider>(go, "Coin");
 				coin.transform.localPosition = new Vector3(PieceLength / 2f, 0.3f, 0f);
 				coin.isTrigger = true;
 				coin.radius = 0.5f;
@@ -139,11 +89,58 @@ namespace Tests.Game
 		}
 
 		/// <summary>
+		/// A track piece one piece length long along x (a ramp rising 5), on the track layer, with a
+		/// knot per world. The start holds its start line just above the surface; a checkpoint and
+		/// the finish hold a tall trigger halfway.
+		/// </summary>
+		public static TrackPiece BarePiece(GameObject holder, string source)
+		{
+			GameObject go = new GameObject(source);
+			go.transform.SetParent(holder.transform, false);
+			go.layer = LayerMask.NameToLayer("Track");
+			TrackPiece piece = go.AddComponent<TrackPiece>();
+			piece.Persistent = source == "Start" || source == "Finish";
+
+			Vector3 end = new Vector3(PieceLength, source == "Ramp" ? 5f : 0f, 0f);
+			CubicBSpline3D curve = ScriptableObject.CreateInstance<CubicBSpline3D>();
+			curve.Positions.Clear();
+			curve.UpVectors.Clear();
+			for (int i = 0; i < 5; i++)
+			{
+				curve.Positions.Add(Mathf.Clamp(i - 1, 0, 2) * end / 2f);
+				curve.UpVectors.Add(Vector3.up);
+			}
+			curve.OnValidate();
+			piece.Curve = curve;
+			piece.Nodes = new[] { Vector3.zero, end };
+			for (int world = 0; world < 2; world++)
+			{
+				TrackPiece.WorldSpecificSettings settings = new TrackPiece.WorldSpecificSettings();
+				settings.Knots.Add(new TrackSegmentKnot(KnotType.Open, Color.gray, 1f));
+				piece.WorldSettings.Add(settings);
+			}
+
+			if (source == "Start")
+			{
+				StartLine line = Scene.Child<StartLine>(go, "StartLine");
+				line.transform.localPosition = new Vector3(5f, 0.3f, 0f);
+				line.owner = piece;
+			}
+			else if (source == "CheckPoint" || source == "Finish")
+			{
+				BoxCollider box = TallTrigger(go, source == "Finish" ? "FinishLine" : "CheckPoint", PieceLength / 2f);
+				CheckPoint trigger = source == "Finish" ? box.gameObject.AddComponent<FinishLine>() : box.gameObject.AddComponent<CheckPoint>();
+				trigger.owner = piece;
+			}
+			return piece;
+		}
+
+		/// <summary>
 		/// A trigger across the track at x, reaching from 10 below the piece to 20 above it.
 		/// </summary>
 		public static BoxCollider TallTrigger(GameObject piece, string name, float x)
 		{
-			BoxCollider box = Child<BoxCollider>(piece, name);
+			BoxCollider box = Scene.Child<BoxCollider>(piece, name);
 			box.transform.localPosition = new Vector3(x, 0f, 0f);
 			box.isTrigger = true;
 			box.center = new Vector3(0f, 5f, 0f);
@@ -167,8 +164,8 @@ namespace Tests.Game
 			go.AddComponent<Animator>();
 			Character character = go.AddComponent<Character>();
 			character.Skin = go.AddComponent<MeshRenderer>();
-			character.FollowingCamera = Child<Camera>(go, "FollowingCamera");
-			character.ShieldObject = ChildTransform(go, "ShieldBubble").gameObject;
+			character.FollowingCamera = Scene.Child<Camera>(go, "FollowingCamera");
+			character.ShieldObject = Scene.Child<Transform>(go, "ShieldBubble").gameObject;
 			character.ShieldObject.SetActive(false);
 			SphereCollider head = go.AddComponent<SphereCollider>();
 			head.center = new Vector3(0f, 1.2f, 0f);
@@ -192,8 +189,8 @@ namespace Tests.Game
 			go.transform.SetParent(holder.transform, false);
 			go.layer = LayerMask.NameToLayer("Ride");
 			Ride ride = go.AddComponent<Ride>();
-			ride.FollowingCamera = Child<Camera>(go, "FollowingCamera");
-			MeshFilter body = Child<MeshFilter>(go, "Body");
+			ride.FollowingCamera = Scene.Child<Camera>(go, "FollowingCamera");
+			MeshFilter body = Scene.Child<MeshFilter>(go, "Body");
 			body.sharedMesh = SegmentMesh(2f);
 			body.gameObject.AddComponent<MeshRenderer>();
 			return go;
@@ -211,8 +208,8 @@ namespace Tests.Game
 			Rigidbody body = go.AddComponent<Rigidbody>();
 			body.isKinematic = true;
 			Scene.Set(ghost, "Rigidbody", body);
-			Scene.Set(ghost, "characterContainer", ChildTransform(go, "Character"));
-			Scene.Set(ghost, "rideContainer", ChildTransform(go, "Ride"));
+			Scene.Set(ghost, "characterContainer", Scene.Child<Transform>(go, "Character"));
+			Scene.Set(ghost, "rideContainer", Scene.Child<Transform>(go, "Ride"));
 			Scene.Set(ghost, "ghostShader", Shader.Find("Ghost"));
 			Scene.Set(ghost, "destructibleCollider", go.AddComponent<BoxCollider>());
 			Scene.Set(ghost, "ghostBreakCurve", AnimationCurve.Linear(0f, 0f, 1f, 4f));
@@ -222,7 +219,7 @@ namespace Tests.Game
 			death.posZ = AnimationCurve.Constant(0f, 1f, 0f);
 			Scene.Set(ghost, "ghostDeathCurves", new List<GhostPlayer.DeathCurves> { death });
 
-			SphereCollider triggerCollider = Child<SphereCollider>(go, "Trigger");
+			SphereCollider triggerCollider = Scene.Child<SphereCollider>(go, "Trigger");
 			triggerCollider.isTrigger = true;
 			triggerCollider.radius = 1f;
 			GhostPlayerTrigger trigger = triggerCollider.gameObject.AddComponent<GhostPlayerTrigger>();

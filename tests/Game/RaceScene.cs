@@ -171,9 +171,9 @@ namespace Tests.Game
 			SetTexts(GameOverView, "restartFromLastCheckpoint", "restartFromNextCheckpoint", "restartCheckpointDiamondsCostText", "playerDiamondsAmountText");
 			foreach (string field in new[] { "adRestartToCheckpointButton", "diamondRestartToCheckpointButton", "menuButton", "retryButtonRightSide" })
 			{
-				Scene.Set(GameOverView, field, RacePrefabs.Child<Button>(GameOverView.gameObject, field));
+				Scene.Set(GameOverView, field, Scene.Child<Button>(GameOverView.gameObject, field));
 			}
-			Scene.Set(GameOverView, "checkpointRestartParentObj", RacePrefabs.ChildTransform(GameOverView.gameObject, "CheckpointRestart").gameObject);
+			Scene.Set(GameOverView, "checkpointRestartParentObj", Scene.Child<Transform>(GameOverView.gameObject, "CheckpointRestart").gameObject);
 			SetTexts(Hud, "timeText", "distanceText", "scoreText", "coinsText");
 			Scene.Set(Hud, "pauseViewController", PauseView);
 			Scene.Set(Navigation, "rootViewController", Hud);
@@ -227,7 +227,7 @@ namespace Tests.Game
 		{
 			foreach (string field in fields)
 			{
-				Scene.Set(target, field, RacePrefabs.Child<Text>(target.gameObject, field));
+				Scene.Set(target, field, Scene.Child<Text>(target.gameObject, field));
 			}
 		}
 
@@ -236,13 +236,13 @@ namespace Tests.Game
 		/// </summary>
 		private PowerupContainer CreatePowerupContainer(PowerupType type)
 		{
-			PowerupContainer container = RacePrefabs.Child<PowerupContainer>(PowerupView.gameObject, type.ToString());
+			PowerupContainer container = Scene.Child<PowerupContainer>(PowerupView.gameObject, type.ToString());
 			Scene.Set(container, "powerupType", type);
 			SetTexts(container, "powerupNameText", "diamondCostText", "amountIndicatorText", "IAPPriceText");
-			Scene.Set(container, "powerupImage", RacePrefabs.Child<Image>(container.gameObject, "powerupImage"));
+			Scene.Set(container, "powerupImage", Scene.Child<Image>(container.gameObject, "powerupImage"));
 			foreach (string field in new[] { "amountIndicator", "watchAdContainer", "buyWithDiamondsContainer", "getFreeContainer", "buyIAPContainer", "purchasedContainer" })
 			{
-				Scene.Set(container, field, RacePrefabs.ChildTransform(container.gameObject, field).gameObject);
+				Scene.Set(container, field, Scene.Child<Transform>(container.gameObject, field).gameObject);
 			}
 			return container;
 		}
@@ -261,14 +261,14 @@ namespace Tests.Game
 			rigidbody.useGravity = false;
 			body.AddComponent<SphereCollider>().radius = 0.5f;
 			PhysicalPlayer physical = body.AddComponent<PhysicalPlayer>();
-			SphereCollider shield = RacePrefabs.Child<SphereCollider>(body, "Shield");
+			SphereCollider shield = Scene.Child<SphereCollider>(body, "Shield");
 			shield.radius = 1.5f;
 			shield.gameObject.SetActive(false);
 			physical.ShieldCollider = shield;
 
 			player.PhysicalPlayer = physical;
-			player.characterContainer = RacePrefabs.ChildTransform(body, "Character");
-			player.rideContainer = RacePrefabs.ChildTransform(body, "Ride");
+			player.characterContainer = Scene.Child<Transform>(body, "Character");
+			player.rideContainer = Scene.Child<Transform>(body, "Ride");
 			return player;
 		}
 

@@ -58,8 +58,8 @@ namespace Tests.Game
 			Scene.Set(characters, "Characters", new[] { boy, girl });
 			Scene.Set(characters, "Poses", new[] { "Bike", "Quad" });
 			RenderRides rides = Scene.Create<RenderRides>("RenderRides");
-			Transform pivot = RacePrefabs.ChildTransform(rides.gameObject, "Pivot");
-			Camera camera = RacePrefabs.Child<Camera>(pivot.gameObject, "Camera");
+			Transform pivot = Scene.Child<Transform>(rides.gameObject, "Pivot");
+			Camera camera = Scene.Child<Camera>(pivot.gameObject, "Camera");
 			Scene.Set(rides, "Rides", new[] { bike });
 			Scene.Set(rides, "Pivot", pivot);
 			Scene.Set(rides, "Camera", camera);

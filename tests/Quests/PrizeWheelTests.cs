@@ -50,9 +50,9 @@ namespace Tests.Quests
 				Image[] images = new Image[8];
 				for (int i = 0; i < 8; i++)
 				{
-					pieces[i] = Child(disc, "Piece" + i).AddComponent<TSEffectsGroup>();
-					menu.Texts[i] = Child(disc, "Amount" + i).AddComponent<Text>();
-					images[i] = Child(disc, "Icon" + i).AddComponent<Image>();
+					pieces[i] = Scene.Child<TSEffectsGroup>(disc, "Piece" + i);
+					menu.Texts[i] = Scene.Child<Text>(disc, "Amount" + i);
+					images[i] = Scene.Child<Image>(disc, "Icon" + i);
 				}
 				Scene.Set(menu.Interaction, "Pieces", pieces);
 				Scene.Set(menu.Interaction, "pieceRewardTextValues", menu.Texts);
@@ -70,13 +70,6 @@ namespace Tests.Quests
 				menu.Rewards.gameObject.SetActive(true);
 				EngineLoop.Run(2);
 				return menu;
-			}
-
-			private static GameObject Child(GameObject parent, string name)
-			{
-				GameObject child = new GameObject(name);
-				child.transform.SetParent(parent.transform, false);
-				return child;
 			}
 
 			public bool Shows(TSViewController screen)

@@ -57,24 +57,17 @@ namespace Tests.Services
 			Assert.False(RemoteSettingsUtil.ShouldEnableWatchAdForDiamonds);
 		}
 
-		private static GameObject Child(Component parent, string name)
-		{
-			GameObject child = new GameObject(name);
-			child.transform.SetParent(parent.transform, false);
-			return child;
-		}
-
 		[Fact]
 		public void CrossPromotion_RecordsTheGameAsSeen_AndItsButtonOpensTheGamesStorePage()
 		{
 			SocialTests.LoadMenu();
 			AppPromoViewController promo = Scene.Create<AppPromoViewController>("AppPromoViewController");
-			AppPromoTimerView timer = Child(promo, "Timer").AddComponent<AppPromoTimerView>();
-			Scene.Set(timer, "countdownText", Child(timer, "Countdown").AddComponent<Text>());
-			Scene.Set(timer, "countdownContainer", Child(timer, "CountdownContainer"));
-			Scene.Set(timer, "closeButton", Child(timer, "CloseButton"));
-			Scene.Set(timer, "disabledCloseButtonDummy", Child(timer, "CloseButtonDisabled"));
-			CrossPromoAdvertisementView button = Child(promo, "Advertisement").AddComponent<CrossPromoAdvertisementView>();
+			AppPromoTimerView timer = Scene.Child<AppPromoTimerView>(promo, "Timer");
+			Scene.Set(timer, "countdownText", Scene.Child<Text>(timer, "Countdown"));
+			Scene.Set(timer, "countdownContainer", Scene.Child<Transform>(timer, "CountdownContainer").gameObject);
+			Scene.Set(timer, "closeButton", Scene.Child<Transform>(timer, "CloseButton").gameObject);
+			Scene.Set(timer, "disabledCloseButtonDummy", Scene.Child<Transform>(timer, "CloseButtonDisabled").gameObject);
+			CrossPromoAdvertisementView button = Scene.Child<CrossPromoAdvertisementView>(promo, "Advertisement");
 			Scene.Set(promo, "timerView", timer);
 			Scene.Set(promo, "advertisementButton", button);
 			promo.gameObject.SetActive(true);
@@ -103,7 +96,7 @@ namespace Tests.Services
 			try
 			{
 				btnMoreCtl shown = Scene.Create<btnMoreCtl>("MoreGames");
-				shown.btnMore = Child(shown, "btnMore");
+				shown.btnMore = Scene.Child<Transform>(shown, "btnMore").gameObject;
 				shown.btnMore.SetActive(false);
 				shown.gameObject.SetActive(true);
 				EngineLoop.Step();
@@ -117,7 +110,7 @@ namespace Tests.Services
 				UnityCallSDK.StandInSetCallAnswer("902", "0");
 			}
 			btnMoreCtl hidden = Scene.Create<btnMoreCtl>("MoreGames");
-			hidden.btnMore = Child(hidden, "btnMore");
+			hidden.btnMore = Scene.Child<Transform>(hidden, "btnMore").gameObject;
 			hidden.gameObject.SetActive(true);
 			EngineLoop.Step();
 			Assert.False(hidden.btnMore.activeSelf);

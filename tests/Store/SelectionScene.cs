@@ -75,9 +75,9 @@ namespace Tests.Store
 
 			s.View = StoreSetup.Make<SelectionViewController>("SelectionViewController", root.transform);
 			s.Table = StoreSetup.Make<SelectableTableViewHandler>("SelectableTable", s.View);
-			s.Scroller = StoreSetup.Child<EnhancedScroller>(s.Table, "Scroller");
+			s.Scroller = Scene.Child<EnhancedScroller>(s.Table, "Scroller");
 			PackPurchasePanel packPanel = StoreSetup.Make<PackPurchasePanel>("PackPurchasePanel", s.Table);
-			Scene.Set(packPanel, "packContents", StoreSetup.Child<PackContentsDoubleLine>(packPanel, "PackContents"));
+			Scene.Set(packPanel, "packContents", Scene.Child<PackContentsDoubleLine>(packPanel, "PackContents"));
 			Scene.Set(packPanel, "productPriceButton", StoreSetup.Make<ProductPriceButton>("ProductPriceButton", packPanel));
 			Scene.Set(s.Table, "selectionViewController", s.View);
 			Scene.Set(s.Table, "enhancedScroller", s.Scroller);

@@ -50,7 +50,7 @@ namespace Tests.Store
 
 			s.View = StoreSetup.Make<StoreViewController>("StoreViewController", root.transform);
 			s.Table = StoreSetup.Make<StoreTableViewHandler>("StoreTable", s.View);
-			s.Scroller = StoreSetup.Child<EnhancedScroller>(s.Table, "Scroller");
+			s.Scroller = Scene.Child<EnhancedScroller>(s.Table, "Scroller");
 			Scene.Set(s.Table, "storeViewController", s.View);
 			Scene.Set(s.Table, "enhancedScroller", s.Scroller);
 			Scene.Set(s.Table, "storeIcons", SelectionScene.StoreIcons());
@@ -62,7 +62,7 @@ namespace Tests.Store
 			}
 			StorePackViewCell packCell = StoreSetup.Make<StorePackViewCell>("packCellPrefab");
 			packCell.cellIdentifier = "packCellPrefab";
-			Scene.Set(packCell, "packContents", StoreSetup.Child<PackContentsDoubleLine>(packCell, "PackContents"));
+			Scene.Set(packCell, "packContents", Scene.Child<PackContentsDoubleLine>(packCell, "PackContents"));
 			Scene.Set(packCell, "productPriceButton", StoreSetup.Make<ProductPriceButton>("ProductPriceButton", packCell));
 			Scene.Set(s.Table, "packCellPrefab", packCell);
 			s.Table.gameObject.SetActive(true);

@@ -139,12 +139,6 @@ namespace Tests.Store
 		/// <summary>
 		/// A child object with the component, active.
 		/// </summary>
-		public static T Child<T>(Component parent, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
-		}
 
 		#endregion
 	}

@@ -76,6 +76,21 @@ namespace Tests.Support
 		}
 
 		/// <summary>
+		/// A child object of parent, at its origin, with the component (for Transform, its own).
+		/// </summary>
+		public static T Child<T>(GameObject parent, string name) where T : Component
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
+		}
+
+		public static T Child<T>(Component parent, string name) where T : Component
+		{
+			return Child<T>(parent.gameObject, name);
+		}
+
+		/// <summary>
 		/// An inactive object with the component, so its fields can be set before Awake.
 		/// </summary>
 		public static T Create<T>(string name) where T : Component

@@ -73,39 +73,39 @@ namespace Tests.Ui
 			// The player stats header.
 			Set(PlayerStats, "navController", Navigation);
 			Set(PlayerStats, "storeViewController", Store);
-			Set(PlayerStats, "textGoldAmount", Child<Text>(PlayerStats, "Gold"));
-			Set(PlayerStats, "textDiamondAmount", Child<Text>(PlayerStats, "Diamonds"));
-			Set(PlayerStats, "textLevelNumber", Child<Text>(PlayerStats, "Level"));
-			Set(PlayerStats, "progressBarFiller", Child<Image>(PlayerStats, "Progress"));
-			Set(PlayerStats, "buttonBack", Child<CanvasGroup>(PlayerStats, "Back"));
-			Set(PlayerStats, "buttonBackInEffect", Child<TSEffectsGroup>(PlayerStats, "BackIn"));
-			Set(PlayerStats, "buttonBackOutEffect", Child<TSEffectsGroup>(PlayerStats, "BackOut"));
+			Set(PlayerStats, "textGoldAmount", Scene.Child<Text>(PlayerStats, "Gold"));
+			Set(PlayerStats, "textDiamondAmount", Scene.Child<Text>(PlayerStats, "Diamonds"));
+			Set(PlayerStats, "textLevelNumber", Scene.Child<Text>(PlayerStats, "Level"));
+			Set(PlayerStats, "progressBarFiller", Scene.Child<Image>(PlayerStats, "Progress"));
+			Set(PlayerStats, "buttonBack", Scene.Child<CanvasGroup>(PlayerStats, "Back"));
+			Set(PlayerStats, "buttonBackInEffect", Scene.Child<TSEffectsGroup>(PlayerStats, "BackIn"));
+			Set(PlayerStats, "buttonBackOutEffect", Scene.Child<TSEffectsGroup>(PlayerStats, "BackOut"));
 			Set(PlayerStats, "packContentsDisplay", PackDisplay);
-			Set(PlayerStats, "addGoldButtonObj", Child<Transform>(PlayerStats, "AddGold").gameObject);
-			Set(PlayerStats, "addDiamondButtonObj", Child<Transform>(PlayerStats, "AddDiamond").gameObject);
-			Set(PackDisplay, "container", Child<Transform>(PackDisplay, "Container").gameObject);
+			Set(PlayerStats, "addGoldButtonObj", Scene.Child<Transform>(PlayerStats, "AddGold").gameObject);
+			Set(PlayerStats, "addDiamondButtonObj", Scene.Child<Transform>(PlayerStats, "AddDiamond").gameObject);
+			Set(PackDisplay, "container", Scene.Child<Transform>(PackDisplay, "Container").gameObject);
 			Set(PackDisplay, "ownerViewController", Menu);
 
 			// The menu's own elements.
-			WatchToEarnButton = Child<Transform>(Menu, "WatchToEarn").gameObject;
-			VipButton = Child<Transform>(Menu, "VIP").gameObject;
-			LevelEditorButton = Child<Transform>(Menu, "LevelEditor").gameObject;
-			DailyChallengeButton = Child<Transform>(Menu, "DailyChallenge").gameObject;
-			LeaderboardButton = Child<Transform>(Menu, "Leaderboard").gameObject;
-			InputBlockOverlay = Child<Transform>(Menu, "InputBlockOverlay").gameObject;
-			NewMissions = Child<Transform>(Menu, "NewMissions").gameObject;
-			Set(Menu, "textWatchToEarnRewardValue", Child<Text>(WatchToEarnButton.transform, "Value"));
+			WatchToEarnButton = Scene.Child<Transform>(Menu, "WatchToEarn").gameObject;
+			VipButton = Scene.Child<Transform>(Menu, "VIP").gameObject;
+			LevelEditorButton = Scene.Child<Transform>(Menu, "LevelEditor").gameObject;
+			DailyChallengeButton = Scene.Child<Transform>(Menu, "DailyChallenge").gameObject;
+			LeaderboardButton = Scene.Child<Transform>(Menu, "Leaderboard").gameObject;
+			InputBlockOverlay = Scene.Child<Transform>(Menu, "InputBlockOverlay").gameObject;
+			NewMissions = Scene.Child<Transform>(Menu, "NewMissions").gameObject;
+			Set(Menu, "textWatchToEarnRewardValue", Scene.Child<Text>(WatchToEarnButton.transform, "Value"));
 			Set(Menu, "buttonWatchToEarn", WatchToEarnButton);
-			Transform platformButtons = Child<Transform>(Menu, "PlatformButtons");
-			Set(Menu, "objectToGooglePlay", Child<Transform>(platformButtons, "GooglePlay").gameObject);
-			Set(Menu, "objectToGameCenter", Child<Transform>(platformButtons, "GameCenter").gameObject);
+			Transform platformButtons = Scene.Child<Transform>(Menu, "PlatformButtons");
+			Set(Menu, "objectToGooglePlay", Scene.Child<Transform>(platformButtons, "GooglePlay").gameObject);
+			Set(Menu, "objectToGameCenter", Scene.Child<Transform>(platformButtons, "GameCenter").gameObject);
 			Set(Menu, "objectNewMissions", NewMissions);
 			Set(Menu, "objectInputblockOverlay", InputBlockOverlay);
 			Set(Menu, "objectVIPButton", VipButton);
 			Set(Menu, "objectLevelEditorButton", LevelEditorButton);
 			Set(Menu, "objectDailyChallengeButton", DailyChallengeButton);
 			Set(Menu, "objectLeaderboardButton", LeaderboardButton);
-			Set(Menu, "buttonQuests", Child<Button>(Menu, "Quests"));
+			Set(Menu, "buttonQuests", Scene.Child<Button>(Menu, "Quests"));
 			Set(Menu, "sceneInitializer", Initializer);
 			InputBlockOverlay.SetActive(false);
 
@@ -136,14 +136,14 @@ namespace Tests.Ui
 			Set(LevelSelection, "selectionViewController", Selection);
 			Set(LevelSelection, "playerstatsViewController", PlayerStats);
 			Set(LevelSelection, "packContentsDisplay", PackDisplay);
-			Set(LevelSelection, "bannerParentObject", Child<Transform>(LevelSelection, "Banner").gameObject);
+			Set(LevelSelection, "bannerParentObject", Scene.Child<Transform>(LevelSelection, "Banner").gameObject);
 
 			// The store: its tab bar sits outside the screen, its table inside.
 			TabBarMenuHandler storeTabBar = Create<TabBarMenuHandler>("StoreTabBar");
 			Set(Store, "storeTabBar", storeTabBar);
-			StoreTableViewHandler storeTable = Child<StoreTableViewHandler>(Store, "StoreTable");
+			StoreTableViewHandler storeTable = Scene.Child<StoreTableViewHandler>(Store, "StoreTable");
 			Set(storeTable, "storeViewController", Store);
-			Set(storeTable, "enhancedScroller", Child<EnhancedUI.EnhancedScroller.EnhancedScroller>(storeTable, "Scroller"));
+			Set(storeTable, "enhancedScroller", Scene.Child<EnhancedUI.EnhancedScroller.EnhancedScroller>(storeTable, "Scroller"));
 			StoreIcons storeIcons = ScriptableObject.CreateInstance<StoreIcons>();
 			storeIcons.Sprites = new Sprite[0];
 			Set(storeTable, "storeIcons", storeIcons);
@@ -156,22 +156,22 @@ namespace Tests.Ui
 			Set(storeTable, "packCellPrefab", Prefab.Complete(Create<StorePackViewCell>("packCellPrefab")));
 			Set(Store, "tableViewHandler", storeTable);
 			storeTable.instantBuyDiamondsPopupView = Overlay<IAPInstantBuyCurrencyPopupView>(Store, "InstantBuyDiamonds");
-			Image purchasingOverlay = Child<Image>(Store, "PurchasingOverlay");
+			Image purchasingOverlay = Scene.Child<Image>(Store, "PurchasingOverlay");
 			purchasingOverlay.gameObject.SetActive(false);
 			Set(Store, "imagePurchasingOverlay", purchasingOverlay);
-			Set(Store, "tapjoyOfferwallView", Child<TapjoyOfferwallHandler>(Store, "Offerwall"));
+			Set(Store, "tapjoyOfferwallView", Scene.Child<TapjoyOfferwallHandler>(Store, "Offerwall"));
 
 			// The ride and character selection, with its tab bar and its table of cells.
 			TabBarMenuHandler selectionTabBar = Create<TabBarMenuHandler>("SelectionTabBar");
 			Set(Selection, "tabBarMenuHandler", selectionTabBar);
 			Set(Selection, "playerStatsViewController", PlayerStats);
 			Set(Selection, "storeViewController", Store);
-			SelectableTableViewHandler selectionTable = Child<SelectableTableViewHandler>(Selection, "SelectionTable");
+			SelectableTableViewHandler selectionTable = Scene.Child<SelectableTableViewHandler>(Selection, "SelectionTable");
 			Set(selectionTable, "selectionViewController", Selection);
-			Set(selectionTable, "transitionInEffect", Child<TSEffectsGroup>(selectionTable, "In"));
-			Set(selectionTable, "transitionOutEffect", Child<TSEffectsGroup>(selectionTable, "Out"));
-			Set(selectionTable, "packPurchasePanel", Prefab.Complete(Child<PackPurchasePanel>(selectionTable, "PackPurchasePanel")));
-			Set(selectionTable, "enhancedScroller", Child<EnhancedUI.EnhancedScroller.EnhancedScroller>(selectionTable, "Scroller"));
+			Set(selectionTable, "transitionInEffect", Scene.Child<TSEffectsGroup>(selectionTable, "In"));
+			Set(selectionTable, "transitionOutEffect", Scene.Child<TSEffectsGroup>(selectionTable, "Out"));
+			Set(selectionTable, "packPurchasePanel", Prefab.Complete(Scene.Child<PackPurchasePanel>(selectionTable, "PackPurchasePanel")));
+			Set(selectionTable, "enhancedScroller", Scene.Child<EnhancedUI.EnhancedScroller.EnhancedScroller>(selectionTable, "Scroller"));
 			Set(selectionTable, "characterCellPrefab", Prefab.Complete(Create<RoadPass.SelectableTableViewCell>("CharacterCell")));
 			Set(selectionTable, "rideCellPrefab", Prefab.Complete(Create<RoadPass.SelectableTableViewCell>("RideCell")));
 			Set(selectionTable, "packCellPrefab", Prefab.Complete(Create<PackCell>("PackCell")));
@@ -196,10 +196,10 @@ namespace Tests.Ui
 			}
 
 			// The daily challenge screen with its match list.
-			DailyChallengeTableViewHandler matchList = Child<DailyChallengeTableViewHandler>(DailyChallenge, "MatchList");
-			Set(matchList, "enhancedScroller", Child<EnhancedUI.EnhancedScroller.EnhancedScroller>(matchList, "Scroller"));
+			DailyChallengeTableViewHandler matchList = Scene.Child<DailyChallengeTableViewHandler>(DailyChallenge, "MatchList");
+			Set(matchList, "enhancedScroller", Scene.Child<EnhancedUI.EnhancedScroller.EnhancedScroller>(matchList, "Scroller"));
 			Set(matchList, "cellPrefab", Prefab.Complete(Create<DailyChallengeTableViewCell>("MatchCell")));
-			Set(matchList, "playerCell", Prefab.Complete(Child<DailyChallengeTableViewCell>(matchList, "PlayerCell")));
+			Set(matchList, "playerCell", Prefab.Complete(Scene.Child<DailyChallengeTableViewCell>(matchList, "PlayerCell")));
 			Prefab.Complete(matchList);
 			matchList.gameObject.SetActive(false);
 			Set(DailyChallenge, "dailychallengeTableviewHandler", matchList);
@@ -214,7 +214,7 @@ namespace Tests.Ui
 			Set(characterIds, "characterIdsTR", ids);
 			Set(TutorialScreen, "characterIds", characterIds);
 			Set(TutorialScreen, "settingsViewController", Settings);
-			TutorialContinueButton = Child<Transform>(TutorialScreen, "Continue").gameObject;
+			TutorialContinueButton = Scene.Child<Transform>(TutorialScreen, "Continue").gameObject;
 			TutorialContinueButton.SetActive(false);
 			Set(TutorialScreen, "continueButton", TutorialContinueButton.AddComponent<Button>());
 
@@ -229,9 +229,9 @@ namespace Tests.Ui
 			// The menu's player shows the chosen character and ride.
 			Player menuPlayer = new GameObject("MenuPlayer").AddComponent<Player>();
 			menuPlayer.PhysicalPlayer = menuPlayer.gameObject.AddComponent<PhysicalPlayer>();
-			menuPlayer.characterContainer = Child<Transform>(menuPlayer, "Character");
-			menuPlayer.rideContainer = Child<Transform>(menuPlayer, "Ride");
-			menuPlayer.MenuCamera = Child<Camera>(menuPlayer, "MenuCamera");
+			menuPlayer.characterContainer = Scene.Child<Transform>(menuPlayer, "Character");
+			menuPlayer.rideContainer = Scene.Child<Transform>(menuPlayer, "Ride");
+			menuPlayer.MenuCamera = Scene.Child<Camera>(menuPlayer, "MenuCamera");
 			// Puts the chosen character and ride on it; the menu waits for that (the models are
 			// not written, so it gives up after its wait).
 			new GameObject("MenuCharacterRideInitialization").AddComponent<MenuCharacterRideInitialization>();
@@ -247,13 +247,6 @@ namespace Tests.Ui
 			PackDisplay.gameObject.SetActive(true);
 			Rewards.gameObject.SetActive(true);
 			Navigation.gameObject.SetActive(true);
-		}
-
-		private static T Child<T>(Component parent, string name) where T : Component
-		{
-			GameObject child = new GameObject(name);
-			child.transform.SetParent(parent.transform, false);
-			return typeof(T) == typeof(Transform) ? (T)(Component)child.transform : child.AddComponent<T>();
 		}
 
 		/// <summary>

@@ -30,7 +30,7 @@ namespace Tests.World
 			screens.LevelSelection = Scene.Create<LevelSelectionViewController>("LevelSelectionViewController");
 			screens.LevelSelection.gameObject.AddComponent<SceneContainerObject>();
 			Scene.Set(screens.LevelSelection, "selectionViewController", screens.Selection);
-			Scene.Set(screens.LevelSelection, "packContentsDisplay", WorldScene.Child<PackContentDisplay>(screens.LevelSelection.gameObject, "PackContents"));
+			Scene.Set(screens.LevelSelection, "packContentsDisplay", Scene.Child<PackContentDisplay>(screens.LevelSelection.gameObject, "PackContents"));
 			Scene.Set(screens.LevelSelection, "bannerParentObject", new GameObject("BannerParent"));
 			screens.Open(screens.LevelSelection);
 			return screens;
@@ -45,39 +45,39 @@ namespace Tests.World
 
 			Selection = Scene.Create<SelectionViewController>("SelectionViewController");
 			GameObject go = Selection.gameObject;
-			Scene.Set(Selection, "tabBarMenuHandler", WorldScene.Child<TabBarMenuHandler>(go, "TabBar"));
+			Scene.Set(Selection, "tabBarMenuHandler", Scene.Child<TabBarMenuHandler>(go, "TabBar"));
 
-			SelectableTableViewHandler table = WorldScene.Child<SelectableTableViewHandler>(go, "Table");
-			EnhancedScroller scroller = WorldScene.Child<EnhancedScroller>(table.gameObject, "Scroller");
+			SelectableTableViewHandler table = Scene.Child<SelectableTableViewHandler>(go, "Table");
+			EnhancedScroller scroller = Scene.Child<EnhancedScroller>(table.gameObject, "Scroller");
 			scroller.gameObject.AddComponent<ScrollRect>();
 			Scene.Set(table, "enhancedScroller", scroller);
 			Scene.Set(table, "selectionViewController", Selection);
-			Scene.Set(table, "transitionInEffect", WorldScene.Child<TSEffectsGroup>(table.gameObject, "In"));
-			Scene.Set(table, "transitionOutEffect", WorldScene.Child<TSEffectsGroup>(table.gameObject, "Out"));
-			PackPurchasePanel packPurchase = WorldScene.Child<PackPurchasePanel>(table.gameObject, "PackPurchase");
-			Scene.Set(packPurchase, "packPurchaseContainer", WorldScene.Child<Transform>(packPurchase.gameObject, "Container").gameObject);
+			Scene.Set(table, "transitionInEffect", Scene.Child<TSEffectsGroup>(table.gameObject, "In"));
+			Scene.Set(table, "transitionOutEffect", Scene.Child<TSEffectsGroup>(table.gameObject, "Out"));
+			PackPurchasePanel packPurchase = Scene.Child<PackPurchasePanel>(table.gameObject, "PackPurchase");
+			Scene.Set(packPurchase, "packPurchaseContainer", Scene.Child<Transform>(packPurchase.gameObject, "Container").gameObject);
 			Scene.Set(table, "packPurchasePanel", packPurchase);
 			Scene.Set(table, "characterCellPrefab", CellPrefab("CharacterCell"));
 			Scene.Set(table, "rideCellPrefab", CellPrefab("RideCell"));
-			Scene.Set(Selection, "objectOfferWallForReward", WorldScene.Child<Transform>(go, "OfferWall").gameObject);
+			Scene.Set(Selection, "objectOfferWallForReward", Scene.Child<Transform>(go, "OfferWall").gameObject);
 			Selection.tableView = table;
 
 			PlayerStatsViewController stats = Scene.Create<PlayerStatsViewController>("PlayerStats");
 			Scene.Set(stats, "buttonBack", stats.gameObject.AddComponent<CanvasGroup>());
-			Scene.Set(stats, "buttonBackInEffect", WorldScene.Child<TSEffectsGroup>(stats.gameObject, "BackIn"));
-			Scene.Set(stats, "buttonBackOutEffect", WorldScene.Child<TSEffectsGroup>(stats.gameObject, "BackOut"));
+			Scene.Set(stats, "buttonBackInEffect", Scene.Child<TSEffectsGroup>(stats.gameObject, "BackIn"));
+			Scene.Set(stats, "buttonBackOutEffect", Scene.Child<TSEffectsGroup>(stats.gameObject, "BackOut"));
 			Scene.Set(Selection, "playerStatsViewController", stats);
 
-			StartView = WorldScene.Child<Transform>(go, "StartView").gameObject;
+			StartView = Scene.Child<Transform>(go, "StartView").gameObject;
 			StartView.SetActive(false);
 			Scene.Set(Selection, "objectStartView", StartView);
-			LevelName = WorldScene.Child<Text>(StartView, "LevelName");
+			LevelName = Scene.Child<Text>(StartView, "LevelName");
 			Scene.Set(Selection, "textSelectedLevelName", LevelName);
 
-			Start = WorldScene.Child<SelectionStartController>(StartView, "Start");
-			Scene.Set(Start, "greenStartButtonGameObject", WorldScene.Child<Transform>(Start.gameObject, "Green").gameObject);
-			Scene.Set(Start, "redStartButtonGameObject", WorldScene.Child<Transform>(Start.gameObject, "Red").gameObject);
-			Scene.Set(Start, "goldDailyChallengeStartButtonGameObject", WorldScene.Child<Transform>(Start.gameObject, "Gold").gameObject);
+			Start = Scene.Child<SelectionStartController>(StartView, "Start");
+			Scene.Set(Start, "greenStartButtonGameObject", Scene.Child<Transform>(Start.gameObject, "Green").gameObject);
+			Scene.Set(Start, "redStartButtonGameObject", Scene.Child<Transform>(Start.gameObject, "Red").gameObject);
+			Scene.Set(Start, "goldDailyChallengeStartButtonGameObject", Scene.Child<Transform>(Start.gameObject, "Gold").gameObject);
 			Scene.Set(Start, "selectWorldViewController", SelectWorld);
 			Scene.Set(Selection, "selectionStartController", Start);
 		}

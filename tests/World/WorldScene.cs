@@ -113,8 +113,8 @@ namespace Tests.World
 			}
 
 			map.Gate = Scene.Create<LevelGateViewController>("LevelGate");
-			Scene.Set(map.Gate, "playerLevelText", WorldScene.Child<Text>(map.Gate.gameObject, "PlayerLevel"));
-			Scene.Set(map.Gate, "requiredLevelText", WorldScene.Child<Text>(map.Gate.gameObject, "RequiredLevel"));
+			Scene.Set(map.Gate, "playerLevelText", Scene.Child<Text>(map.Gate.gameObject, "PlayerLevel"));
+			Scene.Set(map.Gate, "requiredLevelText", Scene.Child<Text>(map.Gate.gameObject, "RequiredLevel"));
 			map.Gate.gameObject.AddComponent<CanvasGroup>();
 
 			map.Controller = Scene.Create<WorldController>("WorldController");
@@ -131,19 +131,19 @@ namespace Tests.World
 			go.AddComponent<SphereCollider>();
 			WorldLevelNode node = go.AddComponent<WorldLevelNode>();
 			node.Neighbors = new WorldLevelNode[4];
-			Scene.Set(node, "IndexText", WorldScene.Child<Text>(go, "Index"));
+			Scene.Set(node, "IndexText", Scene.Child<Text>(go, "Index"));
 			Scene.Set(node, "SelectedScale", 1.5f);
 
-			WorldLevelNodeStars stars = WorldScene.Child<WorldLevelNodeStars>(go, "Stars");
+			WorldLevelNodeStars stars = Scene.Child<WorldLevelNodeStars>(go, "Stars");
 			WorldLevelNodeStar[] starObjects = new WorldLevelNodeStar[3];
 			for (int s = 0; s < 3; s++)
 			{
-				starObjects[s] = WorldScene.Child<WorldLevelNodeStar>(stars.gameObject, "Star" + s);
+				starObjects[s] = Scene.Child<WorldLevelNodeStar>(stars.gameObject, "Star" + s);
 				// As the editor saved it: a star that is off shows its off image only.
-				Image on = WorldScene.Child<Image>(starObjects[s].gameObject, "On");
+				Image on = Scene.Child<Image>(starObjects[s].gameObject, "On");
 				on.enabled = false;
 				Scene.Set(starObjects[s], "ImageOn", on);
-				Scene.Set(starObjects[s], "ImageOff", WorldScene.Child<Image>(starObjects[s].gameObject, "Off"));
+				Scene.Set(starObjects[s], "ImageOff", Scene.Child<Image>(starObjects[s].gameObject, "Off"));
 			}
 			Scene.Set(stars, "StarObjects", starObjects);
 			// A row without a rating is saved hidden.
@@ -151,16 +151,16 @@ namespace Tests.World
 			starsGroup.alpha = 0f;
 			Scene.Set(stars, "CanvasGroup", starsGroup);
 
-			WorldLevelNodeGeometry geometry = WorldScene.Child<WorldLevelNodeGeometry>(go, "Geometry");
+			WorldLevelNodeGeometry geometry = Scene.Child<WorldLevelNodeGeometry>(go, "Geometry");
 			// Saved locked, as a node starts: the locked mesh shows.
-			MeshRenderer unlockedMesh = WorldScene.Child<MeshRenderer>(geometry.gameObject, "Unlocked");
+			MeshRenderer unlockedMesh = Scene.Child<MeshRenderer>(geometry.gameObject, "Unlocked");
 			unlockedMesh.enabled = false;
 			Scene.Set(geometry, "_Locked", true);
-			Scene.Set(geometry, "LockedMesh", WorldScene.Child<MeshRenderer>(geometry.gameObject, "Locked"));
+			Scene.Set(geometry, "LockedMesh", Scene.Child<MeshRenderer>(geometry.gameObject, "Locked"));
 			Scene.Set(geometry, "UnlockedMesh", unlockedMesh);
 			Scene.Set(node, "StarsObject", stars);
 			Scene.Set(node, "GeometryObject", geometry);
-			Scene.Set(node, "NewLevelEffect", WorldScene.Child<GlowRingAnimation>(go, "NewLevel"));
+			Scene.Set(node, "NewLevelEffect", Scene.Child<GlowRingAnimation>(go, "NewLevel"));
 			return node;
 		}
 
@@ -253,13 +253,6 @@ namespace Tests.World
 			GameObject go = new GameObject(name);
 			go.AddComponent<SceneContainerObject>();
 			return go;
-		}
-
-		public static T Child<T>(GameObject parent, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform);
-			return go.AddComponent<T>();
 		}
 
 		/// <summary>

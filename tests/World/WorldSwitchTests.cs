@@ -22,7 +22,7 @@ namespace Tests.World
 			List<GameObject> icons = new List<GameObject>();
 			for (int i = 1; i <= 3; i++)
 			{
-				icons.Add(WorldScene.Child<Transform>(selectWorld.gameObject, "Lock" + i).gameObject);
+				icons.Add(Scene.Child<Transform>(selectWorld.gameObject, "Lock" + i).gameObject);
 			}
 			Scene.Set(selectWorld, "worldLockIcons", icons);
 			Scene.Set(selectWorld, "selectWorldType", type);
@@ -38,7 +38,7 @@ namespace Tests.World
 			MenuScreens screens = new MenuScreens();
 			LevelCreatorViewController creator = Scene.Create<LevelCreatorViewController>("LevelCreatorViewController");
 			creator.levelCreatorType = tab;
-			Scene.Set(creator, "tabBarMenuHandler", WorldScene.Child<TabBarMenuHandler>(creator.gameObject, "TabBar"));
+			Scene.Set(creator, "tabBarMenuHandler", Scene.Child<TabBarMenuHandler>(creator.gameObject, "TabBar"));
 			Scene.Set(creator, "selectionViewController", screens.Selection);
 			Scene.Set(creator, "selectWorldViewController", screens.SelectWorld);
 			GameController.PlayerData.navigateToTokenTwo = NavigateToType.Select_Ride;
