@@ -235,7 +235,7 @@ public class IAPProductManager
 			return ids;
 		}
 
-		IReadOnlyList<StoreProduct> storeProducts = AppStoreService.Products;
+		IReadOnlyList<ProductDefinition> storeProducts = AppStoreService.Products;
 		for (int i = 0; i < storeProducts.Count; i++)
 		{
 			string id = storeProducts[i].Id;

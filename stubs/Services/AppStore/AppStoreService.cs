@@ -33,9 +33,9 @@ namespace AppStore
 			}
 		}
 
-		private static readonly Dictionary<string, StoreProduct> products = new Dictionary<string, StoreProduct>();
+		private static readonly Dictionary<string, ProductDefinition> products = new Dictionary<string, ProductDefinition>();
 
-		private static readonly List<StoreProduct> productList = new List<StoreProduct>();
+		private static readonly List<ProductDefinition> productList = new List<ProductDefinition>();
 
 		private static readonly List<PurchaseReceipt> receipts = new List<PurchaseReceipt>();
 
@@ -68,7 +68,7 @@ namespace AppStore
 		/// <summary>
 		/// The products the store offers to the app, as of its last Initialize.
 		/// </summary>
-		public static IReadOnlyList<StoreProduct> Products
+		public static IReadOnlyList<ProductDefinition> Products
 		{
 			get { return productList; }
 		}
@@ -90,9 +90,8 @@ namespace AppStore
 					{
 						continue;
 					}
-					StoreProduct product = new StoreProduct(definition.Id, definition.Type);
-					products.Add(product.Id, product);
-					productList.Add(product);
+					products.Add(definition.Id, definition);
+					productList.Add(definition);
 				}
 				initialized = true;
 				Debug.Log("[AppStore] Initialize: " + productList.Count + " of " + asked.Count + " products on sale");
@@ -106,9 +105,9 @@ namespace AppStore
 		/// <summary>
 		/// The product the store offers under this id, or null.
 		/// </summary>
-		public static StoreProduct GetProduct(string productId)
+		public static ProductDefinition GetProduct(string productId)
 		{
-			StoreProduct product;
+			ProductDefinition product;
 			if (string.IsNullOrEmpty(productId) || !products.TryGetValue(productId, out product))
 			{
 				return null;
@@ -131,7 +130,7 @@ namespace AppStore
 				return;
 			}
 
-			StoreProduct product = GetProduct(productId);
+			ProductDefinition product = GetProduct(productId);
 			PurchaseFailureReason failure = PurchaseFailureReason.Unknown;
 			bool refused = true;
 			if (!initialized)
@@ -265,7 +264,7 @@ namespace AppStore
 
 		#endregion
 
-		private static PurchaseReceipt CompletePurchase(StoreProduct product)
+		private static PurchaseReceipt CompletePurchase(ProductDefinition product)
 		{
 			transactionCount++;
 			DateTime now = DateTime.UtcNow;

@@ -29,27 +29,11 @@ namespace AppStore
 	}
 
 	/// <summary>
-	/// A product the app asks the store about.
+	/// A product the app asks the store about, as the store then offers it.
 	/// </summary>
 	public class ProductDefinition
 	{
 		public ProductDefinition(string id, ProductType type)
-		{
-			Id = id;
-			Type = type;
-		}
-
-		public string Id { get; private set; }
-
-		public ProductType Type { get; private set; }
-	}
-
-	/// <summary>
-	/// A product the store offers.
-	/// </summary>
-	public class StoreProduct
-	{
-		public StoreProduct(string id, ProductType type)
 		{
 			Id = id;
 			Type = type;
