@@ -1,6 +1,5 @@
 // Engine stand-in: Quaternion, the engine's rotation type (real formulas; Euler order Z, then X, then Y; left-handed).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -126,18 +125,10 @@ namespace UnityEngine
 
         public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
         public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        }
+        public override int GetHashCode() { return new Vector4(x, y, z, w).GetHashCode(); }
 
         public override string ToString() { return ToString("F1"); }
-        public string ToString(string format)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-                x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture),
-                z.ToString(format, CultureInfo.InvariantCulture), w.ToString(format, CultureInfo.InvariantCulture));
-        }
+        public string ToString(string format) { return new Vector4(x, y, z, w).ToString(format); }
 
         /// <summary>The rotation whose matrix has the given orthonormal columns (right, up, forward).</summary>
         internal static Quaternion FromAxes(Vector3 c0, Vector3 c1, Vector3 c2)
