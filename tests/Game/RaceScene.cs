@@ -43,6 +43,7 @@ namespace Tests.Game
 		public readonly Dictionary<PowerupType, PowerupContainer> PowerupContainers = new Dictionary<PowerupType, PowerupContainer>();
 
 		private GameObject prefabs;
+		private string sceneName;
 		private readonly List<string> registeredResources = new List<string>();
 
 		public PhysicalPlayer Rider
@@ -80,7 +81,7 @@ namespace Tests.Game
 			PlayerSetup.FinishTutorial();
 			PlayerData.selectedLevelIndex = level;
 			Controller.InitializeNormalGameMode();
-			return Open(Controller.StartCampaignGameFromMenu, withGhost, withObstacles);
+			return Open(Controller.StartCampaignGameFromMenu, Constants.C_SCENE_GAMEENDLESS, withGhost, withObstacles);
 		}
 
 		/// <summary>
@@ -91,19 +92,29 @@ namespace Tests.Game
 			PlayerSetup.FinishTutorial();
 			Controller.InitializeDailyChallengeGameMode();
 			Controller.SetEndlessTrackData(tracks);
-			return Open(Controller.StartCampaignGameFromMenu, false, false);
+			return Open(Controller.StartCampaignGameFromMenu, Constants.C_SCENE_GAMEENDLESS, false, false);
+		}
+
+		/// <summary>
+		/// The player's selected user created level, loaded as the ride selection's start button
+		/// loads a downloaded one.
+		/// </summary>
+		public static RaceScene StartUserCreatedLevel()
+		{
+			Controller.InitializeUserCreatedGameMode();
+			return Open(() => Controller.LoadUserCreatedScene(false, true), Constants.C_SCENE_GAMEUSERCREATED, false, false);
 		}
 
 		/// <summary>
 		/// Starts the race with the given call, waits for the race scene to load, then makes its
 		/// objects and waits until the level is loaded.
 		/// </summary>
-		private static RaceScene Open(Action startRace, bool withGhost, bool withObstacles)
+		private static RaceScene Open(Action startRace, string sceneName, bool withGhost, bool withObstacles)
 		{
 			bool loaded = false;
 			UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> onLoaded = (scene, mode) =>
 			{
-				loaded |= scene.name == Constants.C_SCENE_GAMEENDLESS;
+				loaded |= scene.name == sceneName;
 			};
 			SceneManager.sceneLoaded += onLoaded;
 			try
@@ -116,7 +127,7 @@ namespace Tests.Game
 				SceneManager.sceneLoaded -= onLoaded;
 			}
 
-			RaceScene race = new RaceScene();
+			RaceScene race = new RaceScene { sceneName = sceneName };
 			race.Build(withGhost, withObstacles);
 			Check(EngineLoop.RunUntil(() => race.Level.IsLevelLoaded && race.Level.GameState == GameState.Playing, 600), "the level did not load");
 			EngineLoop.Run(3);
@@ -160,9 +171,9 @@ namespace Tests.Game
 			SetTexts(GameOverView, "restartFromLastCheckpoint", "restartFromNextCheckpoint", "restartCheckpointDiamondsCostText", "playerDiamondsAmountText");
 			foreach (string field in new[] { "adRestartToCheckpointButton", "diamondRestartToCheckpointButton", "menuButton", "retryButtonRightSide" })
 			{
-				Scene.Set(GameOverView, field, RacePrefabs.Child<Button>(GameOverView.gameObject, field));
+				Scene.Set(GameOverView, field, Scene.Child<Button>(GameOverView.gameObject, field));
 			}
-			Scene.Set(GameOverView, "checkpointRestartParentObj", RacePrefabs.ChildTransform(GameOverView.gameObject, "CheckpointRestart").gameObject);
+			Scene.Set(GameOverView, "checkpointRestartParentObj", Scene.Child<Transform>(GameOverView.gameObject, "CheckpointRestart").gameObject);
 			SetTexts(Hud, "timeText", "distanceText", "scoreText", "coinsText");
 			Scene.Set(Hud, "pauseViewController", PauseView);
 			Scene.Set(Navigation, "rootViewController", Hud);
@@ -216,7 +227,7 @@ namespace Tests.Game
 		{
 			foreach (string field in fields)
 			{
-				Scene.Set(target, field, RacePrefabs.Child<Text>(target.gameObject, field));
+				Scene.Set(target, field, Scene.Child<Text>(target.gameObject, field));
 			}
 		}
 
@@ -225,13 +236,13 @@ namespace Tests.Game
 		/// </summary>
 		private PowerupContainer CreatePowerupContainer(PowerupType type)
 		{
-			PowerupContainer container = RacePrefabs.Child<PowerupContainer>(PowerupView.gameObject, type.ToString());
+			PowerupContainer container = Scene.Child<PowerupContainer>(PowerupView.gameObject, type.ToString());
 			Scene.Set(container, "powerupType", type);
 			SetTexts(container, "powerupNameText", "diamondCostText", "amountIndicatorText", "IAPPriceText");
-			Scene.Set(container, "powerupImage", RacePrefabs.Child<Image>(container.gameObject, "powerupImage"));
+			Scene.Set(container, "powerupImage", Scene.Child<Image>(container.gameObject, "powerupImage"));
 			foreach (string field in new[] { "amountIndicator", "watchAdContainer", "buyWithDiamondsContainer", "getFreeContainer", "buyIAPContainer", "purchasedContainer" })
 			{
-				Scene.Set(container, field, RacePrefabs.ChildTransform(container.gameObject, field).gameObject);
+				Scene.Set(container, field, Scene.Child<Transform>(container.gameObject, field).gameObject);
 			}
 			return container;
 		}
@@ -250,14 +261,14 @@ namespace Tests.Game
 			rigidbody.useGravity = false;
 			body.AddComponent<SphereCollider>().radius = 0.5f;
 			PhysicalPlayer physical = body.AddComponent<PhysicalPlayer>();
-			SphereCollider shield = RacePrefabs.Child<SphereCollider>(body, "Shield");
+			SphereCollider shield = Scene.Child<SphereCollider>(body, "Shield");
 			shield.radius = 1.5f;
 			shield.gameObject.SetActive(false);
 			physical.ShieldCollider = shield;
 
 			player.PhysicalPlayer = physical;
-			player.characterContainer = RacePrefabs.ChildTransform(body, "Character");
-			player.rideContainer = RacePrefabs.ChildTransform(body, "Ride");
+			player.characterContainer = Scene.Child<Transform>(body, "Character");
+			player.rideContainer = Scene.Child<Transform>(body, "Ride");
 			return player;
 		}
 
@@ -354,7 +365,7 @@ namespace Tests.Game
 		/// </summary>
 		public void Dispose()
 		{
-			if (SceneManager.GetActiveScene().name == Constants.C_SCENE_GAMEENDLESS)
+			if (SceneManager.GetActiveScene().name == sceneName)
 			{
 				Controller.NavigateToMainMenuFromGame();
 				EngineLoop.Step();
