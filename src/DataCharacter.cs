@@ -1,6 +1,5 @@
 using System;
 using static RawDataSheet;
-using UnityEngine;
 
 /// <summary>
 /// Character entry built from one raw spreadsheet row. Costs, unlock and reward flags come from
@@ -58,16 +57,6 @@ public sealed class DataCharacter : DataSelectable
 	public override string GetSmallImagePath()
 	{
 		return "GUI/Characters/Small/" + identifier;
-	}
-
-	public Sprite GetLargeImage()
-	{
-		return URResources.Load<Sprite>(ResourceType.IP_SPECIFIC, GetLargeImagePath());
-	}
-
-	public Sprite GetSmallImage()
-	{
-		return URResources.Load<Sprite>(ResourceType.IP_SPECIFIC, GetSmallImagePath());
 	}
 
 	public override DataSelectableType GetDataSelectableType()

@@ -412,15 +412,6 @@ public class GameController : Singleton<GameController>
 	private bool isFollowingWorldmapScenes;
 
 	/// <summary>
-	/// Whether the world map is the view on screen: its cameras render (and take taps on the level
-	/// nodes), while the menu's character display is not rendered.
-	/// </summary>
-	public bool IsShowingWorldmapView
-	{
-		get { return isShowingWorldmapView; }
-	}
-
-	/// <summary>
 	/// Whether a promotion or an unasked popup (a pack tease, a promo screen) may be shown now: the
 	/// data are loaded, no tutorial is running or about to run, no scene is loading and no popup is
 	/// already showing.
@@ -495,8 +486,8 @@ public class GameController : Singleton<GameController>
 
 	/// <summary>
 	/// Puts the world map's cameras (and the menu's character display cameras, the other way) in
-	/// line with IsShowingWorldmapView. Both live in scenes that are added to the menu, so this runs
-	/// again each time a scene has loaded.
+	/// line with whether the world map is the view on screen. Both live in scenes that are added to
+	/// the menu, so this runs again each time a scene has loaded.
 	/// </summary>
 	private void ApplyWorldmapView()
 	{

@@ -24,11 +24,6 @@ public class LCTableViewCell : EnhancedScrollerCellView
 	private LCTableViewHandler handler;
 	private UCLViewResponse view;
 
-	public UCLViewResponse View
-	{
-		get { return view; }
-	}
-
 	public void SetData(LCTableViewHandler handler, UCLViewResponse view)
 	{
 		this.handler = handler;

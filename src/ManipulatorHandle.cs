@@ -24,16 +24,6 @@ public class ManipulatorHandle : MonoBehaviour, IBeginDragHandler, IDragHandler,
 	private Vector3 startDirection;
 	private Quaternion startRotation;
 
-	public HandleType Type
-	{
-		get { return type; }
-	}
-
-	public bool IsDragging
-	{
-		get { return isDragging; }
-	}
-
 	public void OnBeginDrag(PointerEventData eventData)
 	{
 		StartDrag(Manipulator.ScreenToTrackPlane(eventData.pressPosition));

@@ -25,11 +25,6 @@ public class MultipleRewardsViewController : TSViewController
 		get { return GameController.PlayerData; }
 	}
 
-	protected ParsedDataSheet DataSheet
-	{
-		get { return GameController.DataSheet; }
-	}
-
 	/// <summary>
 	/// The reward the screen shows; canDouble offers to double it.
 	/// </summary>

@@ -10,24 +10,6 @@ namespace TSGUI
 	{
 		[SerializeField] private List<TSEffectsGroup> effectGroups = new List<TSEffectsGroup>();
 
-		/// <summary>
-		/// True while any of the groups plays.
-		/// </summary>
-		public bool IsPlaying
-		{
-			get
-			{
-				for (int i = 0; i < effectGroups.Count; i++)
-				{
-					if (effectGroups[i] != null && effectGroups[i].IsPlaying)
-					{
-						return true;
-					}
-				}
-				return false;
-			}
-		}
-
 		public void PlayAllEffects(bool forward)
 		{
 			for (int i = 0; i < effectGroups.Count; i++)

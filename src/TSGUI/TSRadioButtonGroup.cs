@@ -27,11 +27,6 @@ namespace TSGUI
 		/// </summary>
 		public Action<int> OnOptionSelected;
 
-		public int SelectedIndex
-		{
-			get { return selectedIndex; }
-		}
-
 		private void Awake()
 		{
 			UpdateVisuals();
