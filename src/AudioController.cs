@@ -75,21 +75,6 @@ public class AudioController : MonoBehaviour
 		get { return instance; }
 	}
 
-	/// <summary>
-	/// The audio ID of the music playing, or null.
-	/// </summary>
-	public static string CurrentMusic
-	{
-		get
-		{
-			if (instance == null || instance.music == null || instance.music.source == null || !instance.music.source.isPlaying)
-			{
-				return null;
-			}
-			return instance.music.audioID;
-		}
-	}
-
 	private static float SoundVolume
 	{
 		get { return GameController.PlayerData != null ? Mathf.Clamp01(GameController.PlayerData.sfxVolume) : 1f; }
@@ -185,29 +170,6 @@ public class AudioController : MonoBehaviour
 		}
 		instance.music.source.Stop();
 		instance.music.audioID = null;
-	}
-
-	/// <summary>
-	/// Whether a sound effect or the music plays for audioID.
-	/// </summary>
-	public static bool IsPlaying(string audioID)
-	{
-		if (instance == null)
-		{
-			return false;
-		}
-		if (instance.music != null && instance.music.audioID == audioID && instance.music.source != null && instance.music.source.isPlaying)
-		{
-			return true;
-		}
-		for (int i = 0; i < instance.sounds.Count; i++)
-		{
-			if (instance.sounds[i].audioID == audioID && instance.sounds[i].source != null && instance.sounds[i].source.isPlaying)
-			{
-				return true;
-			}
-		}
-		return false;
 	}
 
 	/// <summary>

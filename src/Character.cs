@@ -61,11 +61,6 @@ public class Character : MonoBehaviour
 		set { isInvincible = value; }
 	}
 
-	public bool HasCrashed
-	{
-		get { return hasCrashed; }
-	}
-
 	private void Awake()
 	{
 		if (animator == null)

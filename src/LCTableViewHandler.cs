@@ -46,22 +46,6 @@ public abstract class LCTableViewHandler : MonoBehaviour, IEnhancedScrollerDeleg
 	/// </summary>
 	protected abstract NavigateToType Source { get; }
 
-	/// <summary>
-	/// True while the list is being loaded.
-	/// </summary>
-	public bool IsLoading
-	{
-		get { return listRoutine != null; }
-	}
-
-	/// <summary>
-	/// The level at a place of the list, or null.
-	/// </summary>
-	public UCLViewResponse GetLevel(int index)
-	{
-		return index >= 0 && index < views.Count ? views[index] : null;
-	}
-
 	private void Awake()
 	{
 		levelCreatorViewController = GetComponent<LevelCreatorViewController>();

@@ -94,8 +94,6 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 	private int retriesFromCheckpoint;
 	private bool isLevelLoaded;
 	private bool isLevelEditorTesting;
-	private GameOverReason lastGameOverReason = GameOverReason.None;
-	private LevelResult lastResult;
 
 	private float checkpointGameTime;
 	private int checkpointCoins;
@@ -212,19 +210,6 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 	public bool IsLevelLoaded
 	{
 		get { return isLevelLoaded; }
-	}
-
-	public GameOverReason LastGameOverReason
-	{
-		get { return lastGameOverReason; }
-	}
-
-	/// <summary>
-	/// Rewards of the last finish, or null.
-	/// </summary>
-	public LevelResult LastResult
-	{
-		get { return lastResult; }
 	}
 
 	/// <summary>
@@ -688,7 +673,6 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 
 		needToSkipCheckpoint = false;
 		nextCheckpointIdentifier = null;
-		lastGameOverReason = GameOverReason.None;
 		gameTime = checkpointGameTime;
 		isTimerRunning = false;
 		gameState = GameState.Playing;
@@ -907,7 +891,6 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 
 		gameState = GameState.Finished;
 		isTimerRunning = false;
-		lastGameOverReason = reason;
 		scoreManager.DropDelayedScore();
 		Singleton<InputController>.Instance.SetControls(false);
 
@@ -974,7 +957,7 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 
 		if (!IsLevelEditorTesting && GameController.GameMode != GameMode.DailyChallenge && GameController.GameMode != GameMode.DailyScoreChallenge)
 		{
-			lastResult = GiveFinishRewards();
+			GiveFinishRewards();
 		}
 
 		endOfRunRoutine = StartCoroutine(ShowResultsRoutine());
@@ -986,14 +969,11 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 	/// of which also counts for the daily quests; a diamond the first time the level's diamond is
 	/// taken. The player data is saved after.
 	/// </summary>
-	private LevelResult GiveFinishRewards()
+	private void GiveFinishRewards()
 	{
 		GameMode mode = GameController.GameMode;
 		PlayerData playerData = PlayerData;
-		LevelResult result = new LevelResult();
-		result.time = gameTime;
-		result.score = scoreManager.NormalTrialScore;
-		result.coins = coinsCollected;
+		int stars = 0;
 
 		int levelId = (int)playerData.selectedLevelIndex;
 		int previousStars = 0;
@@ -1001,7 +981,7 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 
 		if (mode == GameMode.Normal || mode == GameMode.UserCreated)
 		{
-			result.stars = DataSheet.Rewards.GetStarsRewarded(mode, gameTime);
+			stars = DataSheet.Rewards.GetStarsRewarded(mode, gameTime);
 		}
 
 		if (mode == GameMode.Normal)
@@ -1012,42 +992,39 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 				previousStars = DataSheet.Levels.GetLevelStarCountByTime(levelId, previousBest);
 			}
 			hadDiamond = playerData.LevelScores.GetDiamondCollectedById(levelId);
-			result.isNewRecord = playerData.LevelScores.SetLevelScore(levelId, result.score, gameTime, diamondCollected);
+			playerData.LevelScores.SetLevelScore(levelId, scoreManager.NormalTrialScore, gameTime, diamondCollected);
 		}
 
-		result.gold = coinsCollected + DataSheet.Rewards.GetTotalGoldRewardForStars(result.stars, mode);
-		for (int star = previousStars + 1; star <= result.stars; star++)
+		int gold = coinsCollected + DataSheet.Rewards.GetTotalGoldRewardForStars(stars, mode);
+		int experience = 0;
+		for (int star = previousStars + 1; star <= stars; star++)
 		{
-			result.experience += DataSheet.Rewards.GetSingleXPRewardForStar(star, mode);
+			experience += DataSheet.Rewards.GetSingleXPRewardForStar(star, mode);
 			GameController.QuestManager.AddProgressForType(QuestType.STARS);
 		}
-		result.diamonds = (diamondCollected && !hadDiamond) ? 1 : 0;
+		int diamonds = (diamondCollected && !hadDiamond) ? 1 : 0;
 
 		string location = DaltavikWalletUtil.Location_Results;
-		if (result.gold > 0)
+		if (gold > 0)
 		{
-			playerData.Currencies.AddGold(result.gold, DaltavikWalletUtil.Reason_ItemPickedUp, location, string.Empty, true, false, true);
-			playerData.Achievements.goldEarnedInRaces = playerData.Achievements.goldEarnedInRaces + result.gold;
+			playerData.Currencies.AddGold(gold, DaltavikWalletUtil.Reason_ItemPickedUp, location, string.Empty, true, false, true);
+			playerData.Achievements.goldEarnedInRaces = playerData.Achievements.goldEarnedInRaces + gold;
 		}
-		if (result.diamonds > 0)
+		if (diamonds > 0)
 		{
-			playerData.Currencies.AddDiamonds(result.diamonds, DaltavikWalletUtil.Reason_ItemPickedUp, location, string.Empty, true, false, true);
+			playerData.Currencies.AddDiamonds(diamonds, DaltavikWalletUtil.Reason_ItemPickedUp, location, string.Empty, true, false, true);
 		}
-		if (result.experience > 0)
+		if (experience > 0)
 		{
-			int levelBefore = playerData.Experience.PlayerLevel;
-			playerData.Experience.AddExperience(result.experience);
-			result.leveledUp = playerData.Experience.PlayerLevel > levelBefore;
+			playerData.Experience.AddExperience(experience);
 		}
 
 		GameController.SavePlayerData();
 
 		if (GameController.debugMessagesActive)
 		{
-			Debug.LogFormat("Level finished in {0:0.00}s: {1} stars, {2} gold, {3} xp", gameTime, result.stars, result.gold, result.experience);
+			Debug.LogFormat("Level finished in {0:0.00}s: {1} stars, {2} gold, {3} xp", gameTime, stars, gold, experience);
 		}
-
-		return result;
 	}
 
 	private IEnumerator ShowResultsRoutine()
@@ -1387,21 +1364,4 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 	}
 
 	#endregion
-}
-
-/// <summary>
-/// What a finished level gave: its time, score and stars, and the gold, experience and diamonds
-/// paid for it.
-/// </summary>
-public class LevelResult
-{
-	public float time;
-	public int score;
-	public int stars;
-	public int coins;
-	public int gold;
-	public int experience;
-	public int diamonds;
-	public bool isNewRecord;
-	public bool leveledUp;
 }

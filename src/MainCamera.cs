@@ -93,14 +93,6 @@ public class MainCamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The camera whose view is followed, or null.
-	/// </summary>
-	public Camera Target
-	{
-		get { return target; }
-	}
-
-	/// <summary>
 	/// Follows another camera from now on, blending from the current view over blendTime seconds
 	/// (0 cuts at once). A null camera stops following and keeps the current view.
 	/// </summary>

@@ -49,14 +49,6 @@ public class PopupController : SingleSceneSingleton<PopupController>
 		get { return activePopup != null; }
 	}
 
-	/// <summary>
-	/// The identifier of the popup on screen, or null.
-	/// </summary>
-	public string ActivePopupIdentifier
-	{
-		get { return activePopup == null ? null : activePopup.identifier; }
-	}
-
 	protected override void Awake()
 	{
 		SetInstance(this);

@@ -85,7 +85,7 @@ namespace Tests.Daily
 		{
 			bool? found = null;
 			Call("StartMatchmakingSearch", (Action)(() => found = true), (Action)(() => found = false));
-			if (!EngineLoop.RunUntil(() => found.HasValue || PopupUtil.IsShowingAnyPopup && Popups.ActivePopupIdentifier == "dailychallenge_ended", 500))
+			if (!EngineLoop.RunUntil(() => found.HasValue || Scene.ShownPopup() == "dailychallenge_ended", 500))
 			{
 				throw new InvalidOperationException("Matchmaking did not end");
 			}

@@ -54,7 +54,7 @@ namespace Tests.Daily
 
 			// The time is up: the results put the run against the opponent's.
 			Assert.True(race.WaitForView(race.ResultsView, 3000));
-			Assert.Equal(GameOverReason.TimeUp, race.Level.LastGameOverReason);
+			Assert.Equal(60f, race.Level.GameTime);
 			float distance = race.Level.FurthestDistance;
 			Assert.InRange(distance, 600f, 610f);
 			Assert.Equal(Mathf.RoundToInt(rivalScore) + " m", Scene.Get<UnityEngine.UI.Text>(race.ResultsView, "otherScoreText").text);

@@ -22,7 +22,7 @@ namespace Tests.Daily
 			using (Challenge.ServerDown(fixture))
 			{
 					DailyScenes.OpenChallengeScreen();
-				Assert.True(EngineLoop.RunUntil(() => Challenge.Popups.ActivePopupIdentifier == "error_generic", 300));
+				Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == "error_generic", 300));
 
 				Assert.True(Challenge.FindMatch());
 				Assert.Null(Challenge.Opponent);
@@ -44,7 +44,7 @@ namespace Tests.Daily
 				// be loaded while it does not answer.
 				using (Challenge.ServerDown(fixture))
 				{
-					Assert.True(EngineLoop.RunUntil(() => Challenge.Popups.ActivePopupIdentifier == "dailychallenge_ended", 300));
+					Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == "dailychallenge_ended", 300));
 					EngineLoop.Run(50);
 					Assert.Equal(DailyChallengeState.LoadingRace, Challenge.State);
 					Assert.Null(Challenge.Opponent);

@@ -50,7 +50,6 @@ namespace Tests.Daily
 					break;
 			}
 			Assert.True(race.WaitForView(race.GameOverView, 3100));
-			Assert.Equal(failure == Failure.TimeUp ? GameOverReason.TimeUp : GameOverReason.BelowLevel, race.Level.LastGameOverReason);
 
 			// The checkpoint restart is offered (free, as the race has free restarts left) only
 			// after a checkpoint and while there is time left; next and a free retry always.

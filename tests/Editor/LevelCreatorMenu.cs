@@ -40,7 +40,7 @@ namespace Tests.Editor
 			LevelCreatorMenu menu = new LevelCreatorMenu();
 			menu.Build(shown);
 			EngineLoop.RunUntil(() => menu.Navigation.TopViewController != null && !menu.Navigation.IsInTransition
-				&& !menu.TopRatedList.IsLoading && !menu.NewList.IsLoading, 300);
+				&& !ShowsLoading(menu.TopRatedList) && !ShowsLoading(menu.NewList), 300);
 			return menu;
 		}
 
@@ -108,7 +108,12 @@ namespace Tests.Editor
 			scroller.transform.SetParent(screen.transform, false);
 			Scene.Set(list, "enhancedScroller", scroller);
 			Scene.Set(list, "cellPrefab", CellPrefab());
-			return list;
+			return Prefab.Complete(list);
+		}
+
+		private static bool ShowsLoading(LCTableViewHandler list)
+		{
+			return Scene.Get<GameObject>(list, "loadingObject").activeInHierarchy;
 		}
 
 		/// <summary>

@@ -54,7 +54,7 @@ namespace Tests.Editor
 			editor.Drag(editor.MoveHandle, ramp.transform.position, editor.World(41f, 1f));
 			editor.View.OnShareButtonClick();
 			EngineLoop.Step();
-			Assert.Equal(PopupUtil.POPUP_SHARE_LEVEL_WARNING, editor.Popups.ActivePopupIdentifier);
+			Assert.Equal(PopupUtil.POPUP_SHARE_LEVEL_WARNING, Scene.ShownPopup());
 			editor.Popups.CloseActivePopup(false, PopupActionType.Yes);
 			Assert.True(EngineLoop.RunUntil(() => editor.View.LastSharedCode != null, 300));
 			return editor.View.LastSharedCode;
@@ -77,7 +77,7 @@ namespace Tests.Editor
 			// Rated up from its cell, once.
 			cell.OnRateButtonClick();
 			EngineLoop.Step();
-			Assert.Equal(PopupUtil.POPUP_RATE_LEVEL, menu.Popups.ActivePopupIdentifier);
+			Assert.Equal(PopupUtil.POPUP_RATE_LEVEL, Scene.ShownPopup());
 			menu.Popups.CloseActivePopup(false, PopupActionType.Yes);
 			Assert.True(EngineLoop.RunUntil(() => menu.NewList.HasRated("UCL_" + code), 300));
 			EngineLoop.Step();
@@ -110,11 +110,11 @@ namespace Tests.Editor
 
 			menu.Download.Download_EnterCodeValueSubmitted("ABC");
 			EngineLoop.Step();
-			Assert.Equal(PopupUtil.POPUP_ERROR_LEVEL_CREATOR_INVALID_KEY, menu.Popups.ActivePopupIdentifier);
+			Assert.Equal(PopupUtil.POPUP_ERROR_LEVEL_CREATOR_INVALID_KEY, Scene.ShownPopup());
 			menu.Popups.CloseActivePopup(false, PopupActionType.Close);
 
 			menu.Download.Download_EnterCodeValueSubmitted("ZZZZZZZZ");
-			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_ERROR_LEVEL_CREATOR_NOT_FOUND, 400));
+			Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == PopupUtil.POPUP_ERROR_LEVEL_CREATOR_NOT_FOUND, 400));
 			Assert.Equal("local_1", GameController.PlayerData.selectedLocalTrackName);
 			Assert.Same(menu.Download, menu.Navigation.TopViewController);
 		}
@@ -145,11 +145,11 @@ namespace Tests.Editor
 
 			LevelCreatorMenu menu = LevelCreatorMenu.Open(CreatorTab.New);
 			LevelCreatorMenu.Cell(menu.NewScroller, 0).OnPlayButtonClick();
-			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_UCL_APP_UPDATE, 300));
+			Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == PopupUtil.POPUP_UCL_APP_UPDATE, 300));
 
 			menu = LevelCreatorMenu.Open(CreatorTab.Download);
 			menu.Download.Download_EnterCodeValueSubmitted(id.Substring(4));
-			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_UCL_APP_UPDATE, 400));
+			Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == PopupUtil.POPUP_UCL_APP_UPDATE, 400));
 			Assert.Same(menu.Download, menu.Navigation.TopViewController);
 			Assert.Equal("local_1", GameController.PlayerData.selectedLocalTrackName);
 			Assert.False(IOUtil.FileExists(id + Track.fileExtension, Track.fileSubPath));
@@ -175,10 +175,10 @@ namespace Tests.Editor
 			Assert.False(LevelCreatorMenu.CanRate(cell));
 			cell.OnRateButtonClick();
 			EngineLoop.Step();
-			Assert.Null(menu.Popups.ActivePopupIdentifier);
+			Assert.Null(Scene.ShownPopup());
 
 			menu.NewList.RateLevel("UCL_QQQQQQQQ", true);
-			Assert.True(EngineLoop.RunUntil(() => menu.Popups.ActivePopupIdentifier == PopupUtil.POPUP_ERROR_LEVEL_CREATOR_NOT_FOUND, 300));
+			Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == PopupUtil.POPUP_ERROR_LEVEL_CREATOR_NOT_FOUND, 300));
 			Assert.False(menu.NewList.HasRated("UCL_QQQQQQQQ"));
 		}
 	}

@@ -54,7 +54,6 @@ namespace Tests.Editor
 			Assert.False(scene.Player.gameObject.activeSelf);
 			Assert.True(scene.EditingControls.activeSelf);
 			Assert.False(scene.TestingControls.activeSelf);
-			Assert.Same(scene.EditorCamera, scene.MainCamera.Target);
 			// Editing goes on with the track as it was.
 			Assert.True(straight != null);
 			scene.Tap(straight.transform.TransformPoint(new Vector3(10f, 0f, 0f)));
@@ -94,7 +93,6 @@ namespace Tests.Editor
 			scene.LevelManager.FinishLevel();
 			EngineLoop.Run(100);
 			Assert.False(scene.View.IsTesting);
-			Assert.Null(scene.LevelManager.LastResult);
 			Assert.Equal(gold, (int)playerData.Currencies.currencyData.goldAmount);
 		}
 

@@ -69,7 +69,7 @@ namespace Tests.Editor
 			EngineLoop.Step();
 			string name = GameController.PlayerData.selectedLocalTrackName;
 			Assert.StartsWith("local_", name);
-			Assert.Equal(PopupUtil.POPUP_SAVED_LEVEL, scene.Popups.ActivePopupIdentifier);
+			Assert.Equal(PopupUtil.POPUP_SAVED_LEVEL, Scene.ShownPopup());
 
 			// Opened again, the track is as it was saved: the pieces in their places, still joined.
 			EditorScene again = EditorScene.Open(name);

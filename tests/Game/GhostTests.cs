@@ -44,7 +44,7 @@ namespace Tests.Game
 				{
 					// The game time stops at the finish while frames go on: the first frame's place counts.
 					positions.TryAdd(race.Level.GameTime, race.Rider.transform.position);
-					return race.Level.LastResult != null;
+					return race.Level.GameState == GameState.Finished;
 				}, 1000));
 				race.Rider.GetComponent<GhostRecorder>().SaveRecordingFile();
 			}

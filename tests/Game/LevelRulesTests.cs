@@ -115,15 +115,16 @@ namespace Tests.Game
 				Assert.Null(race.Level.currentCheckpointIdentifier);
 				Object.Destroy(ball);
 
+				int gold = PlayerData.Currencies.currencyData.goldAmount;
 				race.CrashHeadFirst();
-				Assert.Equal(GameOverReason.HitHead, race.Level.LastGameOverReason);
 				race.Level.GameOver(GameOverReason.BelowLevel);
 				race.Level.FinishLevel();
-				Assert.Equal(GameOverReason.HitHead, race.Level.LastGameOverReason);
-				Assert.Null(race.Level.LastResult);
 				race.Hud.OnPauseButtonClick();
 				Assert.False(GameController.IsPaused);
+				// The game over screen is the crash's, and the finish paid nothing.
 				Assert.True(race.WaitForView(race.GameOverView));
+				Assert.Equal(GameOverReason.HitHead, Scene.Get<GameOverReason>(race.GameOverView, "gameoverReason"));
+				Assert.Equal(gold, (int)PlayerData.Currencies.currencyData.goldAmount);
 			}
 		}
 	}

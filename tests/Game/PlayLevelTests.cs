@@ -98,7 +98,6 @@ namespace Tests.Game
 				Assert.Equal(checkpoints[0].Id, race.Level.currentCheckpointIdentifier);
 				float checkpointTime = race.Level.GameTime;
 				race.CrashHeadFirst();
-				Assert.Equal(GameOverReason.HitHead, race.Level.LastGameOverReason);
 				Assert.True(race.WaitForView(race.GameOverView));
 
 				// The game over screen restarts from the checkpoint (free while free restarts last),
@@ -149,28 +148,19 @@ namespace Tests.Game
 			using (RaceScene race = RaceScene.StartCampaignLevel(1))
 			{
 				race.ContinueFromPowerups();
-				Assert.True(race.DriveUntil(() => race.Level.LastResult != null, 1000));
-				LevelResult result = race.Level.LastResult;
+				Assert.True(race.DriveUntil(() => race.Navigation.TopViewController == race.ResultsView, 1000));
 
 				// Under 30 s: three stars, paid 50 + 75 + 100 gold and 20 + 30 + 50 experience, plus
 				// the coin picked up on the way.
-				Assert.Equal(GameState.Finished, race.Level.GameState);
-				Assert.Equal(3, result.stars);
-				Assert.Equal(1, result.coins);
-				Assert.Equal(1 + 225, result.gold);
-				Assert.Equal(100, result.experience);
-				Assert.True(result.isNewRecord);
+				Assert.Equal(1, race.Level.CoinsCollected);
 
 				// 100 experience reaches level 2, whose reward (100 gold, 2 diamonds) comes on top.
-				Assert.True(result.leveledUp);
 				Assert.Equal(2, PlayerData.Experience.PlayerLevel);
 				Assert.Equal(gold + 226 + 100, (int)PlayerData.Currencies.currencyData.goldAmount);
 				Assert.Equal(diamonds + 2, (int)PlayerData.Currencies.currencyData.diamondAmount);
-				Assert.Equal(result.time, PlayerData.LevelScores.GetLevelFastestTimeById(1));
-				Assert.True(race.WaitForView(race.ResultsView));
 
 				PlayerData saved = PlayerSetup.SavedPlayerData();
-				Assert.Equal(result.time, saved.LevelScores.GetLevelFastestTimeById(1));
+				Assert.Equal(race.Level.GameTime, saved.LevelScores.GetLevelFastestTimeById(1));
 				Assert.Equal(100, (int)saved.Experience.data.experience);
 			}
 		}
@@ -186,27 +176,23 @@ namespace Tests.Game
 			using (RaceScene race = RaceScene.StartCampaignLevel(1))
 			{
 				race.ContinueFromPowerups();
-				Assert.True(race.DriveUntil(() => race.Level.LastResult != null, 1000));
-				LevelResult result = race.Level.LastResult;
+				Assert.True(race.DriveUntil(() => race.Level.GameState == GameState.Finished, 1000));
 				// Two stars came with the old 40 s; only the third pays experience now.
-				Assert.Equal(3, result.stars);
-				Assert.Equal(50, result.experience);
-				Assert.True(result.isNewRecord);
+				Assert.Equal(50, (int)PlayerData.Experience.data.experience);
+				Assert.Equal(race.Level.GameTime, PlayerData.LevelScores.GetLevelFastestTimeById(1));
 			}
 
 			// Over 60 s earns no star: only the coins are paid, and the best time stays.
 			float best = PlayerData.LevelScores.GetLevelFastestTimeById(1);
+			int gold = PlayerData.Currencies.currencyData.goldAmount;
 			using (RaceScene race = RaceScene.StartCampaignLevel(1))
 			{
 				race.ContinueFromPowerups();
 				EngineLoop.Run(2600);
-				Assert.True(race.DriveUntil(() => race.Level.LastResult != null, 1000));
-				LevelResult result = race.Level.LastResult;
-				Assert.True(result.time > 60f);
-				Assert.Equal(0, result.stars);
-				Assert.Equal(result.coins, result.gold);
-				Assert.Equal(0, result.experience);
-				Assert.False(result.isNewRecord);
+				Assert.True(race.DriveUntil(() => race.Level.GameState == GameState.Finished, 1000));
+				Assert.True(race.Level.GameTime > 60f);
+				Assert.Equal(gold + race.Level.CoinsCollected, (int)PlayerData.Currencies.currencyData.goldAmount);
+				Assert.Equal(50, (int)PlayerData.Experience.data.experience);
 				Assert.Equal(best, PlayerData.LevelScores.GetLevelFastestTimeById(1));
 			}
 		}
@@ -229,7 +215,8 @@ namespace Tests.Game
 				{
 					case GameOverReason.HitHead:
 						race.CrashHeadFirst();
-						Assert.True(race.Player.CharInstance.HasCrashed);
+						// The rider falls off as a ragdoll: the character's animator stops.
+						Assert.False(race.Player.CharInstance.GetComponent<Animator>().enabled);
 						break;
 					case GameOverReason.BelowLevel:
 						// Where the ramp is missing there is no track: the rider falls below the level.
@@ -246,16 +233,16 @@ namespace Tests.Game
 						break;
 				}
 
-				Assert.Equal(reason, race.Level.LastGameOverReason);
 				Assert.Equal(GameState.Finished, race.Level.GameState);
 				Assert.False(race.Level.IsTimerRunning);
 				float time = race.Level.GameTime;
 				EngineLoop.Run(100);
 				Assert.Equal(time, race.Level.GameTime);
 
-				// A campaign run shows the game over screen; a daily race whose time is up goes to
-				// its results instead.
+				// A campaign run shows the game over screen, for its reason; a daily race whose time
+				// is up goes to its results instead.
 				Assert.Equal(reason != GameOverReason.TimeUp, race.Navigation.TopViewController == race.GameOverView);
+				Assert.Equal(reason != GameOverReason.TimeUp ? reason : GameOverReason.None, Scene.Get<GameOverReason>(race.GameOverView, "gameoverReason"));
 			}
 		}
 

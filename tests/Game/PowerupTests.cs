@@ -109,13 +109,13 @@ namespace Tests.Game
 				// A crash under the shield is taken by the shield, which is gone a moment later.
 				race.CrashHeadFirst();
 				Assert.Equal(GameState.Playing, race.Level.GameState);
-				Assert.False(race.Player.CharInstance.HasCrashed);
+				Assert.True(race.Player.CharInstance.GetComponent<Animator>().enabled);
 				EngineLoop.Run(60);
 				Assert.False(race.Level.ShieldIsActive);
 				Assert.False(race.Player.CharInstance.IsInvincible);
 				Assert.False(race.Rider.ShieldCollider.gameObject.activeSelf);
 				race.CrashHeadFirst();
-				Assert.Equal(GameOverReason.HitHead, race.Level.LastGameOverReason);
+				Assert.True(race.WaitForView(race.GameOverView));
 			}
 
 			// Back in the menu the player has the own character and ride again.

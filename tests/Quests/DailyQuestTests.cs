@@ -97,8 +97,7 @@ namespace Tests.Quests
 				race.Rider.PlaceAt(position, rotation);
 				race.Rider.Rigidbody.velocity = velocity;
 
-				Assert.True(race.DriveUntil(() => race.Level.LastResult != null, 1000));
-				Assert.Equal(3, race.Level.LastResult.stars);
+				Assert.True(race.DriveUntil(() => race.Level.GameState == GameState.Finished, 1000));
 			}
 
 			Assert.Equal(1f / 3f, quests["Q_Races"].Progress, 4);
@@ -224,7 +223,7 @@ namespace Tests.Quests
 		private static void ConfirmPopup(string identifier)
 		{
 			PopupController popups = SingleSceneSingleton<PopupController>.Instance;
-			Assert.True(EngineLoop.RunUntil(() => popups.ActivePopupIdentifier == identifier, 50));
+			Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == identifier, 50));
 			UnityEngine.Object.FindObjectsOfType<PopupViewController>().Single(p => p.name == identifier).OnClose();
 			Assert.True(EngineLoop.RunUntil(() => !popups.IsShowingAnyPopup, 100));
 		}

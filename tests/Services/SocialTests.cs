@@ -251,7 +251,7 @@ namespace Tests.Services
 		public void ARefusedFacebookLogin_AnswersWithItsError_AndAnExpiredTokenIsReplacedByLoggingInAgain()
 		{
 			LoadMenu();
-			PopupController popups = UiScene.Popups();
+			UiScene.Popups();
 			SocialNetworkWrapper wrapper = Singleton<SocialNetworkWrapper>.Instance;
 			string bootToken = Player.LoginToken;
 			FB.StandInUserId = NewFacebookUser();
@@ -266,7 +266,7 @@ namespace Tests.Services
 				Assert.Equal("permissions_declined", answer);
 				Assert.False(wrapper.IsLoggingInToNetwork(TSSocialNetwork.Facebook));
 				Assert.False(wrapper.IsLoggedInToNetwork(TSSocialNetwork.Facebook));
-				Assert.True(EngineLoop.RunUntil(() => popups.ActivePopupIdentifier == PopupUtil.POPUP_FACEBOOK_LOGIN_FAILED, 100));
+				Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == PopupUtil.POPUP_FACEBOOK_LOGIN_FAILED, 100));
 				FB.StandInRefusal = null;
 
 				// The server refuses an expired token; the game logs in to Facebook again for a new one.

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -83,6 +84,14 @@ namespace Tests.Support
 			GameObject go = new GameObject(name);
 			go.SetActive(false);
 			return go.AddComponent<T>();
+		}
+
+		/// <summary>
+		/// The identifier of the popup on screen (a popup's object carries it as its name), or null.
+		/// </summary>
+		public static string ShownPopup()
+		{
+			return UnityEngine.Object.FindObjectsOfType<PopupViewController>().Where(p => p.IsShowing).Select(p => p.name).FirstOrDefault();
 		}
 	}
 }

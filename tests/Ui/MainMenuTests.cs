@@ -78,7 +78,7 @@ namespace Tests.Ui
 				// the ride selection for the daily challenge.
 				scene.Menu.OnDailyChallengeModeButtonClick();
 				Assert.True(scene.InputBlockOverlay.activeSelf);
-				Assert.Equal(PopupUtil.POPUP_LOADING_MATCH_LIST, SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier);
+				Assert.Equal(PopupUtil.POPUP_LOADING_MATCH_LIST, Scene.ShownPopup());
 				Assert.True(EngineLoop.RunUntil(() => scene.Navigation.TopViewController == scene.Selection, 1000), "no daily challenge race");
 				scene.Settle();
 				Assert.Equal(LevelSelectionType.DailyChallenge, scene.Selection.SelectedLevelType);
@@ -163,7 +163,7 @@ namespace Tests.Ui
 					// The server's tracks need a newer app: the menu offers the update when it starts.
 					DailyChallengeRaces.Offer(game.Server, "999.0");
 					MenuScene scene = MenuScene.Started();
-					Assert.True(EngineLoop.RunUntil(() => SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier == PopupUtil.POPUP_APP_UPDATE, 300));
+					Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == PopupUtil.POPUP_APP_UPDATE, 300));
 					PopupViewController update = scene.Popups.transform.Find(PopupUtil.POPUP_APP_UPDATE).GetComponent<PopupViewController>();
 					UiScene.UntilShown(update);
 					update.OnNo();
@@ -177,7 +177,7 @@ namespace Tests.Ui
 					scene.Menu.OnSettingsButtonClick();
 					Assert.Same(scene.Menu, scene.Navigation.TopViewController);
 					Assert.False(scene.Navigation.IsInTransition);
-					Assert.True(EngineLoop.RunUntil(() => SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier == PopupUtil.POPUP_APP_UPDATE, 300));
+					Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == PopupUtil.POPUP_APP_UPDATE, 300));
 					Assert.False(scene.InputBlockOverlay.activeSelf);
 					Assert.True(log.Contains("popup \"multiplayer_loading_match_list\" closed"));
 					UiScene.UntilShown(update);
@@ -189,7 +189,7 @@ namespace Tests.Ui
 					// The server does not answer: the error popup, the loading popup gone.
 					System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
 					scene.Menu.OnDailyChallengeModeButtonClick();
-					Assert.True(EngineLoop.RunUntil(() => SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier == PopupUtil.POPUP_ERROR_GENERIC, 300));
+					Assert.True(EngineLoop.RunUntil(() => Scene.ShownPopup() == PopupUtil.POPUP_ERROR_GENERIC, 300));
 					Assert.False(scene.InputBlockOverlay.activeSelf);
 					Assert.Same(scene.Menu, scene.Navigation.TopViewController);
 				}
@@ -304,7 +304,7 @@ namespace Tests.Ui
 			// Back on the menu the same day: the connect tease, once.
 			scene.Press(scene.Menu.OnSettingsButtonClick);
 			scene.BackToMenu();
-			Assert.Equal(PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW, SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier);
+			Assert.Equal(PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW, Scene.ShownPopup());
 			Assert.True(player.CooldownTimes.IsOnCooldown("facebook_tease"));
 			PopupViewController tease = scene.Popups.transform.Find(PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW).GetComponent<PopupViewController>();
 			UiScene.UntilShown(tease);

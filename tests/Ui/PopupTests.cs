@@ -32,7 +32,7 @@ namespace Tests.Ui
 			UiScene.UntilShown(generic);
 			Assert.False(noInternet.gameObject.activeSelf);
 			Assert.Equal(new[] { "closed no internet" }, calls);
-			Assert.Equal(PopupUtil.POPUP_ERROR_GENERIC, SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier);
+			Assert.Equal(PopupUtil.POPUP_ERROR_GENERIC, Tests.Support.Scene.ShownPopup());
 			Assert.True(PopupUtil.IsShowingAnyPopup);
 
 			generic.OnYes();

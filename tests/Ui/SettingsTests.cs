@@ -77,7 +77,7 @@ namespace Tests.Ui
 			Assert.Equal(-80f, scene.Db(scene.Music, "Music-Volume"));
 			Assert.Equal(0f, scene.Db(scene.Sfx, "SFX-Volume"));
 			Assert.True(music.mute);
-			Assert.Equal("music_MainTheme", AudioController.CurrentMusic);
+			Assert.True(music.isPlaying);
 			Assert.True(scene.MusicOff.activeSelf);
 			Assert.False(scene.MusicOn.activeSelf);
 			Assert.Equal(0f, Tests.Support.PlayerSetup.SavedPlayerData().musicVolume);
@@ -170,23 +170,22 @@ namespace Tests.Ui
 				TSPlayableAudioObject sound = button.AddComponent<TSPlayableAudioObject>();
 				Tests.Support.Scene.Set(sound, "audioClipName", "ui_test_click");
 				sound.Play();
-				Assert.True(AudioController.IsPlaying("ui_test_click"));
+				AudioSource clickSource = Assert.Single(Playing(controller, "ui_test_click"));
 				GameController.PlayerData.sfxVolume = 1f;
 				AudioController.ApplyVolumeSettings();
-				Assert.True(AudioController.IsPlaying("ui_test_click"));
-				AudioSource clickSource = controller.GetComponentsInChildren<AudioSource>().First(s => s.clip == click.subItems[0].Clip && s.isPlaying);
+				Assert.True(clickSource.isPlaying);
 				Assert.False(clickSource.mute);
 				Assert.Equal(0.5f, clickSource.volume);
 				// The hover sound plays in the editor only.
 				Tests.Support.Scene.Set(sound, "audioClipName", "sfx_gui_buttonover");
 				sound.Play();
-				Assert.False(AudioController.IsPlaying("sfx_gui_buttonover"));
+				Assert.Empty(Playing(controller, "sfx_gui_buttonover"));
 
 				// Music started while music is off is silent until it is switched on.
 				GameController.PlayerData.musicVolume = 0f;
 				AudioSource music = AudioController.PlayMusic("music_Worldmap");
 				Assert.True(music.mute);
-				Assert.False(AudioController.IsPlaying("music_MainTheme"));
+				Assert.Empty(Playing(controller, "music_MainTheme"));
 				scene.Settings.SetMusicOn(true);
 				Assert.False(music.mute);
 				Assert.Equal(0f, scene.Db(scene.Music, "Music-Volume"));
@@ -203,6 +202,14 @@ namespace Tests.Ui
 				GameController.PlayerData.sfxVolume = 1f;
 				AudioController.PlayMusic("music_MainTheme");
 			}
+		}
+
+		/// <summary>
+		/// The controller's sources that play a clip of that name.
+		/// </summary>
+		private static AudioSource[] Playing(AudioController controller, string clip)
+		{
+			return controller.GetComponentsInChildren<AudioSource>().Where(s => s.isPlaying && s.clip != null && s.clip.name == clip).ToArray();
 		}
 
 		private static AudioController.AudioItem Item(string name, float volume)

@@ -30,7 +30,7 @@ namespace Tests.World
 
 				WorldMap.Tap(map.Level(4));
 				EngineLoop.Run(40);
-				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, map.Popups.ActivePopupIdentifier);
+				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, Scene.ShownPopup());
 				Assert.True(map.Level(3).Selected);
 				Assert.False(map.Level(4).Selected);
 				Assert.Equal(3, (int)player.selectedLevelIndex);

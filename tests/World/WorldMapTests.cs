@@ -113,7 +113,7 @@ namespace Tests.World
 
 				Press(KeyCode.RightArrow);
 				Assert.True(map.Level(2).Selected);
-				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, map.Popups.ActivePopupIdentifier);
+				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, Scene.ShownPopup());
 			}
 		}
 

@@ -73,7 +73,7 @@ namespace Tests.World
 
 				screens.SelectWorld.OnWorldButtonClick(2);
 				EngineLoop.Run(5);
-				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier);
+				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, Scene.ShownPopup());
 				Assert.Equal(1, (int)player.SelectedWorldIndex);
 				PopupUtil.Close(PopupUtil.POPUP_PLAY_LEVEL, false);
 
@@ -108,7 +108,7 @@ namespace Tests.World
 
 				screens.SelectWorld.OnWorldButtonClick(3);
 				EngineLoop.Run(5);
-				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier);
+				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, Scene.ShownPopup());
 
 				screens.SelectWorld.OnWorldButtonClick(2);
 				WorldScene.UntilActive(Constants.C_SCENE_EDITOR);
