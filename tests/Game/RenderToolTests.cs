@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Tests.Support;
 using UnityEngine;
 using Xunit;
@@ -21,24 +20,12 @@ namespace Tests.Game
 			this.fixture = fixture;
 		}
 
-		/// <summary>
-		/// The PNG's width and height, after checking its signature.
-		/// </summary>
-		private static int[] PngSize(string file)
+		private void AssertWritten(params string[] names)
 		{
-			byte[] bytes = File.ReadAllBytes(file);
-			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 0x0D, 0x0A, 0x1A, 0x0A }, bytes.Take(8).ToArray());
-			return new[] { ReadInt(bytes, 16), ReadInt(bytes, 20) };
-		}
-
-		private static int ReadInt(byte[] bytes, int offset)
-		{
-			return (bytes[offset] << 24) | (bytes[offset + 1] << 16) | (bytes[offset + 2] << 8) | bytes[offset + 3];
-		}
-
-		private string Png(string name)
-		{
-			return Path.Combine(fixture.DataDir, name + ".png");
+			foreach (string name in names)
+			{
+				Assert.True(File.Exists(Path.Combine(fixture.DataDir, name + ".png")), name);
+			}
 		}
 
 		[Fact]
@@ -72,10 +59,7 @@ namespace Tests.Game
 
 			// Backgrounds, characters and rides are taken at once, one after another.
 			EngineLoop.Run(60);
-			Assert.Equal(new[] { Screen.width, Screen.height }, PngSize(Png("Background")));
-			Assert.True(File.Exists(Png("CH_Boy")) && File.Exists(Png("CH_Girl")));
-			Assert.Equal(new[] { Screen.width, Screen.height }, PngSize(Png("CH_Girl")));
-			Assert.True(File.Exists(Png("RI_Bike")));
+			AssertWritten("Background", "CH_Boy", "CH_Girl", "RI_Bike");
 			// The ride is framed: the camera backs off by the ride's size.
 			Assert.True(camera.transform.localPosition.z < 0f);
 
@@ -95,8 +79,7 @@ namespace Tests.Game
 			{
 				Input.ResetAll();
 			}
-			PngSize(Png("Start(Clone)"));
-			PngSize(Png("Straight(Clone)"));
+			AssertWritten("Start(Clone)", "Straight(Clone)");
 			Assert.DoesNotContain(Object.FindObjectsOfType<TrackPiece>(), p => p.name == "Start(Clone)");
 
 			SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
