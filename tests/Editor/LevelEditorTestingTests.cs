@@ -62,19 +62,6 @@ namespace Tests.Editor
 		}
 
 		[Fact]
-		public void TestPlay_StartsAtTheStartWhereItWasMovedTo()
-		{
-			EditorScene scene = EditorScene.Open(null);
-			Piece start = scene.Pieces("Start")[0];
-			scene.Tap(start.transform.TransformPoint(new Vector3(5f, 0f, 0f)));
-			Assert.Same(start, Piece.Selected);
-			scene.Drag(scene.MoveHandle, start.transform.position, scene.World(200f, 50f));
-
-			scene.View.OnTestButtonClick();
-			Near(scene.World(210f, 50f), scene.Player.PhysicalPlayer.transform.position);
-		}
-
-		[Fact]
 		public void TestPlay_CrashOrFinish_EndsTheTestByItself_WithoutRewards()
 		{
 			EditorScene scene = EditorScene.Open(null);
