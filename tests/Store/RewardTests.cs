@@ -246,6 +246,9 @@ namespace Tests.Store
 		{
 			MainMenuViewController menu = StoreSetup.Make<MainMenuViewController>("MainMenuViewController", s.Navigation);
 			Scene.Set(menu, "sceneInitializer", StoreSetup.Make<SceneInitializer>("SceneInitializer"));
+			// The platform buttons stand under a parent of their own, which the menu hides.
+			Transform platformButtons = StoreSetup.Child<Transform>(menu, "PlatformButtons");
+			Scene.Set(menu, "objectToGooglePlay", StoreSetup.Child<Transform>(platformButtons, "GooglePlay").gameObject);
 			PlayerStatsViewController stats = StoreSetup.Make<PlayerStatsViewController>("PlayerStats");
 			Scene.Set(stats, "navController", s.Navigation);
 			stats.gameObject.SetActive(true);
@@ -282,7 +285,11 @@ namespace Tests.Store
 			Assert.False(player.HasUsedForcedTryoutToday);
 			Assert.Contains("\"dailyLoginCount\":" + (streak + 1), PlayerSetup.SavedPlayerJson());
 
-			// Back to the menu later the same day: no second bonus.
+			// Back to the menu from the bonus screen, and to the app later the same day: no second bonus.
+			StoreSetup.Settle(s.Navigation);
+			Assert.Same(s.Screen, s.Navigation.TopViewController);
+			s.Screen.OnContinueClick();
+			StoreSetup.Settle(s.Navigation);
 			EngineLoop.SendToAll("OnApplicationFocus", true);
 			EngineLoop.Run(3);
 			Assert.Equal(streak + 1, player.DailyLogins.DailyLoginCount);
