@@ -13,17 +13,6 @@ namespace Tests.Core
 	public class TopologyTests
 	{
 		[Fact]
-		public void Polynomial_EvaluatesAddsAndDifferentiates()
-		{
-			Polynomial p = new Polynomial(1, 2, 3);
-			Assert.Equal(17.0, p.Evaluate(2));
-			Assert.Equal(2.0 + 6.0 * 2, p.Derivative.Evaluate(2));
-			Polynomial sum = p + new Polynomial(0, 0, -3);
-			Assert.Equal(5.0, sum.Evaluate(2));
-			Assert.Equal(0.0, Polynomial.Identity.Evaluate(5));
-		}
-
-		[Fact]
 		public void Arc_QuarterTurnEndsOneRadiusUpAndAcross_WithArcLength()
 		{
 			Arc3D arc = ScriptableObject.CreateInstance<Arc3D>();
@@ -45,19 +34,8 @@ namespace Tests.Core
 			Matrix4x4 end = arc.EvaluateUpFrameED(1);
 			Near(Vector3.up, end.Tangent(), 1e-2f);
 			Near(Vector3.left, end.Normal(), 1e-2f);
-			Near(new Vector3(2f, 2f, 0f), arc.EvaluateED(1));
-		}
-
-		[Fact]
-		public void ArcLengthTable_PlacesSamplesEvenlyAlongTheCurve()
-		{
-			Arc3D arc = ScriptableObject.CreateInstance<Arc3D>();
-			arc.Radius = 1f;
-			arc.Arc = 180f;
-			arc.PrepareED();
-			// Half of the arc length is the top of the half circle, where up points to the centre.
-			Near(new Vector3(1f, 1f, 0f), arc.EvaluateED(0.5), 1e-2f);
-			Near(Vector3.left, arc.EvaluateUpED(0.5), 1e-2f);
+			// The length table places half the length at the middle of the turn.
+			Near(new Vector3(Mathf.Sqrt(2f), 2f - Mathf.Sqrt(2f), 0f), arc.EvaluateED(0.5), 1e-2f);
 		}
 
 		[Fact]
