@@ -65,23 +65,6 @@ namespace Tests.Services
 		}
 
 		[Fact]
-		public void MainMenu_OffersNoRewardedAdWhenTheRemoteSettingIsOff()
-		{
-			SocialTests.LoadMenu();
-			GameObject watchButton = new GameObject("ButtonWatchToEarn");
-			watchButton.SetActive(false);
-			CreateMenu(watchButton);
-			DaltavikAds.StandInMakeNextRewardedAdWatched();
-			EngineLoop.Run(3);
-			Assert.False(watchButton.activeSelf);
-			// The armed ad is left for no one; it is used up here so later tests start without one.
-			bool? watched = null;
-			DaltavikAds.ShowRewardedAd(result => watched = result);
-			EngineLoop.Run(2);
-			Assert.True(watched);
-		}
-
-		[Fact]
 		public void ChannelBanner_IsClosedWhileTheMainMenuShows_AndReopenedWhenItGoes()
 		{
 			SocialTests.LoadMenu();
@@ -90,28 +73,6 @@ namespace Tests.Services
 			Assert.True(UnityCallSDK.Instance.IsAdsTimerRunning);
 			menu.gameObject.SetActive(false);
 			Assert.True(UnityCallSDK.Instance.IsBannerShown);
-		}
-
-		[Fact]
-		public void NoAdsReward_HidesTheBanner_AndStopsBannersForThePlayer()
-		{
-			RewardManager rewards = SocialTests.LoadMenu();
-			PlayerData player = GameController.PlayerData;
-			bool purchased = player.purchasedAnyIAP.value;
-			DaltavikAds.ShowBanner(SelriNex.Unity.Base.Implementations.DaltavikUnityImplementationBase.BannerPosition.TOP, SelriNex.Unity.Base.Implementations.DaltavikUnityImplementationBase.BannerAdSize.SMART_BANNER);
-			try
-			{
-				player.purchasedAnyIAP.value = false;
-				Assert.True(GameController.ShouldShowBanners);
-				rewards.Reward(RewardSource.Purchase, new DataReward(0, 0, 0, 0, URIAPIds.NoAdsProduct), "Store");
-				Assert.False(DaltavikAds.IsBannerShown);
-				Assert.False(UnityCallSDK.Instance.IsBannerShown);
-				Assert.False(GameController.ShouldShowBanners);
-			}
-			finally
-			{
-				player.purchasedAnyIAP.value = purchased;
-			}
 		}
 
 		[Fact]

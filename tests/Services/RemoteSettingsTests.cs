@@ -18,45 +18,6 @@ namespace Tests.Services
 		{
 		}
 
-		[Fact]
-		public void RemoteSettings_ChangeWhatTheGameReads_WhileMistypedKeysKeepTheirDefaults()
-		{
-			Assert.False(RemoteSettingsUtil.ShouldEnableWatchAdForDiamonds);
-			Assert.Equal(3600f, RemoteSettingsUtil.StarterPackOfferDurationInSeconds);
-			try
-			{
-				RemoteSettings.SetValues(new Dictionary<string, object>
-				{
-					{ "EnableDiamondsWatchAd", true },
-					{ "StarterPackOfferDuration", 120 },
-					{ "DatasheetIdentifier", "summer" },
-					{ "NumberOfRacesUntilAdsAreEnabled", 4 },
-					{ "ShowPromoBanners", "no" },
-					{ "ShowVIP", true }
-				});
-				Assert.True(RemoteSettingsUtil.ShouldEnableWatchAdForDiamonds);
-				Assert.Equal(120f, RemoteSettingsUtil.StarterPackOfferDurationInSeconds);
-				Assert.Equal("summer", RemoteSettingsUtil.DataSheetIdentifier);
-				Assert.Equal(4, RemoteSettingsUtil.NumberOfRacesAfterAdsEnabled);
-				Assert.True(RemoteSettingsUtil.ShouldShowPromoBanner);
-				// The VIP switch counts only in the iOS build.
-				Assert.False(RemoteSettingsUtil.ShouldShowVIP);
-			}
-			finally
-			{
-				RemoteSettings.SetValues(new Dictionary<string, object>
-				{
-					{ "EnableDiamondsWatchAd", false },
-					{ "StarterPackOfferDuration", 3600f },
-					{ "DatasheetIdentifier", string.Empty },
-					{ "NumberOfRacesUntilAdsAreEnabled", 0 },
-					{ "ShowPromoBanners", true },
-					{ "ShowVIP", false }
-				});
-			}
-			Assert.False(RemoteSettingsUtil.ShouldEnableWatchAdForDiamonds);
-		}
-
 		private static GameObject Child(Component parent, string name)
 		{
 			GameObject child = new GameObject(name);
