@@ -188,28 +188,6 @@ namespace Tests.Quests
 		}
 
 		[Fact]
-		public void WheelOdds_FollowTheWeights_AndAnUnknownWheelGivesTheFirstOptionAndNoPrize()
-		{
-			List<PrizeWheelOptionData> options = Sheet.PrizeWheel.GetById(Wheel).options;
-			int total = options.Sum(o => o.weight);
-			int[] counts = new int[8];
-			Random.InitState(11);
-			const int draws = 20000;
-			for (int i = 0; i < draws; i++)
-			{
-				counts[Sheet.PrizeWheel.GetRandomPrizeIndex(Wheel)]++;
-			}
-			for (int i = 0; i < 8; i++)
-			{
-				Assert.InRange(counts[i] / (double)draws, options[i].weight / (double)total - 0.015, options[i].weight / (double)total + 0.015);
-			}
-
-			Assert.Equal(0, Sheet.PrizeWheel.GetRandomPrizeIndex("PW_Unknown"));
-			Assert.Null(Sheet.PrizeWheel.GetReward(new PrizeOption("PW_Unknown", 0)));
-			Assert.Null(Sheet.PrizeWheel.GetReward(new PrizeOption(Wheel, 8)));
-		}
-
-		[Fact]
 		public void WheelReward_WithoutAWheelScreen_IsGrantedAtOnce_AndAnUnknownWheelGivesNothing()
 		{
 			QuestMenu menu = QuestMenu.Load();

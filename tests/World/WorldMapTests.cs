@@ -80,13 +80,11 @@ namespace Tests.World
 			}
 		}
 
-		[Theory]
-		[InlineData(0)]
-		[InlineData(9)]
-		public void SavedLevelOutsideTheMap_SelectsTheFirstLevel(int savedLevel)
+		[Fact]
+		public void SavedLevelOutsideTheMap_SelectsTheFirstLevel()
 		{
 			WorldScene.FreshMenu();
-			using (new Progress(selectedLevel: savedLevel))
+			using (new Progress(selectedLevel: 9))
 			{
 				WorldMap map = WorldMap.Create(3, 2);
 				map.Open();

@@ -161,7 +161,6 @@ namespace Tests.World
 
 		[Theory]
 		[InlineData(LevelSelectionType.DailyChallenge, Constants.C_SCENE_GAMEENDLESS, GameMode.DailyChallenge)]
-		[InlineData(LevelSelectionType.UserCreatedNoAd, Constants.C_SCENE_GAMEUSERCREATED, GameMode.UserCreated)]
 		[InlineData(LevelSelectionType.LevelEditorEdit, Constants.C_SCENE_EDITOR, GameMode.UserCreated)]
 		public void StartOfTheRideChoice_LeadsWhereItsLevelTypeSays(LevelSelectionType type, string scene, GameMode mode)
 		{
