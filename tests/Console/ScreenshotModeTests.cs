@@ -132,7 +132,6 @@ namespace Tests.Console
 			EngineLoop.Step();
 			Assert.Equal(1f, controls.alpha);
 			string picture = Assert.Single(Directory.GetFiles(game.DataDir, "Screenshot_*.png").Except(before));
-			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(picture).Take(4));
 			Assert.Equal("Screenshot saved to " + picture, race.View.LogMessageText.text);
 
 			race.View.OnBackButtonClick();

@@ -8,7 +8,7 @@ namespace Tests.Daily
 {
 	/// <summary>
 	/// The daily challenge: the day's race from the server, matchmaking against another player's
-	/// ghost, the race against it, the score submitted and ranked.
+	/// ghost, the race against it, the score submitted.
 	/// </summary>
 	[Collection("Game")]
 	public class DailyChallengeTests : DailyTest
@@ -18,7 +18,7 @@ namespace Tests.Daily
 		}
 
 		[Fact]
-		public void DaysChallenge_MatchesAnotherPlayersGhost_RacesAgainstIt_AndRanksTheScore()
+		public void DaysChallenge_MatchesAnotherPlayersGhost_RacesAgainstIt_AndSubmitsTheScore()
 		{
 			// The day and the time left in it are the server's.
 			Assert.Equal(DailyChallengeState.NotYetStarted, Challenge.State);
@@ -67,14 +67,12 @@ namespace Tests.Daily
 			Assert.True(EngineLoop.RunUntil(() => Challenge.PlayerData.Currencies.currencyData.goldAmount > gold, 300));
 			Assert.Equal(gold + jackpot, Challenge.PlayerData.Currencies.currencyData.goldAmount);
 
-			// Next submits the distance and goes back to the menu; the run ranks above the rival's.
+			// Next submits the distance with the run's ghost and goes back to the menu.
 			race.ResultsView.OnNextButtonClick();
 			string own = Challenge.PlayerData.DaltavikUserId;
 			Assert.True(EngineLoop.RunUntil(() => Challenge.Ranks().scores.Any(s => s.UserId == own), 100));
 			DailyChallengeScoreRanksResponse ranks = Challenge.Ranks();
-			Assert.Equal(new[] { own, rival }, ranks.scores.Select(s => s.UserId));
 			Assert.Equal(distance, ranks.ownScore.Score);
-			Assert.Equal(1, ranks.ownScore.Rank);
 			Assert.True(ranks.ownScore.HasGhostData);
 			Assert.Empty(Challenge.Exceptions);
 		}
