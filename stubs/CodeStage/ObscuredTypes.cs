@@ -153,16 +153,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return value.hiddenValue;
 		}
 
-		public static bool operator ==(ObscuredLong a, ObscuredLong b)
-		{
-			return a.hiddenValue == b.hiddenValue;
-		}
-
-		public static bool operator !=(ObscuredLong a, ObscuredLong b)
-		{
-			return a.hiddenValue != b.hiddenValue;
-		}
-
 
 
 		public bool Equals(ObscuredLong other)
@@ -188,11 +178,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public override string ToString()
 		{
 			return hiddenValue.ToString();
-		}
-
-		public string ToString(string format)
-		{
-			return hiddenValue.ToString(format);
 		}
 
 		public string ToString(string format, IFormatProvider provider)
@@ -271,11 +256,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return hiddenValue.ToString();
 		}
 
-		public string ToString(string format)
-		{
-			return hiddenValue.ToString(format);
-		}
-
 		public string ToString(string format, IFormatProvider provider)
 		{
 			return hiddenValue.ToString(format, provider);
@@ -315,16 +295,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return value.hiddenValue;
 		}
 
-		public static bool operator ==(ObscuredDouble a, ObscuredDouble b)
-		{
-			return a.hiddenValue == b.hiddenValue;
-		}
-
-		public static bool operator !=(ObscuredDouble a, ObscuredDouble b)
-		{
-			return a.hiddenValue != b.hiddenValue;
-		}
-
 
 
 		public bool Equals(ObscuredDouble other)
@@ -350,11 +320,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public override string ToString()
 		{
 			return hiddenValue.ToString();
-		}
-
-		public string ToString(string format)
-		{
-			return hiddenValue.ToString(format);
 		}
 
 		public string ToString(string format, IFormatProvider provider)
@@ -396,16 +361,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return value.hiddenValue;
 		}
 
-		public static bool operator ==(ObscuredBool a, ObscuredBool b)
-		{
-			return a.hiddenValue == b.hiddenValue;
-		}
-
-		public static bool operator !=(ObscuredBool a, ObscuredBool b)
-		{
-			return a.hiddenValue != b.hiddenValue;
-		}
-
 		public bool Equals(ObscuredBool other)
 		{
 			return hiddenValue.Equals(other.hiddenValue);
@@ -427,11 +382,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		}
 
 		public override string ToString()
-		{
-			return hiddenValue.ToString();
-		}
-
-		public string ToString(string format)
 		{
 			return hiddenValue.ToString();
 		}
@@ -463,11 +413,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		object IObscuredValue.PlainValue
 		{
 			get { return hiddenValue; }
-		}
-
-		public int Length
-		{
-			get { return hiddenValue.Length; }
 		}
 
 		public static implicit operator ObscuredString(string value)

@@ -80,15 +80,13 @@ namespace UnityEngine.SocialPlatforms
 
 		public long value { get; set; }
 
-		public DateTime date { get; internal set; }
-
 		public string userID { get; internal set; }
 
 		public int rank { get; internal set; }
 
 		internal LocalScore Ranked(int newRank)
 		{
-			return new LocalScore { order = order, leaderboardID = leaderboardID, value = value, date = date, userID = userID, rank = newRank };
+			return new LocalScore { order = order, leaderboardID = leaderboardID, value = value, userID = userID, rank = newRank };
 		}
 	}
 
@@ -124,8 +122,8 @@ namespace UnityEngine.SocialPlatforms
 		}
 
 		/// <summary>
-		/// Fills scores with the ranks in range (rank 1 is the highest value), in the chosen time
-		/// and user scope, and localUserScore with the local user's entry.
+		/// Fills scores with the ranks in range (rank 1 is the highest value), over all users and
+		/// all time (the scopes the game sets), and localUserScore with the local user's entry.
 		/// </summary>
 		public void LoadScores(Action<bool> callback)
 		{
@@ -141,7 +139,7 @@ namespace UnityEngine.SocialPlatforms
 				}
 				return;
 			}
-			List<LocalScore> ranked = LocalPlatform.Ranked(id, timeScope, userScope);
+			List<LocalScore> ranked = LocalPlatform.Ranked(id);
 			int first = Math.Max(range.from, 1);
 			int count = range.count > 0 ? range.count : ranked.Count;
 			loadedScores = ranked.Where(s => s.rank >= first && s.rank < first + count).Cast<IScore>().ToArray();
@@ -172,26 +170,12 @@ namespace UnityEngine.SocialPlatforms
 		internal static readonly List<LocalScore> scores = new List<LocalScore>();
 
 		/// <summary>
-		/// Each user's best score on the board within the time scope, highest first; equal values
-		/// keep the order they were reported in.
+		/// Each user's best score on the board, highest first; equal values keep the order they
+		/// were reported in.
 		/// </summary>
-		internal static List<LocalScore> Ranked(string board, TimeScope timeScope, UserScope userScope)
+		internal static List<LocalScore> Ranked(string board)
 		{
-			DateTime now = DateTime.Now;
-			IEnumerable<LocalScore> entries = scores.Where(s => s.leaderboardID == board);
-			if (timeScope == TimeScope.Today)
-			{
-				entries = entries.Where(s => s.date > now.AddDays(-1));
-			}
-			else if (timeScope == TimeScope.Week)
-			{
-				entries = entries.Where(s => s.date > now.AddDays(-7));
-			}
-			if (userScope == UserScope.FriendsOnly)
-			{
-				entries = entries.Where(s => s.userID == user.id);
-			}
-			List<LocalScore> best = entries
+			List<LocalScore> best = scores.Where(s => s.leaderboardID == board)
 				.GroupBy(s => s.userID)
 				.Select(g => g.OrderByDescending(s => s.value).ThenBy(s => s.order).First())
 				.OrderByDescending(s => s.value)

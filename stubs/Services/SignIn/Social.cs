@@ -78,7 +78,6 @@ namespace UnityEngine
 				order = LocalPlatform.scores.Count,
 				leaderboardID = board,
 				value = score,
-				date = DateTime.Now,
 				userID = LocalPlatform.user.id
 			});
 			Answer(callback, true);

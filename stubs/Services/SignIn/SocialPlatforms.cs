@@ -5,14 +5,11 @@ namespace UnityEngine.SocialPlatforms
 {
 	public enum UserScope
 	{
-		Global,
-		FriendsOnly
+		Global
 	}
 
 	public enum TimeScope
 	{
-		Today,
-		Week,
 		AllTime
 	}
 

@@ -2,15 +2,6 @@
 // submit event carries to its handlers. A test or the game fills them in; there is no real input.
 namespace UnityEngine.EventSystems
 {
-	public enum MoveDirection
-	{
-		Left,
-		Up,
-		Right,
-		Down,
-		None
-	}
-
 	public class BaseEventData
 	{
 		private readonly EventSystem m_EventSystem;
@@ -80,13 +71,13 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
+	/// <summary>
+	/// A move from the input module, which this stand-in has not: none is made.
+	/// </summary>
 	public class AxisEventData : BaseEventData
 	{
-		public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+		private AxisEventData() : base(null)
 		{
-			moveDir = MoveDirection.None;
 		}
-
-		public MoveDirection moveDir { get; set; }
 	}
 }

@@ -15,20 +15,11 @@ namespace UnityEngine.EventSystems
 		private bool m_SelectionGuard;
 
 		/// <summary>
-		/// The first enabled event system (the one enabled earliest), or the one last set.
+		/// The first enabled event system (the one enabled earliest).
 		/// </summary>
 		public static EventSystem current
 		{
 			get { return systems.Count > 0 ? systems[0] : null; }
-			set
-			{
-				int index = systems.IndexOf(value);
-				if (index > 0)
-				{
-					systems.RemoveAt(index);
-					systems.Insert(0, value);
-				}
-			}
 		}
 
 		public GameObject currentSelectedGameObject

@@ -65,10 +65,5 @@ namespace UnityEngine
 
         /// <summary>t is clamped to [0, 1].</summary>
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        }
     }
 }

@@ -1,6 +1,6 @@
-// Engine stand-in: Camera. Nothing is drawn, but the projection is real: perspective or
-// orthographic matrices, the view matrix from the transform, and the screen/viewport/world
-// conversions over a 1920x1080 screen (or the target texture's size).
+// Engine stand-in: Camera. Nothing is drawn, but the projection is real: the perspective matrix,
+// the view matrix from the transform, and the screen/viewport/world conversions over a 1920x1080
+// screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,12 +25,6 @@ namespace UnityEngine
 		private float fieldOfViewValue = 60f;
 
 		[SerializeField]
-		private bool orthographicValue;
-
-		[SerializeField]
-		private float orthographicSizeValue = 5f;
-
-		[SerializeField]
 		private float nearClipPlaneValue = 0.3f;
 
 		[SerializeField]
@@ -38,9 +32,6 @@ namespace UnityEngine
 
 		[SerializeField]
 		private Rect rectValue = new Rect(0f, 0f, 1f, 1f);
-
-		[SerializeField]
-		private float depthValue;
 
 		[SerializeField]
 		private RenderTexture targetTextureValue;
@@ -67,21 +58,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>
-		/// The camera rendering now; nothing renders here outside Render, so null.
-		/// </summary>
-		public static Camera current { get; private set; }
-
-		public static Camera[] allCameras
-		{
-			get { return enabledCameras.Where(c => c.isActiveAndEnabled).ToArray(); }
-		}
-
 		static Camera()
 		{
 			EngineLoop.FrameRender += () =>
 			{
-				foreach (Camera camera in allCameras.OrderBy(c => c.depth))
+				foreach (Camera camera in enabledCameras.Where(c => c.isActiveAndEnabled).ToArray())
 				{
 					camera.Render();
 				}
@@ -110,14 +91,9 @@ namespace UnityEngine
 			set { fieldOfViewValue = Mathf.Clamp(value, 1e-05f, 179f); }
 		}
 
-		public Rect pixelRect
+		private Rect pixelRect
 		{
-			get
-			{
-				float w = TargetWidth;
-				float h = TargetHeight;
-				return new Rect(rectValue.x * w, rectValue.y * h, rectValue.width * w, rectValue.height * h);
-			}
+			get { return new Rect(rectValue.x * ScreenWidth, rectValue.y * ScreenHeight, rectValue.width * ScreenWidth, rectValue.height * ScreenHeight); }
 		}
 
 		public int pixelHeight
@@ -125,20 +101,10 @@ namespace UnityEngine
 			get { return (int)pixelRect.height; }
 		}
 
-		private int TargetWidth
-		{
-			get { return targetTextureValue != null ? targetTextureValue.width : ScreenWidth; }
-		}
-
-		private int TargetHeight
-		{
-			get { return targetTextureValue != null ? targetTextureValue.height : ScreenHeight; }
-		}
-
 		/// <summary>
 		/// Width over height of the pixel rect.
 		/// </summary>
-		public float aspect
+		private float aspect
 		{
 			get
 			{
@@ -148,25 +114,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Drawing order among cameras (higher draws later).
-		/// </summary>
-		public float depth
-		{
-			get { return depthValue; }
-			set { depthValue = value; }
-		}
-
-		/// <summary>
-		/// The texture drawn into instead of the screen; its size is the target's size.
+		/// The texture drawn into instead of the screen: none is set, so the screen.
 		/// </summary>
 		public RenderTexture targetTexture
 		{
 			get { return targetTextureValue; }
-			set { targetTextureValue = value; }
 		}
 
 		/// <summary>
-		/// The set matrix, else the perspective or orthographic one from the camera's settings.
+		/// The set matrix, else the perspective one from the camera's settings.
 		/// </summary>
 		public Matrix4x4 projectionMatrix
 		{
@@ -175,12 +131,6 @@ namespace UnityEngine
 				if (hasCustomProjection)
 				{
 					return customProjection;
-				}
-				if (orthographicValue)
-				{
-					float halfHeight = orthographicSizeValue;
-					float halfWidth = halfHeight * aspect;
-					return Matrix4x4.Ortho(-halfWidth, halfWidth, -halfHeight, halfHeight, nearClipPlaneValue, farClipPlaneValue);
 				}
 				return Matrix4x4.Perspective(fieldOfViewValue, aspect, nearClipPlaneValue, farClipPlaneValue);
 			}
@@ -212,7 +162,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Matrix4x4 cameraToWorldMatrix
+		private Matrix4x4 cameraToWorldMatrix
 		{
 			get { return worldToCameraMatrix.inverse; }
 		}
@@ -221,7 +171,7 @@ namespace UnityEngine
 		/// Viewport position (0..1 over the camera's rect) and, in z, the distance in world units
 		/// in front of the camera.
 		/// </summary>
-		public Vector3 WorldToViewportPoint(Vector3 position)
+		private Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 view = worldToCameraMatrix.MultiplyPoint3x4(position);
 			Vector4 clip = projectionMatrix * new Vector4(view.x, view.y, view.z, 1f);
@@ -234,13 +184,13 @@ namespace UnityEngine
 			return ViewportToScreenPoint(WorldToViewportPoint(position));
 		}
 
-		public Vector3 ViewportToScreenPoint(Vector3 position)
+		private Vector3 ViewportToScreenPoint(Vector3 position)
 		{
 			Rect r = pixelRect;
 			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
 		}
 
-		public Vector3 ScreenToViewportPoint(Vector3 position)
+		private Vector3 ScreenToViewportPoint(Vector3 position)
 		{
 			Rect r = pixelRect;
 			return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
@@ -249,7 +199,7 @@ namespace UnityEngine
 		/// <summary>
 		/// The world point at the viewport position, z world units in front of the camera.
 		/// </summary>
-		public Vector3 ViewportToWorldPoint(Vector3 position)
+		private Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			Vector3 near;
 			Vector3 far;
@@ -268,7 +218,7 @@ namespace UnityEngine
 		/// <summary>
 		/// The ray from the near plane through the viewport position.
 		/// </summary>
-		public Ray ViewportPointToRay(Vector3 position)
+		private Ray ViewportPointToRay(Vector3 position)
 		{
 			Vector3 near;
 			Vector3 far;
@@ -297,24 +247,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Renders once by hand: nothing is drawn, but the camera's scripts get OnPreCull,
+		/// Renders once a frame: nothing is drawn, but the camera's scripts get OnPreCull,
 		/// OnPreRender, OnRenderObject and OnPostRender, as the engine sends them.
 		/// </summary>
-		public void Render()
+		private void Render()
 		{
-			Camera previous = current;
-			current = this;
-			try
-			{
-				SendRenderMessage("OnPreCull");
-				SendRenderMessage("OnPreRender");
-				SendRenderMessage("OnRenderObject");
-				SendRenderMessage("OnPostRender");
-			}
-			finally
-			{
-				current = previous;
-			}
+			SendRenderMessage("OnPreCull");
+			SendRenderMessage("OnPreRender");
+			SendRenderMessage("OnRenderObject");
+			SendRenderMessage("OnPostRender");
 		}
 
 		private void SendRenderMessage(string message)

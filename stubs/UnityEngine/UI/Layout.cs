@@ -1,153 +1,35 @@
-// Stand-in for the engine's UI layout (UnityEngine.UI.LayoutElement, HorizontalLayoutGroup,
-// UnityEngine.RectOffset): at the end of a frame in which its children or their sizes changed, a
-// layout group places its active children in a row inside its padding, sized from their layout
-// elements and text as the engine does.
-using System;
+// Stand-in for the engine's UI layout (UnityEngine.UI.LayoutElement, HorizontalLayoutGroup): at
+// the end of a frame in which its children or their sizes changed, a layout group places its
+// active children in a row from its upper left corner, sized from their layout elements and text
+// as the engine does with its default settings (no padding or spacing, children's sizes controlled
+// and expanded to fill).
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine.EventSystems;
 
-namespace UnityEngine
-{
-	[Serializable]
-	public class RectOffset
-	{
-		[SerializeField]
-		private int m_Left;
-
-		[SerializeField]
-		private int m_Right;
-
-		[SerializeField]
-		private int m_Top;
-
-		[SerializeField]
-		private int m_Bottom;
-
-		public RectOffset()
-		{
-		}
-
-		public int left
-		{
-			get { return m_Left; }
-			set { m_Left = value; }
-		}
-
-		public int right
-		{
-			get { return m_Right; }
-			set { m_Right = value; }
-		}
-
-		public int top
-		{
-			get { return m_Top; }
-			set { m_Top = value; }
-		}
-
-		public int bottom
-		{
-			get { return m_Bottom; }
-			set { m_Bottom = value; }
-		}
-
-		public int horizontal
-		{
-			get { return m_Left + m_Right; }
-		}
-
-		public int vertical
-		{
-			get { return m_Top + m_Bottom; }
-		}
-
-		public override string ToString()
-		{
-			return "RectOffset (l:" + left + " r:" + right + " t:" + top + " b:" + bottom + ")";
-		}
-	}
-}
-
 namespace UnityEngine.UI
 {
 	/// <summary>
-	/// Sizes that override what a layout group computes for this object; -1 leaves a size unset.
+	/// A preferred width that overrides what a layout group computes for this object; -1 leaves it unset.
 	/// </summary>
 	[RequireComponent(typeof(RectTransform))]
 	public class LayoutElement : UIBehaviour
 	{
 		[SerializeField]
-		private bool m_IgnoreLayout;
-
-		[SerializeField]
-		private float m_MinWidth = -1f;
-
-		[SerializeField]
-		private float m_MinHeight = -1f;
-
-		[SerializeField]
 		private float m_PreferredWidth = -1f;
-
-		[SerializeField]
-		private float m_PreferredHeight = -1f;
-
-		[SerializeField]
-		private float m_FlexibleWidth = -1f;
-
-		[SerializeField]
-		private float m_FlexibleHeight = -1f;
-
-		public virtual bool ignoreLayout
-		{
-			get { return m_IgnoreLayout; }
-			set { Set(ref m_IgnoreLayout, value); }
-		}
-
-		public virtual float minWidth
-		{
-			get { return m_MinWidth; }
-			set { Set(ref m_MinWidth, value); }
-		}
-
-		public virtual float minHeight
-		{
-			get { return m_MinHeight; }
-			set { Set(ref m_MinHeight, value); }
-		}
 
 		public virtual float preferredWidth
 		{
 			get { return m_PreferredWidth; }
-			set { Set(ref m_PreferredWidth, value); }
-		}
-
-		public virtual float preferredHeight
-		{
-			get { return m_PreferredHeight; }
-			set { Set(ref m_PreferredHeight, value); }
-		}
-
-		public virtual float flexibleWidth
-		{
-			get { return m_FlexibleWidth; }
-			set { Set(ref m_FlexibleWidth, value); }
-		}
-
-		public virtual float flexibleHeight
-		{
-			get { return m_FlexibleHeight; }
-			set { Set(ref m_FlexibleHeight, value); }
-		}
-
-		private void Set<T>(ref T field, T value)
-		{
-			if (EqualityComparer<T>.Default.Equals(field, value))
+			set
 			{
-				return;
+				if (m_PreferredWidth == value)
+				{
+					return;
+				}
+				m_PreferredWidth = value;
+				CanvasUpdateRegistry.SetLayoutDirty();
 			}
-			field = value;
-			CanvasUpdateRegistry.SetLayoutDirty();
 		}
 
 		protected override void OnEnable()
@@ -166,12 +48,6 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour
 	{
-		[SerializeField]
-		protected RectOffset m_Padding = new RectOffset();
-
-		[SerializeField]
-		protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
-
 		private string m_LastLayoutKey;
 
 		private readonly List<RectTransform> m_RectChildren = new List<RectTransform>();
@@ -228,16 +104,10 @@ namespace UnityEngine.UI
 			foreach (Transform child in rectTransform)
 			{
 				RectTransform rect = child as RectTransform;
-				if (rect == null || !rect.gameObject.activeInHierarchy)
+				if (rect != null && rect.gameObject.activeInHierarchy)
 				{
-					continue;
+					m_RectChildren.Add(rect);
 				}
-				LayoutElement element = rect.GetComponent<LayoutElement>();
-				if (element != null && element.isActiveAndEnabled && element.ignoreLayout)
-				{
-					continue;
-				}
-				m_RectChildren.Add(rect);
 			}
 		}
 
@@ -281,22 +151,6 @@ namespace UnityEngine.UI
 			return axis == 0 ? r.width : r.height;
 		}
 
-		protected float GetAlignmentOnAxis(int axis)
-		{
-			return axis == 0 ? ((int)m_ChildAlignment % 3) * 0.5f : ((int)m_ChildAlignment / 3) * 0.5f;
-		}
-
-		/// <summary>
-		/// Where content of the required size starts inside the padding, following the alignment.
-		/// </summary>
-		protected float GetStartOffset(int axis, float requiredSpaceWithoutPadding)
-		{
-			float requiredSpace = requiredSpaceWithoutPadding + (axis == 0 ? m_Padding.horizontal : m_Padding.vertical);
-			float availableSpace = RectSize(rectTransform, axis);
-			float surplusSpace = availableSpace - requiredSpace;
-			return (axis == 0 ? m_Padding.left : m_Padding.top) + surplusSpace * GetAlignmentOnAxis(axis);
-		}
-
 		/// <summary>
 		/// Puts the child pos from this rect's left (axis 0) or top (axis 1) edge, with the given
 		/// size along that axis, anchored to that edge.
@@ -330,16 +184,11 @@ namespace UnityEngine.UI
 				rect.localPosition = local;
 			}
 		}
-
-		protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
-		{
-			SetChildAlongAxis(rect, axis, pos, RectSize(rect, axis));
-		}
 	}
 
 	/// <summary>
-	/// A child's min, preferred and flexible sizes: its enabled LayoutElement's where set, else
-	/// those of its own layout group or, for the preferred size, its text.
+	/// A child's min, preferred and flexible sizes: those of its own layout group; the preferred
+	/// width of its enabled LayoutElement where set, else its text's preferred size.
 	/// </summary>
 	internal static class LayoutSizes
 	{
@@ -356,17 +205,7 @@ namespace UnityEngine.UI
 				group.CalculateSizes(axis, out min, out preferred, out flexible);
 			}
 			LayoutElement element = rect.GetComponent<LayoutElement>();
-			if (element == null || !element.isActiveAndEnabled)
-			{
-				element = null;
-			}
-			float setMin = element == null ? -1f : (axis == 0 ? element.minWidth : element.minHeight);
-			float setPreferred = element == null ? -1f : (axis == 0 ? element.preferredWidth : element.preferredHeight);
-			float setFlexible = element == null ? -1f : (axis == 0 ? element.flexibleWidth : element.flexibleHeight);
-			if (setMin >= 0f)
-			{
-				min = setMin;
-			}
+			float setPreferred = element == null || !element.isActiveAndEnabled || axis != 0 ? -1f : element.preferredWidth;
 			if (setPreferred >= 0f)
 			{
 				preferred = setPreferred;
@@ -380,30 +219,11 @@ namespace UnityEngine.UI
 				}
 			}
 			preferred = Mathf.Max(min, preferred);
-			if (setFlexible >= 0f)
-			{
-				flexible = setFlexible;
-			}
 		}
 	}
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
-		[SerializeField]
-		protected float m_Spacing;
-
-		[SerializeField]
-		protected bool m_ChildForceExpandWidth = true;
-
-		[SerializeField]
-		protected bool m_ChildForceExpandHeight = true;
-
-		[SerializeField]
-		protected bool m_ChildControlWidth = true;
-
-		[SerializeField]
-		protected bool m_ChildControlHeight = true;
-
 		protected abstract bool IsVertical { get; }
 
 		protected override void SetLayout()
@@ -412,36 +232,24 @@ namespace UnityEngine.UI
 			SetChildrenAlongAxis(1);
 		}
 
-		private void GetChildSizes(RectTransform child, int axis, out float min, out float preferred, out float flexible)
+		/// <summary>
+		/// The child's sizes, expanded to take a share of any room left.
+		/// </summary>
+		private static void GetChildSizes(RectTransform child, int axis, out float min, out float preferred, out float flexible)
 		{
-			bool controlSize = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
-			bool forceExpand = axis == 0 ? m_ChildForceExpandWidth : m_ChildForceExpandHeight;
-			if (!controlSize)
-			{
-				min = RectSize(child, axis);
-				preferred = min;
-				flexible = 0f;
-			}
-			else
-			{
-				LayoutSizes.Get(child, axis, out min, out preferred, out flexible);
-			}
-			if (forceExpand)
-			{
-				flexible = Mathf.Max(flexible, 1f);
-			}
+			LayoutSizes.Get(child, axis, out min, out preferred, out flexible);
+			flexible = Mathf.Max(flexible, 1f);
 		}
 
 		/// <summary>
-		/// Along the group's direction the children's sizes and spacing add up; across it the
-		/// largest child counts.
+		/// Along the group's direction the children's sizes add up; across it the largest child
+		/// counts.
 		/// </summary>
 		internal override void CalculateSizes(int axis, out float totalMin, out float totalPreferred, out float totalFlexible)
 		{
-			float combinedPadding = axis == 0 ? m_Padding.horizontal : m_Padding.vertical;
 			bool alongOtherAxis = IsVertical ^ (axis == 1);
-			totalMin = combinedPadding;
-			totalPreferred = combinedPadding;
+			totalMin = 0f;
+			totalPreferred = 0f;
 			totalFlexible = 0f;
 			foreach (RectTransform child in rectChildren)
 			{
@@ -449,21 +257,16 @@ namespace UnityEngine.UI
 				GetChildSizes(child, axis, out min, out preferred, out flexible);
 				if (alongOtherAxis)
 				{
-					totalMin = Mathf.Max(min + combinedPadding, totalMin);
-					totalPreferred = Mathf.Max(preferred + combinedPadding, totalPreferred);
+					totalMin = Mathf.Max(min, totalMin);
+					totalPreferred = Mathf.Max(preferred, totalPreferred);
 					totalFlexible = Mathf.Max(flexible, totalFlexible);
 				}
 				else
 				{
-					totalMin += min + m_Spacing;
-					totalPreferred += preferred + m_Spacing;
+					totalMin += min;
+					totalPreferred += preferred;
 					totalFlexible += flexible;
 				}
-			}
-			if (!alongOtherAxis && rectChildren.Count > 0)
-			{
-				totalMin -= m_Spacing;
-				totalPreferred -= m_Spacing;
 			}
 			totalPreferred = Mathf.Max(totalMin, totalPreferred);
 		}
@@ -471,50 +274,30 @@ namespace UnityEngine.UI
 		/// <summary>
 		/// Along the direction each child gets its preferred size (between min and preferred when
 		/// short of room, plus a share of the surplus by flexibility); across it, it fills the
-		/// room or keeps its size, placed by the alignment.
+		/// room (or keeps its min size if larger).
 		/// </summary>
 		private void SetChildrenAlongAxis(int axis)
 		{
 			float size = RectSize(rectTransform, axis);
-			bool controlSize = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
-			float alignmentOnAxis = GetAlignmentOnAxis(axis);
 			bool alongOtherAxis = IsVertical ^ (axis == 1);
 			if (alongOtherAxis)
 			{
-				float innerSize = size - (axis == 0 ? m_Padding.horizontal : m_Padding.vertical);
 				foreach (RectTransform child in rectChildren)
 				{
 					float min, preferred, flexible;
 					GetChildSizes(child, axis, out min, out preferred, out flexible);
-					float requiredSpace = Mathf.Clamp(innerSize, min, flexible > 0f ? size : preferred);
-					float startOffset = GetStartOffset(axis, requiredSpace);
-					if (controlSize)
-					{
-						SetChildAlongAxis(child, axis, startOffset, requiredSpace);
-					}
-					else
-					{
-						float offsetInCell = (requiredSpace - RectSize(child, axis)) * alignmentOnAxis;
-						SetChildAlongAxis(child, axis, startOffset + offsetInCell);
-					}
+					SetChildAlongAxis(child, axis, 0f, Mathf.Max(min, size));
 				}
 				return;
 			}
 			float totalMin, totalPreferred, totalFlexible;
 			CalculateSizes(axis, out totalMin, out totalPreferred, out totalFlexible);
-			float pos = axis == 0 ? m_Padding.left : m_Padding.top;
+			float pos = 0f;
 			float itemFlexibleMultiplier = 0f;
 			float surplusSpace = size - totalPreferred;
-			if (surplusSpace > 0f)
+			if (surplusSpace > 0f && totalFlexible > 0f)
 			{
-				if (totalFlexible == 0f)
-				{
-					pos = GetStartOffset(axis, totalPreferred - (axis == 0 ? m_Padding.horizontal : m_Padding.vertical));
-				}
-				else if (totalFlexible > 0f)
-				{
-					itemFlexibleMultiplier = surplusSpace / totalFlexible;
-				}
+				itemFlexibleMultiplier = surplusSpace / totalFlexible;
 			}
 			float minMaxLerp = 0f;
 			if (totalMin != totalPreferred)
@@ -527,16 +310,8 @@ namespace UnityEngine.UI
 				GetChildSizes(child, axis, out min, out preferred, out flexible);
 				float childSize = Mathf.Lerp(min, preferred, minMaxLerp);
 				childSize += flexible * itemFlexibleMultiplier;
-				if (controlSize)
-				{
-					SetChildAlongAxis(child, axis, pos, childSize);
-				}
-				else
-				{
-					float offsetInCell = (childSize - RectSize(child, axis)) * alignmentOnAxis;
-					SetChildAlongAxis(child, axis, pos + offsetInCell);
-				}
-				pos += childSize + m_Spacing;
+				SetChildAlongAxis(child, axis, pos, childSize);
+				pos += childSize;
 			}
 		}
 	}

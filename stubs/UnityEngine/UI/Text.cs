@@ -1,17 +1,12 @@
 // Stand-in for the engine's UI text (UnityEngine.UI.Text) and its text generator
 // (UnityEngine.TextGenerator): the text and its settings are kept; the layout is an estimate in
 // which every glyph advances half the font size, lines wrap at the rect's width and are
-// fontSize * lineSpacing apart, and best fit picks the largest size that fits the rect.
+// fontSize * lineSpacing apart, from the rect's upper left corner; rich text tags take no room.
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
-	public enum TextAnchor
-	{
-		UpperLeft = 0
-	}
-
 	/// <summary>
 	/// Where a character's cursor is (the top left of its cell) and how far it advances.
 	/// </summary>
@@ -78,38 +73,20 @@ namespace UnityEngine
 		/// <summary>
 		/// Lays the text out in the extents (local space of the text's rect).
 		/// </summary>
-		internal void Populate(string text, Rect extents, int fontSize, float lineSpacing, bool richText, TextAnchor anchor, bool bestFit, int minSize, int maxSize)
+		internal void Populate(string text, Rect extents, int size, float lineSpacing)
 		{
 			text = text ?? string.Empty;
-			bool[] zeroWidth = ZeroWidthCharacters(text, richText);
-			int size = fontSize;
-			if (bestFit)
-			{
-				size = Mathf.Max(1, minSize);
-				for (int s = maxSize; s >= minSize && s > 0; s--)
-				{
-					List<Line> trial = Layout(text, zeroWidth, s, extents.width);
-					if (MaxWidth(trial) <= extents.width && trial.Count * s * lineSpacing <= extents.height)
-					{
-						size = s;
-						break;
-					}
-				}
-			}
+			bool[] zeroWidth = ZeroWidthCharacters(text);
 			fontSizeUsedForBestFit = size;
 			m_Characters.Clear();
 			m_Lines.Clear();
 			List<Line> layout = Layout(text, zeroWidth, size, extents.width);
 			float step = size * lineSpacing;
-			float blockHeight = layout.Count * step;
-			int row = (int)anchor / 3;
-			int column = (int)anchor % 3;
-			float top = row == 0 ? extents.yMax : (row == 1 ? extents.center.y + blockHeight / 2f : extents.yMin + blockHeight);
 			for (int li = 0; li < layout.Count; li++)
 			{
 				Line line = layout[li];
-				float y = top - li * step;
-				float x = column == 0 ? extents.xMin : (column == 1 ? extents.center.x - line.width / 2f : extents.xMax - line.width);
+				float y = extents.yMax - li * step;
+				float x = extents.xMin;
 				m_Lines.Add(new UILineInfo { height = Mathf.CeilToInt(size) });
 				int lineEnd = li + 1 < layout.Count ? layout[li + 1].start : text.Length;
 				for (int i = line.start; i < lineEnd; i++)
@@ -128,16 +105,16 @@ namespace UnityEngine
 		/// <summary>
 		/// The width of the widest line when nothing wraps.
 		/// </summary>
-		internal static float PreferredWidth(string text, int fontSize, bool richText)
+		internal static float PreferredWidth(string text, int fontSize)
 		{
 			text = text ?? string.Empty;
-			return MaxWidth(Layout(text, ZeroWidthCharacters(text, richText), fontSize, 0f));
+			return MaxWidth(Layout(text, ZeroWidthCharacters(text), fontSize, 0f));
 		}
 
-		internal static float PreferredHeight(string text, int fontSize, float lineSpacing, bool richText, float wrapWidth)
+		internal static float PreferredHeight(string text, int fontSize, float lineSpacing, float wrapWidth)
 		{
 			text = text ?? string.Empty;
-			return Layout(text, ZeroWidthCharacters(text, richText), fontSize, wrapWidth).Count * fontSize * lineSpacing;
+			return Layout(text, ZeroWidthCharacters(text), fontSize, wrapWidth).Count * fontSize * lineSpacing;
 		}
 
 		private static float MaxWidth(List<Line> lines)
@@ -158,13 +135,9 @@ namespace UnityEngine
 		/// <summary>
 		/// Rich text tags take no room.
 		/// </summary>
-		private static bool[] ZeroWidthCharacters(string text, bool richText)
+		private static bool[] ZeroWidthCharacters(string text)
 		{
 			bool[] zero = new bool[text.Length];
-			if (!richText)
-			{
-				return zero;
-			}
 			for (int i = 0; i < text.Length; i++)
 			{
 				if (text[i] != '<')
@@ -257,16 +230,7 @@ namespace UnityEngine.UI
 		private float m_LineSpacing = 1f;
 
 		[SerializeField]
-		private bool m_RichText = true;
-
-		[SerializeField]
-		private TextAnchor m_Alignment = TextAnchor.UpperLeft;
-
-		[SerializeField]
 		private bool m_BestFit;
-
-		[SerializeField]
-		private int m_MinSize = 10;
 
 		[SerializeField]
 		private int m_MaxSize = 40;
@@ -301,27 +265,17 @@ namespace UnityEngine.UI
 			}
 		}
 
+		/// <summary>
+		/// Best fit is off: the text keeps its font size.
+		/// </summary>
 		public bool resizeTextForBestFit
 		{
 			get { return m_BestFit; }
-			set { SetSetting(ref m_BestFit, value); }
 		}
 
 		public int resizeTextMaxSize
 		{
 			get { return m_MaxSize; }
-			set { SetSetting(ref m_MaxSize, value); }
-		}
-
-		private void SetSetting<T>(ref T field, T value)
-		{
-			if (EqualityComparer<T>.Default.Equals(field, value))
-			{
-				return;
-			}
-			field = value;
-			SetVerticesDirty();
-			SetLayoutDirty();
 		}
 
 		/// <summary>
@@ -336,10 +290,10 @@ namespace UnityEngine.UI
 					m_TextCache = new TextGenerator();
 				}
 				Rect extents = rectTransform.rect;
-				string key = m_Text + "\u0001" + extents.x.ToString("R") + "," + extents.y.ToString("R") + "," + extents.width.ToString("R") + "," + extents.height.ToString("R") + "\u0001" + m_FontSize + "\u0001" + m_LineSpacing + "\u0001" + m_RichText + "\u0001" + m_Alignment + "\u0001" + m_BestFit + "\u0001" + m_MinSize + "\u0001" + m_MaxSize;
+				string key = m_Text + "\u0001" + extents.x.ToString("R") + "," + extents.y.ToString("R") + "," + extents.width.ToString("R") + "," + extents.height.ToString("R") + "\u0001" + m_FontSize + "\u0001" + m_LineSpacing;
 				if (key != m_GeneratedKey)
 				{
-					m_TextCache.Populate(m_Text, extents, m_FontSize, m_LineSpacing, m_RichText, m_Alignment, m_BestFit, m_MinSize, m_MaxSize);
+					m_TextCache.Populate(m_Text, extents, m_FontSize, m_LineSpacing);
 					m_GeneratedKey = key;
 				}
 				return m_TextCache;
@@ -351,7 +305,7 @@ namespace UnityEngine.UI
 		/// </summary>
 		public virtual float preferredWidth
 		{
-			get { return TextGenerator.PreferredWidth(m_Text, m_FontSize, m_RichText); }
+			get { return TextGenerator.PreferredWidth(m_Text, m_FontSize); }
 		}
 
 		/// <summary>
@@ -359,7 +313,7 @@ namespace UnityEngine.UI
 		/// </summary>
 		public virtual float preferredHeight
 		{
-			get { return TextGenerator.PreferredHeight(m_Text, m_FontSize, m_LineSpacing, m_RichText, rectTransform.rect.width); }
+			get { return TextGenerator.PreferredHeight(m_Text, m_FontSize, m_LineSpacing, rectTransform.rect.width); }
 		}
 
 		/// <summary>
