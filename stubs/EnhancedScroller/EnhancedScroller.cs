@@ -67,7 +67,7 @@ namespace EnhancedUI.EnhancedScroller
 		/// The stand-in's own, for tests (the game does not read it): where the list is scrolled to,
 		/// 0 at the first cell, ScrollSize at the end.
 		/// </summary>
-		public float ScrollPosition
+		public float StandInScrollPosition
 		{
 			get { return scrollPosition; }
 		}

@@ -4,12 +4,13 @@ using UnityEngine;
 namespace EnhancedUI.EnhancedScroller
 {
 	/// <summary>
-	/// A cell shown by the scroller. Views with the same cellIdentifier are recycled for each
-	/// other.
+	/// A cell shown by the scroller. Views with the same cellIdentifier (prefab data) are
+	/// recycled for each other.
 	/// </summary>
 	public class EnhancedScrollerCellView : MonoBehaviour
 	{
-		public string cellIdentifier;
+		[SerializeField]
+		internal string cellIdentifier;
 
 		/// <summary>
 		/// Called by EnhancedScroller.RefreshActiveCellViews on each active view.

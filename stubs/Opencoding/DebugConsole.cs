@@ -69,7 +69,7 @@ namespace Opencoding.Console
 		/// The stand-in's own, for tests (the real console's export button): every provider's save
 		/// files; a provider that throws is logged and skipped.
 		/// </summary>
-		public static List<SaveFileData> GetSaveFiles()
+		public static List<SaveFileData> StandInGetSaveFiles()
 		{
 			List<SaveFileData> files = new List<SaveFileData>();
 			if (SaveFileProvider == null)
@@ -98,7 +98,7 @@ namespace Opencoding.Console
 		/// The stand-in's own, for tests (the real console's input field): runs a line typed into
 		/// the console ("name arg1 arg2").
 		/// </summary>
-		public static bool RunCommand(string commandLine)
+		public static bool StandInRunCommand(string commandLine)
 		{
 			return CommandHandlers.ExecuteCommand(commandLine);
 		}

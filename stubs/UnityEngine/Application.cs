@@ -15,7 +15,7 @@ namespace UnityEngine
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-		public static event LogCallback logMessageReceived;
+		public static event LogCallback StandInLogMessageReceived;
 
 		/// <summary>
 		/// Read at each call, so a test can point it elsewhere.
@@ -69,7 +69,7 @@ namespace UnityEngine
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
-			LogCallback handler = logMessageReceived;
+			LogCallback handler = StandInLogMessageReceived;
 			if (handler != null)
 			{
 				handler(condition, stackTrace, type);

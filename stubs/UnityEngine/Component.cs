@@ -2,6 +2,7 @@
 // OnEnable, Start, Update, OnDisable, OnDestroy...) and coroutines.
 using System;
 using System.Collections;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -82,12 +83,12 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>()
 		{
-			return owner.GetComponentInChildren<T>();
+			return owner.GetComponentsInChildren<T>(false).FirstOrDefault();
 		}
 
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			return owner.GetComponentInChildren<T>(includeInactive);
+			return owner.GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		}
 
 		public T[] GetComponentsInChildren<T>()

@@ -1,5 +1,5 @@
 // Engine stand-in: Debug. Each message is printed to standard output with its level and handed
-// to Application.logMessageReceived.
+// to Application.StandInLogMessageReceived.
 using System;
 
 namespace UnityEngine

@@ -16,13 +16,13 @@ namespace UnityEngine
 		/// <summary>
 		/// Seconds of unscaled time that one frame lasts.
 		/// </summary>
-		public const float FrameStep = 0.02f;
+		internal const float FrameStep = 0.02f;
 
 		/// <summary>
 		/// Longest a frame waits, in wall-clock seconds, for outside work (web requests) that is
 		/// still running when it starts.
 		/// </summary>
-		public const float MaxBlockingSeconds = 30f;
+		internal const float MaxBlockingSeconds = 30f;
 
 		private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 
@@ -175,7 +175,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Runs the given number of frames.
 		/// </summary>
-		public static void Run(int frames)
+		public static void StandInRun(int frames)
 		{
 			for (int i = 0; i < frames; i++)
 			{
@@ -204,7 +204,7 @@ namespace UnityEngine
 		/// Sends a message with one argument (OnApplicationFocus, OnApplicationPause...) to every
 		/// live behaviour, as the engine does when the application's state changes.
 		/// </summary>
-		public static void SendToAll(string message, params object[] args)
+		public static void StandInSendToAll(string message, params object[] args)
 		{
 			foreach (MonoBehaviour b in Live())
 			{

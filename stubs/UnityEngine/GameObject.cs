@@ -39,7 +39,7 @@ namespace UnityEngine
 			{
 				if (!typeof(Transform).IsAssignableFrom(type))
 				{
-					AddComponent(type);
+					StandInAddComponent(type);
 				}
 			}
 		}
@@ -66,7 +66,11 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public string tag { get; set; } = "Untagged";
+		/// <summary>
+		/// The tag, as scene data sets it.
+		/// </summary>
+		[SerializeField]
+		internal string m_TagString = "Untagged";
 
 		public bool isStatic { get; set; }
 
@@ -95,7 +99,7 @@ namespace UnityEngine
 
 		public bool CompareTag(string otherTag)
 		{
-			return tag == otherTag;
+			return m_TagString == otherTag;
 		}
 
 		/// <summary>
@@ -185,10 +189,13 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component
 		{
-			return (T)AddComponent(typeof(T));
+			return (T)StandInAddComponent(typeof(T));
 		}
 
-		public Component AddComponent(Type componentType)
+		/// <summary>
+		/// The stand-in's own, for tests: AddComponent with a type known only when running.
+		/// </summary>
+		public Component StandInAddComponent(Type componentType)
 		{
 			Component c = CreateComponent(componentType);
 			if (activeInHierarchy)
@@ -274,16 +281,6 @@ namespace UnityEngine
 			return ComponentList.Where(c => !c.isDestroyed && type.IsInstanceOfType(c)).ToArray();
 		}
 
-		public T GetComponentInChildren<T>()
-		{
-			return GetComponentInChildren<T>(false);
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -327,9 +324,10 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Calls the named method on every component that has it, as the engine's messages do.
+		/// The stand-in's own, for tests: calls the named method on every component that has it,
+		/// as the engine's messages do (a trigger entered, for one).
 		/// </summary>
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		public void StandInSendMessage(string methodName, object value)
 		{
 			bool received = false;
 			foreach (Component c in ComponentList.ToArray())
@@ -339,16 +337,11 @@ namespace UnityEngine
 					received |= Messages.Send(c, methodName, value == null ? new object[0] : new object[] { value });
 				}
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
+			if (!received)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
 		}
-	}
-
-	public enum SendMessageOptions
-	{
-		RequireReceiver
 	}
 
 	/// <summary>

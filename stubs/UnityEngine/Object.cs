@@ -157,10 +157,10 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return FindObjectsOfType<T>().FirstOrDefault();
+			return StandInFindObjectsOfType<T>().FirstOrDefault();
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Object
+		public static T[] StandInFindObjectsOfType<T>() where T : Object
 		{
 			return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 		}

@@ -62,7 +62,7 @@ namespace UnityEngine
 				copy.SetActive(false);
 			}
 			copy.layer = source.layer;
-			copy.tag = source.tag;
+			copy.m_TagString = source.m_TagString;
 			foreach (Component c in source.ComponentList)
 			{
 				if (c.isDestroyed)

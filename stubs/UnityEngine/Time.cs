@@ -37,7 +37,7 @@ namespace UnityEngine
 
 		public static float timeScale { get; set; } = 1f;
 
-		public static float fixedDeltaTime { get; set; } = 0.02f;
+		internal static float fixedDeltaTime { get; } = 0.02f;
 
 		public static double fixedTimeAsDouble
 		{

@@ -113,24 +113,9 @@ namespace UnityEngine
 			get { return parentTransform == null ? this : parentTransform.root; }
 		}
 
-		public int childCount
-		{
-			get { return Children.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return Children[index];
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return Children.ToList().GetEnumerator();
-		}
-
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
 		}
 
 		/// <summary>
@@ -271,23 +256,6 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 direction)
 		{
 			return rotation * direction;
-		}
-
-		/// <summary>
-		/// A name, or a path of names separated by '/', below this transform.
-		/// </summary>
-		public Transform Find(string n)
-		{
-			Transform current = this;
-			foreach (string part in n.Split('/'))
-			{
-				current = current.Children.FirstOrDefault(c => c.name == part);
-				if (current == null)
-				{
-					return null;
-				}
-			}
-			return current;
 		}
 
 		public void SetSiblingIndex(int index)

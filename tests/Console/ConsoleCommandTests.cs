@@ -49,19 +49,19 @@ namespace Tests.Console
 			{
 				int gold = Player.Currencies.currencyData.goldAmount;
 				int diamonds = Player.Currencies.currencyData.diamondAmount;
-				Assert.True(DebugConsole.RunCommand("AddGold 250"));
-				Assert.True(DebugConsole.RunCommand("adddiamonds 3"));
+				Assert.True(DebugConsole.StandInRunCommand("AddGold 250"));
+				Assert.True(DebugConsole.StandInRunCommand("adddiamonds 3"));
 				Assert.Equal(gold + 250, (int)Player.Currencies.currencyData.goldAmount);
 				Assert.Equal(diamonds + 3, (int)Player.Currencies.currencyData.diamondAmount);
 				Assert.Empty(log.Errors);
 
-				Assert.True(DebugConsole.RunCommand("AddGold -99999999"));
+				Assert.True(DebugConsole.StandInRunCommand("AddGold -99999999"));
 				Assert.Contains("Not enough gold to take 99999999", log.Errors);
-				Assert.False(DebugConsole.RunCommand("AddGold lots"));
+				Assert.False(DebugConsole.StandInRunCommand("AddGold lots"));
 				Assert.Contains(log.Errors, e => e.StartsWith("Could not convert 'lots' to Int32"));
-				Assert.False(DebugConsole.RunCommand("AddGold"));
+				Assert.False(DebugConsole.StandInRunCommand("AddGold"));
 				Assert.Contains(log.Errors, e => e.StartsWith("Wrong number of arguments for AddGold"));
-				Assert.False(DebugConsole.RunCommand("GiveEverything 5"));
+				Assert.False(DebugConsole.StandInRunCommand("GiveEverything 5"));
 				Assert.Contains("Unknown command: GiveEverything", log.Errors);
 				Assert.Equal(gold + 250, (int)Player.Currencies.currencyData.goldAmount);
 			}
@@ -74,17 +74,17 @@ namespace Tests.Console
 			{
 				URQuestManager quests = GameController.QuestManager;
 				int tickets = quests.Tickets.Count;
-				Assert.True(DebugConsole.RunCommand("AddQuest XP"));
+				Assert.True(DebugConsole.StandInRunCommand("AddQuest XP"));
 				Assert.Contains(quests.GetAllQuests(), q => q.Identifier == "Q_Experience" && !q.IsCompleted);
 				Assert.True(quests.GetAllQuests().Count <= 3);
-				Assert.True(DebugConsole.RunCommand("AddQuestTickets 2"));
+				Assert.True(DebugConsole.StandInRunCommand("AddQuestTickets 2"));
 				Assert.Equal(tickets + 2, quests.Tickets.Count);
 
 				// No quest of the type in the sheet: the quests stay as they are.
 				string before = string.Join(",", quests.GetAllQuests().Select(q => q.Identifier));
-				Assert.True(DebugConsole.RunCommand("AddQuest AIRTIME"));
+				Assert.True(DebugConsole.StandInRunCommand("AddQuest AIRTIME"));
 				Assert.Equal(before, string.Join(",", quests.GetAllQuests().Select(q => q.Identifier)));
-				Assert.False(DebugConsole.RunCommand("AddQuest FLYING"));
+				Assert.False(DebugConsole.StandInRunCommand("AddQuest FLYING"));
 			}
 		}
 
@@ -95,7 +95,7 @@ namespace Tests.Console
 			ConsoleScene scene = new ConsoleScene();
 			try
 			{
-				Assert.True(DebugConsole.RunCommand("SetStarCount 5"));
+				Assert.True(DebugConsole.StandInRunCommand("SetStarCount 5"));
 				Assert.Equal(stars + 5, Player.LevelScores.GetTotalLevelStars());
 			}
 			finally
@@ -107,12 +107,12 @@ namespace Tests.Console
 			using (ConsoleScene again = new ConsoleScene())
 			{
 				Assert.Equal(stars + 5, Player.LevelScores.GetTotalLevelStars());
-				Assert.True(DebugConsole.RunCommand("SetStarCount 0"));
+				Assert.True(DebugConsole.StandInRunCommand("SetStarCount 0"));
 				Assert.Equal(stars, Player.LevelScores.GetTotalLevelStars());
 			}
 			using (GameLog log = new GameLog())
 			{
-				Assert.False(DebugConsole.RunCommand("SetStarCount 0"));
+				Assert.False(DebugConsole.StandInRunCommand("SetStarCount 0"));
 				Assert.Contains("Unknown command: SetStarCount", log.Errors);
 			}
 		}
@@ -124,7 +124,7 @@ namespace Tests.Console
 			try
 			{
 				EngineLoop.Step();
-				SaveFileData file = DebugConsole.GetSaveFiles().Single(f => f.Name == "Player Save Data");
+				SaveFileData file = DebugConsole.StandInGetSaveFiles().Single(f => f.Name == "Player Save Data");
 				Assert.Equal(SaveFileDataType.Json, file.Type);
 				Assert.Equal(JsonUtility.ToJson(Player), file.Data);
 			}

@@ -84,7 +84,7 @@ namespace Tests.Console
 
 				race.Pause.gameObject.SetActive(true);
 				race.Navigation.gameObject.SetActive(true);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				return race;
 			}
 
@@ -170,8 +170,8 @@ namespace Tests.Console
 			// A 27-pixel drag to the right moves the camera half a unit per unit of sensitivity to
 			// the left.
 			ScreenshotModeInput input = race.View.Input;
-			input.OnBeginDrag(new PointerEventData(null) { position = new Vector2(500f, 500f) });
-			input.OnDrag(new PointerEventData(null) { position = new Vector2(527f, 500f) });
+			input.OnBeginDrag(PointerEventData.StandInCreate(new Vector2(500f, 500f)));
+			input.OnDrag(PointerEventData.StandInCreate(new Vector2(527f, 500f)));
 			Near(new Vector3(-1f, 2f, -10f), race.Camera.transform.position, 1e-4f);
 
 			race.View.ToggleExtraSettings();

@@ -38,7 +38,7 @@ namespace Tests.Core
 			Object.Destroy(first.gameObject);
 			EngineLoop.Step();
 			Assert.True(Singleton<SingletonService>.Instance == null);
-			Assert.Empty(Object.FindObjectsOfType<SingletonService>());
+			Assert.Empty(Object.StandInFindObjectsOfType<SingletonService>());
 		}
 
 		[Fact]

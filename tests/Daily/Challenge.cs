@@ -310,7 +310,7 @@ namespace Tests.Daily
 			if (!listening)
 			{
 				listening = true;
-				Application.logMessageReceived += (condition, stackTrace, logType) =>
+				Application.StandInLogMessageReceived += (condition, stackTrace, logType) =>
 				{
 					lock (log)
 					{

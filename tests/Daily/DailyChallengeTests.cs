@@ -49,7 +49,7 @@ namespace Tests.Daily
 			GhostPlayer ghost = race.SpawnedGhost;
 			Assert.NotNull(ghost);
 			race.Ride(10f);
-			EngineLoop.Run(500);
+			EngineLoop.StandInRun(500);
 			Assert.InRange(ghost.transform.position.x, 5f + rivalSpeed * race.Level.GameTime - 0.5f, 5f + rivalSpeed * race.Level.GameTime + 0.5f);
 
 			// The time is up: the results put the run against the opponent's.

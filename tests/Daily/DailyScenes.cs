@@ -39,7 +39,7 @@ namespace Tests.Daily
 			if (reload || SceneManager.GetActiveScene().name != Constants.C_SCENE_MAINMENU)
 			{
 				Singleton<GameController>.Instance.LoadMainMenuScene(false, false);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 			}
 			if (!SingleSceneSingleton<PopupController>.Exists)
 			{
@@ -119,16 +119,9 @@ namespace Tests.Daily
 			DailyChallengeTableViewHandler table = Scene.Get<DailyChallengeTableViewHandler>(view, "dailychallengeTableviewHandler");
 			EnhancedUI.EnhancedScroller.EnhancedScroller scroller = Scene.Get<EnhancedUI.EnhancedScroller.EnhancedScroller>(table, "enhancedScroller");
 			List<string[]> rows = new List<string[]>();
-			if (scroller.ScrollRect == null || scroller.ScrollRect.content == null)
+			foreach (DailyChallengeTableViewCell cell in scroller.GetComponentsInChildren<DailyChallengeTableViewCell>())
 			{
-				return rows;
-			}
-			foreach (Transform cell in scroller.ScrollRect.content)
-			{
-				if (cell.gameObject.activeSelf)
-				{
-					rows.Add(Labels(cell.GetComponent<DailyChallengeTableViewCell>()));
-				}
+				rows.Add(Labels(cell));
 			}
 			return rows;
 		}
@@ -258,7 +251,7 @@ namespace Tests.Daily
 			piece.Curve = curve;
 			piece.Nodes = new[] { Vector3.zero, end };
 			TrackPiece.WorldSpecificSettings settings = new TrackPiece.WorldSpecificSettings();
-			settings.Knots.Add(new TrackSegmentKnot(KnotType.Open, Color.gray, 1f));
+			settings.Knots.Add(new TrackSegmentKnot(KnotType.Open, new Color(0.5f, 0.5f, 0.5f, 1f), 1f));
 			piece.WorldSettings.Add(settings);
 
 			if (source == "Straight")

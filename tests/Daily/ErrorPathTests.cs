@@ -45,7 +45,7 @@ namespace Tests.Daily
 				using (Challenge.ServerDown(fixture))
 				{
 					Assert.True(EngineLoop.RunUntil(() => Challenge.Popups.ActivePopupIdentifier == "dailychallenge_ended", 300));
-					EngineLoop.Run(50);
+					EngineLoop.StandInRun(50);
 					Assert.Equal(DailyChallengeState.LoadingRace, Challenge.State);
 					Assert.Null(Challenge.Opponent);
 				}

@@ -47,7 +47,7 @@ namespace Tests.Daily
 				new[] { "2", Shown(own), "300m" },
 				new[] { "3", Shown(third), "200m" }
 			}, DailyScenes.Rows(view));
-			Assert.False(Scene.Get<DailyChallengeTableViewHandler>(view, "dailychallengeTableviewHandler").transform.Find("PlayerCell").gameObject.activeSelf);
+			Assert.False(Scene.Get<DailyChallengeTableViewHandler>(view, "dailychallengeTableviewHandler").transform.Cast<Transform>().First(t => t.name == "PlayerCell").gameObject.activeSelf);
 			Assert.True(Scene.Get<GameObject>(view, "raceButtonParentObject").activeSelf);
 
 			// Silver is not open at level 1: its ranks show under the lock, without the race button.
@@ -70,7 +70,7 @@ namespace Tests.Daily
 
 			DailyScenes.Menu(true);
 			view = DailyScenes.OpenChallengeScreen();
-			EngineLoop.Run(100);
+			EngineLoop.StandInRun(100);
 			Assert.Equal(new[] { Shown(first), Shown(own), Shown(third) }, YesterdaysTopThree(view));
 
 			// A day later the reward is not given again, and there are no top players of yesterday.
@@ -79,7 +79,7 @@ namespace Tests.Daily
 			Assert.Equal(before, Currencies.Now());
 			DailyScenes.Menu(true);
 			view = DailyScenes.OpenChallengeScreen();
-			EngineLoop.Run(100);
+			EngineLoop.StandInRun(100);
 			Assert.All(YesterdaysTopThree(view), name => Assert.Equal(string.Empty, name));
 			Assert.Empty(Challenge.Exceptions);
 		}

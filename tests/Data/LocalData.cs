@@ -157,13 +157,13 @@ namespace Tests.Data
 			string file = Path.Combine(server.SheetsFolder, identifier + ".json");
 			File.WriteAllText(file, sheet.ToString());
 			servedSheets.Add(file);
-			RemoteSettings.SetValues(new Dictionary<string, object> { { "DatasheetIdentifier", identifier } });
+			RemoteSettings.StandInSetValues(new Dictionary<string, object> { { "DatasheetIdentifier", identifier } });
 		}
 
 		public void Dispose()
 		{
 			// Lets saves still queued land before the files are put back.
-			EngineLoop.Run(10);
+			EngineLoop.StandInRun(10);
 			foreach (KeyValuePair<string, string> file in savedFiles)
 			{
 				if (file.Value == null)
@@ -181,7 +181,7 @@ namespace Tests.Data
 			}
 			if (RemoteSettingsUtil.DataSheetIdentifier != sheetIdentifier)
 			{
-				RemoteSettings.SetValues(new Dictionary<string, object> { { "DatasheetIdentifier", sheetIdentifier ?? string.Empty } });
+				RemoteSettings.StandInSetValues(new Dictionary<string, object> { { "DatasheetIdentifier", sheetIdentifier ?? string.Empty } });
 			}
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
 			// DataManager sets these only by loading; the booted objects are put back as they were.

@@ -48,7 +48,7 @@ namespace Tests.Data
 
 				Singleton<GameController>.Instance.UpdateDataSheetIfOutOfDate();
 				Assert.True(EngineLoop.RunUntil(() => log.Text.Contains("Data sheet version check"), 100));
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 				Assert.Contains("online " + loaded.versionNumber + ", local " + loaded.versionNumber, log.Text);
 				Assert.DoesNotContain("Downloading datasheet", log.Text);
 

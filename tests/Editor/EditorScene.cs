@@ -56,8 +56,8 @@ namespace Tests.Editor
 			{
 				throw new System.InvalidOperationException("The editor's track was not built");
 			}
-			scene.Input.OnScroll(new PointerEventData(null) { scrollDelta = Vector2.up });
-			EngineLoop.Run(60);
+			scene.Input.OnScroll(PointerEventData.StandInCreate(scrollDelta: new Vector2(0f, 1f)));
+			EngineLoop.StandInRun(60);
 			return scene;
 		}
 
@@ -66,7 +66,7 @@ namespace Tests.Editor
 			List<GameObject> objects = new List<GameObject>();
 
 			MainCameraComponent = Make<Camera>("Main Camera", objects);
-			MainCameraComponent.gameObject.tag = "MainCamera";
+			Scene.Set(MainCameraComponent.gameObject, "m_TagString", "MainCamera");
 			MainCamera = MainCameraComponent.gameObject.AddComponent<MainCamera>();
 
 			EditorCamera = Make<Camera>("Editor Camera", objects);
@@ -183,7 +183,7 @@ namespace Tests.Editor
 
 		public static PointerEventData Pointer(Vector2 press, Vector2 position)
 		{
-			return new PointerEventData(null) { pressPosition = press, position = position };
+			return PointerEventData.StandInCreate(position, pressPosition: press);
 		}
 
 		/// <summary>

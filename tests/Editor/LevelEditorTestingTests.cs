@@ -38,7 +38,7 @@ namespace Tests.Editor
 			Assert.True(scene.View.IsTesting);
 			Assert.True(scene.Player.gameObject.activeSelf);
 			Near(StartLine(scene), scene.Player.PhysicalPlayer.transform.position);
-			EngineLoop.Run(10);
+			EngineLoop.StandInRun(10);
 			// The race runs; the editing controls and the handles are put away meanwhile.
 			Assert.True(scene.LevelManager.IsTimerRunning);
 			Assert.InRange(scene.LevelManager.GameTime, 0.15f, 0.25f);
@@ -81,18 +81,18 @@ namespace Tests.Editor
 			PlayerData playerData = GameController.PlayerData;
 
 			scene.View.OnTestButtonClick();
-			EngineLoop.Run(5);
+			EngineLoop.StandInRun(5);
 			scene.LevelManager.GameOver(GameOverReason.BelowLevel);
 			Assert.True(scene.View.IsTesting);
-			EngineLoop.Run(100);
+			EngineLoop.StandInRun(100);
 			Assert.False(scene.View.IsTesting);
 			Assert.True(scene.EditingControls.activeSelf);
 
 			int gold = (int)playerData.Currencies.currencyData.goldAmount;
 			scene.View.OnTestButtonClick();
-			EngineLoop.Run(5);
+			EngineLoop.StandInRun(5);
 			scene.LevelManager.FinishLevel();
-			EngineLoop.Run(100);
+			EngineLoop.StandInRun(100);
 			Assert.False(scene.View.IsTesting);
 			Assert.Null(scene.LevelManager.LastResult);
 			Assert.Equal(gold, (int)playerData.Currencies.currencyData.goldAmount);

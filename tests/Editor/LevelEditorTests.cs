@@ -203,7 +203,7 @@ namespace Tests.Editor
 			// Dragged sideways out of the list, the piece is made where the drag began and follows
 			// the pointer to where it is let go.
 			Vector2 press = new Vector2(100f, 540f);
-			PointerEventData pointer = EditorScene.Pointer(press, press + new Vector2(50f, 0f));
+			PointerEventData pointer = EditorScene.Pointer(press, new Vector2(press.x + 50f, press.y));
 			cell.OnBeginDrag(pointer);
 			pointer.position = new Vector2(400f, 540f);
 			cell.OnDrag(pointer);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Tests.Support;
 using Topology;
 using UnityEngine;
 using UnityEngine.UI;
@@ -107,14 +108,14 @@ namespace Tests.Editor
 			piece.WorldSettings.Add(new TrackPiece.WorldSpecificSettings { Knots = new List<TrackSegmentKnot> { TrackSegmentKnot.Default } });
 			BoxCollider box = go.AddComponent<BoxCollider>();
 			box.center = new Vector3(PieceLength / 2f, rise / 2f, 0f);
-			box.size = new Vector3(PieceLength, Mathf.Max(rise, 1f), 2f);
+			Scene.Set(box, "m_Size", new Vector3(PieceLength, Mathf.Max(rise, 1f), 2f));
 
 			if (line != null)
 			{
 				GameObject lineObject = new GameObject(line.Name);
 				lineObject.transform.SetParent(go.transform, false);
 				lineObject.transform.localPosition = new Vector3(PieceLength / 2f, 0f, 0f);
-				CheckPoint checkPoint = (CheckPoint)lineObject.AddComponent(line);
+				CheckPoint checkPoint = (CheckPoint)lineObject.StandInAddComponent(line);
 				checkPoint.owner = piece;
 			}
 

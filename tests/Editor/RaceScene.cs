@@ -24,7 +24,7 @@ namespace Tests.Editor
 
 			RaceScene race = new RaceScene();
 			Camera camera = Scene.Create<Camera>("Main Camera");
-			camera.gameObject.tag = "MainCamera";
+			Scene.Set(camera.gameObject, "m_TagString", "MainCamera");
 			MainCamera mainCamera = camera.gameObject.AddComponent<MainCamera>();
 			race.TrackManager = Scene.Create<TrackManager>("TrackManager");
 			Scene.Set(race.TrackManager, "segmentSets", new List<TrackSegmentSet> { PiecePrefabs.SegmentSet });

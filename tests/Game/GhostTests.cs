@@ -149,11 +149,11 @@ namespace Tests.Game
 				race.Level.ResetGame(false, false, false);
 				Assert.NotEmpty(recorder.GetRecordingData());
 				Assert.DoesNotContain(recorder.GetRecordingData(), r => r.timestamp > checkpointTime);
-				EngineLoop.Run(30);
+				EngineLoop.StandInRun(30);
 				Assert.Contains(recorder.GetRecordingData(), r => r.timestamp > checkpointTime);
 
 				race.Level.ResetGame(true, false, false);
-				EngineLoop.Run(1);
+				EngineLoop.StandInRun(1);
 				Assert.All(recorder.GetRecordingData(), r => Assert.True(r.timestamp < 0.1f));
 			}
 		}

@@ -71,7 +71,7 @@ namespace Tests.Game
 					race.CrashHeadFirst();
 					Assert.True(race.WaitForView(race.GameOverView));
 					race.GameOverView.OnRetryToCheckpointUsingDiamonds();
-					EngineLoop.Run(2);
+					EngineLoop.StandInRun(2);
 					if (restart == freeRestarts)
 					{
 						break;
@@ -103,14 +103,14 @@ namespace Tests.Game
 
 				// A loose ball rolling through the coin and the checkpoint takes neither.
 				GameObject ball = new GameObject("Ball");
-				ball.AddComponent<Rigidbody>().useGravity = false;
-				ball.AddComponent<SphereCollider>().radius = 0.5f;
+				Scene.Set(ball.AddComponent<Rigidbody>(), "m_UseGravity", false);
+				Scene.Set(ball.AddComponent<SphereCollider>(), "m_Radius", 0.5f);
 				Pickup coin = race.Track.trackContainers[0].GetComponentInChildren<Pickup>();
 				CheckPoint checkpoint = race.Checkpoints()[0];
 				ball.transform.position = coin.transform.position;
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				ball.transform.position = checkpoint.transform.position;
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.Equal(0, race.Level.CoinsCollected);
 				Assert.Null(race.Level.currentCheckpointIdentifier);
 				Object.Destroy(ball);

@@ -78,7 +78,7 @@ namespace Tests.Game
 				Assert.True(race.Level.IsTimerRunning);
 				Assert.False(race.Rider.Rigidbody.isKinematic);
 				float time = race.Level.GameTime;
-				EngineLoop.Run(50);
+				EngineLoop.StandInRun(50);
 				Assert.Equal(time + 1f, race.Level.GameTime, 3);
 				Assert.Equal(TimeToStringUtil.SecondsToStringMMSSZZ(Mathf.Floor(race.Level.GameTime * 100f) / 100f), Scene.Get<Text>(race.Hud, "timeText").text);
 			}
@@ -199,7 +199,7 @@ namespace Tests.Game
 			using (RaceScene race = RaceScene.StartCampaignLevel(1))
 			{
 				race.ContinueFromPowerups();
-				EngineLoop.Run(2600);
+				EngineLoop.StandInRun(2600);
 				Assert.True(race.DriveUntil(() => race.Level.LastResult != null, 1000));
 				LevelResult result = race.Level.LastResult;
 				Assert.True(result.time > 60f);
@@ -234,7 +234,7 @@ namespace Tests.Game
 					case GameOverReason.BelowLevel:
 						// Where the ramp is missing there is no track: the rider falls below the level.
 						Assert.True(race.DriveUntil(() => race.Rider.transform.position.x > 2f * RaceScene.PieceLength + 2f, 500));
-						race.Rider.Rigidbody.useGravity = true;
+						Scene.Set(race.Rider.Rigidbody, "m_UseGravity", true);
 						Assert.True(EngineLoop.RunUntil(() => race.Level.GameState == GameState.Finished, 300));
 						Assert.True(race.Rider.transform.position.y < race.Track.trackContainers[0].Bounds.min.y);
 						break;
@@ -250,7 +250,7 @@ namespace Tests.Game
 				Assert.Equal(GameState.Finished, race.Level.GameState);
 				Assert.False(race.Level.IsTimerRunning);
 				float time = race.Level.GameTime;
-				EngineLoop.Run(100);
+				EngineLoop.StandInRun(100);
 				Assert.Equal(time, race.Level.GameTime);
 
 				// A campaign run shows the game over screen; a daily race whose time is up goes to
@@ -272,14 +272,14 @@ namespace Tests.Game
 				Assert.Equal(0f, race.Rider.SpeedRelativeToTrack);
 
 				race.Hud.OnPowerupPressed();
-				EngineLoop.Run(10);
+				EngineLoop.StandInRun(10);
 				Assert.True(race.Rider.SpeedRelativeToTrack > 0f);
 				race.Hud.OnPowerupPressed();
-				EngineLoop.Run(Mathf.CeilToInt(duration / Time.fixedDeltaTime));
+				EngineLoop.StandInRun(Mathf.CeilToInt(duration / Time.deltaTime));
 				// The boost is over (within a physics step), and the second press did not start another.
 				float boosted = race.Rider.SpeedRelativeToTrack;
-				Assert.InRange(boosted, acceleration * (duration - Time.fixedDeltaTime), acceleration * (duration + Time.fixedDeltaTime));
-				EngineLoop.Run(20);
+				Assert.InRange(boosted, acceleration * (duration - Time.deltaTime), acceleration * (duration + Time.deltaTime));
+				EngineLoop.StandInRun(20);
 				Assert.Equal(boosted, race.Rider.SpeedRelativeToTrack, 3);
 				Assert.False(Singleton<InputController>.Instance.menuPowerupUsed);
 			}
@@ -292,7 +292,7 @@ namespace Tests.Game
 			{
 				race.ContinueFromPowerups();
 				race.Hud.OnForwardPressed(true);
-				EngineLoop.Run(20);
+				EngineLoop.StandInRun(20);
 
 				race.Hud.OnPauseButtonClick();
 				Assert.True(GameController.IsPaused);
@@ -301,7 +301,7 @@ namespace Tests.Game
 				Assert.Equal(GameState.Paused, race.Level.GameState);
 				float time = race.Level.GameTime;
 				Vector3 position = race.Rider.transform.position;
-				EngineLoop.Run(30);
+				EngineLoop.StandInRun(30);
 				Assert.Equal(time, race.Level.GameTime);
 				Assert.Equal(position, race.Rider.transform.position);
 				// Held buttons are let go while paused.
@@ -311,7 +311,7 @@ namespace Tests.Game
 				Assert.False(GameController.IsPaused);
 				Assert.Equal(1f, Time.timeScale);
 				Assert.True(race.WaitForView(race.Hud));
-				EngineLoop.Run(10);
+				EngineLoop.StandInRun(10);
 				Assert.Equal(GameState.Playing, race.Level.GameState);
 				Assert.True(race.Level.GameTime > time);
 
@@ -319,7 +319,7 @@ namespace Tests.Game
 				race.Hud.OnPauseButtonClick();
 				race.Hud.OnQuitButtonClick();
 				Assert.False(GameController.IsPaused);
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(Constants.C_SCENE_MAINMENU, SceneManager.GetActiveScene().name);
 				Assert.Equal(NavigateToType.Worldmap, PlayerData.navigateToToken);
 				Assert.Equal(NavigateToType.Worldmap_From_Game, PlayerData.navigateToTokenTwo);

@@ -94,7 +94,7 @@ namespace Tests.Game
 				Assert.True(race.Level.ShieldIsActive && race.Level.CoinDoublerIsActive && race.Level.SuperHeroPowerupIsActive);
 
 				// The super hero races this level in its own character and ride.
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(Constants.SUPERHERO_CH_SEX, race.Player.CharInstance.CharData.Name);
 				Assert.Equal(Constants.SUPERHERO_BOY_RIDE_IDENTIFIER, race.Player.RideInstance.rideIdentifier);
 
@@ -110,7 +110,7 @@ namespace Tests.Game
 				race.CrashHeadFirst();
 				Assert.Equal(GameState.Playing, race.Level.GameState);
 				Assert.False(race.Player.CharInstance.HasCrashed);
-				EngineLoop.Run(60);
+				EngineLoop.StandInRun(60);
 				Assert.False(race.Level.ShieldIsActive);
 				Assert.False(race.Player.CharInstance.IsInvincible);
 				Assert.False(race.Rider.ShieldCollider.gameObject.activeSelf);

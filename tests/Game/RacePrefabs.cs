@@ -51,10 +51,10 @@ namespace Tests.Game
 				vertices.Add(new Vector3((i & 1) == 0 ? 0f : length, (i & 2) == 0 ? -1f : 0f, (i & 4) == 0 ? -2f : 2f));
 			}
 			mesh.vertices = vertices.ToArray();
-			mesh.normals = vertices.Select(v => v.y < 0f ? Vector3.down : Vector3.up).ToArray();
+			mesh.normals = vertices.Select(v => v.y < 0f ? -Vector3.up : Vector3.up).ToArray();
 			mesh.uv = vertices.Select(v => new Vector2(v.x / length, v.z)).ToArray();
 			mesh.uv2 = vertices.Select(v => new Vector2(v.x / length, 0f)).ToArray();
-			mesh.colors = vertices.Select(v => Color.red).ToArray();
+			mesh.colors = vertices.Select(v => new Color(1f, 0f, 0f, 1f)).ToArray();
 			mesh.triangles = new[] { 2, 6, 3, 3, 6, 7, 0, 1, 4, 1, 5, 4, 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
 			return mesh;
 		}
@@ -66,7 +66,7 @@ namespace Tests.Game
 		{
 			TrackSegmentSet set = ScriptableObject.CreateInstance<TrackSegmentSet>();
 			set.Name = name;
-			set.Materials = new[] { new Material(Shader.Find("Track")) { name = name } };
+			set.Materials = new[] { Material.StandInCreate(Shader.StandInFind("Track"), name) };
 			Mesh mesh = SegmentMesh(set.SegmentLength);
 			set.Segments = new TrackSegment[TrackSegmentKnot.typeCount * TrackSegmentKnot.typeCount];
 			for (int i = 0; i < set.Segments.Length; i++)
@@ -104,7 +104,7 @@ namespace Tests.Game
 			for (int world = 0; world < 2; world++)
 			{
 				TrackPiece.WorldSpecificSettings settings = new TrackPiece.WorldSpecificSettings();
-				settings.Knots.Add(new TrackSegmentKnot(KnotType.Open, Color.gray, 1f));
+				settings.Knots.Add(new TrackSegmentKnot(KnotType.Open, new Color(0.5f, 0.5f, 0.5f, 1f), 1f));
 				piece.WorldSettings.Add(settings);
 			}
 
@@ -131,7 +131,7 @@ namespace Tests.Game
 				SphereCollider coin = Child<SphereCollider>(go, "Coin");
 				coin.transform.localPosition = new Vector3(PieceLength / 2f, 0.3f, 0f);
 				coin.isTrigger = true;
-				coin.radius = 0.5f;
+				Scene.Set(coin, "m_Radius", 0.5f);
 				coin.gameObject.AddComponent<MeshRenderer>();
 				coin.gameObject.AddComponent<Pickup>();
 			}
@@ -147,7 +147,7 @@ namespace Tests.Game
 			box.transform.localPosition = new Vector3(x, 0f, 0f);
 			box.isTrigger = true;
 			box.center = new Vector3(0f, 5f, 0f);
-			box.size = new Vector3(1f, 30f, 10f);
+			Scene.Set(box, "m_Size", new Vector3(1f, 30f, 10f));
 			return box;
 		}
 
@@ -172,14 +172,14 @@ namespace Tests.Game
 			character.ShieldObject.SetActive(false);
 			SphereCollider head = go.AddComponent<SphereCollider>();
 			head.center = new Vector3(0f, 1.2f, 0f);
-			head.radius = 0.3f;
+			Scene.Set(head, "m_Radius", 0.3f);
 			Scene.Set(character, "headCollider", head);
 
 			CharacterScriptable data = ScriptableObject.CreateInstance<CharacterScriptable>();
 			data.name = id;
 			data.Name = id;
 			data.Prefab = go;
-			data.Materials = new[] { new Material(Shader.Find("Skin")) { name = id } };
+			data.Materials = new[] { Material.StandInCreate(Shader.StandInFind("Skin"), id) };
 			return data;
 		}
 
@@ -213,18 +213,18 @@ namespace Tests.Game
 			Scene.Set(ghost, "Rigidbody", body);
 			Scene.Set(ghost, "characterContainer", ChildTransform(go, "Character"));
 			Scene.Set(ghost, "rideContainer", ChildTransform(go, "Ride"));
-			Scene.Set(ghost, "ghostShader", Shader.Find("Ghost"));
+			Scene.Set(ghost, "ghostShader", Shader.StandInFind("Ghost"));
 			Scene.Set(ghost, "destructibleCollider", go.AddComponent<BoxCollider>());
-			Scene.Set(ghost, "ghostBreakCurve", AnimationCurve.Linear(0f, 0f, 1f, 4f));
+			Scene.Set(ghost, "ghostBreakCurve", AnimationCurve.StandInLinear(0f, 0f, 1f, 4f));
 			GhostPlayer.DeathCurves death = new GhostPlayer.DeathCurves();
-			death.posX = AnimationCurve.Linear(0f, 0f, 1f, 2f);
-			death.posY = AnimationCurve.Linear(0f, 0f, 1f, 3f);
-			death.posZ = AnimationCurve.Constant(0f, 1f, 0f);
+			death.posX = AnimationCurve.StandInLinear(0f, 0f, 1f, 2f);
+			death.posY = AnimationCurve.StandInLinear(0f, 0f, 1f, 3f);
+			death.posZ = AnimationCurve.StandInConstant(0f, 1f, 0f);
 			Scene.Set(ghost, "ghostDeathCurves", new List<GhostPlayer.DeathCurves> { death });
 
 			SphereCollider triggerCollider = Child<SphereCollider>(go, "Trigger");
 			triggerCollider.isTrigger = true;
-			triggerCollider.radius = 1f;
+			Scene.Set(triggerCollider, "m_Radius", 1f);
 			GhostPlayerTrigger trigger = triggerCollider.gameObject.AddComponent<GhostPlayerTrigger>();
 			Scene.Set(trigger, "ghostCollider", triggerCollider);
 			Scene.Set(trigger, "ghostPlayer", ghost);

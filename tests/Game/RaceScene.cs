@@ -119,7 +119,7 @@ namespace Tests.Game
 			RaceScene race = new RaceScene();
 			race.Build(withGhost, withObstacles);
 			Check(EngineLoop.RunUntil(() => race.Level.IsLevelLoaded && race.Level.GameState == GameState.Playing, 600), "the level did not load");
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			return race;
 		}
 
@@ -247,11 +247,11 @@ namespace Tests.Game
 			body.transform.SetParent(player.transform, false);
 			body.layer = LayerMask.NameToLayer("Ride");
 			Rigidbody rigidbody = body.AddComponent<Rigidbody>();
-			rigidbody.useGravity = false;
-			body.AddComponent<SphereCollider>().radius = 0.5f;
+			Scene.Set(rigidbody, "m_UseGravity", false);
+			Scene.Set(body.AddComponent<SphereCollider>(), "m_Radius", 0.5f);
 			PhysicalPlayer physical = body.AddComponent<PhysicalPlayer>();
 			SphereCollider shield = RacePrefabs.Child<SphereCollider>(body, "Shield");
-			shield.radius = 1.5f;
+			Scene.Set(shield, "m_Radius", 1.5f);
 			shield.gameObject.SetActive(false);
 			physical.ShieldCollider = shield;
 

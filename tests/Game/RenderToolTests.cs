@@ -71,7 +71,7 @@ namespace Tests.Game
 			}
 
 			// Backgrounds, characters and rides are taken at once, one after another.
-			EngineLoop.Run(60);
+			EngineLoop.StandInRun(60);
 			Assert.Equal(new[] { Screen.width, Screen.height }, PngSize(Png("Background")));
 			Assert.True(File.Exists(Png("CH_Boy")) && File.Exists(Png("CH_Girl")));
 			Assert.Equal(new[] { Screen.width, Screen.height }, PngSize(Png("CH_Girl")));
@@ -80,24 +80,24 @@ namespace Tests.Game
 			Assert.True(camera.transform.localPosition.z < 0f);
 
 			// The pieces are shown one at a time; Return takes the shown one and shows the next.
-			Assert.Single(Object.FindObjectsOfType<TrackPiece>(), p => p.name == "Start(Clone)");
+			Assert.Single(Object.StandInFindObjectsOfType<TrackPiece>(), p => p.name == "Start(Clone)");
 			try
 			{
 				for (int i = 0; i < 2; i++)
 				{
-					Input.SetKey(KeyCode.Return, true);
+					Input.StandInSetKey(KeyCode.Return, true);
 					EngineLoop.Step();
-					Input.SetKey(KeyCode.Return, false);
-					EngineLoop.Run(40);
+					Input.StandInSetKey(KeyCode.Return, false);
+					EngineLoop.StandInRun(40);
 				}
 			}
 			finally
 			{
-				Input.ResetAll();
+				Input.StandInResetAll();
 			}
 			PngSize(Png("Start(Clone)"));
 			PngSize(Png("Straight(Clone)"));
-			Assert.DoesNotContain(Object.FindObjectsOfType<TrackPiece>(), p => p.name == "Start(Clone)");
+			Assert.DoesNotContain(Object.StandInFindObjectsOfType<TrackPiece>(), p => p.name == "Start(Clone)");
 
 			SceneManager.LoadScene(Constants.C_SCENE_MAINMENU);
 			EngineLoop.Step();

@@ -54,7 +54,7 @@ namespace Tests.Quests
 			Assert.True(QuestMenu.Quests.HasUnclaimedQuests());
 			menu.View.OnClickedClaimQuestReward(quest.SlotIndex);
 			menu.View.OnClickedClaimQuestReward(quest.SlotIndex);
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 
 			Assert.Equal(diamonds + 2, QuestMenu.Diamonds);
 			Assert.DoesNotContain(quest, QuestMenu.Quests.GetAllQuests());
@@ -182,7 +182,7 @@ namespace Tests.Quests
 			PrizeWheelOptionData spin = Sheet.PrizeWheel.GetById("PW_Daily").options[Sheet.PrizeWheel.GetRandomPrizeIndex("PW_Daily")];
 			UnityEngine.Random.InitState(1);
 			menu.View.OnClickedGrandPrizeButton();
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 
 			Assert.Equal("PW_Daily", menu.Rewards.LastPrizeWheelIdentifer);
 			Assert.Equal(gold + prize.rewardData.goldAmount + (spin.type == "gold" ? spin.amount : 0), QuestMenu.Gold);
@@ -215,7 +215,7 @@ namespace Tests.Quests
 			Assert.False(QuestMenu.Quests.CanReplaceQuest());
 
 			menu.View.OnClickedReplaceQuest(1);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.False(SingleSceneSingleton<PopupController>.Instance.IsShowingAnyPopup);
 			Assert.False(QuestMenu.Quests.TryReplaceQuest(replacement.Identifier));
 			Assert.Same(replacement, QuestMenu.Quests.GetAllQuests().Single(q => q.SlotIndex == 1));
@@ -225,7 +225,7 @@ namespace Tests.Quests
 		{
 			PopupController popups = SingleSceneSingleton<PopupController>.Instance;
 			Assert.True(EngineLoop.RunUntil(() => popups.ActivePopupIdentifier == identifier, 50));
-			UnityEngine.Object.FindObjectsOfType<PopupViewController>().Single(p => p.name == identifier).OnClose();
+			UnityEngine.Object.StandInFindObjectsOfType<PopupViewController>().Single(p => p.name == identifier).OnClose();
 			Assert.True(EngineLoop.RunUntil(() => !popups.IsShowingAnyPopup, 100));
 		}
 

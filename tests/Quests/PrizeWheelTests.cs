@@ -68,7 +68,7 @@ namespace Tests.Quests
 				root.gameObject.SetActive(true);
 				menu.Navigation.gameObject.SetActive(true);
 				menu.Rewards.gameObject.SetActive(true);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				return menu;
 			}
 
@@ -89,7 +89,7 @@ namespace Tests.Quests
 			/// </summary>
 			public void Fling()
 			{
-				PointerEventData drag = new PointerEventData(null) { position = new Vector2(0f, 100f), delta = new Vector2(-30f, 0f) };
+				PointerEventData drag = PointerEventData.StandInCreate(new Vector2(0f, 100f), new Vector2(-30f, 0f));
 				Interaction.OnBeginDrag(drag);
 				Interaction.OnDrag(drag);
 				Interaction.OnEndDrag(drag);
@@ -101,7 +101,7 @@ namespace Tests.Quests
 			/// </summary>
 			public int LandedSegment()
 			{
-				float angle = Interaction.transform.GetChild(0).rotation.eulerAngles.z;
+				float angle = Interaction.transform.Cast<Transform>().First().rotation.eulerAngles.z;
 				angle = ((angle + 180f) % 360f + 360f) % 360f - 180f;
 				return (Mathf.FloorToInt(angle / 45f) + 8) % 8;
 			}
@@ -165,10 +165,10 @@ namespace Tests.Quests
 			menu.Fling();
 			Assert.True(EngineLoop.RunUntil(() => menu.Interaction.IsDoneSpinning, 1500));
 			Assert.Equal(expected, menu.LandedSegment());
-			EngineLoop.Run(15);
+			EngineLoop.StandInRun(15);
 			menu.Screen.OnContinueClick();
 			Assert.True(EngineLoop.RunUntil(() => !menu.Rewards.RewardScreenIsShowing, 100));
-			EngineLoop.Run(5);
+			EngineLoop.StandInRun(5);
 
 			Dictionary<string, int> after = Holdings();
 			foreach (string kind in before.Keys)
@@ -219,7 +219,7 @@ namespace Tests.Quests
 			menu.Rewards.Reward(RewardSource.Chest, new DataReward(0, 0, 0, 0, Wheel), "Menu");
 			Assert.Empty(menu.Rewards.PrizewheelRewardedIndexes);
 			menu.Rewards.Reward(RewardSource.Chest, new DataReward(0, 0, 0, 0, "PW_Unknown"), "Menu");
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 
 			Dictionary<string, int> after = Holdings();
 			foreach (string kind in before.Keys)

@@ -35,32 +35,32 @@ namespace Tests.Services
 		[Fact]
 		public void MainMenuRewardedAd_GivesItsDiamondsOnlyWhenTheAdWasWatched()
 		{
-			RemoteSettings.SetValues(new Dictionary<string, object> { { WatchAdSetting, true } });
+			RemoteSettings.StandInSetValues(new Dictionary<string, object> { { WatchAdSetting, true } });
 			try
 			{
 				SocialTests.LoadMenu();
 				GameController.PlayerData.purchasedAnyIAP.value = false;
 				GameObject watchButton = new GameObject("ButtonWatchToEarn");
 				MainMenuViewController menu = CreateMenu(watchButton);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.False(watchButton.activeSelf);
 
 				int diamonds = Diamonds;
 				menu.OnWatchVideoButtonClick();
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(diamonds, Diamonds);
 
 				DaltavikAds.StandInMakeNextRewardedAdWatched();
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.True(watchButton.activeSelf);
 				menu.OnWatchVideoButtonClick();
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(diamonds + 2, Diamonds);
 				Assert.False(watchButton.activeSelf);
 			}
 			finally
 			{
-				RemoteSettings.SetValues(new Dictionary<string, object> { { WatchAdSetting, false } });
+				RemoteSettings.StandInSetValues(new Dictionary<string, object> { { WatchAdSetting, false } });
 			}
 		}
 
@@ -72,12 +72,12 @@ namespace Tests.Services
 			watchButton.SetActive(false);
 			CreateMenu(watchButton);
 			DaltavikAds.StandInMakeNextRewardedAdWatched();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.False(watchButton.activeSelf);
 			// The armed ad is left for no one; it is used up here so later tests start without one.
 			bool? watched = null;
 			DaltavikAds.ShowRewardedAd(result => watched = result);
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 			Assert.True(watched);
 		}
 
@@ -86,10 +86,10 @@ namespace Tests.Services
 		{
 			SocialTests.LoadMenu();
 			MainMenuViewController menu = CreateMenu(new GameObject("ButtonWatchToEarn"));
-			Assert.False(UnityCallSDK.Instance.IsBannerShown);
-			Assert.True(UnityCallSDK.Instance.IsAdsTimerRunning);
+			Assert.False(UnityCallSDK.Instance.StandInIsBannerShown);
+			Assert.True(UnityCallSDK.Instance.StandInIsAdsTimerRunning);
 			menu.gameObject.SetActive(false);
-			Assert.True(UnityCallSDK.Instance.IsBannerShown);
+			Assert.True(UnityCallSDK.Instance.StandInIsBannerShown);
 		}
 
 		[Fact]
@@ -104,8 +104,8 @@ namespace Tests.Services
 				player.purchasedAnyIAP.value = false;
 				Assert.True(GameController.ShouldShowBanners);
 				rewards.Reward(RewardSource.Purchase, new DataReward(0, 0, 0, 0, URIAPIds.NoAdsProduct), "Store");
-				Assert.False(DaltavikAds.IsBannerShown);
-				Assert.False(UnityCallSDK.Instance.IsBannerShown);
+				Assert.False(DaltavikAds.StandInIsBannerShown);
+				Assert.False(UnityCallSDK.Instance.StandInIsBannerShown);
 				Assert.False(GameController.ShouldShowBanners);
 			}
 			finally
@@ -139,7 +139,7 @@ namespace Tests.Services
 				// nothing answers, so nothing is rewarded.
 				bool? rewarded = null;
 				URAds_old.ShowRewardingAd(result => rewarded = result);
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Null(rewarded);
 			}
 			finally

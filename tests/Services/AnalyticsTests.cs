@@ -25,13 +25,13 @@ namespace Tests.Services
 			player.Experience.data.experience = 90;
 			int gold = player.Currencies.currencyData.goldAmount;
 			int diamonds = player.Currencies.currencyData.diamondAmount;
-			int recorded = DaltavikEvents.RecordedEvents.Count;
+			int recorded = DaltavikEvents.StandInRecordedEvents.Count;
 			using (GameLog log = new GameLog())
 			{
 				player.Experience.AddExperience(20);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 
-				List<DaltavikEvents.RecordedEvent> events = DaltavikEvents.RecordedEvents.Skip(recorded).ToList();
+				List<DaltavikEvents.RecordedEvent> events = DaltavikEvents.StandInRecordedEvents.Skip(recorded).ToList();
 				Assert.Equal(2, events.Single(e => e.Name == "player_level_up").Parameters["level"]);
 				DaltavikEvents.RecordedEvent wallet = events.Single(e => e.Name == "wallet_inventory");
 				Assert.Equal("Level Up", wallet.Parameters["reason"]);

@@ -18,7 +18,7 @@ namespace Tests.Services
 		public void APushReward_IsHandedOutOnce_EvenWhenItsNotificationAnswersAgain_UntilTheGameLosesFocus()
 		{
 			DaltavikPushNotifications push = Singleton<DaltavikPushNotifications>.Instance;
-			EngineLoop.SendToAll("OnApplicationFocus", false);
+			EngineLoop.StandInSendToAll("OnApplicationFocus", false);
 			while (push.PopReward() != null)
 			{
 			}
@@ -32,7 +32,7 @@ namespace Tests.Services
 			push.SendTestPushNotificationReward(5);
 			Assert.Null(push.PopReward());
 
-			EngineLoop.SendToAll("OnApplicationFocus", false);
+			EngineLoop.StandInSendToAll("OnApplicationFocus", false);
 			push.SendTestPushNotificationReward(5);
 			push.SendTestPushNotificationReward(7);
 			Assert.Equal("push_notification_5", push.PopReward());

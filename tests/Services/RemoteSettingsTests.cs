@@ -25,7 +25,7 @@ namespace Tests.Services
 			Assert.Equal(3600f, RemoteSettingsUtil.StarterPackOfferDurationInSeconds);
 			try
 			{
-				RemoteSettings.SetValues(new Dictionary<string, object>
+				RemoteSettings.StandInSetValues(new Dictionary<string, object>
 				{
 					{ "EnableDiamondsWatchAd", true },
 					{ "StarterPackOfferDuration", 120 },
@@ -44,7 +44,7 @@ namespace Tests.Services
 			}
 			finally
 			{
-				RemoteSettings.SetValues(new Dictionary<string, object>
+				RemoteSettings.StandInSetValues(new Dictionary<string, object>
 				{
 					{ "EnableDiamondsWatchAd", false },
 					{ "StarterPackOfferDuration", 3600f },
@@ -108,9 +108,9 @@ namespace Tests.Services
 				shown.gameObject.SetActive(true);
 				EngineLoop.Step();
 				Assert.True(shown.btnMore.activeSelf);
-				int sent = UnityCallSDK.SentCalls.Count;
+				int sent = UnityCallSDK.StandInSentCalls.Count;
 				shown.Call902();
-				Assert.Equal(new[] { "902" }, UnityCallSDK.SentCalls.Skip(sent));
+				Assert.Equal(new[] { "902" }, UnityCallSDK.StandInSentCalls.Skip(sent));
 			}
 			finally
 			{

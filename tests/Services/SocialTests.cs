@@ -61,7 +61,7 @@ namespace Tests.Services
 		public void SignedIn_AnAchievementIsRewardedOnceAndReported_AndAScoreReachesTheLeaderboard()
 		{
 			LoadMenu();
-			Social.SetSignInAvailable(true);
+			Social.StandInSetSignInAvailable(true);
 			Assert.True(SignIn(true));
 			Assert.True(Social.localUser.authenticated);
 			Assert.True(Player.didAttemptAuthentication);
@@ -71,9 +71,9 @@ namespace Tests.Services
 			int diamonds = Player.Currencies.currencyData.diamondAmount;
 			SocialAchievements achievements = Singleton<SocialAchievements>.Instance;
 			achievements.SetAchievementProgress(AchievementIdentifier.First3StarRace);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			achievements.SetAchievementProgress(AchievementIdentifier.First3StarRace);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(gold + 100, (int)Player.Currencies.currencyData.goldAmount);
 			Assert.Equal(diamonds + 2, (int)Player.Currencies.currencyData.diamondAmount);
 			Assert.True(Player.Achievements.DidCompleteAchievement(AchievementIdentifier.First3StarRace));
@@ -96,19 +96,19 @@ namespace Tests.Services
 		public void WithoutSignIn_NothingReachesThePlatform_ButTheAchievementRewardIsStillGivenOnce()
 		{
 			LoadMenu();
-			Social.SetSignInAvailable(false);
+			Social.StandInSetSignInAvailable(false);
 			try
 			{
 				Assert.False(SignIn(true));
 				// Not forced, a second attempt in the session gives the state without signing in.
-				Social.SetSignInAvailable(true);
+				Social.StandInSetSignInAvailable(true);
 				Assert.False(SignIn(false));
-				Social.SetSignInAvailable(false);
+				Social.StandInSetSignInAvailable(false);
 
 				Player.Experience.data.experience = 0;
 				int diamonds = Player.Currencies.currencyData.diamondAmount;
 				Singleton<SocialAchievements>.Instance.SetAchievementProgress(AchievementIdentifier.Tutorialcomplete);
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(diamonds + 5, (int)Player.Currencies.currencyData.diamondAmount);
 
 				bool? submitted = null;
@@ -118,7 +118,7 @@ namespace Tests.Services
 			}
 			finally
 			{
-				Social.SetSignInAvailable(true);
+				Social.StandInSetSignInAvailable(true);
 			}
 			Assert.True(SignIn(true));
 			// The platform lists the game's achievement, not reported.
@@ -128,7 +128,7 @@ namespace Tests.Services
 			{
 				bool? submitted = null;
 				Singleton<SocialLeaderboards>.Instance.SubmitScore(3, 99, success => submitted = success);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.False(submitted.Value);
 				Assert.Contains(log.Errors, e => e.Contains("Invalid endless id"));
 			}
@@ -153,7 +153,7 @@ namespace Tests.Services
 
 				// Level 3: 200 gold and 3 diamonds; the silver league: 500 gold and 5 diamonds.
 				Player.Experience.AddExperience(100);
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(3, Player.Experience.PlayerLevel);
 				Assert.True(Player.Achievements.DidCompleteAchievement(AchievementIdentifier.UnlockSilverLeague));
 				Assert.Equal(gold + 700, (int)Player.Currencies.currencyData.goldAmount);
@@ -161,7 +161,7 @@ namespace Tests.Services
 
 				// Level 5: 500 gold and 10 diamonds; the gold league: 1000 gold and 10 diamonds.
 				Player.Experience.AddExperience(1200);
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(5, Player.Experience.PlayerLevel);
 				Assert.True(Player.Achievements.DidCompleteAchievement(AchievementIdentifier.UnlockGoldLeague));
 				Assert.Equal(gold + 2200, (int)Player.Currencies.currencyData.goldAmount);
@@ -192,7 +192,7 @@ namespace Tests.Services
 					firstDevice.CooldownTimes.SetCooldown("facebook_tease", System.DateTime.UtcNow.AddDays(-4));
 					scene.Press(scene.Menu.OnSettingsButtonClick);
 					scene.BackToMenu();
-					PopupViewController tease = scene.Popups.transform.Find(PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW).GetComponent<PopupViewController>();
+					PopupViewController tease = scene.Popups.transform.Cast<Transform>().First(t => t.name == PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW).GetComponent<PopupViewController>();
 					UiScene.UntilShown(tease);
 					int diamonds = firstDevice.Currencies.currencyData.diamondAmount;
 					tease.OnYes();

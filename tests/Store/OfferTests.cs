@@ -22,7 +22,7 @@ namespace Tests.Store
 
 		private static void SetRemote(string key, object value)
 		{
-			RemoteSettings.SetValues(new Dictionary<string, object> { { key, value } });
+			RemoteSettings.StandInSetValues(new Dictionary<string, object> { { key, value } });
 		}
 
 		/// <summary>
@@ -51,7 +51,7 @@ namespace Tests.Store
 				StoreSetup.Player.purchasedAnyIAP.value = false;
 				AppStoreService.StandInPayNextPurchase();
 				popup.OnPress_WeeklySubscription();
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 				Assert.True(StoreSetup.Player.HasVIPSubscription);
 				Assert.Equal(VIPVersion.IAP_RIDES_AND_WORLDS, StoreSetup.Player.VIPVersion);
 				Assert.False(GameController.ShouldShowBanners);
@@ -93,10 +93,10 @@ namespace Tests.Store
 
 				SelectionScene s = SelectionScene.Open(SelectionType.IAPPack);
 				s.View.ShowPackView(starter, "pack" + starter);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				AppStoreService.StandInPayNextPurchase();
 				s.PackView.OnPurchaseButtonClick();
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 
 				Assert.True(StoreSetup.Player.Packs.DidBuyPack(starter));
 				Assert.True(StoreSetup.Player.RideUnlocks.HasUnlocked("RI_Quad"));
@@ -128,7 +128,7 @@ namespace Tests.Store
 			Scene.Set(navigation, "rootViewController", offers);
 			navigation.gameObject.SetActive(true);
 			StoreSetup.Settle(navigation);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			return offers;
 		}
 
@@ -159,12 +159,12 @@ namespace Tests.Store
 
 			// No ad to watch: nothing is given.
 			offers.OnClickedWatchAd(0);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(2000, StoreSetup.Gold);
 			Assert.Equal(10, StoreSetup.Diamonds);
 
 			offers.OnClickedBuy(0);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(isGold ? 2500 : 1000, StoreSetup.Gold);
 			Assert.Equal(isGold ? 5 : 15, StoreSetup.Diamonds);
 			Assert.False(panels[0].ParentObj.activeSelf);
@@ -179,7 +179,7 @@ namespace Tests.Store
 			List<GiftPanel> panels = Scene.Get<List<GiftPanel>>(offers, "giftPanels");
 
 			offers.OnClickedBuy(0);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(0, StoreSetup.Gold);
 			Assert.Equal(0, StoreSetup.Diamonds);
 			Assert.True(s.InstantBuy.IsShowing);
@@ -206,18 +206,18 @@ namespace Tests.Store
 				Assert.True(GameController.ShouldShowBanners);
 
 				button.OnPress_DisableAds();
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.True(GameController.ShouldShowBanners);
-				Assert.True(DaltavikAds.IsBannerShown);
-				Assert.True(UnityCallSDK.Instance.IsBannerShown);
+				Assert.True(DaltavikAds.StandInIsBannerShown);
+				Assert.True(UnityCallSDK.Instance.StandInIsBannerShown);
 
 				AppStoreService.StandInPayNextPurchase();
 				button.OnPress_DisableAds();
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(URIAPIds.NoAdsProduct + " (paid)", AppStoreService.StandInPurchases[AppStoreService.StandInPurchases.Count - 1].ToString());
 				Assert.False(GameController.ShouldShowBanners);
-				Assert.False(DaltavikAds.IsBannerShown);
-				Assert.False(UnityCallSDK.Instance.IsBannerShown);
+				Assert.False(DaltavikAds.StandInIsBannerShown);
+				Assert.False(UnityCallSDK.Instance.StandInIsBannerShown);
 				Assert.False(button.gameObject.activeSelf);
 			}
 			finally

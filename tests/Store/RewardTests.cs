@@ -105,7 +105,7 @@ namespace Tests.Store
 			Assert.Equal(2, StoreSetup.Diamonds);
 			Assert.Equal(150, (int)StoreSetup.Player.Experience.data.experience);
 
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			StoreSetup.Settle(s.Navigation);
 			Assert.Same(s.Screen, s.Navigation.TopViewController);
 			Assert.Equal("500", s.Shown()["gold"]);
@@ -114,12 +114,12 @@ namespace Tests.Store
 
 			// No ad to watch: nothing doubles.
 			s.Double.OnPress_WatchRewardAd();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(500, StoreSetup.Gold);
 
 			DaltavikAds.StandInMakeNextRewardedAdWatched();
 			s.Double.OnPress_WatchRewardAd();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(1000, StoreSetup.Gold);
 			Assert.Equal(4, StoreSetup.Diamonds);
 			Assert.Equal(200, (int)StoreSetup.Player.Experience.data.experience);
@@ -129,13 +129,13 @@ namespace Tests.Store
 			// A second ad doubles nothing more.
 			DaltavikAds.StandInMakeNextRewardedAdWatched();
 			s.Double.OnPress_WatchRewardAd();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(1000, StoreSetup.Gold);
 
 			Assert.Equal(0, done);
 			s.Screen.OnContinueClick();
 			StoreSetup.Settle(s.Navigation);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Same(s.Menu, s.Navigation.TopViewController);
 			Assert.Equal(1, done);
 			Assert.False(s.Rewards.RewardScreenIsShowing);
@@ -147,7 +147,7 @@ namespace Tests.Store
 			RewardScene s = RewardScene.Open();
 			StoreSetup.SetMoney(0, 0);
 			s.Rewards.Reward(RewardSource.Purchase, new DataReward { goldAmount = 300 }, "Store");
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			StoreSetup.Settle(s.Navigation);
 			Assert.Same(s.Screen, s.Navigation.TopViewController);
 			Assert.False(s.Double.gameObject.activeSelf);
@@ -160,7 +160,7 @@ namespace Tests.Store
 			// that it is done.
 			bool done = false;
 			s.Rewards.Reward(RewardSource.Other, "Store", "no_such_reward", string.Empty, () => done = true);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.True(done);
 			Assert.Equal(300, StoreSetup.Gold);
 			Assert.Same(s.Menu, s.Navigation.TopViewController);
@@ -201,13 +201,13 @@ namespace Tests.Store
 
 			SuperPrizeViewController view = OpenSuperPrize(s);
 			Assert.True(EngineLoop.RunUntil(() => prize.IsSuperPrizeReady, 600));
-			EngineLoop.Run(15);
+			EngineLoop.StandInRun(15);
 			Assert.True(Scene.Get<GameObject>(view, "readyContainer").activeSelf);
 			Assert.Equal("00:00", Scene.Get<Text>(view, "timeLeftText").text);
 
 			view.OnClaimButtonClick();
 			view.OnClaimButtonClick();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			// The sheet's super prize: 500 gold and 5 diamonds.
 			Assert.Equal(500, StoreSetup.Gold);
 			Assert.Equal(5, StoreSetup.Diamonds);
@@ -231,14 +231,14 @@ namespace Tests.Store
 
 			// The game was away for two hours of real time.
 			StoreSetup.Player.SuperPrize.lastSavedSPTimestamp = DateTime.Now.AddHours(-2).Ticks;
-			EngineLoop.SendToAll("OnApplicationFocus", true);
+			EngineLoop.StandInSendToAll("OnApplicationFocus", true);
 			Assert.Equal(0f, StoreSetup.Player.SuperPrize.SuperPrizeTime);
 
 			// A cheat on a meter stamped two hours ago is dropped as well.
 			StoreSetup.Player.SuperPrize.lastSavedSPTimestamp = DateTime.Now.AddHours(-2).Ticks;
 			prize.SuperPrizeTo10sCheat();
 			Assert.Equal(0f, StoreSetup.Player.SuperPrize.SuperPrizeTime);
-			EngineLoop.Run(600);
+			EngineLoop.StandInRun(600);
 			Assert.False(prize.IsSuperPrizeReady);
 		}
 
@@ -255,7 +255,7 @@ namespace Tests.Store
 			Scene.Set(menu, "packContentsDisplay", packContents);
 			s.Navigation.PushViewController(menu, true);
 			StoreSetup.Settle(s.Navigation);
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			return menu;
 		}
 
@@ -283,8 +283,8 @@ namespace Tests.Store
 			Assert.Contains("\"dailyLoginCount\":" + (streak + 1), PlayerSetup.SavedPlayerJson());
 
 			// Back to the menu later the same day: no second bonus.
-			EngineLoop.SendToAll("OnApplicationFocus", true);
-			EngineLoop.Run(3);
+			EngineLoop.StandInSendToAll("OnApplicationFocus", true);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(streak + 1, player.DailyLogins.DailyLoginCount);
 			Assert.Equal((int)bonus.goldAmount, StoreSetup.Gold);
 		}

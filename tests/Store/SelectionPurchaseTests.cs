@@ -35,10 +35,10 @@ namespace Tests.Store
 				Assert.False(s.StartView.activeSelf);
 				Assert.True(s.BuyButtons.activeSelf);
 				s.View.OnPurchaseSkinButtonClick("gold");
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 				// Owned now, the diamonds button takes nothing more.
 				s.View.OnPurchaseSkinButtonClick("diamonds");
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 
 				// (A first character bought may add its achievement's diamonds.)
 				Assert.Equal(100, StoreSetup.Gold);
@@ -60,7 +60,7 @@ namespace Tests.Store
 
 			s.Tap("RI_Rocket");
 			s.View.OnPurchaseSkinButtonClick("gold");
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 
 			// The rocket costs 2000 gold: 1550 are missing, at 100 gold a diamond.
 			Assert.True(s.InstantBuy.IsShowing);
@@ -71,7 +71,7 @@ namespace Tests.Store
 
 			// Paying the diamonds gives exactly the missing gold.
 			s.InstantBuy.OnPurchaseGoldButtonClick();
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 			Assert.Equal(2000, StoreSetup.Gold);
 			Assert.Equal(14, StoreSetup.Diamonds);
 			Assert.False(s.InstantBuy.IsShowing);
@@ -85,9 +85,9 @@ namespace Tests.Store
 
 			s.Tap("CH_Hero");
 			s.View.OnPurchaseSkinButtonClick("gold");
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 			s.InstantBuy.OnPurchaseGoldButtonClick();
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 
 			// 1500 gold would cost 15 diamonds: the gold popup closes and the store's diamond
 			// offer opens, with nothing spent.
@@ -106,7 +106,7 @@ namespace Tests.Store
 
 			s.Tap("CH_Hero");
 			s.View.OnPurchaseSkinButtonClick("diamonds");
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 
 			Assert.True(s.StorePopup.IsShowing);
 			Assert.False(s.InstantBuy.IsShowing);

@@ -104,7 +104,7 @@ namespace Tests.Store
 			s.View.SetSelection(level, type);
 			Scene.Set(s.Navigation, "rootViewController", s.View);
 			s.Navigation.gameObject.SetActive(true);
-			EngineLoop.Run(5);
+			EngineLoop.StandInRun(5);
 			StoreSetup.Settle(s.Navigation);
 			return s;
 		}
@@ -125,7 +125,7 @@ namespace Tests.Store
 		/// </summary>
 		public void Tap(string identifier)
 		{
-			EngineLoop.Run(15);
+			EngineLoop.StandInRun(15);
 			foreach (SelectableTableViewCell cell in Scroller.GetComponentsInChildren<SelectableTableViewCell>())
 			{
 				DataSelectable data = Scene.Get<DataSelectable>(cell, "cachedData");
@@ -155,7 +155,7 @@ namespace Tests.Store
 		private static T CellPrefab<T>(string name) where T : EnhancedScrollerCellView
 		{
 			T cell = StoreSetup.Make<T>(name);
-			cell.cellIdentifier = name;
+			Scene.Set(cell, "cellIdentifier", name);
 			return cell;
 		}
 

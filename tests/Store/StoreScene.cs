@@ -61,7 +61,7 @@ namespace Tests.Store
 				Scene.Set(s.Table, prefab, CellPrefab(prefab));
 			}
 			StorePackViewCell packCell = StoreSetup.Make<StorePackViewCell>("packCellPrefab");
-			packCell.cellIdentifier = "packCellPrefab";
+			Scene.Set(packCell, "cellIdentifier", "packCellPrefab");
 			Scene.Set(packCell, "packContents", StoreSetup.Child<PackContentsDoubleLine>(packCell, "PackContents"));
 			Scene.Set(packCell, "productPriceButton", StoreSetup.Make<ProductPriceButton>("ProductPriceButton", packCell));
 			Scene.Set(s.Table, "packCellPrefab", packCell);
@@ -84,7 +84,7 @@ namespace Tests.Store
 			View.SetAutoNavigateTo(tab);
 			Navigation.PushViewController(View, true);
 			StoreSetup.Settle(Navigation);
-			EngineLoop.Run(40);
+			EngineLoop.StandInRun(40);
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace Tests.Store
 		private static StoreTableViewCell CellPrefab(string name)
 		{
 			StoreTableViewCell cell = StoreSetup.Make<StoreTableViewCell>(name);
-			cell.cellIdentifier = name;
+			Scene.Set(cell, "cellIdentifier", name);
 			foreach (string button in new[] { "purchaseButtonNormal", "purchaseButtonSale", "purchaseButtonLocked" })
 			{
 				StoreTableViewCell.PurchaseButton purchaseButton = Scene.Get<StoreTableViewCell.PurchaseButton>(cell, button);

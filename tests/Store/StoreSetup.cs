@@ -84,7 +84,7 @@ namespace Tests.Store
 		/// </summary>
 		public static void NoAdReady()
 		{
-			while (DaltavikAds.IsRewardedAdAvailable)
+			while (DaltavikAds.StandInIsRewardedAdAvailable)
 			{
 				DaltavikAds.ShowRewardedAd(null);
 			}

@@ -49,13 +49,13 @@ namespace Tests.Store
 			Assert.True(Scene.Get<Image>(chest, "imagePurchaseWith").gameObject.activeSelf);
 
 			// Each tab brings its first row to the top: gold opens at row 0, diamonds at row 2.
-			Assert.Equal(0f, s.Scroller.ScrollPosition);
+			Assert.Equal(0f, s.Scroller.StandInScrollPosition);
 			s.Tabs.OnTabButtonClick(0);
-			EngineLoop.Run(40);
-			Assert.Equal(200f, s.Scroller.ScrollPosition);
+			EngineLoop.StandInRun(40);
+			Assert.Equal(200f, s.Scroller.StandInScrollPosition);
 			s.Tabs.OnTabButtonClick(1);
-			EngineLoop.Run(40);
-			Assert.Equal(0f, s.Scroller.ScrollPosition);
+			EngineLoop.StandInRun(40);
+			Assert.Equal(0f, s.Scroller.StandInScrollPosition);
 		}
 
 		[Fact]
@@ -67,12 +67,12 @@ namespace Tests.Store
 			StoreSetup.SetMoney(100, 15);
 
 			pile.OnPurchaseClicked();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(1100, StoreSetup.Gold);
 			Assert.Equal(5, StoreSetup.Diamonds);
 
 			pile.OnPurchaseClicked();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			Assert.Equal(1100, StoreSetup.Gold);
 			Assert.Equal(5, StoreSetup.Diamonds);
 			Assert.True(s.InstantBuy.IsShowing);
@@ -93,7 +93,7 @@ namespace Tests.Store
 			{
 				s.Cells.Find(c => c.cachedData.title == "50").OnPurchaseClicked();
 				s.Scroller.GetComponentInChildren<StorePackViewCell>().OnPress_BuyPack();
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 				Assert.Contains("[UnityCallSDK] FreeGems: not paid", log.Messages);
 				Assert.Contains("[UnityCallSDK] MechanicalPack: not paid", log.Messages);
 			}
@@ -119,10 +119,10 @@ namespace Tests.Store
 			PackCell cell = StoreSetup.Make<PackCell>("PackCell", s.Scroller);
 			cell.gameObject.SetActive(true);
 			cell.data = StoreSetup.Sheet.IAPPacks.GetById(1);
-			EngineLoop.Run(15);
+			EngineLoop.StandInRun(15);
 
 			cell.OnCellClicked();
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 			Assert.True(s.PackView.IsShowing);
 			Assert.True(Scene.Get<IAPPackView.PurchaseButton>(s.PackView, "purchaseButtonNormal").gameObject.activeSelf);
 
@@ -136,7 +136,7 @@ namespace Tests.Store
 			try
 			{
 				s.PackView.OnPurchaseButtonClick();
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 				Assert.Equal(product + " (unpaid)", AppStoreService.StandInPurchases[AppStoreService.StandInPurchases.Count - 1].ToString());
 				Assert.Equal(0, StoreSetup.Gold);
 				Assert.False(StoreSetup.Player.CharacterUnlocks.HasUnlocked("CH_Hero"));
@@ -146,7 +146,7 @@ namespace Tests.Store
 
 				AppStoreService.StandInPayNextPurchase();
 				s.PackView.OnPurchaseButtonClick();
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 
 				// PACK_1: 20 diamonds, 1000 gold, a coin doubler, a shield, the hero and the rocket.
 				Assert.Equal(1000, StoreSetup.Gold);
@@ -179,12 +179,12 @@ namespace Tests.Store
 			PopupViewController error = s.AddPopup("error_generic");
 			StoreSetup.SetMoney(0, 0);
 			s.View.ShowPackView(1, "pack1");
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 			AppStoreService.StandInSetPaymentsAllowed(false);
 			try
 			{
 				s.PackView.OnPurchaseButtonClick();
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 				Assert.True(error.IsShowing);
 				Assert.True(s.PackView.IsShowing);
 				Assert.Equal(0, StoreSetup.Gold);

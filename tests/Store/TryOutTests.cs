@@ -28,7 +28,7 @@ namespace Tests.Store
 		private static void BackToMenu()
 		{
 			Singleton<GameController>.Instance.NavigateToMainMenuFromGame();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 			StoreSetup.Player.navigateToToken = NavigateToType.None;
 			StoreSetup.Player.navigateToTokenTwo = NavigateToType.None;
 		}
@@ -46,13 +46,13 @@ namespace Tests.Store
 
 				// No ad to watch: nothing is tried out.
 				s.View.OnTryOutButtonClick();
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.False(StoreSetup.Player.TryOuts.DidTryOutId("RI_Rocket"));
 				Assert.Equal(Constants.C_SCENE_MAINMENU, ActiveScene);
 
 				DaltavikAds.StandInMakeNextRewardedAdWatched();
 				s.View.OnTryOutButtonClick();
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 
 				PlayerTryOutModel tryOuts = StoreSetup.Player.TryOuts;
 				Assert.True(tryOuts.DidTryOutId("RI_Rocket"));
@@ -72,10 +72,10 @@ namespace Tests.Store
 				// The one trial is used: a second try-out asks for no ad and starts nothing.
 				s = SelectionScene.Open(SelectionType.Ride);
 				s.Tap("RI_Rocket");
-				int adsAsked = DaltavikAds.RewardedAdsRequested;
+				int adsAsked = DaltavikAds.StandInRewardedAdsRequested;
 				s.View.OnTryOutButtonClick();
-				EngineLoop.Run(5);
-				Assert.Equal(adsAsked, DaltavikAds.RewardedAdsRequested);
+				EngineLoop.StandInRun(5);
+				Assert.Equal(adsAsked, DaltavikAds.StandInRewardedAdsRequested);
 				Assert.Equal(races + 1, StoreSetup.Player.NumberOfTimesStartedNormalRace);
 				Assert.Equal(Constants.C_SCENE_MAINMENU, ActiveScene);
 			}

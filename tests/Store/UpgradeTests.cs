@@ -29,14 +29,14 @@ namespace Tests.Store
 			{
 				int goldBefore = StoreSetup.Gold;
 				s.View.ShowBoostView(stat);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.True(s.Boost.IsShowing);
 				Assert.Equal(record.goldCost.ToString(), Scene.Get<Text>(s.Boost, "textGoldPriceOne").text);
 				Assert.Equal(record.upgradeLevel.ToString(), Scene.Get<Text>(s.Boost, "textLevelOld").text);
 				Assert.Equal((record.upgradeLevel + 1).ToString(), Scene.Get<Text>(s.Boost, "textLevelNew").text);
 
 				s.Boost.OnPurchaseGoldButtonClick();
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 
 				UpgradeRecord upgraded = UpgradeModel.GetUpgradeRecord(identifier, type, stat);
 				Assert.Equal(record.upgradeLevel + 1, upgraded.upgradeLevel);
@@ -62,7 +62,7 @@ namespace Tests.Store
 				SelectionScene s = SelectionScene.Open(SelectionType.Character);
 				s.Tap("CH_Hero");
 				s.View.OnPurchaseSkinButtonClick("gold");
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.Equal("CH_Hero", (string)StoreSetup.Player.CharacterSkinSelections.mainSelectedSkin.identifier);
 
 				// Balance, boost and special of the hero start at level 2 of the twenty-level
@@ -75,10 +75,10 @@ namespace Tests.Store
 				}
 
 				s.Tabs.OnTabButtonClick(1);
-				EngineLoop.Run(20);
+				EngineLoop.StandInRun(20);
 				s.Tap("RI_Quad");
 				s.View.OnPurchaseSkinButtonClick("gold");
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				spent += 600;
 				Assert.Equal("RI_Quad", (string)StoreSetup.Player.RideSkinSelections.mainSelectedSkin.identifier);
 				for (int stat = 1; stat <= 3; stat++)
@@ -107,9 +107,9 @@ namespace Tests.Store
 			StoreSetup.SetMoney(before.goldCost - 150, 0);
 
 			s.View.ShowBoostView(2);
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 			s.Boost.OnPurchaseGoldButtonClick();
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 
 			Assert.False(s.Boost.IsShowing);
 			Assert.True(s.InstantBuy.IsShowing);

@@ -22,7 +22,7 @@ namespace Tests.Support
 
 		public GameLog()
 		{
-			Application.logMessageReceived += OnLog;
+			Application.StandInLogMessageReceived += OnLog;
 		}
 
 		private void OnLog(string condition, string stackTrace, LogType type)
@@ -90,7 +90,7 @@ namespace Tests.Support
 
 		public void Dispose()
 		{
-			Application.logMessageReceived -= OnLog;
+			Application.StandInLogMessageReceived -= OnLog;
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace Tests.Support
 					}
 					else if (typeof(Component).IsAssignableFrom(fieldType) && IsPrefabPart(fieldType))
 					{
-						field.SetValue(target, ChildObject(owner, field.Name).AddComponent(fieldType));
+						field.SetValue(target, ChildObject(owner, field.Name).StandInAddComponent(fieldType));
 					}
 					else if (fieldType.IsArray && value == null)
 					{

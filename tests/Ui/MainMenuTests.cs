@@ -1,3 +1,4 @@
+using System.Linq;
 using TSGUI;
 using Tests.Support;
 using UnityEngine;
@@ -164,7 +165,7 @@ namespace Tests.Ui
 					DailyChallengeRaces.Offer(game.Server, "999.0");
 					MenuScene scene = MenuScene.Started();
 					Assert.True(EngineLoop.RunUntil(() => SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier == PopupUtil.POPUP_APP_UPDATE, 300));
-					PopupViewController update = scene.Popups.transform.Find(PopupUtil.POPUP_APP_UPDATE).GetComponent<PopupViewController>();
+					PopupViewController update = scene.Popups.transform.Cast<Transform>().First(t => t.name == PopupUtil.POPUP_APP_UPDATE).GetComponent<PopupViewController>();
 					UiScene.UntilShown(update);
 					update.OnNo();
 					Assert.True(EngineLoop.RunUntil(() => !PopupUtil.IsShowingAnyPopup, 200));
@@ -209,7 +210,7 @@ namespace Tests.Ui
 			TSLocalization localization = Singleton<TSLocalization>.Instance;
 			try
 			{
-				RemoteSettings.SetValues(new System.Collections.Generic.Dictionary<string, object>
+				RemoteSettings.StandInSetValues(new System.Collections.Generic.Dictionary<string, object>
 				{
 					{ "DisableLevelEditorForLanguage_02", "de-DE" },
 					{ "DisableDailyChallengeForSegment", true },
@@ -222,22 +223,22 @@ namespace Tests.Ui
 				Assert.False(scene.DailyChallengeButton.activeSelf);
 				Assert.False(scene.LeaderboardButton.activeSelf);
 				Assert.True(scene.WatchToEarnButton.activeSelf);
-				Assert.Equal("2", scene.WatchToEarnButton.GetComponentInChildren<UnityEngine.UI.Text>().text);
+				Assert.Equal("2", scene.WatchToEarnButton.transform.GetComponentInChildren<UnityEngine.UI.Text>().text);
 
 				// In English the editor button stays; with the switch off the menu registers no ad callbacks, so
 				// the watch button keeps the state the scene gave it.
 				localization.SetLanguage("en-US");
-				RemoteSettings.SetValues(new System.Collections.Generic.Dictionary<string, object> { { "EnableDiamondsWatchAd", false } });
+				RemoteSettings.StandInSetValues(new System.Collections.Generic.Dictionary<string, object> { { "EnableDiamondsWatchAd", false } });
 				scene = MenuScene.Started();
 				Assert.True(scene.LevelEditorButton.activeSelf);
 				Assert.False(scene.DailyChallengeButton.activeSelf);
 				DaltavikAds.StandInMakeNextRewardedAdWatched();
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.True(scene.WatchToEarnButton.activeSelf);
 			}
 			finally
 			{
-				RemoteSettings.SetValues(new System.Collections.Generic.Dictionary<string, object>
+				RemoteSettings.StandInSetValues(new System.Collections.Generic.Dictionary<string, object>
 				{
 					{ "DisableLevelEditorForLanguage_02", string.Empty },
 					{ "DisableDailyChallengeForSegment", false },
@@ -306,7 +307,7 @@ namespace Tests.Ui
 			scene.BackToMenu();
 			Assert.Equal(PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW, SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier);
 			Assert.True(player.CooldownTimes.IsOnCooldown("facebook_tease"));
-			PopupViewController tease = scene.Popups.transform.Find(PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW).GetComponent<PopupViewController>();
+			PopupViewController tease = scene.Popups.transform.Cast<Transform>().First(t => t.name == PopupUtil.POPUP_FACEBOOK_CONNECT_REWARD_PREVIEW).GetComponent<PopupViewController>();
 			UiScene.UntilShown(tease);
 			tease.OnNo();
 			Assert.True(EngineLoop.RunUntil(() => !PopupUtil.IsShowingAnyPopup, 200));

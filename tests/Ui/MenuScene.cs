@@ -291,7 +291,7 @@ namespace Tests.Ui
 		{
 			EngineLoop.Step();
 			Assert.True(EngineLoop.RunUntil(() => !Navigation.IsInTransition, 500), "the navigation did not settle");
-			EngineLoop.Run(30);
+			EngineLoop.StandInRun(30);
 		}
 
 		/// <summary>
@@ -319,7 +319,7 @@ namespace Tests.Ui
 		/// </summary>
 		public void UntilStarted()
 		{
-			EngineLoop.Run(10);
+			EngineLoop.StandInRun(10);
 			Assert.True(EngineLoop.RunUntil(() => Initializer.IsInitialized && !Navigation.IsInTransition, 1000), "the menu did not start");
 			Settle();
 		}

@@ -203,7 +203,7 @@ namespace Tests.Ui
 			TSNavigationController navigation = UiScene.Navigation(menu);
 
 			navigation.PushViewController(shop, true);
-			EngineLoop.Run(12);
+			EngineLoop.StandInRun(12);
 			Assert.True(navigation.IsInTransition);
 			Assert.InRange(shopCanvas.alpha, 0.3f, 0.7f);
 			Assert.DoesNotContain("DidAppear", shop.Events);
@@ -214,7 +214,7 @@ namespace Tests.Ui
 
 			// Without out effects the in effects play backward: the fade goes out, then the screen.
 			shop.Back();
-			EngineLoop.Run(12);
+			EngineLoop.StandInRun(12);
 			Assert.True(shop.gameObject.activeSelf);
 			Assert.InRange(shopCanvas.alpha, 0.3f, 0.7f);
 			UiScene.Settle(navigation);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -101,7 +102,7 @@ namespace Tests.Ui
 
 			PopupUtil.CloseAll(true);
 			Assert.True(EngineLoop.RunUntil(() => !PopupUtil.IsShowingAnyPopup, 200));
-			EngineLoop.Run(20);
+			EngineLoop.StandInRun(20);
 			Assert.Equal(new[] { "loading closed" }, calls);
 			Assert.False(generic.gameObject.activeSelf);
 			Assert.False(noInternet.gameObject.activeSelf);
@@ -150,7 +151,7 @@ namespace Tests.Ui
 			List<string> calls = new List<string>();
 			PopupUtil.Show(PopupUtil.POPUP_ERROR_LEVEL_CREATOR_INVALID_KEY, () => calls.Add("closed"));
 			Assert.True(PopupUtil.IsShowingAnyPopup);
-			Transform made = controller.transform.Find(PopupUtil.POPUP_ERROR_LEVEL_CREATOR_INVALID_KEY);
+			Transform made = controller.transform.Cast<Transform>().FirstOrDefault(t => t.name == PopupUtil.POPUP_ERROR_LEVEL_CREATOR_INVALID_KEY);
 			Assert.NotNull(made);
 			PopupViewController popup = made.GetComponent<PopupViewController>();
 			UiScene.UntilShown(popup);
@@ -161,7 +162,7 @@ namespace Tests.Ui
 			// Asked again, the same popup shows.
 			PopupUtil.Show(PopupUtil.POPUP_ERROR_LEVEL_CREATOR_INVALID_KEY);
 			UiScene.UntilShown(popup);
-			Assert.Equal(1, controller.transform.childCount);
+			Assert.Single(controller.transform.Cast<Transform>());
 			PopupUtil.CloseAll(false);
 			Assert.True(EngineLoop.RunUntil(() => !PopupUtil.IsShowingAnyPopup, 200));
 		}

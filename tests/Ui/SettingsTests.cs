@@ -53,7 +53,7 @@ namespace Tests.Ui
 			public float Db(AudioMixer mixer, string parameter)
 			{
 				float value;
-				Assert.True(mixer.GetFloat(parameter, out value));
+				Assert.True(mixer.StandInGetFloat(parameter, out value));
 				return value;
 			}
 		}
@@ -117,7 +117,7 @@ namespace Tests.Ui
 			try
 			{
 				// The device leans a little to the right.
-				Input.SetAcceleration(new Vector3(0.3f, 0f, 0f));
+				Input.StandInSetAcceleration(new Vector3(0.3f, 0f, 0f));
 				scene.Settings.OnControlTypeButtonClick();
 				Assert.Equal(PlayerControlType.Tilt, Tests.Support.PlayerSetup.SavedPlayerData().activeControlType);
 				Assert.True(scene.TiltControl.activeSelf);
@@ -125,7 +125,7 @@ namespace Tests.Ui
 				using (Tests.Game.RaceScene race = Tests.Game.RaceScene.StartCampaignLevel(1))
 				{
 					race.ContinueFromPowerups();
-					EngineLoop.Run(2);
+					EngineLoop.StandInRun(2);
 					Assert.Equal(0.6f, Singleton<InputController>.Instance.Rotation, 3);
 				}
 
@@ -136,13 +136,13 @@ namespace Tests.Ui
 				using (Tests.Game.RaceScene race = Tests.Game.RaceScene.StartCampaignLevel(1))
 				{
 					race.ContinueFromPowerups();
-					EngineLoop.Run(2);
+					EngineLoop.StandInRun(2);
 					Assert.Equal(0f, Singleton<InputController>.Instance.Rotation);
 				}
 			}
 			finally
 			{
-				Input.ResetAll();
+				Input.StandInResetAll();
 				GameController.PlayerData.activeControlType = PlayerControlType.Buttons;
 			}
 		}
@@ -208,7 +208,7 @@ namespace Tests.Ui
 		private static AudioController.AudioItem Item(string name, float volume)
 		{
 			AudioController.AudioItem item = new AudioController.AudioItem { Name = name, SubItemPickMode = AudioPickSubItemMode.Sequence };
-			item.subItems.Add(new AudioController.AudioSubItem { Clip = AudioClip.Create(name, 44100 * 10, 1, 44100, false), Volume = volume });
+			item.subItems.Add(new AudioController.AudioSubItem { Clip = AudioClip.StandInCreate(name, 44100 * 10, 1, 44100, false), Volume = volume });
 			return item;
 		}
 	}

@@ -57,7 +57,7 @@ namespace Tests.Ui
 
 		private static void RideInto(TriggerableTutorial trigger)
 		{
-			trigger.gameObject.SendMessage("OnTriggerEnter", new GameObject("Rider").AddComponent<BoxCollider>());
+			trigger.gameObject.StandInSendMessage("OnTriggerEnter", new GameObject("Rider").AddComponent<BoxCollider>());
 		}
 
 		[Fact]
@@ -95,7 +95,7 @@ namespace Tests.Ui
 				Assert.Same(scene.TutorialScreen, scene.Navigation.TopViewController);
 
 				// Continue: the first level of the first world is played.
-				EngineLoop.Run(10);
+				EngineLoop.StandInRun(10);
 				scene.TutorialScreen.OnContinueButtonClick();
 				Assert.False(dialogs["step_2"].activeSelf);
 				Assert.Equal(1, (int)GameController.PlayerData.selectedLevelIndex);

@@ -80,7 +80,7 @@ namespace Tests.Ui
 		public static void UntilShown(PopupViewController popup)
 		{
 			Assert.True(EngineLoop.RunUntil(() => popup.IsShowing && !popup.IsInTransition, 200), popup.name + " did not show");
-			EngineLoop.Run(2);
+			EngineLoop.StandInRun(2);
 		}
 
 		/// <summary>

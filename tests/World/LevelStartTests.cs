@@ -37,7 +37,7 @@ namespace Tests.World
 				Assert.Equal(4, (int)player.selectedLevelIndex);
 				Assert.Equal(2, (int)player.SelectedWorldIndex);
 				// The ride choice opens half a second after the tap.
-				EngineLoop.Run(10);
+				EngineLoop.StandInRun(10);
 				Assert.Same(screens.LevelSelection, screens.Top);
 				Assert.True(EngineLoop.RunUntil(() => screens.Top == screens.Selection, 100));
 				screens.Settle();
@@ -68,9 +68,9 @@ namespace Tests.World
 				WorldMap map = WorldMap.Create(3, 2);
 				map.Open();
 
-				map.Level(3).OnPointerClick(new PointerEventData(null) { dragging = true });
-				map.Level(4).OnPointerClick(new PointerEventData(null) { dragging = true });
-				EngineLoop.Run(40);
+				map.Level(3).OnPointerClick(PointerEventData.StandInCreate(dragging: true));
+				map.Level(4).OnPointerClick(PointerEventData.StandInCreate(dragging: true));
+				EngineLoop.StandInRun(40);
 				Assert.True(map.Level(2).Selected);
 				Assert.False(map.Popups.IsShowingAnyPopup);
 				Assert.Same(screens.LevelSelection, screens.Top);

@@ -29,7 +29,7 @@ namespace Tests.World
 				Assert.True(map.Level(4).Locked);
 
 				WorldMap.Tap(map.Level(4));
-				EngineLoop.Run(40);
+				EngineLoop.StandInRun(40);
 				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, map.Popups.ActivePopupIdentifier);
 				Assert.True(map.Level(3).Selected);
 				Assert.False(map.Level(4).Selected);
@@ -82,7 +82,7 @@ namespace Tests.World
 				Assert.True(map.Gate.IsShowing);
 				Assert.Equal("3", playerLevel.text);
 				Assert.Equal("5", requiredLevel.text);
-				EngineLoop.Run(30);
+				EngineLoop.StandInRun(30);
 				Assert.Equal(1f, map.Gate.GetComponent<CanvasGroup>().alpha);
 
 				map.Controller.ShowLevelGatePopup(4, 6);

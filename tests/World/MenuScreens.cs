@@ -85,7 +85,7 @@ namespace Tests.World
 		private static RoadPass.SelectableTableViewCell CellPrefab(string name)
 		{
 			RoadPass.SelectableTableViewCell cell = Scene.Create<RoadPass.SelectableTableViewCell>(name);
-			cell.cellIdentifier = name;
+			Scene.Set(cell, "cellIdentifier", name);
 			return cell;
 		}
 

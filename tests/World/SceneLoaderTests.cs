@@ -137,7 +137,7 @@ namespace Tests.World
 				{
 					SceneInitializer initializer = Initializer();
 					LevelSelectionLoader(initializer, Constants.C_SCENE_LEVELSELECTION);
-					EngineLoop.Run(10);
+					EngineLoop.StandInRun(10);
 					Assert.Empty(loads.Names);
 					Assert.True(initializer.IsInitialized);
 				}
@@ -166,7 +166,7 @@ namespace Tests.World
 
 				// A second loader finds the background in and loads nothing.
 				BackgroundLoader(Initializer(), async: true);
-				EngineLoop.Run(10);
+				EngineLoop.StandInRun(10);
 				Assert.Equal(1, Loaded(Background(2)));
 				log.AssertClean();
 			}
@@ -197,7 +197,7 @@ namespace Tests.World
 				{
 					player.SelectedWorldIndex = 0;
 					BackgroundLoader(Initializer(), async: false);
-					EngineLoop.Run(5);
+					EngineLoop.StandInRun(5);
 					Assert.Equal(1, (int)player.SelectedWorldIndex);
 					Assert.Equal(new[] { Background(1) }, loads.Names);
 				}
@@ -214,7 +214,7 @@ namespace Tests.World
 				GameController.PlayerData.SelectedWorldIndex = 1;
 				SceneInitializer initializer = Initializer();
 				BackgroundLoader(initializer, async: false, onlyFromItsScene: true, startingScene: Constants.C_SCENE_GAMEENDLESS);
-				EngineLoop.Run(10);
+				EngineLoop.StandInRun(10);
 				Assert.Empty(loads.Names);
 				Assert.True(initializer.IsInitialized);
 

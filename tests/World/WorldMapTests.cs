@@ -119,9 +119,9 @@ namespace Tests.World
 
 		private static void Press(KeyCode key)
 		{
-			Input.SetKey(key, true);
+			Input.StandInSetKey(key, true);
 			EngineLoop.Step();
-			Input.SetKey(key, false);
+			Input.StandInSetKey(key, false);
 			EngineLoop.Step();
 		}
 

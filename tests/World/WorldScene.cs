@@ -96,7 +96,7 @@ namespace Tests.World
 				for (int i = 0; i < worldSizes[w]; i++)
 				{
 					WorldLevelNode node = Node(new Vector3(10f * map.Nodes.Count, 0f, 0f));
-					node.transform.SetParent(world.transform);
+					node.transform.SetParent(world.transform, true);
 					if (previous != null)
 					{
 						previous.Neighbors[2] = node;
@@ -172,7 +172,7 @@ namespace Tests.World
 		{
 			Assert.True(WorldController.HasWorldLevelselectionsLoaded());
 			Controller.Init();
-			EngineLoop.Run(3);
+			EngineLoop.StandInRun(3);
 		}
 
 		public WorldLevelNode Level(int identifier)
@@ -226,7 +226,7 @@ namespace Tests.World
 		/// </summary>
 		public static void Tap(WorldLevelNode node)
 		{
-			node.OnPointerClick(new PointerEventData(null));
+			node.OnPointerClick(PointerEventData.StandInCreate());
 		}
 	}
 
@@ -258,7 +258,7 @@ namespace Tests.World
 		public static T Child<T>(GameObject parent, string name) where T : Component
 		{
 			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent.transform);
+			go.transform.SetParent(parent.transform, true);
 			return go.AddComponent<T>();
 		}
 

@@ -72,7 +72,7 @@ namespace Tests.World
 				Assert.Equal(new[] { false, true, true }, locks.ConvertAll(l => l.activeSelf));
 
 				screens.SelectWorld.OnWorldButtonClick(2);
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier);
 				Assert.Equal(1, (int)player.SelectedWorldIndex);
 				PopupUtil.Close(PopupUtil.POPUP_PLAY_LEVEL, false);
@@ -107,7 +107,7 @@ namespace Tests.World
 				Assert.Equal(new[] { false, false, true }, locks.ConvertAll(l => l.activeSelf));
 
 				screens.SelectWorld.OnWorldButtonClick(3);
-				EngineLoop.Run(5);
+				EngineLoop.StandInRun(5);
 				Assert.Equal(PopupUtil.POPUP_PLAY_LEVEL, SingleSceneSingleton<PopupController>.Instance.ActivePopupIdentifier);
 
 				screens.SelectWorld.OnWorldButtonClick(2);
@@ -151,7 +151,7 @@ namespace Tests.World
 				MenuScreens screens = MenuScreens.WithLevelSelection();
 				screens.LevelSelection.NavigateToRideSelect();
 				screens.Settle();
-				EngineLoop.Run(30);
+				EngineLoop.StandInRun(30);
 				Assert.Same(screens.Selection, screens.Top);
 				Assert.Equal(LevelSelectionType.None, screens.Selection.SelectedLevelType);
 				Assert.False(screens.StartView.activeSelf);
@@ -174,7 +174,7 @@ namespace Tests.World
 				screens.Selection.SetSelection(type, SelectionType.Ride);
 				screens.Navigation.PushViewController(screens.Selection, true);
 				screens.Settle();
-				EngineLoop.Run(30);
+				EngineLoop.StandInRun(30);
 				Assert.True(screens.StartView.activeSelf);
 
 				screens.Start.OnStartLevelButtonNormalClicked();

@@ -23,12 +23,12 @@ public class DaltavikAds : MonoBehaviour
 	/// <summary>
 	/// Whether a banner is shown (ShowBanner until HideBanner).
 	/// </summary>
-	public static bool IsBannerShown { get; private set; }
+	public static bool StandInIsBannerShown { get; private set; }
 
 	/// <summary>
 	/// Whether a rewarded ad can be shown now: only after a test armed one.
 	/// </summary>
-	public static bool IsRewardedAdAvailable
+	public static bool StandInIsRewardedAdAvailable
 	{
 		get { return armedRewardedAds > 0; }
 	}
@@ -36,7 +36,7 @@ public class DaltavikAds : MonoBehaviour
 	/// <summary>
 	/// How many times a rewarded ad was asked for.
 	/// </summary>
-	public static int RewardedAdsRequested { get; private set; }
+	public static int StandInRewardedAdsRequested { get; private set; }
 
 	/// <summary>
 	/// Registers the pair that hears whether a rewarded ad is available. The current state is
@@ -69,7 +69,7 @@ public class DaltavikAds : MonoBehaviour
 	/// </summary>
 	public static void ShowRewardedAd(Action<bool> onFinished)
 	{
-		RewardedAdsRequested++;
+		StandInRewardedAdsRequested++;
 		bool watched = armedRewardedAds > 0;
 		if (watched)
 		{
@@ -94,13 +94,13 @@ public class DaltavikAds : MonoBehaviour
 	/// </summary>
 	public static void ShowBanner(DaltavikUnityImplementationBase.BannerPosition position, DaltavikUnityImplementationBase.BannerAdSize size)
 	{
-		IsBannerShown = true;
+		StandInIsBannerShown = true;
 		Debug.Log("[DaltavikAds] ShowBanner " + position + " " + size);
 	}
 
 	public static void HideBanner()
 	{
-		IsBannerShown = false;
+		StandInIsBannerShown = false;
 		Debug.Log("[DaltavikAds] HideBanner");
 	}
 
@@ -122,8 +122,8 @@ public class DaltavikAds : MonoBehaviour
 	{
 		listeners.Clear();
 		armedRewardedAds = 0;
-		RewardedAdsRequested = 0;
-		IsBannerShown = false;
+		StandInRewardedAdsRequested = 0;
+		StandInIsBannerShown = false;
 	}
 
 	private static void NotifyAll()
@@ -143,7 +143,7 @@ public class DaltavikAds : MonoBehaviour
 		{
 			return;
 		}
-		Action callback = IsRewardedAdAvailable ? listener.onAvailable : listener.onNotAvailable;
+		Action callback = StandInIsRewardedAdAvailable ? listener.onAvailable : listener.onNotAvailable;
 		if (callback != null)
 		{
 			callback();

@@ -5,7 +5,7 @@ using SelriNex.Unity.Wallet.Events;
 using UnityEngine;
 
 /// <summary>
-/// Tracks analytics events. Nothing is sent: events are recorded in RecordedEvents.
+/// Tracks analytics events. Nothing is sent: events are recorded in StandInRecordedEvents.
 /// </summary>
 public static class DaltavikEvents
 {
@@ -64,7 +64,7 @@ public static class DaltavikEvents
 	/// <summary>
 	/// Every event tracked this session, in order.
 	/// </summary>
-	public static IReadOnlyList<RecordedEvent> RecordedEvents
+	public static IReadOnlyList<RecordedEvent> StandInRecordedEvents
 	{
 		get { return recordedEvents; }
 	}

@@ -18,7 +18,7 @@ namespace UnityEngine
 		/// The stand-in's own (not in the engine): while false, sign-in answers false and the local
 		/// user is signed out; true lets sign-in succeed again.
 		/// </summary>
-		public static void SetSignInAvailable(bool available)
+		public static void StandInSetSignInAvailable(bool available)
 		{
 			LocalPlatform.signInAvailable = available;
 			if (!available)

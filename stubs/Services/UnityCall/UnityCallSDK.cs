@@ -43,7 +43,7 @@ public class UnityCallSDK : MonoBehaviour
 	/// <summary>
 	/// The codes sent with U3dCallSDK and U3dCallSDKReturnString, in order.
 	/// </summary>
-	public static IReadOnlyList<string> SentCalls
+	public static IReadOnlyList<string> StandInSentCalls
 	{
 		get { return sentCalls; }
 	}
@@ -51,12 +51,12 @@ public class UnityCallSDK : MonoBehaviour
 	/// <summary>
 	/// Whether the channel's banner is shown (ReOpenBanner until CloseBanner).
 	/// </summary>
-	public bool IsBannerShown { get; private set; }
+	public bool StandInIsBannerShown { get; private set; }
 
 	/// <summary>
 	/// Whether the timer for timed ads is running.
 	/// </summary>
-	public bool IsAdsTimerRunning { get; private set; }
+	public bool StandInIsAdsTimerRunning { get; private set; }
 
 	private void Awake()
 	{
@@ -92,13 +92,13 @@ public class UnityCallSDK : MonoBehaviour
 
 	public void CloseBanner()
 	{
-		IsBannerShown = false;
+		StandInIsBannerShown = false;
 		Debug.Log("[UnityCallSDK] CloseBanner");
 	}
 
 	public void ReOpenBanner()
 	{
-		IsBannerShown = true;
+		StandInIsBannerShown = true;
 		Debug.Log("[UnityCallSDK] ReOpenBanner");
 	}
 
@@ -107,7 +107,7 @@ public class UnityCallSDK : MonoBehaviour
 	/// </summary>
 	public void StartADsTimer()
 	{
-		IsAdsTimerRunning = true;
+		StandInIsAdsTimerRunning = true;
 		Debug.Log("[UnityCallSDK] StartADsTimer");
 	}
 

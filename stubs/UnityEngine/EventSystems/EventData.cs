@@ -1,29 +1,12 @@
 // Stand-in for the engine's UI event data (UnityEngine.EventSystems): what a pointer, a move or a
-// submit event carries to its handlers. A test or the game fills them in; there is no real input.
+// submit event carries to its handlers. There is no real input: a test makes pointer events
+// (StandInCreate) and hands them to the handlers.
 namespace UnityEngine.EventSystems
 {
 	public class BaseEventData
 	{
-		private readonly EventSystem m_EventSystem;
-
-		public BaseEventData(EventSystem eventSystem)
+		internal BaseEventData()
 		{
-			m_EventSystem = eventSystem;
-		}
-
-		/// <summary>
-		/// The event system's selected object; setting it selects through the event system.
-		/// </summary>
-		public GameObject selectedObject
-		{
-			get { return m_EventSystem == null ? null : m_EventSystem.currentSelectedGameObject; }
-			set
-			{
-				if (m_EventSystem != null)
-				{
-					m_EventSystem.SetSelectedGameObject(value, this);
-				}
-			}
 		}
 	}
 
@@ -34,14 +17,17 @@ namespace UnityEngine.EventSystems
 			Left = 0
 		}
 
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+		private PointerEventData()
 		{
-			position = Vector2.zero;
-			delta = Vector2.zero;
-			pressPosition = Vector2.zero;
-			scrollDelta = Vector2.zero;
-			dragging = false;
-			button = InputButton.Left;
+		}
+
+		/// <summary>
+		/// The stand-in's own, for tests (the engine's input module makes these): a left button
+		/// event.
+		/// </summary>
+		public static PointerEventData StandInCreate(Vector2 position = default, Vector2 delta = default, Vector2 pressPosition = default, Vector2 scrollDelta = default, bool dragging = false)
+		{
+			return new PointerEventData { position = position, delta = delta, pressPosition = pressPosition, scrollDelta = scrollDelta, dragging = dragging };
 		}
 
 		/// <summary>
@@ -63,11 +49,9 @@ namespace UnityEngine.EventSystems
 
 		public bool dragging { get; set; }
 
-		public InputButton button { get; set; }
-
-		public bool IsScrolling()
+		public InputButton button
 		{
-			return scrollDelta.sqrMagnitude > 0f;
+			get { return InputButton.Left; }
 		}
 	}
 
@@ -76,7 +60,7 @@ namespace UnityEngine.EventSystems
 	/// </summary>
 	public class AxisEventData : BaseEventData
 	{
-		private AxisEventData() : base(null)
+		private AxisEventData()
 		{
 		}
 	}

@@ -1,5 +1,5 @@
 // Engine stand-in: RemoteSettings, the remote key/value switches. With no settings service here,
-// every key reads its default until SetValues gives it a value.
+// every key reads its default until StandInSetValues gives it a value.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,7 +21,7 @@ namespace UnityEngine
 		/// The stand-in's own (not in the engine): stores the given values, as a fetch from the
 		/// service would, and raises Updated. Values are bool, string or numbers.
 		/// </summary>
-		public static void SetValues(IDictionary<string, object> settings)
+		public static void StandInSetValues(IDictionary<string, object> settings)
 		{
 			foreach (KeyValuePair<string, object> pair in settings)
 			{

@@ -185,7 +185,7 @@ namespace UnityEngine
 		/// <summary>
 		/// A straight line from (timeStart, valueStart) to (timeEnd, valueEnd).
 		/// </summary>
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		public static AnimationCurve StandInLinear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			if (timeStart == timeEnd)
 			{
@@ -195,9 +195,9 @@ namespace UnityEngine
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
 		}
 
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
+		public static AnimationCurve StandInConstant(float timeStart, float timeEnd, float value)
 		{
-			return Linear(timeStart, value, timeEnd, value);
+			return StandInLinear(timeStart, value, timeEnd, value);
 		}
 	}
 }

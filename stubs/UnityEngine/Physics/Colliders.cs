@@ -118,12 +118,6 @@ namespace UnityEngine
 			set { m_Center = value; }
 		}
 
-		public float radius
-		{
-			get { return m_Radius; }
-			set { m_Radius = value; }
-		}
-
 		internal override bool hasShape
 		{
 			get { return true; }
@@ -157,12 +151,6 @@ namespace UnityEngine
 		{
 			get { return m_Center; }
 			set { m_Center = value; }
-		}
-
-		public Vector3 size
-		{
-			get { return m_Size; }
-			set { m_Size = value; }
 		}
 
 		internal override bool hasShape

@@ -1,5 +1,5 @@
 // Engine stand-in: Input. There is no device: keys report what a test sets through the stand-in's
-// own SetKey; touches, the accelerometer and the gyroscope report nothing.
+// own StandInSetKey; touches, the accelerometer and the gyroscope report nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -109,7 +109,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Stand-in only: presses or releases the key; the frames that follow see it.
 		/// </summary>
-		public static void SetKey(KeyCode key, bool isDown)
+		public static void StandInSetKey(KeyCode key, bool isDown)
 		{
 			if (isDown)
 			{
@@ -124,7 +124,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Stand-in only: sets the accelerometer's reading (a device tilted sideways reads x).
 		/// </summary>
-		public static void SetAcceleration(Vector3 reading)
+		public static void StandInSetAcceleration(Vector3 reading)
 		{
 			accelerationReading = reading;
 		}
@@ -132,7 +132,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Stand-in only: releases every key and levels the device.
 		/// </summary>
-		public static void ResetAll()
+		public static void StandInResetAll()
 		{
 			accelerationReading = Vector3.zero;
 			held.Clear();

@@ -79,12 +79,6 @@ namespace UnityEngine
 			set { m_Mass = Mathf.Max(value, 1E-07f); }
 		}
 
-		public bool useGravity
-		{
-			get { return m_UseGravity; }
-			set { m_UseGravity = value; }
-		}
-
 		/// <summary>
 		/// A kinematic body is not moved by the physics step (only by its transform) and ignores
 		/// forces.

@@ -19,11 +19,11 @@ namespace UnityEngine
 		/// <summary>
 		/// A clip of lengthSamples samples per channel at frequency samples a second.
 		/// </summary>
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		public static AudioClip StandInCreate(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
 			if (lengthSamples <= 0 || channels <= 0 || frequency <= 0)
 			{
-				Debug.LogError("AudioClip.Create: length, channels and frequency must be larger than 0.");
+				Debug.LogError("AudioClip.StandInCreate: length, channels and frequency must be larger than 0.");
 				return null;
 			}
 			AudioClip clip = new AudioClip();

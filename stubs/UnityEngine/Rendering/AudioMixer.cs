@@ -28,7 +28,7 @@ namespace UnityEngine.Audio
 		/// <summary>
 		/// False (value 0) for a parameter that was never set.
 		/// </summary>
-		public bool GetFloat(string name, out float value)
+		public bool StandInGetFloat(string name, out float value)
 		{
 			if (name != null && parameters.TryGetValue(name, out value))
 			{

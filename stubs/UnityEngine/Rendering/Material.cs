@@ -104,7 +104,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Shaders are named handles here: the same name gives the same shader.
 		/// </summary>
-		public static Shader Find(string name)
+		public static Shader StandInFind(string name)
 		{
 			if (name == null)
 			{
@@ -173,20 +173,26 @@ namespace UnityEngine
 			valuesOwner = this;
 		}
 
-		public Material(Shader shader) : this()
+		/// <summary>
+		/// The stand-in's own, for tests (materials are assets a scene or prefab holds): a named
+		/// material with the shader.
+		/// </summary>
+		public static Material StandInCreate(Shader shader, string name)
 		{
 			if (shader == null)
 			{
 				throw new ArgumentNullException("shader");
 			}
-			shaderValue = shader;
-			name = string.Empty;
+			Material material = new Material();
+			material.shaderValue = shader;
+			material.name = name;
+			return material;
 		}
 
 		/// <summary>
 		/// A copy of the source's shader and values, under the source's name.
 		/// </summary>
-		public Material(Material source) : this()
+		internal Material(Material source) : this()
 		{
 			if (source == null)
 			{

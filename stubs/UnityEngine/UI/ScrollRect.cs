@@ -32,9 +32,11 @@ namespace UnityEngine.UI
 
 		private Vector2 m_PrevPosition = Vector2.zero;
 
-		public RectTransform content
+		/// <summary>
+		/// Set by the scroller library, which makes the content.
+		/// </summary>
+		internal RectTransform content
 		{
-			get { return m_Content; }
 			set { m_Content = value; }
 		}
 

@@ -1,7 +1,7 @@
 // Stand-in for the engine's selectable UI controls (UnityEngine.UI.Selectable, Button): they keep
-// interactable and select through the event system when pressed. A button invokes onClick when
-// clicked or submitted while active and interactable. Nothing is drawn, so pointer, press and
-// selection states are not kept; there is no input module, so no move navigates.
+// interactable. A button invokes onClick when clicked or submitted while active and interactable.
+// Nothing is drawn, so pointer, press and selection states are not kept; there is no event system
+// or input module, so nothing is selected and no move navigates.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -17,24 +17,12 @@ namespace UnityEngine.UI
 		private Graphic m_TargetGraphic;
 
 		/// <summary>
-		/// A control that is not interactable ignores clicks and submits; turning it off drops
-		/// the event system's selection of it.
+		/// A control that is not interactable ignores clicks and submits.
 		/// </summary>
 		public bool interactable
 		{
 			get { return m_Interactable; }
-			set
-			{
-				if (m_Interactable == value)
-				{
-					return;
-				}
-				m_Interactable = value;
-				if (!m_Interactable && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
-				{
-					EventSystem.current.SetSelectedGameObject(null);
-				}
-			}
+			set { m_Interactable = value; }
 		}
 
 		public Graphic targetGraphic
@@ -84,19 +72,8 @@ namespace UnityEngine.UI
 			return true;
 		}
 
-		/// <summary>
-		/// The left button presses the control and selects it.
-		/// </summary>
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left)
-			{
-				return;
-			}
-			if (IsInteractable() && EventSystem.current != null)
-			{
-				EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-			}
 		}
 
 		public virtual void OnPointerUp(PointerEventData eventData)
