@@ -1,6 +1,6 @@
 // Engine stand-in: UnityEngine.Video's VideoPlayer and VideoClip. Nothing is decoded or shown: a
 // player prepares on the next frame (raising prepareCompleted), then plays on unscaled time,
-// raising loopPointReached at the clip's end and looping or stopping there.
+// looping or stopping at the clip's end.
 using System;
 using System.Collections.Generic;
 
@@ -36,8 +36,6 @@ namespace UnityEngine.Video
 	public sealed class VideoPlayer : Behaviour
 	{
 		public delegate void EventHandler(VideoPlayer source);
-
-		public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
 		private static readonly List<VideoPlayer> players = new List<VideoPlayer>();
 
@@ -76,12 +74,6 @@ namespace UnityEngine.Video
 		private double timeValue;
 
 		public event EventHandler prepareCompleted;
-
-		public event EventHandler started;
-
-		public event EventHandler loopPointReached;
-
-		public event ErrorEventHandler errorReceived;
 
 		public VideoSource source
 		{
@@ -168,7 +160,7 @@ namespace UnityEngine.Video
 		}
 
 		/// <summary>
-		/// Prepared on the next frame, which raises prepareCompleted (or errorReceived without a
+		/// Prepared on the next frame, which raises prepareCompleted (or logs an error without a
 		/// clip or URL).
 		/// </summary>
 		public void Prepare()
@@ -191,12 +183,7 @@ namespace UnityEngine.Video
 			{
 				Prepare();
 			}
-			bool wasPlaying = isPlaying;
 			playing = true;
-			if (prepared && !wasPlaying)
-			{
-				Raise(started);
-			}
 		}
 
 		/// <summary>
@@ -237,15 +224,11 @@ namespace UnityEngine.Video
 				if (!HasContent)
 				{
 					playing = false;
-					RaiseError("VideoPlayer cannot play: no " + (sourceValue == VideoSource.VideoClip ? "clip" : "URL") + " is set.");
+					Debug.LogError("VideoPlayer cannot play: no " + (sourceValue == VideoSource.VideoClip ? "clip" : "URL") + " is set.");
 					return;
 				}
 				prepared = true;
 				Raise(prepareCompleted);
-				if (isPlaying && prepared)
-				{
-					Raise(started);
-				}
 				return;
 			}
 			if (!prepared || !isPlaying)
@@ -256,7 +239,6 @@ namespace UnityEngine.Video
 			double clipLength = length;
 			if (clipLength > 0.0 ? timeValue >= clipLength : (!isLoopingValue && sourceValue == VideoSource.VideoClip))
 			{
-				Raise(loopPointReached);
 				if (isLoopingValue)
 				{
 					timeValue = clipLength > 0.0 ? timeValue % clipLength : 0.0;
@@ -278,24 +260,6 @@ namespace UnityEngine.Video
 			try
 			{
 				handler(this);
-			}
-			catch (Exception e)
-			{
-				Debug.LogException(e);
-			}
-		}
-
-		private void RaiseError(string message)
-		{
-			ErrorEventHandler handler = errorReceived;
-			if (handler == null)
-			{
-				Debug.LogError(message);
-				return;
-			}
-			try
-			{
-				handler(this, message);
 			}
 			catch (Exception e)
 			{

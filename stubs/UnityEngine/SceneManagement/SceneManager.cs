@@ -115,10 +115,6 @@ namespace UnityEngine.SceneManagement
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-		public static event UnityAction<Scene> sceneUnloaded;
-
-		public static event UnityAction<Scene, Scene> activeSceneChanged;
-
 		private static SceneData Active
 		{
 			get
@@ -158,19 +154,8 @@ namespace UnityEngine.SceneManagement
 			{
 				return false;
 			}
-			Scene previous = GetActiveScene();
 			active = scene.data;
-			if (previous != scene && activeSceneChanged != null)
-			{
-				activeSceneChanged(previous, scene);
-			}
 			return true;
-		}
-
-		public static void MoveGameObjectToScene(GameObject go, Scene scene)
-		{
-			RemoveRoot(go);
-			AddRoot(go, scene.data);
 		}
 
 		/// <summary>
@@ -211,12 +196,7 @@ namespace UnityEngine.SceneManagement
 					Unload(old);
 				}
 				scenes.Add(scene);
-				SceneData previous = active;
 				active = scene;
-				if (activeSceneChanged != null)
-				{
-					activeSceneChanged(new Scene(previous), new Scene(scene));
-				}
 			}
 			else
 			{
@@ -246,10 +226,6 @@ namespace UnityEngine.SceneManagement
 			if (active == scene)
 			{
 				active = scenes.FirstOrDefault();
-			}
-			if (sceneUnloaded != null)
-			{
-				sceneUnloaded(new Scene(scene));
 			}
 		}
 
