@@ -1,6 +1,6 @@
 // Stand-in for the engine's Canvas and CanvasGroup (UnityEngine): the canvas keeps its render
-// mode, scale factor, camera and sorting; a canvas group's interactable and blocksRaycasts reach
-// the selectables and graphics below it. Nothing is drawn.
+// mode, scale factor, camera and sorting; a canvas group's blocksRaycasts reaches the graphics
+// below it. Nothing is drawn.
 namespace UnityEngine
 {
 	public enum RenderMode
@@ -100,8 +100,6 @@ namespace UnityEngine
 		[SerializeField]
 		private bool m_BlocksRaycasts = true;
 
-		[SerializeField]
-		private bool m_IgnoreParentGroups;
 
 		/// <summary>
 		/// The opacity of everything below the group.
@@ -113,7 +111,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// When false, the selectables below the group are not interactable.
+		/// Whether the selectables below the group take input; kept as set (there is no input
+		/// here).
 		/// </summary>
 		public bool interactable
 		{
@@ -128,12 +127,6 @@ namespace UnityEngine
 		{
 			get { return m_BlocksRaycasts; }
 			set { m_BlocksRaycasts = value; }
-		}
-
-		public bool ignoreParentGroups
-		{
-			get { return m_IgnoreParentGroups; }
-			set { m_IgnoreParentGroups = value; }
 		}
 	}
 }

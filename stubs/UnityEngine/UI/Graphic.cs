@@ -190,7 +190,6 @@ namespace UnityEngine.UI
 			{
 				return false;
 			}
-			bool ignoreParentGroups = false;
 			for (Transform t = transform; t != null; t = t.parent)
 			{
 				foreach (Component c in t.GetComponents<Component>())
@@ -201,16 +200,9 @@ namespace UnityEngine.UI
 						return false;
 					}
 					CanvasGroup group = c as CanvasGroup;
-					if (group != null && group.enabled && !ignoreParentGroups)
+					if (group != null && group.enabled && !group.blocksRaycasts)
 					{
-						if (!group.blocksRaycasts)
-						{
-							return false;
-						}
-						if (group.ignoreParentGroups)
-						{
-							ignoreParentGroups = true;
-						}
+						return false;
 					}
 				}
 				Canvas canvasOnObject = t.GetComponent<Canvas>();

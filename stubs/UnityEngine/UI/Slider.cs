@@ -1,18 +1,10 @@
-// Stand-in for the engine's UI slider (UnityEngine.UI.Slider): a value clamped to its range,
-// reported to onValueChanged. Nothing is drawn.
-using System;
-using UnityEngine.Events;
-
+// Stand-in for the engine's UI slider (UnityEngine.UI.Slider): a value clamped to its range.
+// Nothing is drawn.
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]
 	public class Slider : Selectable
 	{
-		[Serializable]
-		public class SliderEvent : UnityEvent<float>
-		{
-		}
-
 		[SerializeField]
 		private float m_MinValue;
 
@@ -22,36 +14,19 @@ namespace UnityEngine.UI
 		[SerializeField]
 		protected float m_Value;
 
-		[SerializeField]
-		private SliderEvent m_OnValueChanged = new SliderEvent();
-
 		/// <summary>
-		/// Setting it clamps it to the range and invokes onValueChanged when it changes.
+		/// Setting it clamps it to the range.
 		/// </summary>
 		public virtual float value
 		{
 			get { return m_Value; }
-			set { Set(value, true); }
+			set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }
 		}
 
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			Set(m_Value, false);
-		}
-
-		protected virtual void Set(float input, bool sendCallback)
-		{
-			float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-			if (m_Value == newValue)
-			{
-				return;
-			}
-			m_Value = newValue;
-			if (sendCallback)
-			{
-				m_OnValueChanged.Invoke(newValue);
-			}
+			m_Value = Mathf.Clamp(m_Value, m_MinValue, m_MaxValue);
 		}
 	}
 }
