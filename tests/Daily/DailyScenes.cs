@@ -38,7 +38,7 @@ namespace Tests.Daily
 			if (reload || SceneManager.GetActiveScene().name != Constants.C_SCENE_MAINMENU)
 			{
 				Singleton<GameController>.Instance.LoadMainMenuScene(false, false);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 			}
 			if (!SingleSceneSingleton<PopupController>.Exists)
 			{
@@ -118,16 +118,9 @@ namespace Tests.Daily
 			DailyChallengeTableViewHandler table = Scene.Get<DailyChallengeTableViewHandler>(view, "dailychallengeTableviewHandler");
 			EnhancedUI.EnhancedScroller.EnhancedScroller scroller = Scene.Get<EnhancedUI.EnhancedScroller.EnhancedScroller>(table, "enhancedScroller");
 			List<string[]> rows = new List<string[]>();
-			if (scroller.ScrollRect == null || scroller.ScrollRect.content == null)
+			foreach (DailyChallengeTableViewCell cell in scroller.GetComponentsInChildren<DailyChallengeTableViewCell>())
 			{
-				return rows;
-			}
-			foreach (Transform cell in scroller.ScrollRect.content)
-			{
-				if (cell.gameObject.activeSelf)
-				{
-					rows.Add(Labels(cell.GetComponent<DailyChallengeTableViewCell>()));
-				}
+				rows.Add(Labels(cell));
 			}
 			return rows;
 		}

@@ -35,32 +35,32 @@ namespace Tests.Services
 		[Fact]
 		public void MainMenuRewardedAd_GivesItsDiamondsOnlyWhenTheAdWasWatched()
 		{
-			RemoteSettings.SetValues(new Dictionary<string, object> { { WatchAdSetting, true } });
+			RemoteSettings.StandInSetValues(new Dictionary<string, object> { { WatchAdSetting, true } });
 			try
 			{
 				SocialTests.LoadMenu();
 				GameController.PlayerData.purchasedAnyIAP.value = false;
 				GameObject watchButton = new GameObject("ButtonWatchToEarn");
 				MainMenuViewController menu = CreateMenu(watchButton);
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.False(watchButton.activeSelf);
 
 				int diamonds = Diamonds;
 				menu.OnWatchVideoButtonClick();
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(diamonds, Diamonds);
 
 				DaltavikAds.StandInMakeNextRewardedAdWatched();
-				EngineLoop.Run(2);
+				EngineLoop.StandInRun(2);
 				Assert.True(watchButton.activeSelf);
 				menu.OnWatchVideoButtonClick();
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Equal(diamonds + 2, Diamonds);
 				Assert.False(watchButton.activeSelf);
 			}
 			finally
 			{
-				RemoteSettings.SetValues(new Dictionary<string, object> { { WatchAdSetting, false } });
+				RemoteSettings.StandInSetValues(new Dictionary<string, object> { { WatchAdSetting, false } });
 			}
 		}
 
@@ -69,10 +69,10 @@ namespace Tests.Services
 		{
 			SocialTests.LoadMenu();
 			MainMenuViewController menu = CreateMenu(new GameObject("ButtonWatchToEarn"));
-			Assert.False(UnityCallSDK.Instance.IsBannerShown);
-			Assert.True(UnityCallSDK.Instance.IsAdsTimerRunning);
+			Assert.False(UnityCallSDK.Instance.StandInIsBannerShown);
+			Assert.True(UnityCallSDK.Instance.StandInIsAdsTimerRunning);
 			menu.gameObject.SetActive(false);
-			Assert.True(UnityCallSDK.Instance.IsBannerShown);
+			Assert.True(UnityCallSDK.Instance.StandInIsBannerShown);
 		}
 
 		[Fact]
@@ -100,7 +100,7 @@ namespace Tests.Services
 				// nothing answers, so nothing is rewarded.
 				bool? rewarded = null;
 				URAds_old.ShowRewardingAd(result => rewarded = result);
-				EngineLoop.Run(3);
+				EngineLoop.StandInRun(3);
 				Assert.Null(rewarded);
 			}
 			finally

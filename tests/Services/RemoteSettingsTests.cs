@@ -62,9 +62,9 @@ namespace Tests.Services
 				shown.gameObject.SetActive(true);
 				EngineLoop.Step();
 				Assert.True(shown.btnMore.activeSelf);
-				int sent = UnityCallSDK.SentCalls.Count;
+				int sent = UnityCallSDK.StandInSentCalls.Count;
 				shown.Call902();
-				Assert.Equal(new[] { "902" }, UnityCallSDK.SentCalls.Skip(sent));
+				Assert.Equal(new[] { "902" }, UnityCallSDK.StandInSentCalls.Skip(sent));
 			}
 			finally
 			{

@@ -106,7 +106,7 @@ namespace Tests.Support
 		/// </summary>
 		public static string ShownPopup()
 		{
-			return UnityEngine.Object.FindObjectsOfType<PopupViewController>().Where(p => p.IsShowing).Select(p => p.name).FirstOrDefault();
+			return UnityEngine.Object.StandInFindObjectsOfType<PopupViewController>().Where(p => p.IsShowing).Select(p => p.name).FirstOrDefault();
 		}
 	}
 }
