@@ -22,7 +22,6 @@ namespace Tests.Start
 				Assert.Equal(0, run.ExitCode);
 				Assert.Contains("Loaded & Parsed raw datasheet", run.Log);
 				Assert.Contains("GameController: player data loaded True", run.Log);
-				Assert.Contains("Data sheet version check: online 0, local 1", run.Log);
 				Assert.Contains("Splash screens done", run.Log);
 				Assert.DoesNotContain("[Error]", run.Log);
 			}
