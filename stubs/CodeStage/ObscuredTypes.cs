@@ -82,8 +82,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return a.hiddenValue != b.hiddenValue;
 		}
 
-
-
 		public bool Equals(ObscuredInt other)
 		{
 			return hiddenValue.Equals(other.hiddenValue);
@@ -152,8 +150,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		{
 			return value.hiddenValue;
 		}
-
-
 
 		public bool Equals(ObscuredLong other)
 		{
@@ -229,8 +225,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			return a.hiddenValue != b.hiddenValue;
 		}
 
-
-
 		public bool Equals(ObscuredFloat other)
 		{
 			return hiddenValue.Equals(other.hiddenValue);
@@ -294,8 +288,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		{
 			return value.hiddenValue;
 		}
-
-
 
 		public bool Equals(ObscuredDouble other)
 		{

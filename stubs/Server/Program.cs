@@ -1,9 +1,10 @@
 // Stand-in for the game's HTTP server: the console program that starts it.
 // Usage: GameServer <port> [sheets-folder] [--endless-tracks <tracks-folder>]
 // The sheets folder holds data sheets (<identifier>.json, in the game's raw data sheet format)
-// that the server offers for download; without one it offers none. The tracks folder holds the
-// game's track files: the server starts with the names of its endless tracks, as the operator's
-// upload of them would give it, so daily challenge races can be built at once.
+// that the server offers for download, and text files it serves by their path under it; without
+// one it offers none. The tracks folder holds the game's track files: the server starts with the
+// names of its endless tracks, as the operator's upload of them would give it, so daily
+// challenge races can be built at once.
 using System;
 
 namespace GameServer

@@ -1,5 +1,6 @@
 // Engine stand-in: Input. There is no device: keys report what a test sets through the stand-in's
-// own StandInSetKey; touches, the accelerometer and the gyroscope report nothing.
+// own StandInSetKey, the accelerometer what a test sets through StandInSetAcceleration; touches and
+// the gyroscope report nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine

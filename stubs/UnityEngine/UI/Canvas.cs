@@ -100,7 +100,6 @@ namespace UnityEngine
 		[SerializeField]
 		private bool m_BlocksRaycasts = true;
 
-
 		/// <summary>
 		/// The opacity of everything below the group.
 		/// </summary>
