@@ -51,7 +51,7 @@ public class PackContentsDoubleLine : MonoBehaviour
 			if (slot != null && slot.RewardImg != null)
 			{
 				Color color = slot.RewardImg.color;
-				color.a = (!data.isRewardDisplay && data.IsOwned(contents[i])) ? ownedItemAlpha : 1f;
+				color.a = (!data.isRewardDisplay && PackContentsLineData.IsOwned(contents[i])) ? ownedItemAlpha : 1f;
 				slot.RewardImg.color = color;
 			}
 		}

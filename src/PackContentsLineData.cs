@@ -58,7 +58,7 @@ public class PackContentsLineData
 	/// Whether the player owns the item already; "CH_ALL" and "RI_ALL" count as owned once every
 	/// available character or ride is.
 	/// </summary>
-	public bool IsOwned(SingleReward content)
+	public static bool IsOwned(SingleReward content)
 	{
 		PlayerData playerData = GameController.PlayerData;
 		ParsedDataSheet dataSheet = GameController.DataSheet;

@@ -41,21 +41,10 @@ public class PlayerPackDataModel
                 continue;
 
             holdsItems = true;
-            if ( !OwnsPackItem( reward.rewardType, reward.rewardValue ) )
+            if ( !PackContentsLineData.IsOwned( reward ) )
                 return false;
         }
         return holdsItems;
-    }
-
-    private bool OwnsPackItem( string rewardType, string identifier )
-    {
-        if ( identifier == "CH_ALL" )
-            return DataSheet.Characters.AvailableCharacters.TrueForAll( c => PlayerData.CharacterUnlocks.HasUnlocked( c.identifier ) );
-        if ( identifier == "RI_ALL" )
-            return DataSheet.Rides.AvailableRides.TrueForAll( r => PlayerData.RideUnlocks.HasUnlocked( r.identifier ) );
-        if ( rewardType == "character" )
-            return PlayerData.CharacterUnlocks.HasUnlocked( identifier );
-        return PlayerData.RideUnlocks.HasUnlocked( identifier );
     }
 
     /// <summary>
