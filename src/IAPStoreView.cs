@@ -175,33 +175,33 @@ public class IAPStoreView : MonoBehaviour
 
 
         switch ( iapID ) {
-            case "com.welvonix.diamondpack2":
+            case "com.thrillrush.diamondpack2":
                 if ( m_VideoGroup ) m_VideoGroup.SetActive ( true );
 
                 purchaseButtonNormal.currentPrice.gameObject.SetActive ( false );
                 break;
-            case "com.welvonix.diamondpack3":
+            case "com.thrillrush.diamondpack3":
                 purchaseButtonNormal.SetTexts ( "￥ 1", string.Empty );
                 purchaseButtonSale.SetTexts ( "￥ 1", string.Empty );
 
                 break;
-            case "com.welvonix.diamondpack4":
+            case "com.thrillrush.diamondpack4":
                 purchaseButtonNormal.SetTexts ( "￥ 2", string.Empty );
                 purchaseButtonSale.SetTexts ( "￥ 2", string.Empty );
                 break;
-            case "com.welvonix.diamondsale2":
+            case "com.thrillrush.diamondsale2":
                 purchaseButtonNormal.SetTexts ( "￥ 2", string.Empty );
                 purchaseButtonSale.SetTexts ( "￥ 2", string.Empty );
                 break;
-            case "com.welvonix.diamondpack5":
+            case "com.thrillrush.diamondpack5":
                 purchaseButtonNormal.SetTexts ( "￥ 3", string.Empty );
                 purchaseButtonSale.SetTexts ( "￥ 3", string.Empty );
                 break;
-            case "com.welvonix.diamondpack6":
+            case "com.thrillrush.diamondpack6":
                 purchaseButtonNormal.SetTexts ( "￥ 4", string.Empty );
                 purchaseButtonSale.SetTexts ( "￥ 4", string.Empty );
                 break;
-            case "com.welvonix.alloutfitsvehiclespack":
+            case "com.thrillrush.alloutfitsvehiclespack":
                 purchaseButtonNormal.SetTexts ( "￥ 5", string.Empty );
                 purchaseButtonSale.SetTexts ( "￥ 5", string.Empty );
                 break;
@@ -316,33 +316,33 @@ public class IAPStoreView : MonoBehaviour
         Debug.LogError ( "my专属log----iap：" + iap );
         switch ( ( string ) iap )
         {
-            case "com.welvonix.diamondpack2":
+            case "com.thrillrush.diamondpack2":
                 UnityCallSDK.Instance.FreeGems ( () => {
                     UnityIAP.Purchase ( iap, Callback_IAPPurchase );
                 } );
 
                 break;
-            case "com.welvonix.diamondpack3":
+            case "com.thrillrush.diamondpack3":
                 UnityCallSDK.Instance.BuyGem_580 ();
 
                 break;
-            case "com.welvonix.diamondpack4":
+            case "com.thrillrush.diamondpack4":
                 UnityCallSDK.Instance.BuyGem_1850 ();
 
                 break;
-            case "com.welvonix.diamondsale2":
+            case "com.thrillrush.diamondsale2":
                 UnityCallSDK.Instance.BuyGem_1850 ();
 
                 break;
-            case "com.welvonix.diamondpack5":
+            case "com.thrillrush.diamondpack5":
                 UnityCallSDK.Instance.BuyGem_5300 ();
 
                 break;
-            case "com.welvonix.diamondpack6":
+            case "com.thrillrush.diamondpack6":
                 UnityCallSDK.Instance.BuyGem_12600 ();
 
                 break;
-            case "com.welvonix.alloutfitsvehiclespack":
+            case "com.thrillrush.alloutfitsvehiclespack":
                 UnityCallSDK.Instance.BuyUnlockAll ( () => {} );
 
                 break;

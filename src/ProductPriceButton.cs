@@ -76,37 +76,37 @@ public class ProductPriceButton : DataDrivenUI<ProductPriceButtonData> {
 
         
 		switch (m_CurrentIAPKey) {
-		case "com.welvonix.unicorn":
+		case "com.thrillrush.unicorn":
 			newPriceText.gameObject.SetActive (false);
 			if (VideoGroup) {
           VideoGroup.SetActive (true);
       }
                 break;
-            case "com.welvonix.robot":
+            case "com.thrillrush.robot":
 			newPriceText.gameObject.SetActive (false);
 			if (VideoGroup) {
              VideoGroup.SetActive (true);
          }
                 break;
-            case "com.welvonix.neonpack":
+            case "com.thrillrush.neonpack":
 			newPriceText.gameObject.SetActive (false);
 			if (VideoGroup) {
              VideoGroup.SetActive (true);
          }
                 break;
-		case "com.welvonix.pink":
+		case "com.thrillrush.pink":
 			newPriceText.gameObject.SetActive (false);
 			if (VideoGroup) {
               VideoGroup.SetActive (true);
           }
 			break;
-		case "com.welvonix.usapack":
+		case "com.thrillrush.usapack":
 			newPriceText.gameObject.SetActive (false);
 			if (VideoGroup) {
               VideoGroup.SetActive (true);
           }
 			break;
-		case "com.welvonix.lights":
+		case "com.thrillrush.lights":
 			newPriceText.gameObject.SetActive (false);
 			if (VideoGroup) {
               VideoGroup.SetActive (true);

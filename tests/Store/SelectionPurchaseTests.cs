@@ -98,6 +98,11 @@ namespace Tests.Store
 			Assert.False(StoreSetup.Player.CharacterUnlocks.HasUnlocked("CH_Hero"));
 		}
 
+		/// <summary>
+		/// Short of diamonds, the store's diamond offer opens on the sheet's 50-diamond item with
+		/// its video badge; its buy button hands that product to the channel billing, which
+		/// answers unpaid, so nothing is given.
+		/// </summary>
 		[Fact]
 		public void BuyCharacter_ShortOfDiamonds_OffersTheStoreDiamondPopup()
 		{
@@ -110,7 +115,15 @@ namespace Tests.Store
 
 			Assert.True(s.StorePopup.IsShowing);
 			Assert.False(s.InstantBuy.IsShowing);
+			Assert.True(Scene.Get<GameObject>(s.StorePopup, "m_VideoGroup").activeSelf);
+			using (GameLog log = new GameLog())
+			{
+				s.StorePopup.OnPurchaseButtonClick();
+				EngineLoop.StandInRun(5);
+				Assert.Contains("[UnityCallSDK] FreeGems: not paid", log.Messages);
+			}
 			Assert.Equal(10, StoreSetup.Diamonds);
+			Assert.False(StoreSetup.Player.CharacterUnlocks.HasUnlocked("CH_Hero"));
 		}
 	}
 }

@@ -81,7 +81,8 @@ namespace Tests.Store
 
 		/// <summary>
 		/// The real-money rows (the small diamond pack, the hero pack) are sold through the
-		/// channel's billing, which answers unpaid: nothing is given.
+		/// channel's billing, which answers unpaid: nothing is given. The hero pack's price
+		/// button shows the video badge its switch gives that pack.
 		/// </summary>
 		[Fact]
 		public void RealMoneyRows_GoToTheChannelBilling_AndUnpaidGiveNothing()
@@ -91,8 +92,13 @@ namespace Tests.Store
 			StoreSetup.SetMoney(0, 0);
 			using (GameLog log = new GameLog())
 			{
+				StorePackViewCell packCell = s.Scroller.GetComponentInChildren<StorePackViewCell>();
+				// The hero pack's price button shows the video badge in place of a price.
+				ProductPriceButton price = Scene.Get<ProductPriceButton>(packCell, "productPriceButton");
+				Assert.True(Scene.Get<GameObject>(price, "VideoGroup").activeSelf);
+				Assert.False(Scene.Get<Text>(price, "newPriceText").gameObject.activeSelf);
 				s.Cells.Find(c => c.cachedData.title == "50").OnPurchaseClicked();
-				s.Scroller.GetComponentInChildren<StorePackViewCell>().OnPress_BuyPack();
+				packCell.OnPress_BuyPack();
 				EngineLoop.StandInRun(5);
 				Assert.Contains("[UnityCallSDK] FreeGems: not paid", log.Messages);
 				Assert.Contains("[UnityCallSDK] MechanicalPack: not paid", log.Messages);
