@@ -67,6 +67,9 @@ public class DataManager : Singleton<DataManager> {
 
 	private Action<bool> onlineRequestPlayerDataUploadCallback = null;
 	private WebRequest<BoolResponse> requestPlayerDataUpload = null;
+	// The currency whose unsynced changes the upload carries, and those changes.
+	private PlayerCurrencyModel uploadingCurrencies = null;
+	private int uploadingGoldDiff, uploadingDiamondsDiff;
 
 	private Action<bool> onlineRequestPlayerDataSyncCallback = null;
 	private WebRequest<StringResponse> requestPlayerDataDownload = null;
@@ -690,6 +693,9 @@ public class DataManager : Singleton<DataManager> {
 
 		if(PlayerData != null) {
 			PlayerDataJson = JsonUtility.ToJson(PlayerData, false);
+			uploadingCurrencies = PlayerData.Currencies;
+			uploadingGoldDiff = uploadingCurrencies.currencyData.diffGoldSinceUpdate;
+			uploadingDiamondsDiff = uploadingCurrencies.currencyData.diffDiamondsSinceUpdate;
 		}
 		PlayerDataUpdateRequest requestData = new PlayerDataUpdateRequest { json = PlayerDataJson};
 
@@ -704,6 +710,13 @@ public class DataManager : Singleton<DataManager> {
 		
 		if(response != null && String.IsNullOrEmpty(response.Error) && response.content != null) {
 			Debug.Log("DataManager:RequestUploadPlayerDataRoutine - PlayerdataUpload Request completed successfully");
+			// The server holds the uploaded changes now, so a later sync must not add them again.
+			if(uploadingCurrencies != null) {
+				uploadingCurrencies.currencyData.diffGoldSinceUpdate -= uploadingGoldDiff;
+				uploadingCurrencies.currencyData.diffDiamondsSinceUpdate -= uploadingDiamondsDiff;
+				uploadingCurrencies = null;
+				SavePlayerDataLocally(saveAsync: true);
+			}
 			if( onlineRequestPlayerDataUploadCallback != null ) {
 				// Passes the server's own boolean, so a completed request can still report false.
 				onlineRequestPlayerDataUploadCallback( response.content.data );

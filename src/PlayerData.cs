@@ -470,6 +470,7 @@ public class PlayerData
         }
 
         merged.didShareAnyLevel = primary.didShareAnyLevel || secondary.didShareAnyLevel;
+        merged.didPlayTutorial = primary.didPlayTutorial || secondary.didPlayTutorial;
         merged.starterPackGameVersion = primary.starterPackGameVersion;
 		// A purchase on either device counts, so the flag can never be cleared by a merge.
 		merged.purchasedAnyIAP.value = primary.purchasedAnyIAP.value || secondary.purchasedAnyIAP.value;

@@ -82,21 +82,42 @@ namespace Tests.Data
 			}
 		}
 
+		/// <summary>
+		/// Without a server copy the local one is uploaded; the later syncs add only the changes
+		/// the server does not hold yet, after a relaunch too.
+		/// </summary>
 		[Fact]
-		public void SyncPlayerData_WithoutAServerCopy_UploadsTheLocalOne()
+		public void SyncPlayerData_WithoutAServerCopy_UploadsTheLocalOne_AndLaterSyncsCountEachChangeOnce()
 		{
 			using (LocalData data = new LocalData(fixture))
 			{
 				string token = NewToken();
 				data.LoadSavedPlayer(SavedPlayer.Json(450, token));
 				PlayerData local = DataManager.PlayerData;
+				local.Currencies.AddGold(50, "Test", "Test", saveAutomatically: false);
+				Singleton<DataManager>.Instance.SavePlayerDataLocally();
 				Assert.Null(ServerData.Player(fixture.Server, token));
 
 				bool? synced = Sync();
 
 				Assert.True(synced);
 				Assert.Same(local, DataManager.PlayerData);
-				Assert.Equal(450, SavedPlayer.Gold(ServerData.Player(fixture.Server, token)));
+				Assert.Equal(500, SavedPlayer.Gold(ServerData.Player(fixture.Server, token)));
+
+				// A later launch logs in again: the server holds the 50 already.
+				EngineLoop.StandInRun(10);
+				data.LoadPlayer();
+				Assert.True(Sync());
+				Assert.Equal(500, SavedPlayer.Gold(DataManager.PlayerData));
+
+				// Gold earned and uploaded after that sync counts once at the next.
+				DataManager.PlayerData.Currencies.AddGold(30, "Test", "Test", saveAutomatically: false);
+				bool? uploaded = null;
+				Singleton<GameController>.Instance.SavePlayerData(true, success => uploaded = success);
+				Assert.True(EngineLoop.RunUntil(() => uploaded.HasValue, 100));
+				Assert.True(Sync());
+				Assert.Equal(530, SavedPlayer.Gold(DataManager.PlayerData));
+				Assert.Equal(530, SavedPlayer.Gold(ServerData.Player(fixture.Server, token)));
 			}
 		}
 
@@ -123,6 +144,11 @@ namespace Tests.Data
 				Assert.Contains("CH_Hero", SavedPlayer.Characters(merged));
 				Assert.Equal(1050, SavedPlayer.Gold(ServerData.Player(fixture.Server, token)));
 				Assert.True(EngineLoop.RunUntil(() => SavedPlayer.Gold(JsonUtility.FromJson<PlayerData>(File.ReadAllText(data.PlayerFile))) == 1050, 20));
+
+				// The next launch loads the merged save: the tutorial stays played.
+				data.LoadPlayer();
+				Assert.True(DataManager.PlayerData.didPlayTutorial);
+				Assert.Equal(1050, SavedPlayer.Gold(DataManager.PlayerData));
 			}
 		}
 

@@ -201,7 +201,9 @@ namespace Tests.Services
 					Assert.Equal(diamonds + reward, (int)firstDevice.Currencies.currencyData.diamondAmount);
 					Assert.True(EngineLoop.RunUntil(() => ServerData.Player(game.Server, token) != null, 100));
 
-					// A later launch: the saved token has the trigger log in again, with no second reward.
+					// A later launch: the saved token has the trigger log in again, with no second
+					// reward, and the sync leaves the balance as it was.
+					int gold = firstDevice.Currencies.currencyData.goldAmount;
 					wrapper.LogoutOfAllNetworks();
 					Assert.Equal(string.Empty, firstDevice.LoginToken);
 					firstDevice.SetLoginToken(token);
@@ -209,8 +211,9 @@ namespace Tests.Services
 					SocialLoginTrigger trigger = new GameObject("SocialLoginTrigger").AddComponent<SocialLoginTrigger>();
 					Assert.True(EngineLoop.RunUntil(() => trigger == null, 400));
 					Assert.True(wrapper.IsLoggedInToNetwork(TSSocialNetwork.Facebook));
-					Assert.Equal(token, firstDevice.LoginToken);
-					Assert.Equal(diamonds + reward, (int)firstDevice.Currencies.currencyData.diamondAmount);
+					Assert.Equal(token, Player.LoginToken);
+					Assert.Equal(diamonds + reward, (int)Player.Currencies.currencyData.diamondAmount);
+					Assert.Equal(gold, (int)Player.Currencies.currencyData.goldAmount);
 
 					// A second device logs in to the same account and takes the server's copy in.
 					wrapper.LogoutOfAllNetworks();
