@@ -920,6 +920,8 @@ public class LevelManager : SingleSceneSingleton<LevelManager>
 
 		if (reason == GameOverReason.TimeUp && GameController.GameMode == GameMode.DailyChallenge)
 		{
+			// A daily distance race has no finish: its time running out is its finish.
+			GameController.QuestManager.AddProgressForType(QuestType.RACES);
 			ShowDailyChallengeResults();
 			yield break;
 		}

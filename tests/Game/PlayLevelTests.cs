@@ -203,6 +203,7 @@ namespace Tests.Game
 		[InlineData(GameOverReason.TimeUp)]
 		public void GameOver_EndsTheRunForEachReason_AndShowsWhatComesNext(GameOverReason reason)
 		{
+			URQuest races = Tests.Quests.QuestMenu.StartDayWith("Q_Races");
 			using (RaceScene race = reason == GameOverReason.TimeUp ? RaceScene.StartDailyChallenge("Level_0001") : RaceScene.StartCampaignLevel(1))
 			{
 				if (reason != GameOverReason.TimeUp)
@@ -243,6 +244,8 @@ namespace Tests.Game
 				// is up goes to its results instead.
 				Assert.Equal(reason != GameOverReason.TimeUp, race.Navigation.TopViewController == race.GameOverView);
 				Assert.Equal(reason != GameOverReason.TimeUp ? reason : GameOverReason.None, Scene.Get<GameOverReason>(race.GameOverView, "gameoverReason"));
+				// The daily race's end counts as a finished race; a crash or a fall does not.
+				Assert.Equal(reason == GameOverReason.TimeUp ? 1f / 3f : 0f, races.Progress, 4);
 			}
 		}
 
