@@ -44,6 +44,10 @@ public class CanvasGroupUtil : MonoBehaviour
         {
             canvasGroup.alpha = targetAlpha;
             isSwitchingAlphaState = false;
+            if (targetAlpha > 0.8 && !canvasGroup.blocksRaycasts)
+            {
+                canvasGroup.blocksRaycasts = true;
+            }
             if (targetAlpha == 0f)
             {
                 // Only a finished hide deactivates the object, and Show reactivates it.
