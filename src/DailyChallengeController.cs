@@ -497,7 +497,7 @@ internal class DailyChallengeController : Singleton<DailyChallengeController>
         }
         else
         {
-            var downloadResponse = response.content;
+            var downloadResponse = response != null ? response.content : null;
             if (downloadResponse == null)
             {
                 Debug.LogError("Unable to retrieve download data!");
@@ -634,7 +634,7 @@ internal class DailyChallengeController : Singleton<DailyChallengeController>
             errorCode(response.Error);
             yield break;
         }
-        var downloadResponse = response.content;
+        var downloadResponse = response != null ? response.content : null;
         if (downloadResponse == null)
         {
             CurrentOtherPlayer = null;
@@ -778,7 +778,7 @@ internal class DailyChallengeController : Singleton<DailyChallengeController>
         }
         else
         {
-            var downloadResponse = response.content;
+            var downloadResponse = response != null ? response.content : null;
             if (downloadResponse == null)
             {
                 Debug.LogError("Unable to retrieve download data!");
