@@ -28,7 +28,7 @@ public class DailyChallengeLeagueSpriteChanger : MonoBehaviour
 	{
 		// We need to wait until the GameController has been initialized and the PlayerData has been loaded
 		// Otherwise we will break
-		if (PlayerData == null)
+		while (PlayerData == null)
 		{
 			yield return null;
 		}
@@ -42,7 +42,7 @@ public class DailyChallengeLeagueSpriteChanger : MonoBehaviour
 	private void OnEnable()
 	{
 		var highestUnlockedLeague = Singleton<DailyChallengeController>.Instance.league;
-		if (lastSetLeague != highestUnlockedLeague)
+		if (PlayerData != null && lastSetLeague != highestUnlockedLeague)
 		{
 			// Player might have dynamically unlocked a new league, so we need to update!
 			UpdateSpriteBasedOnPlayerLevel(PlayerData.Experience.PlayerLevel);
