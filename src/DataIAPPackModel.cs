@@ -150,7 +150,7 @@ public class DataIAPPackModel
 
             var selectedId = (string)this.PlayerData.CharacterSkinSelections.mainSelectedSkin.identifier;
             var character = this.DataSheet.Characters.GetCharacterByIdentifier(selectedId);
-            data[i].sexSpecificType.IsEnabledForSex(character.sex);
+            if (!data[i].sexSpecificType.IsEnabledForSex(character.sex)) {continue;}
             packsIds.Add(data[i].id);
         }
 
@@ -182,7 +182,7 @@ public class DataIAPPackModel
             // The selected skin must resolve to a character, because its sex is read on the next
             // line.
             var character = this.DataSheet.Characters.GetCharacterByIdentifier(selectedId);
-            data[i].sexSpecificType.IsEnabledForSex(character.sex);
+            if (!data[i].sexSpecificType.IsEnabledForSex(character.sex)) { continue;}
             // Category is matched against the strings from PackTypeToString. A type with no
             // mapping becomes null and matches only packs whose category is null.
             if (packTypesString.Contains(pack.category) == false) { continue;}

@@ -119,6 +119,11 @@ namespace Tests.Store
 			StoreSetup.Belongings belongings = new StoreSetup.Belongings();
 			SelectionScene s = SelectionScene.Open(SelectionType.IAPPack);
 			Assert.Equal(new[] { "pack1" }, s.Listed());
+			// Made for the other sex than the selected boy's, the pack is not offered.
+			DataIAPPack pack1 = StoreSetup.Sheet.IAPPacks.GetById(1);
+			pack1.sexSpecificType = SexSpecificType.Female;
+			Assert.Empty(StoreSetup.Sheet.IAPPacks.GetActivePacksIdsForType(PackType.CharacterRide));
+			pack1.sexSpecificType = SexSpecificType.Both;
 			ViewControllerReferencer referencer = StoreSetup.Make<ViewControllerReferencer>("ViewControllerReferencer");
 			Scene.Set(referencer, "selectionViewController", s.View);
 			referencer.gameObject.SetActive(true);
