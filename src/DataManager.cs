@@ -241,9 +241,13 @@ public class DataManager : Singleton<DataManager> {
 			// SavedVersion.
 			if(!int.TryParse (savedDataSheetVersionJSON, out savedSheetVersion)) {
 				// look for the versions in an object instead then!
-				SavedDataSheetVersion saveDataCont = JsonUtility.FromJson<SavedDataSheetVersion>(savedDataSheetVersionJSON);
-				if(saveDataCont != null) {
-					savedSheetVersion = saveDataCont.SavedVersion;
+				try {
+					SavedDataSheetVersion saveDataCont = JsonUtility.FromJson<SavedDataSheetVersion>(savedDataSheetVersionJSON);
+					if(saveDataCont != null) {
+						savedSheetVersion = saveDataCont.SavedVersion;
+					}
+				} catch( Exception exc ) {
+					Debug.LogException( exc );
 				}
 			}
 

@@ -105,6 +105,11 @@ namespace Tests.Data
 				Assert.NotEqual("saved", DataManager.DataSheet.identifier);
 				data.WaitForSavedSheet(1);
 				Assert.Equal(1, data.SavedSheet().versionNumber);
+
+				// A version file that can't be read counts as no saved sheet: the bundled one loads.
+				data.WriteSheet(5, "saved", "{\"SavedVersion\": ");
+				data.LoadSheet();
+				Assert.Equal(1, DataManager.DataSheet.versionNumber);
 			}
 		}
 
