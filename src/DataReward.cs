@@ -257,7 +257,8 @@ public class DataReward
     // otherPrizes is left as it was.
     if (invalidIdentifiers.Length > 2)
     {
-      otherPrizes = invalidIdentifiers.Substring(0, invalidIdentifiers.Length - 2);
+      string collected = invalidIdentifiers.Substring(0, invalidIdentifiers.Length - 2);
+      otherPrizes = (cumulative && !string.IsNullOrEmpty(otherPrizes)) ? (string)otherPrizes + ", " + collected : collected;
     }      
 
     // Duplicate compensation: with the setting at 100 and one already unlocked character, gold
@@ -556,7 +557,7 @@ public class DataReward
   /// </summary>
   public bool HasOtherPrize(string identifier)
   {
-    string prizeResults = otherPrizes;
+    string prizeResults = (string)otherPrizes ?? string.Empty;
     return (prizeResults.Contains(identifier) || (IdentifierUtil.IsRideId(identifier) && prizeResults.Contains("RI_ALL")) || (IdentifierUtil.IsCharacterId(identifier) && prizeResults.Contains("CH_ALL")));
   }
 
