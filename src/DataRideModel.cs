@@ -84,7 +84,7 @@ public class DataRideModel
 
 	public bool IsRide(string identifier)
 	{
-		return availableRides.AnySafe((DataRide i) => i.identifier == identifier);
+		return AvailableRides.AnySafe((DataRide i) => i.identifier == identifier);
 	}
 
 	public bool TryGetRide(string identifier, out DataRide dataRide)
@@ -413,7 +413,7 @@ public class DataRideModel
 			return true;
 		}
 		DataRide rideByIdentifier = DataSheet.Rides.GetRideByIdentifier(rideIdentifier);
-		return rideByIdentifier.excludeReward || !string.IsNullOrEmpty(rideByIdentifier.iap);
+		return rideByIdentifier == null || rideByIdentifier.excludeReward || !string.IsNullOrEmpty(rideByIdentifier.iap);
 	}
 
 	/// <summary>
@@ -426,6 +426,6 @@ public class DataRideModel
 			return false;
 		}
 		DataRide rideByIdentifier = DataSheet.Rides.GetRideByIdentifier(rideIdentifier);
-		return rideByIdentifier.superTurboEffect;
+		return rideByIdentifier != null && rideByIdentifier.superTurboEffect;
 	}
 }
