@@ -133,7 +133,7 @@ public class DataSettingsModel
 	{
 		string source = Get(key);
 		string[] array = SeparateStringByComma(source);
-		if (index > array.Length - 1)
+		if (array == null || index > array.Length - 1)
 		{
 			return -1;
 		}
