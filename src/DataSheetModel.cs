@@ -94,15 +94,14 @@ public abstract class DataSheetModel<T1, T2, T3> : BaseDataSheetModel where T1 :
 
 	public bool TryGetDataSheetRecord(T3 identifier, out T1 record)
 	{
-		// The default enum value means none and is rejected. Any other identifier uses the
-		// indexer, which throws if it is absent.
+		// The default enum value means none and is rejected. Any other identifier is looked up
+		// and returns false if it is absent.
 		if (IdentifierToInt(identifier) == IdentifierToInt(default(T3)))
 		{
 			record = null;
 			return false;
 		}
-		record = dataSheetRecords[IdentifierToInt(identifier)];
-		return true;
+		return dataSheetRecords.TryGetValue(IdentifierToInt(identifier), out record);
 	}
 
 	protected abstract int IdentifierToInt(T3 identifier);
