@@ -99,7 +99,7 @@ public class DataSpecialOfferModel
             return GetRandomCharacterOrRide(giftTierType);
         }
 
-        return new DataSpecialOffer(dataSpecialOfferRow);
+        return dataSpecialOfferRow != null ? new DataSpecialOffer(dataSpecialOfferRow) : new DataSpecialOffer();
     }
 
     private DataSpecialOffer GetRandomCharacterOrRide(SpecialOfferTier tierType)
