@@ -449,6 +449,7 @@ public class Destructible : ResettableComponent
         if (ownCollider)
         {
             ownCollider.enabled = true;
+            ownCollider.isTrigger = true;
         }
 
         gameObject.SetActive(true);
