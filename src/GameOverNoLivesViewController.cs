@@ -225,10 +225,10 @@ public sealed class GameOverNoLivesViewController : TSViewController
             retryButtonLeftSide.gameObject.SetActive ( retryForFree && isDailyScoreChallengeGameMode );
         if ( retryButtonRightSide != null )
             retryButtonRightSide.gameObject.SetActive ( !isDailyScoreChallengeGameMode );
-        // The ad retry button starts hidden. Only the IsAdAvailable setter shows it, and only when
-        // availability changes.
+        // The ad retry button follows the current ad availability. The IsAdAvailable setter
+        // updates it when availability changes.
         if ( retryAdButtonLeft != null )
-            retryAdButtonLeft.gameObject.SetActive ( false );
+            retryAdButtonLeft.gameObject.SetActive ( IsAdAvailable && !retryForFree && isDailyScoreChallengeGameMode );
 
         // Text is rewritten only when the cost changed since the last write.
         if (restartCheckpointDiamondsCostText != null && lastSetCheckpointDiamondsCost != restartToCheckpointDiamondsCost)
