@@ -11,6 +11,7 @@ using UnityEngine;
 public class GhostRecorder : MonoBehaviour
 {
     private bool isRecording;
+    private Coroutine recordingRoutine;
 
     private List<RecordObject> recording = new List<RecordObject>(250);
     List<CheckpointObject> checkpointTimes = new List<CheckpointObject>();
@@ -29,18 +30,24 @@ public class GhostRecorder : MonoBehaviour
         }
 
         isRecording = true;
-        StartCoroutine(RecordingRoutine());
+        recordingRoutine = StartCoroutine(RecordingRoutine());
     }
 
     public void StopRecording()
     {
-        // The coroutine ends at its next wake-up, up to 0.2 s later.
+        // The sampling coroutine is stopped at once.
         isRecording = false;
+        if (recordingRoutine != null)
+        {
+            StopCoroutine(recordingRoutine);
+            recordingRoutine = null;
+        }
     }
 
     public void ClearRecording()
     {
         recording.Clear();
+        checkpointTimes.Clear();
     }
 
     /// <summary>
