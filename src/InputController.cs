@@ -87,7 +87,7 @@ public class InputController : Singleton<InputController>
         {
             return previousTiltValue;
         }
-        else if (val < -0.8f && previousTiltValue > 0.8f)
+        else if (val < -0.8f && previousTiltValue > -0.8f)
         {
             return previousTiltValue;
         }
