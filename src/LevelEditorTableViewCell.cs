@@ -128,6 +128,8 @@ public class LevelEditorTableViewCell : EnhancedScrollerCellView,
 
         if (maxBlocksPerLevel - totalBlocksUsed <= 0)
         {
+          dragMode = DragMode.Scroll;
+          ViewController.ScrollRect.OnBeginDrag(eventData);
           return;
         }
       }
