@@ -109,12 +109,18 @@ public sealed class LevelSelectionViewController : TSViewController {
             // This is handled by the player stats view instead, when coming from the main menu.
             this.packContentsDisplay.isVisible.value = false;
         }
+
+        this.isNavigatingToMainMenu = false;
     }
 
     IEnumerator UnlockSecondTutorialLevelRoutine() {
         // Level 2 can only be unlocked once the level selection scenes are loaded and the
         // WorldController has initialised.
         while(!WorldController.HasWorldLevelselectionsLoaded()) {
+            yield return null;
+        }
+
+        while(SingleSceneSingleton<WorldController>.Instance == null) {
             yield return null;
         }
 
@@ -161,7 +167,7 @@ public sealed class LevelSelectionViewController : TSViewController {
         this.bannerParentObject.SetActive(false);
         DaltavikAds.ShowBanner(DaltavikUnityImplementationBase.BannerPosition.TOP, DaltavikUnityImplementationBase.BannerAdSize.SMART_BANNER);
 
-        this.packContentsDisplay.isVisible.value = true;
+        this.packContentsDisplay.isVisible.value = !tookCareOfShowingTop;
 
         UREvents.SetCurrentScreen("Level Selection");
     }
