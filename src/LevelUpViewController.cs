@@ -43,7 +43,7 @@ public sealed class LevelUpViewController : MultipleRewardsViewController {
         // If the view has been visible, the ViewDidAppear will get called instead.
         Singleton<DailyChallengeController>.Instance.SetLeague(previousLeague, false);
 
-        string translationKey = DailyChallengeModel.GetLocalizationKey(previousLeague);
+        string translationKey = DailyChallengeModel.GetLocalizationKey(currentLeague);
 
         // "League"
         this.leagueUnlockedText.text = string.Format(TSLocalization.GetTranslation("league_unlocked"), TSLocalization.GetTranslation(translationKey));
