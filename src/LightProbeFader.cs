@@ -49,6 +49,17 @@ public class LightProbeFader : MonoBehaviour {
             float distance = (Camera.main.transform.position.x - band.Weight.position.x) * 0.001f;
             float weight = WeightFunction(distance);
 
+            if(float.IsInfinity(weight)) {
+                // The camera sits on this band, so it alone decides the result.
+                lightProbe.GlobalColor = band.GlobalColor;
+                lightProbe.FogColor = band.FogColor;
+                lightProbe.FogStartDistance = band.FogStartDistance;
+                lightProbe.FogEndDistance = band.FogEndDistance;
+                lightProbe.FogDensity = band.FogDensity;
+                weights = 1;
+                break;
+            }
+
             weights += weight;
 
             lightProbe.GlobalColor += band.GlobalColor * weight;
