@@ -35,11 +35,19 @@ public class PlatformSpecificObject : MonoBehaviour
         }
 
         // The override is applied after the default, so when it is set it takes precedence.
-        if(androidOverride == ObjectState.Enabled)
+        ObjectState platformOverride = ObjectState.None;
+#if UNITY_ANDROID
+        platformOverride = androidOverride;
+#elif UNITY_TVOS
+        platformOverride = tvosOverride;
+#elif UNITY_IOS
+        platformOverride = iosOverrride;
+#endif
+        if(platformOverride == ObjectState.Enabled)
         {
             setState = true;
         }
-        else if(androidOverride == ObjectState.Disabled)
+        else if(platformOverride == ObjectState.Disabled)
         {
             setState = false;
         }
