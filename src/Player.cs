@@ -455,6 +455,8 @@ public class PlayerAchievementModel
 	public static PlayerAchievementModel Merge(PlayerAchievementModel primary, PlayerAchievementModel secondary)
 	{
 		PlayerAchievementModel merged = new PlayerAchievementModel(primary.data);
+		merged.goldEarnedInRaces = primary.goldEarnedInRaces;
+		merged.destructablesKilledInRaces = primary.destructablesKilledInRaces;
 
 		if (secondary.goldEarnedInRaces > merged.goldEarnedInRaces) {
 			merged.goldEarnedInRaces = secondary.goldEarnedInRaces;
