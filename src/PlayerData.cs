@@ -529,10 +529,12 @@ public class PlayerData
         // Assignment shares primary's list instance rather than copying it. The same holds for the
         // league list below.
         merged.lastBoughtOffersPerGameVersion = primary.lastBoughtOffersPerGameVersion;
+        merged.NumberOfTimesStartedAnyRace = primary.NumberOfTimesStartedAnyRace;
         merged.NumberOfTimesStartedDailyChallenge = primary.NumberOfTimesStartedDailyChallenge;
         merged.NumberOfTimesStartedNormalRace = primary.NumberOfTimesStartedNormalRace;
         merged.PreviousDailyChallengeLeaguesRanksUnlockedToday = primary.PreviousDailyChallengeLeaguesRanksUnlockedToday;
 
+        merged.QuestManagerSaveData = primary.QuestManagerSaveData;
         merged.PlayerSuperHeroPowerupSelection = PlayerSuperHeroPowerupSelectionModel.Merge(primary.PlayerSuperHeroPowerupSelection, secondary.PlayerSuperHeroPowerupSelection);
         merged.PlayerStatistics = PlayerStatisticsModel.Merge(primary.PlayerStatistics, secondary.PlayerStatistics);
         

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Tests.Start;
 using Tests.Support;
 using UnityEngine;
@@ -134,6 +135,10 @@ namespace Tests.Data
 				ServerData.Upload(fixture.Server, token, JsonUtility.ToJson(otherDevice, false));
 				PlayerData local = DataManager.PlayerData;
 				local.Currencies.AddGold(50, "Test", "Test", saveAutomatically: false);
+				// A race done today counts for the races quest, and the game saves.
+				Tests.Quests.QuestMenu.StartDayWith("Q_Races");
+				GameController.QuestManager.AddProgressForType(QuestType.RACES);
+				Singleton<GameController>.Instance.SavePlayerData();
 
 				bool? synced = Sync();
 
@@ -142,6 +147,7 @@ namespace Tests.Data
 				Assert.NotSame(local, merged);
 				Assert.Equal(1050, SavedPlayer.Gold(merged));
 				Assert.Contains("CH_Hero", SavedPlayer.Characters(merged));
+				Assert.Equal(1f / 3f, GameController.QuestManager.GetAllQuests().Single(q => q.Identifier == "Q_Races").Progress, 4);
 				Assert.Equal(1050, SavedPlayer.Gold(ServerData.Player(fixture.Server, token)));
 				Assert.True(EngineLoop.RunUntil(() => SavedPlayer.Gold(JsonUtility.FromJson<PlayerData>(File.ReadAllText(data.PlayerFile))) == 1050, 20));
 
