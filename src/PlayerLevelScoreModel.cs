@@ -186,6 +186,10 @@ public class PlayerLevelScoreModel
                 merged.levelScores[levelIndex].fastestTime = secondaryScores[i].fastestTime;
                 merged.levelScores[levelIndex].highScore = secondaryScores[i].highScore;
             }
+            if ( secondaryScores[i].didCollectDiamond )
+            {
+                merged.levelScores[levelIndex].didCollectDiamond = true;
+            }
         }
         return merged;
     }
@@ -216,17 +220,17 @@ public class PlayerLevelScoreModel
         switch ( selectedWorldIndex )
         {
             case 1:
-                for ( int i = 1; i < 20; i++ )
+                for ( int i = 1; i <= 20; i++ )
                     levelScores.Add( GetById( i ) );
 
                 break;
             case 2:
-                for ( int i = 21; i < 40; i++ )
+                for ( int i = 21; i <= 40; i++ )
                     levelScores.Add( GetById( i ) );
 
                 break;
             case 3:
-                for ( int i = 41; i < 60; i++ )
+                for ( int i = 41; i <= 60; i++ )
                     levelScores.Add( GetById( i ) );
 
                 break;
@@ -267,7 +271,7 @@ public class PlayerLevelScoreModel
 
     private int GetTotalLevelStarsForLevels( List<PlayerLevelScore> levelScores )
     {
-        int starCount = -1;
+        int starCount = 0;
         int levelsReached = 0;
         for ( int i = 0; i < levelScores.Count; i++ )
         {
@@ -277,9 +281,9 @@ public class PlayerLevelScoreModel
             starCount += DataSheet.Levels.GetLevelStarCountByTime( score.levelIdentifier, score.fastestTime );
         }
 
-        if ( starCount == -1 && levelsReached > 0 )
+        if ( levelsReached == 0 )
         {
-            starCount = 0;
+            starCount = -1;
         }
 
         if ( UphillRushConsoleCommands.StarCountCheatValue != 0 )
