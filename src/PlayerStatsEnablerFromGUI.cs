@@ -17,11 +17,11 @@ public class PlayerStatsEnablerFromGUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Holding M and pressing C wipes PlayerPrefs and resets the saved player data.
+    /// In the editor or a debug build, holding M and pressing C wipes PlayerPrefs and resets the saved player data.
     /// </summary>
     void Update()
     {
-        if (Input.GetKey(KeyCode.M) && Input.GetKeyDown(KeyCode.C))
+        if ((Application.isEditor || Debug.isDebugBuild) && Input.GetKey(KeyCode.M) && Input.GetKeyDown(KeyCode.C))
         {
             Debug.Log("手动清除数据");
             PlayerPrefs.DeleteAll();
