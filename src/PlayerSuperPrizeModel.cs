@@ -61,8 +61,8 @@ public class PlayerSuperPrizeModel
     }
 
     /// <summary>
-    /// Keeps the larger time, and ties go to primary. Only the time is merged; the result's
-    /// timestamp stays at its default.
+    /// Keeps the larger time, and ties go to primary. The result's timestamp is the later
+    /// of the two saved timestamps.
     /// </summary>
     public static PlayerSuperPrizeModel Merge(PlayerSuperPrizeModel primary, PlayerSuperPrizeModel secondary)
     {
@@ -77,6 +77,8 @@ public class PlayerSuperPrizeModel
         {
             result.savedSPTime = secondary.savedSPTime; // Update if necessary
         }
+
+        result.lastSavedSPTimestamp = Math.Max((long)primary.lastSavedSPTimestamp, (long)secondary.lastSavedSPTimestamp);
 
         return result;
     }
