@@ -212,6 +212,8 @@ public class PopupReplayViewController : TSViewController
     internal void SetStatData(DailyChallengeCellData cellData)
     {
         this.cellData = cellData;
+        // Read before the popup is enabled, so OnEnable sees the ad settings flags.
+        UpdateValues();
     }
 
     #endregion Public functions
