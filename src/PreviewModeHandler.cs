@@ -510,19 +510,24 @@ public class PreviewModeHandler : SingleSceneSingleton<PreviewModeHandler>
         }
 
         System.Random rnd = new System.Random();
+        Dictionary<DataCharacter, int> randomKeys = new Dictionary<DataCharacter, int>();
+        foreach (DataCharacter character in allCharacters)
+        {
+            randomKeys[character] = rnd.Next();
+        }
 
-        // Pairs of the same sex get a random comparison result of -1 or 0, since the upper bound
-        // of Next is exclusive. The sex order is ascending or descending depending on the player's
+        // Pairs of the same sex are ordered by a random key drawn once per character. The sex
+        // order is ascending or descending depending on the player's
         // selected sex.
         if ((Sex)this.PlayerData.CharacterSkinSelections.GetSelectedSex() == Sex.Male)
         {
-            charactersInPriority.Sort((x, y) => x.sex == y.sex ? rnd.Next(-1, 1) : x.sex.CompareTo(y.sex));
-            charactersNotInPriority.Sort((x, y) => x.sex == y.sex ? rnd.Next(-1, 1) : x.sex.CompareTo(y.sex));
+            charactersInPriority.Sort((x, y) => x.sex == y.sex ? randomKeys[x].CompareTo(randomKeys[y]) : x.sex.CompareTo(y.sex));
+            charactersNotInPriority.Sort((x, y) => x.sex == y.sex ? randomKeys[x].CompareTo(randomKeys[y]) : x.sex.CompareTo(y.sex));
         }
         else
         {
-            charactersInPriority.Sort((x, y) => x.sex == y.sex ? rnd.Next(-1, 1) : y.sex.CompareTo(x.sex));
-            charactersNotInPriority.Sort((x, y) => x.sex == y.sex ? rnd.Next(-1, 1) : y.sex.CompareTo(x.sex));
+            charactersInPriority.Sort((x, y) => x.sex == y.sex ? randomKeys[x].CompareTo(randomKeys[y]) : y.sex.CompareTo(x.sex));
+            charactersNotInPriority.Sort((x, y) => x.sex == y.sex ? randomKeys[x].CompareTo(randomKeys[y]) : y.sex.CompareTo(x.sex));
         }
 
         charactersInPriority.AddRange(charactersNotInPriority);
@@ -572,9 +577,14 @@ public class PreviewModeHandler : SingleSceneSingleton<PreviewModeHandler>
         }
 
         System.Random rnd = new System.Random();
-        // Rides have no sex, so only the random comparison orders them within each group.
-        ridesInPriority.Sort((x, y) => rnd.Next(-1, 1));
-        ridesNotInPriority.Sort((x, y) => rnd.Next(-1, 1));
+        Dictionary<DataRide, int> randomKeys = new Dictionary<DataRide, int>();
+        foreach (DataRide ride in allRides)
+        {
+            randomKeys[ride] = rnd.Next();
+        }
+        // Rides have no sex, so only a random key orders them within each group.
+        ridesInPriority.Sort((x, y) => randomKeys[x].CompareTo(randomKeys[y]));
+        ridesNotInPriority.Sort((x, y) => randomKeys[x].CompareTo(randomKeys[y]));
 
         ridesInPriority.AddRange(ridesNotInPriority);
         // Chunk them in pieces so that we only load like 10 at a time.
@@ -719,6 +729,10 @@ public class PreviewModeHandler : SingleSceneSingleton<PreviewModeHandler>
                     ResourceLoader.Instance.Load("Player/Characters/" + identifier, this.OnCharacterLoaded);
                 }
             }
+            if (this.characterLoadRequests == 0)
+            {
+                this.hasLoadedCharacter = true;
+            }
         }
 
         if (this.ridesInPack.Count == 0)
@@ -754,6 +768,10 @@ public class PreviewModeHandler : SingleSceneSingleton<PreviewModeHandler>
                     this.rideLoadRequests++;
                     ResourceLoader.Instance.Load("Player/Rides/" + identifier, this.OnRideLoaded);
                 }
+            }
+            if (this.rideLoadRequests == 0)
+            {
+                this.hasLoadedRide = true;
             }
         }
     }
