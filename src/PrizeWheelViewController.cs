@@ -29,7 +29,7 @@ public sealed class PrizeWheelViewController : TSViewController {
 	}
 
     public override void ViewDidDisappear(bool animated) {
-        base.ViewWillDisappear(animated);
+        base.ViewDidDisappear(animated);
        
         PackHighlightEffect.SetHighlightEffect(true);
     }
