@@ -116,8 +116,8 @@ public static class RemoteSettingsUtil
 		StarterPackOfferEnabledCountries = RemoteSettings.GetString(STARTERPACK_OFFER_ENABLED_COUNTRIES, string.Empty);
 		StarterPackOfferEnabledForAllCountries = RemoteSettings.GetBool(STARTERPACK_OFFER_ENABLED_ALL_COUNTRIES, false);
 		ShouldPromoteVIPTest = RemoteSettings.GetBool(VIP_PROMOTION_AB_TEST, true);
-		ShouldScheduleNewQuestNotification = RemoteSettings.GetBool(DISABLE_NEW_QUEST_NOTIFICATION, false);
-		ShouldScheduleQuestRewardNotification = RemoteSettings.GetBool(DISABLE_QUEST_REWARD_NOTIFICATION, false);
+		ShouldScheduleNewQuestNotification = !RemoteSettings.GetBool(DISABLE_NEW_QUEST_NOTIFICATION, false);
+		ShouldScheduleQuestRewardNotification = !RemoteSettings.GetBool(DISABLE_QUEST_REWARD_NOTIFICATION, false);
 		DisablePopupsWhenComingFromMainMenu = RemoteSettings.GetBool(DISABLE_POPUPS_WHEN_COMING_FROM_MAINMENU, true);
 		DataSheetIdentifier = RemoteSettings.GetString(DATASHEET_IDENTIFIER, string.Empty);
 		// No default is passed here, so a missing key gives 0, and false for the bool below.
