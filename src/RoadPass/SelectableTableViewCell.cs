@@ -269,9 +269,9 @@ namespace RoadPass
 										mainImage.rectTransform.sizeDelta = new Vector2(256, sprite.texture.height);
 									} else {
 										// Width and height are swapped for the rotated sprite, so
-										// 512×256 becomes 256×512. It is also stored so OnDisable
-										// keeps this size.
-										mainImage.rectTransform.sizeDelta = originalSizeDelta = new Vector2(sprite.texture.height, sprite.texture.width);
+										// 512×256 becomes 256×512. OnDisable restores the designed
+										// size.
+										mainImage.rectTransform.sizeDelta = new Vector2(sprite.texture.height, sprite.texture.width);
 									}
 								}
 							}
