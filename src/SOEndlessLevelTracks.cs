@@ -15,7 +15,7 @@ public class SOEndlessLevelTracks : ScriptableObject
 	public EndlessLevelTrackPool[] pools;
 
 	/// <summary>
-	/// Picks tracksToReturn distinct track names, with an equal share from each pool in pool order.
+	/// Picks up to tracksToReturn distinct track names, with an equal share from each pool in pool order.
 	/// For example, 10 tracks over 3 pools takes 3, 3 and 4. Pools must not be empty.
 	/// </summary>
 	public string[] GetPoolsTracksInRandomOrder(int tracksToReturn)
@@ -34,6 +34,13 @@ public class SOEndlessLevelTracks : ScriptableObject
 
 			if (poolI == poolsCount - 1) // if this is last pool, we should get more tracks
 				allowedFromPoolCount += restCount;
+
+			// a pool cannot give more new names than it holds
+			List<string> newInPool = new List<string>();
+			foreach (string poolTrack in pool.tracks)
+				if (!outputVictory.Contains(poolTrack) && !newInPool.Contains(poolTrack))
+					newInPool.Add(poolTrack);
+			allowedFromPoolCount = Mathf.Min(allowedFromPoolCount, newInPool.Count);
 
 			// if we didn't get wanted count of tracks from pool, continue trying
 			while (wantedToGetFromPoolCount < allowedFromPoolCount)
