@@ -164,7 +164,7 @@ public class SelectionStartController : MonoBehaviour
             if (showForcedRecommendedRideOrCharacterAfterXLevels != -1 && !PlayerData.HasUsedForcedTryoutToday)
             {
                 string rideId = DataSheet.Settings.Get("forced_recommended_ride_or_character_male");
-                string charId = DataSheet.Settings.Get("forced_recommended_ride_or_character_male");
+                string charId = DataSheet.Settings.Get("forced_recommended_ride_or_character_female");
                 bool hasRide = PlayerData.RideUnlocks.HasUnlocked(rideId) || PlayerData.RideUnlocks.HasUnlocked(charId);
                 bool hasCharacter = PlayerData.CharacterUnlocks.HasUnlocked(rideId) || PlayerData.CharacterUnlocks.HasUnlocked(charId);
 
