@@ -80,7 +80,8 @@ public class SocialAchievements : Singleton<SocialAchievements>
 				else
 				{
 					// Complete means the platform shows at least 100 percent.
-					callback((achievements.FindSafe((IAchievement i) => i.id == value).percentCompleted >= 100.0) ? true : false);
+					IAchievement achievement = achievements.FindSafe((IAchievement i) => i.id == value);
+					callback((achievement != null && achievement.percentCompleted >= 100.0) ? true : false);
 				}
 			}));
 		}
