@@ -132,7 +132,10 @@ public class StatBlocksContainer : MonoBehaviour
 		objectUpgradeNotMax.SetActive(!adIsAvailable && !hasMaxStats);
 		objectUpgradeFree.SetActive(adIsAvailable && !hasMaxStats);
 		// Overrides the cost-based visibility set in UpdateBlocks.
-		objectGoldPrizeContainer.SetActive(!hasMaxStats);
+		if (objectGoldPrizeContainer != null)
+		{
+			objectGoldPrizeContainer.SetActive(!hasMaxStats);
+		}
 	}
 
 	private IEnumerator StartBlockFillRoutine(int targetStatValue, int recommendedStatValue)
@@ -164,7 +167,7 @@ public class StatBlocksContainer : MonoBehaviour
 		enoughFillRoutine = StartCoroutine(FillRoutine(enoughStat, currentYellow, targetYellow, stepFill, blockFillrateDelay));
 		missingFillRoutine = StartCoroutine(FillRoutine(missingStat, currentRed, recommendedStatValue, stepFill, blockFillrateDelay));
 		extraFillRoutine = StartCoroutine(FillRoutine(extraStat, currentGreen, targetStatValue, stepFill, blockFillrateDelay));
-		textUpdateRoutine = StartCoroutine(UpdateTextRoutine(currentGreen, targetStatValue, targetStatValue, blockFillrateDelay));
+		textUpdateRoutine = StartCoroutine(UpdateTextRoutine(currentGreen, targetStatValue, recommendedStatValue, blockFillrateDelay));
 		// Yielding a Coroutine waits until it ends, so the stored values change only after all
 		// four finish. If a newer call stops this routine first, the stored values keep the older
 		// targets.
