@@ -19,7 +19,7 @@ public class SuperPrize : Singleton<SuperPrize>
 
 	void Start()
 	{
-		PlayerData.SuperPrize.ResetTime();
+		ValidateTimestamp();
 	}
 
 	void OnApplicationPause(bool isPaused)
