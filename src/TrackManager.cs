@@ -827,9 +827,9 @@ public class TrackManager : SingleSceneSingleton<TrackManager>
 			}
 		}
 
-		// Renumbering is skipped only when the list is non-empty and every order is -1. Otherwise
-		// orders are reassigned 0, 1, 2... from left to right by world x.
-		if (cachedCheckpoints.Exists(x => x.owner.Data.CheckPointOrder != 0) && !cachedCheckpoints.Exists(x => x.owner.Data.CheckPointOrder != -1))
+		// Renumbering is skipped when the orders are already set, meaning they are neither all 0
+		// nor all -1. Otherwise orders are reassigned 0, 1, 2... from left to right by world x.
+		if (cachedCheckpoints.Exists(x => x.owner.Data.CheckPointOrder != 0) && cachedCheckpoints.Exists(x => x.owner.Data.CheckPointOrder != -1))
 			return;
 		cachedCheckpoints.Sort((x,y) =>
 		{
