@@ -123,6 +123,7 @@ public class TrackPiece : Piece
                 other.Neighbors[1 - end] = null;
                 other.Rebuild();
                     this.Data.Neighbors[end] = string.Empty;
+                this.Neighbors[end] = null;
             }
         }
 
