@@ -103,6 +103,9 @@ public class UnderLine : MonoBehaviour
             return;
 
         if (lineGameObject == null)
+            lineGameObject = GetUnderlineObject();
+
+        if (lineGameObject == null)
             return;
 
         if (!Underline)
