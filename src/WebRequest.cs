@@ -194,6 +194,7 @@ public class WebRequest<T> : CustomYieldInstruction where T : class
          this.currentRequestOperation = null;
       }
       this.currentWebResponse = null;
+      this.createFailed = true;
    }
 
    public override bool keepWaiting
