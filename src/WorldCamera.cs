@@ -42,6 +42,7 @@ public class WorldCamera : SingleSceneSingleton<WorldCamera>
       targetPositionSmooth = Vector3.Lerp(targetPositionSmooth, targetPosition, factor);
       // Two chained lerps: the camera follows the smoothed target, which follows the real target.
       transform.localPosition = Vector3.Lerp(transform.localPosition, targetPositionSmooth, factor);
-      lastTargetPosition = targetPosition;
+      if (transform.localPosition == targetPosition)
+         lastTargetPosition = targetPosition;
    }
 }
