@@ -98,7 +98,11 @@ public sealed class DownloadLevelCreatorViewController : LevelCreatorViewControl
         WebResponse<UCLDownloadResponse> response = request.GetResponse();
         // Known error keys get specific popups and anything else gets the generic one.
         // latestContent stays null on error.
-        if (!string.IsNullOrEmpty(response.Error))
+        if (response == null)
+        {
+            PopupUtil.Show("error_generic", null, true);
+        }
+        else if (!string.IsNullOrEmpty(response.Error))
         {
             if (response.Error == "invalid_key")
             {
