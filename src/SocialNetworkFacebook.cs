@@ -151,7 +151,7 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
     {
         WebResponse<LoginResponse> response = activeLoginRequest.GetResponse();
         // Success needs both an empty error and a parsed body.
-        if( string.IsNullOrEmpty( response.Error ) && response.content != null )
+        if( response != null && string.IsNullOrEmpty( response.Error ) && response.content != null )
         {
             LoginResponse data = response.content;
             GameController.PlayerData.SetLoginToken( data.LoginToken );
@@ -174,7 +174,7 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
 
             RaiseLoginCallback( null );
         }
-        else if( response.Error == "invalid_access_token" )
+        else if( response != null && response.Error == "invalid_access_token" )
         {
             // Clear login token so that new is received on next login attempt
             GameController.PlayerData.SetLoginToken( null );
@@ -185,7 +185,7 @@ public sealed class SocialNetworkFacebook : BaseSocialNetwork
         }
         else
         {
-            RaiseLoginCallback( response.Error );
+            RaiseLoginCallback( response != null ? response.Error : "exception" );
         }
 
         // Cleared on every path so that LoadingUpdate never handles the same response twice.
