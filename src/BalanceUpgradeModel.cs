@@ -22,7 +22,7 @@ public class BalanceUpgradeModel : DataSheetModel<BalanceUpgradeRecord, BalanceU
     /// </summary>
     public BalanceUpgradeRecord GetDataSheetRecord(int upgradeLevel)
     {
-        BalanceUpgradeRecord upgradeRecord = (BalanceUpgradeRecord)dataSheetRecords.Values.FindSafe(i => i.upgradeLevel == upgradeLevel);
+        BalanceUpgradeRecord upgradeRecord = dataSheetRecords.Values.FindSafe(i => i.upgradeLevel == upgradeLevel);
         if (upgradeRecord != null)
         {
             return upgradeRecord;

@@ -23,7 +23,7 @@ public class BoostUpgradeModel : DataSheetModel<BoostUpgradeRecord, BoostUpgrade
     /// </summary>
     public BoostUpgradeRecord GetDataSheetRecord(int upgradeLevel)
     {
-        BoostUpgradeRecord upgradeRecord = (BoostUpgradeRecord)dataSheetRecords.Values.FindSafe(i => i.upgradeLevel == upgradeLevel);
+        BoostUpgradeRecord upgradeRecord = dataSheetRecords.Values.FindSafe(i => i.upgradeLevel == upgradeLevel);
         if (upgradeRecord != null)
         {
             return upgradeRecord;

@@ -197,7 +197,7 @@ public class DataReward
       }
       else
       {
-        superHeroAmount = (int)amount;
+        superHeroAmount = amount;
       }
     }
     else if (type == "PU_Shield")
@@ -208,7 +208,7 @@ public class DataReward
       }
       else
       {
-        shieldAmount = (int)amount;
+        shieldAmount = amount;
       }
     }
     else if (type == "PU_CoinDoubler")

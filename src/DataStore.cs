@@ -140,7 +140,7 @@ public class DataSpecialOfferModel
         };
         // Example: a ride costing 200 diamonds with the setting at 25 gives 0.25, so the offer
         // costs 50.
-        int amount = Mathf.RoundToInt((float)num * num2);
+        int amount = Mathf.RoundToInt(num * num2);
         dataSpecialOffer.RewardData = rewardData;
         dataSpecialOffer.NoAdsCost = new URCurrency(CurrencyType.Diamonds, amount);
         return dataSpecialOffer;

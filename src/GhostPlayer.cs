@@ -754,7 +754,7 @@ public class GhostPlayer : MonoBehaviour, IPlayer
         int sampleCount = 300;
         for (int sample = 0; sample < sampleCount; sample++)
         {
-            float posInGhostCurve = (float) sample / (float) sampleCount;
+            float posInGhostCurve = sample / (float) sampleCount;
             float posX = ghostBreakCurve.Evaluate(posInGhostCurve);
 
             playDeathList.Add(new Vector3(posX, 0, 0));
@@ -912,7 +912,7 @@ public class GhostPlayer : MonoBehaviour, IPlayer
         int sampleCount = 300;
         for (int sample = 0; sample < sampleCount; sample++)
         {
-            float posInGhostCurve = (float) sample / (float) sampleCount;
+            float posInGhostCurve = sample / (float) sampleCount;
             float posX = curves.posX.Evaluate(posInGhostCurve);
             float posY = curves.posY.Evaluate(posInGhostCurve);
             float posZ = curves.posZ.Evaluate(posInGhostCurve);

@@ -314,7 +314,7 @@ public class IAPStoreView : MonoBehaviour
     public void OnPurchaseButtonClick ( )
     {
         Debug.LogError ( "my专属log----iap：" + iap );
-        switch ( ( string ) iap )
+        switch (iap)
         {
             case "com.thrillrush.diamondpack2":
                 UnityCallSDK.Instance.FreeGems ( () => {

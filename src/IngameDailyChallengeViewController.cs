@@ -231,7 +231,7 @@ public class IngameDailyChallengeViewController : TSViewController {
             {
                 // For example, 500 gold held plus a 200 jackpot gives 700.
                 int goalGoldAmount = intitialGoldAmount + jackpotAmount;
-                playerGoldAmountText.text = ((int)goalGoldAmount).ToString();
+                playerGoldAmountText.text = goalGoldAmount.ToString();
                 GUIUtil.PlayTextCountAnimation(playerGoldAmountText, intitialGoldAmount, goalGoldAmount, 1f, this.ValueToIntString);
                 GUIUtil.PlayTextCountAnimation(goldFlyText, 0, jackpotAmount, 1f, this.ValueToIntString);
                 this.PlayerData.Currencies.AddGold(jackpotAmount, "Daily Challenge Ante", "Game Results", string.Empty, true, true, true);
@@ -257,7 +257,7 @@ public class IngameDailyChallengeViewController : TSViewController {
                 // A draw pays half the jackpot, rounded by Mathf.RoundToInt (round half to even).
                 // A jackpot of 25 gives 12, and 35 gives 18.
                 int goalGoldAmount = intitialGoldAmount + Mathf.RoundToInt(jackpotAmount * 0.5f);
-                playerGoldAmountText.text = ((int)goalGoldAmount).ToString();
+                playerGoldAmountText.text = goalGoldAmount.ToString();
                 GUIUtil.PlayTextCountAnimation(playerGoldAmountText, intitialGoldAmount, goalGoldAmount, 1f, this.ValueToIntString);
                 GUIUtil.PlayTextCountAnimation(goldFlyText, 0, Mathf.RoundToInt(jackpotAmount * 0.5f), 1f, this.ValueToIntString);
                 this.PlayerData.Currencies.AddGold(Mathf.RoundToInt(jackpotAmount * 0.5f), "Daily Challenge Ante", "Game Results", string.Empty, true, true, true);

@@ -115,9 +115,9 @@ public class DataLevelModel
             return 0;
         }
 
-        if(time <= (float)level.star3ScoreRequired) return 3;
-        if(time <= (float)level.star2ScoreRequired) return 2;	
-        if(time <= (float)level.star1ScoreRequired) return 1;
+        if(time <= level.star3ScoreRequired) return 3;
+        if(time <= level.star2ScoreRequired) return 2;	
+        if(time <= level.star1ScoreRequired) return 1;
 
         return 0;
     }
@@ -158,8 +158,8 @@ public class DataLevelModel
         // The order is star1, star2, star3. An unknown level gives three zeros.
         return new[]
         {
-            (long)level.star1ScoreRequired,
-            (long)level.star2ScoreRequired,
+            level.star1ScoreRequired,
+            level.star2ScoreRequired,
             (long)level.star3ScoreRequired
         };
     }
@@ -391,7 +391,7 @@ public class DataLevelModel
             return this.DataSheet.Levels.GetRecommendedCharacterById(levelIndex);
         }
 
-        var isFemale = (int)selectedCharacter.sex == (int)Sex.Female;
+        var isFemale = selectedCharacter.sex == Sex.Female;
         var recommendedCharacterId = isFemale ? GetRecommendedFemaleCharacterById(levelIndex) : GetRecommendedMaleCharacterById(levelIndex);
 
         //if the recommended character is not the same as selected, return it.

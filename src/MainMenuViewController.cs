@@ -924,7 +924,7 @@ public sealed class MainMenuViewController : TSViewController
 		}
         // On Android Back does nothing on this screen. Other platforms defer to the base
         // implementation.
-        if ((int) Constants.OPERATING_TYPE == (int) OperatingType.Android)
+        if (Constants.OPERATING_TYPE == OperatingType.Android)
         {
                 
         }

@@ -221,7 +221,7 @@ public class Player : MonoBehaviour, IPlayer
 
 			// Unity's Destroy is deferred to the end of the frame, so the old ride still exists
 			// while the new one is set up.
-			var go = (GameObject)UnityEngine.Object.Instantiate(ridePrefab, rideContainer.transform);
+			var go = UnityEngine.Object.Instantiate(ridePrefab, rideContainer.transform);
 			RideInstance = go.GetComponent<Ride>();
 
 			RideInstance.UpdateStats(rideIdentifier);

@@ -519,7 +519,7 @@ public class PreviewModeHandler : SingleSceneSingleton<PreviewModeHandler>
         // Pairs of the same sex are ordered by a random key drawn once per character. The sex
         // order is ascending or descending depending on the player's
         // selected sex.
-        if ((Sex)this.PlayerData.CharacterSkinSelections.GetSelectedSex() == Sex.Male)
+        if (this.PlayerData.CharacterSkinSelections.GetSelectedSex() == Sex.Male)
         {
             charactersInPriority.Sort((x, y) => x.sex == y.sex ? randomKeys[x].CompareTo(randomKeys[y]) : x.sex.CompareTo(y.sex));
             charactersNotInPriority.Sort((x, y) => x.sex == y.sex ? randomKeys[x].CompareTo(randomKeys[y]) : x.sex.CompareTo(y.sex));

@@ -43,7 +43,7 @@ public class RecordingContainerBinary
 		binForm.Binder = new RecordingBinder();
 		memStream.Write(arrBytes, 0, arrBytes.Length);
 		memStream.Seek(0, SeekOrigin.Begin);
-		System.Object obj = (System.Object)binForm.Deserialize(memStream);
+		System.Object obj = binForm.Deserialize(memStream);
 		RecordingContainerBinary data = obj as RecordingContainerBinary;
 
 		// A missing checkpoint array becomes empty, never null.

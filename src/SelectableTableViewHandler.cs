@@ -171,7 +171,7 @@ public sealed class SelectableTableViewHandler : MonoBehaviour, IEnhancedScrolle
 					while (enumerator.MoveNext())
 					{
 						DataCharacter item = enumerator.Current;
-						this.selectables.Add((DataSelectable)item);
+						this.selectables.Add(item);
 					}
 				}
 			}
@@ -187,7 +187,7 @@ public sealed class SelectableTableViewHandler : MonoBehaviour, IEnhancedScrolle
 				while (enumerator2.MoveNext())
 				{
 					DataRide item2 = enumerator2.Current;
-					this.selectables.Add((DataSelectable)item2);
+					this.selectables.Add(item2);
 				}
 			}
 		}

@@ -8,15 +8,15 @@ public abstract class SingleSceneSingleton<T> : MonoBehaviour where T : MonoBeha
 	{
 		get
 		{
-			if ((Object)_instance == (Object)null)
+			if (_instance == null)
 			{
-				Debug.LogWarning((object)"SingleSceneSingleton::Instance is not set! Did you implement the SetSingleton function properly? It is called in Awake()");
+				Debug.LogWarning("SingleSceneSingleton::Instance is not set! Did you implement the SetSingleton function properly? It is called in Awake()");
 			}
 			return _instance;
 		}
 	}
 
-	public static bool Exists => (Object)_instance != (Object)null;
+	public static bool Exists => _instance != null;
 
 	/// <summary>
 	/// The first owner wins and later ones are ignored while it lives; subclasses call this from
@@ -35,7 +35,7 @@ public abstract class SingleSceneSingleton<T> : MonoBehaviour where T : MonoBeha
 	protected virtual void OnDestroy()
 	{
 		// Only the registered instance clears the slot, so destroying a duplicate leaves it.
-		if ((Object)_instance != (Object)this)
+		if (_instance != this)
 		{
 			return;
 		}

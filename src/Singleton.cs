@@ -12,7 +12,7 @@ public class Singleton<T> : MonoBehaviour where T : Component
 		{
 			// ReferenceEquals skips Unity's destroyed-object check, so only a true null creates a
 			// new instance.
-			if (ReferenceEquals((object)instance, (object)null) && !applicationIsQuitting)
+			if (ReferenceEquals(instance, null) && !applicationIsQuitting)
 			{
 				Init();
 			}
@@ -20,7 +20,7 @@ public class Singleton<T> : MonoBehaviour where T : Component
 		}
 	}
 
-	public static bool Exists => !ReferenceEquals((object)instance, (object)null);
+	public static bool Exists => !ReferenceEquals(instance, null);
 
 	public virtual void OnDestroy()
 	{
@@ -34,6 +34,6 @@ public class Singleton<T> : MonoBehaviour where T : Component
 		instance = gameObject.AddComponent<T>();
 		gameObject.name = typeof(T).ToString();
 		// Survives scene loads.
-		Object.DontDestroyOnLoad((Object)gameObject);
+		Object.DontDestroyOnLoad(gameObject);
 	}
 }

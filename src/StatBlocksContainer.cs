@@ -225,7 +225,7 @@ public class StatBlocksContainer : MonoBehaviour
 				startValue--;
 			}
 			// Each block is 0.05 of the bar, so 7 blocks give 0.35.
-			bar.fillAmount = (float)startValue * stepFill;
+			bar.fillAmount = startValue * stepFill;
 			yield return CoroutineUtil.WaitForSecondsRealtime(delay);
 		}
 	}

@@ -114,11 +114,11 @@ public class WebRequest<T> : CustomYieldInstruction where T : class
             // parsed as JSON.
             if (this.currentRequestOperation.webRequest.isNetworkError)
             {
-               this.currentWebResponse = new WebResponse<T> ((long)this.currentRequestOperation.webRequest.responseCode, this.currentRequestOperation.webRequest.error);
+               this.currentWebResponse = new WebResponse<T> (this.currentRequestOperation.webRequest.responseCode, this.currentRequestOperation.webRequest.error);
             }
             else
             {
-               this.currentWebResponse = this.ParseResponse ((long)this.currentRequestOperation.webRequest.responseCode, this.currentRequestOperation.webRequest.downloadHandler.text);
+               this.currentWebResponse = this.ParseResponse (this.currentRequestOperation.webRequest.responseCode, this.currentRequestOperation.webRequest.downloadHandler.text);
             }
          }
       }

@@ -89,7 +89,7 @@ namespace Topology
             Vector3 prev = Evaluate(0.0);
             for (int i = 1; i <= lengthSamples; i++)
             {
-                Vector3 curr = Evaluate((double)i / (double)lengthSamples);
+                Vector3 curr = Evaluate(i / (double)lengthSamples);
                 result += Vector3.Distance(prev, curr);
                 prev = curr;
             }
@@ -229,7 +229,7 @@ namespace Topology
             for (int ci = 1; ci <= resolutionED; ci++)
             {
                 Vector3 p = prevPoint;
-                prevPoint = Evaluate((double)ci / (double)resolutionED);
+                prevPoint = Evaluate(ci / (double)resolutionED);
 
                 arcTableED[ci] = arcTableED[ci - 1] + Vector3.Distance(p, prevPoint);
             }
@@ -250,12 +250,12 @@ namespace Topology
                 float from = arcTableED[sti];
                 float to = arcTableED[sti + 1];
 
-                for (double arc = (double)fi / (double)resolutionED * Length; arc <= to; arc = (double)(++fi) / (double)resolutionED * Length)
+                for (double arc = fi / (double)resolutionED * Length; arc <= to; arc = ++fi / (double)resolutionED * Length)
                 {
                     double hw = (arc - from) / (to - from);
                     // Linearly interpolates the parameter across the span from sti/256 to
                     // (sti+1)/256.
-                    double t = ((double)sti * (1.0 - hw) + (sti + 1) * hw) / resolutionED;
+                    double t = (sti * (1.0 - hw) + (sti + 1) * hw) / resolutionED;
 
                     samplesED[fi] = EvaluateUpFrame(t);
                 }
