@@ -314,20 +314,20 @@ public class DataRideModel
 	/// </summary>
 	public bool CheckRecommendedStats(string identifier, int levelIndex)
 	{
-		int rideValue = PlayerData.RideUnlocks.GetAccelerationRecord(identifier).upgradeLevel;
-		int rideValue2 = PlayerData.RideUnlocks.GetSpeedRecord(identifier).upgradeLevel;
-		int rideValue3 = PlayerData.RideUnlocks.GetStrengthRecord(identifier).upgradeLevel;
+		int accelerationLevel = PlayerData.RideUnlocks.GetAccelerationRecord(identifier).upgradeLevel;
+		int speedLevel = PlayerData.RideUnlocks.GetSpeedRecord(identifier).upgradeLevel;
+		int strengthLevel = PlayerData.RideUnlocks.GetStrengthRecord(identifier).upgradeLevel;
 		int recommendedAccelerationById = DataSheet.Levels.GetRecommendedAccelerationById(levelIndex);
 		int recommendedSpeedById = DataSheet.Levels.GetRecommendedSpeedById(levelIndex);
 		int recommendedStrengthById = DataSheet.Levels.GetRecommendedStrengthById(levelIndex);
-		bool flag = HasEnough(rideValue, recommendedAccelerationById);
-		bool flag2 = HasEnough(rideValue2, recommendedSpeedById);
-		bool flag3 = HasEnough(rideValue3, recommendedStrengthById);
-		if (!flag || !flag3)
+		bool hasAcceleration = HasEnough(accelerationLevel, recommendedAccelerationById);
+		bool hasSpeed = HasEnough(speedLevel, recommendedSpeedById);
+		bool hasStrength = HasEnough(strengthLevel, recommendedStrengthById);
+		if (!hasAcceleration || !hasStrength)
 		{
 			return false;
 		}
-		return flag2;
+		return hasSpeed;
 	}
 
 	/// <summary>
@@ -339,13 +339,13 @@ public class DataRideModel
 		bool result = true;
 		for (int i = 0; i < 20; i++)
 		{
-			bool flag = false;
-			int num = rideValue - i;
-			if (num <= 0 && i < recommendedValue)
+			bool isMissing = false;
+			int levelsLeft = rideValue - i;
+			if (levelsLeft <= 0 && i < recommendedValue)
 			{
-				flag = true;
+				isMissing = true;
 			}
-			if (flag)
+			if (isMissing)
 			{
 				result = false;
 			}

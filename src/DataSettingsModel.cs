@@ -115,14 +115,14 @@ public class DataSettingsModel
 	/// </summary>
 	public long[] GetUCLStarRequirements()
 	{
-		string text = Get("ucl_star1_requirement");
-		string text2 = Get("ucl_star2_requirement");
-		string text3 = Get("ucl_star3_requirement");
-		long[] array = new long[3];
-		long.TryParse(text, out array[0]);
-		long.TryParse(text2, out array[1]);
-		long.TryParse(text3, out array[2]);
-		return array;
+		string star1Text = Get("ucl_star1_requirement");
+		string star2Text = Get("ucl_star2_requirement");
+		string star3Text = Get("ucl_star3_requirement");
+		long[] requirements = new long[3];
+		long.TryParse(star1Text, out requirements[0]);
+		long.TryParse(star2Text, out requirements[1]);
+		long.TryParse(star3Text, out requirements[2]);
+		return requirements;
 	}
 
 	/// <summary>
@@ -132,13 +132,13 @@ public class DataSettingsModel
 	public int GetNumberInCommaSeparatedString(string key, int index)
 	{
 		string source = Get(key);
-		string[] array = SeparateStringByComma(source);
-		if (array == null || index > array.Length - 1)
+		string[] numbers = SeparateStringByComma(source);
+		if (numbers == null || index > numbers.Length - 1)
 		{
 			return -1;
 		}
 		int result = -1;
-		int.TryParse(array[index], out result);
+		int.TryParse(numbers[index], out result);
 		return result;
 	}
 
@@ -148,25 +148,25 @@ public class DataSettingsModel
 	/// </summary>
 	public PromoType GetPromotypeForIndex(int index)
 	{
-		string text = RemoteSettingsUtil.PromoTypeOrderPerLevel;
-		if (string.IsNullOrEmpty(text))
+		string order = RemoteSettingsUtil.PromoTypeOrderPerLevel;
+		if (string.IsNullOrEmpty(order))
 		{
-			text = Get("promotypes_order_per_level");
+			order = Get("promotypes_order_per_level");
 		}
-		string[] array = SeparateStringByComma(text);
-		if (array == null)
+		string[] promoCodes = SeparateStringByComma(order);
+		if (promoCodes == null)
 		{
 			return PromoType.Unkown;
 		}
-		if (index > array.Length - 1)
+		if (index > promoCodes.Length - 1)
 		{
-			index %= array.Length;
+			index %= promoCodes.Length;
 		}
-		string text2 = array[index];
-		if (text2 != null)
+		string promoCode = promoCodes[index];
+		if (promoCode != null)
 		{
 
-            switch (text2)
+            switch (promoCode)
             {
                 case "ANIMATEDPACK":
                     return PromoType.AnimatedPack;
@@ -192,32 +192,32 @@ public class DataSettingsModel
 	/// </summary>
 	public PromoType GetRewardedAdForIndex(int index)
 	{
-		string text = Get("promotypes_rewarded_ads_order");
-		string[] array = SeparateStringByComma(text);
-		if (array == null)
+		string order = Get("promotypes_rewarded_ads_order");
+		string[] promoCodes = SeparateStringByComma(order);
+		if (promoCodes == null)
 		{
 			return PromoType.Unkown;
 		}
-		if (index > array.Length - 1)
+		if (index > promoCodes.Length - 1)
 		{
-			index %= array.Length;
+			index %= promoCodes.Length;
 		}
-		string a = array[index];
-		if (a != null)
+		string promoCode = promoCodes[index];
+		if (promoCode != null)
 		{
-			if (a == "MDS")
+			if (promoCode == "MDS")
 			{
 				return PromoType.MyDolphinShow;
 			}
-			if (a == "TR")
+			if (promoCode == "TR")
 			{
 				return PromoType.ThrillRushPromo;
 			}
-			if (a == "UR")
+			if (promoCode == "UR")
 			{
 				return PromoType.UphillRush;
 			}
-			if (a == "URUSA")
+			if (promoCode == "URUSA")
 			{
 				return PromoType.UphillRushUSA;
 			}

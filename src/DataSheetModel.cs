@@ -18,10 +18,10 @@ public abstract class DataSheetModel<T1, T2, T3> : BaseDataSheetModel where T1 :
 	{
 		// Add throws if two raw rows resolve to the same identifier.
 		dataSheetRecords = new Dictionary<int, T1>(dataSheetRecordsRaw.Count);
-		foreach (T2 item in dataSheetRecordsRaw)
+		foreach (T2 recordRaw in dataSheetRecordsRaw)
 		{
-			T1 val = CreateDataSheetRecordInstance(item);
-			dataSheetRecords.Add(IdentifierToInt(val.identifier), val);
+			T1 record = CreateDataSheetRecordInstance(recordRaw);
+			dataSheetRecords.Add(IdentifierToInt(record.identifier), record);
 		}
 	}
 
@@ -39,28 +39,28 @@ public abstract class DataSheetModel<T1, T2, T3> : BaseDataSheetModel where T1 :
 	/// </summary>
 	public override void ValidateValues()
 	{
-		bool flag = true;
-		string text = string.Empty;
+		bool allValid = true;
+		string invalidIdentifiers = string.Empty;
 		foreach (T1 value in dataSheetRecords.Values)
 		{
 			try
 			{
 				if (!value.ValidateData())
 				{
-					flag = false;
-					text = text + value.identifier + ", ";
+					allValid = false;
+					invalidIdentifiers = invalidIdentifiers + value.identifier + ", ";
 				}
 			}
 			catch (Exception ex)
 			{
 				Debug.LogErrorFormat("Exception at record {0}, error: {1}", new object[2] { value.identifier, ex.Message });
-				flag = false;
-				text = text + value.identifier + ", ";
+				allValid = false;
+				invalidIdentifiers = invalidIdentifiers + value.identifier + ", ";
 			}
 		}
-		if (!flag)
+		if (!allValid)
 		{
-			Debug.LogErrorFormat("Datasheet {0} has invalid values for records {1}", new object[2] { base.name, text });
+			Debug.LogErrorFormat("Datasheet {0} has invalid values for records {1}", new object[2] { base.name, invalidIdentifiers });
 		}
 	}
 
@@ -114,13 +114,13 @@ public abstract class DataSheetModel<T1, T2, T3> : BaseDataSheetModel where T1 :
 	/// </summary>
 	public override void ParseJson(int recordIndex, string json)
 	{
-		int num = dataSheetRecordsRaw.FindIndex((T2 i) => i.index == recordIndex);
-		if (num == -1)
+		int rowIndex = dataSheetRecordsRaw.FindIndex((T2 i) => i.index == recordIndex);
+		if (rowIndex == -1)
 		{
 			Debug.LogWarning("Trying to add a record through tuning is not allowed");
 			return;
 		}
-		T2 recordRaw = dataSheetRecordsRaw[num];
+		T2 recordRaw = dataSheetRecordsRaw[rowIndex];
 		JsonUtility.FromJsonOverwrite(json, recordRaw);
 		T3 identifier = recordRaw.identifier.ParseIdentifierEnum<T3>();
 		T1 dataSheetRecord = GetDataSheetRecord(identifier);
@@ -133,17 +133,17 @@ public abstract class DataSheetModel<T1, T2, T3> : BaseDataSheetModel where T1 :
 	/// </summary>
 	public override DataSheetRecordRaw ParseJsonEditor(string json)
 	{
-		T2 val = JsonUtility.FromJson<T2>(json);
-		int num = dataSheetRecordsRaw.FindIndex((T2 i) => i.identifier == val.identifier);
-		if (num >= 0)
+		T2 recordRaw = JsonUtility.FromJson<T2>(json);
+		int rowIndex = dataSheetRecordsRaw.FindIndex((T2 i) => i.identifier == recordRaw.identifier);
+		if (rowIndex >= 0)
 		{
-			dataSheetRecordsRaw[num] = val;
+			dataSheetRecordsRaw[rowIndex] = recordRaw;
 		}
 		else
 		{
-			dataSheetRecordsRaw.Add(val);
+			dataSheetRecordsRaw.Add(recordRaw);
 		}
-		return val;
+		return recordRaw;
 	}
 
 	public override void ClearRawData()

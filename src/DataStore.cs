@@ -105,42 +105,42 @@ public class DataSpecialOfferModel
     private DataSpecialOffer GetRandomCharacterOrRide(SpecialOfferTier tierType)
     {
         DataSpecialOffer dataSpecialOffer = new DataSpecialOffer();
-        string text = string.Empty;
+        string identifier = string.Empty;
         // Diamonds price for character or ride
-        int num = 0;
+        int diamondCost = 0;
         // Percentage of the price going to be displayed as diamonds when special offer is claimed
-        float num2 = 1f;
+        float diamondShare = 1f;
         switch (tierType)
         {
             case SpecialOfferTier.Tier2:
-                text = DataSheet.Characters.GetNextLockedCharacterIdentifierForChest();
-                if (!string.IsNullOrEmpty(text))
+                identifier = DataSheet.Characters.GetNextLockedCharacterIdentifierForChest();
+                if (!string.IsNullOrEmpty(identifier))
                 {
-                    num = DataSheet.Characters.GetDiamondCost(text);
-                    num2 = DataSheet.Settings.GetInt("character_offer_diamonds_percentage") / 100f;
+                    diamondCost = DataSheet.Characters.GetDiamondCost(identifier);
+                    diamondShare = DataSheet.Settings.GetInt("character_offer_diamonds_percentage") / 100f;
                 }
                 break;
             case SpecialOfferTier.Tier3:
-                text = DataSheet.Rides.GetNextLockedRideIdentifierForChestReward();
-                if (!string.IsNullOrEmpty(text))
+                identifier = DataSheet.Rides.GetNextLockedRideIdentifierForChestReward();
+                if (!string.IsNullOrEmpty(identifier))
                 {
-                    num = DataSheet.Rides.GetDiamondCost(text);
-                    num2 = DataSheet.Settings.GetInt("ride_offer_diamonds_percentage") / 100f;
+                    diamondCost = DataSheet.Rides.GetDiamondCost(identifier);
+                    diamondShare = DataSheet.Settings.GetInt("ride_offer_diamonds_percentage") / 100f;
                 }
                 break;
         }
         // Null tells the caller that no locked character or ride is left.
-        if (string.IsNullOrEmpty(text))
+        if (string.IsNullOrEmpty(identifier))
         {
             return null;
         }
         DataReward rewardData = new DataReward
         {
-            otherPrizes = text
+            otherPrizes = identifier
         };
         // Example: a ride costing 200 diamonds with the setting at 25 gives 0.25, so the offer
         // costs 50.
-        int amount = Mathf.RoundToInt(num * num2);
+        int amount = Mathf.RoundToInt(diamondCost * diamondShare);
         dataSpecialOffer.RewardData = rewardData;
         dataSpecialOffer.NoAdsCost = new URCurrency(CurrencyType.Diamonds, amount);
         return dataSpecialOffer;
@@ -152,8 +152,8 @@ public class DataSpecialOfferModel
         {
             InitGiftData();
         }
-        List<DataSpecialOfferRow> list = giftRewards[giftTierType];
-        if (list == null || list.Count == 0)
+        List<DataSpecialOfferRow> rows = giftRewards[giftTierType];
+        if (rows == null || rows.Count == 0)
         {
             Debug.LogError("Gift not found!");
             return null;
@@ -161,22 +161,22 @@ public class DataSpecialOfferModel
         // Weighted pick. Weights 5, 3 and 2 sum to 10. A roll of 6 passes 5 and stops at 8, which
         // picks the second row. Weights are read again on each call because owned items drop to
         // zero.
-        int num = 0;
-        for (int i = 0; i < list.Count; i++)
+        int chanceSum = 0;
+        for (int i = 0; i < rows.Count; i++)
         {
-            num += list[i].GetChanceForType(giftTierType);
+            chanceSum += rows[i].GetChanceForType(giftTierType);
         }
         // The integer Range excludes the upper bound, so the roll is 0 to total minus one. If
         // every weight is zero, the roll is 0, no row exceeds it, and null is returned.
-        int num2 = UnityEngine.Random.Range(0, num);
-        num = 0;
-        for (int j = 0; j < list.Count; j++)
+        int roll = UnityEngine.Random.Range(0, chanceSum);
+        chanceSum = 0;
+        for (int j = 0; j < rows.Count; j++)
         {
-            DataSpecialOfferRow dataSpecialOfferRow = list[j];
-            num += dataSpecialOfferRow.GetChanceForType(giftTierType);
-            if (num > num2)
+            DataSpecialOfferRow row = rows[j];
+            chanceSum += row.GetChanceForType(giftTierType);
+            if (chanceSum > roll)
             {
-                return dataSpecialOfferRow;
+                return row;
             }
         }
         return null;

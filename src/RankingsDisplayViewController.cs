@@ -98,18 +98,18 @@ public sealed class RankingsDisplayViewController : TSViewController
 	private void UpdateValues()
 	{
 		// The rankings are visible when a login token exists or in either daily mode.
-		bool flag = !string.IsNullOrEmpty(PlayerData.LoginToken);
+		bool showRankings = !string.IsNullOrEmpty(PlayerData.LoginToken);
 		if (GameController.GameMode == GameMode.DailyChallenge || GameController.GameMode == GameMode.DailyScoreChallenge)
 		{
-			flag = true;
+			showRankings = true;
 		}
 		if (objectRankingsContainer != null)
 		{
-			objectRankingsContainer.SetActive(flag);
+			objectRankingsContainer.SetActive(showRankings);
 		}
 		if (objectFacebookInFrontOfRankingsContainer != null)
 		{
-			objectFacebookInFrontOfRankingsContainer.SetActive(!flag);
+			objectFacebookInFrontOfRankingsContainer.SetActive(!showRankings);
 		}
 		// Scores are fetched only in Default mode. The range 0..5 requests the first five.
 		if (GameController.GameMode == GameMode.Normal)
@@ -141,20 +141,20 @@ public sealed class RankingsDisplayViewController : TSViewController
 
 	private void OnLeaderboardRetrieved(List<ScoreRankResponse> rankings)
 	{
-		bool flag = !string.IsNullOrEmpty(PlayerData.LoginToken);
+		bool showRankings = !string.IsNullOrEmpty(PlayerData.LoginToken);
 		if (GameController.GameMode == GameMode.DailyChallenge || GameController.GameMode == GameMode.DailyScoreChallenge)
 		{
-			flag = true;
+			showRankings = true;
 		}
 		if (objectRankingsContainer != null)
 		{
-			objectRankingsContainer.SetActive(flag);
+			objectRankingsContainer.SetActive(showRankings);
 		}
 		// A null or empty result leaves the entries already shown in place.
 		if (rankings != null && rankings.Count != 0)
 		{
-			int num = 0;
-			if (num == 0)
+			int scoreGroup = 0;
+			if (scoreGroup == 0)
 			{
 				worldRankings = rankings;
 			}
@@ -162,7 +162,7 @@ public sealed class RankingsDisplayViewController : TSViewController
 			{
 				friendRankings = rankings;
 			}
-			OnScoreGroupSelectionChanged(num);
+			OnScoreGroupSelectionChanged(scoreGroup);
 		}
 	}
 

@@ -146,8 +146,8 @@ public sealed class SelectableTableViewHandler : MonoBehaviour, IEnhancedScrolle
 	public void ReloadTable(Action onTableReloaded = null)
 	{
 		this.selectables.Clear();
-		List<int> list = new List<int>();
-		bool flag = false;
+		List<int> packIds = new List<int>();
+		bool showVIP = false;
 		SelectionType selectionType = this.selectionViewController.SelectionType;
 		if (selectionType != SelectionType.Ride)
 		{
@@ -155,49 +155,49 @@ public sealed class SelectableTableViewHandler : MonoBehaviour, IEnhancedScrolle
 			{
 
 				{
-					list = GameController.DataSheet.IAPPacks.GetActivePacksIdsForTypes(allFilter);
-					flag = this.PlayerData.ShouldShowVIP;
+					packIds = GameController.DataSheet.IAPPacks.GetActivePacksIdsForTypes(allFilter);
+					showVIP = this.PlayerData.ShouldShowVIP;
 					
 				}
 			}
 			else
 			{
-				List<DataCharacter> list2 = GameController.DataSheet.Characters.AvailableCharacters;
-				list2 = (from i in list2
+				List<DataCharacter> characters = GameController.DataSheet.Characters.AvailableCharacters;
+				characters = (from i in characters
 					where i.showIfNotPurchased || this.IsUnlocked(i.identifier)
 					select i).ToList<DataCharacter>();
-				using (List<DataCharacter>.Enumerator enumerator = list2.GetEnumerator())
+				using (List<DataCharacter>.Enumerator characterEnumerator = characters.GetEnumerator())
 				{
-					while (enumerator.MoveNext())
+					while (characterEnumerator.MoveNext())
 					{
-						DataCharacter item = enumerator.Current;
-						this.selectables.Add(item);
+						DataCharacter character = characterEnumerator.Current;
+						this.selectables.Add(character);
 					}
 				}
 			}
 		}
 		else
 		{
-			List<DataRide> list3 = GameController.DataSheet.Rides.AvailableRides;
-			list3 = (from i in list3
+			List<DataRide> rides = GameController.DataSheet.Rides.AvailableRides;
+			rides = (from i in rides
 				where i.showIfNotPurchased || this.IsUnlocked(i.identifier)
 				select i).ToList<DataRide>();
-			using (List<DataRide>.Enumerator enumerator2 = list3.GetEnumerator())
+			using (List<DataRide>.Enumerator rideEnumerator = rides.GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (rideEnumerator.MoveNext())
 				{
-					DataRide item2 = enumerator2.Current;
-					this.selectables.Add(item2);
+					DataRide ride = rideEnumerator.Current;
+					this.selectables.Add(ride);
 				}
 			}
 		}
-		if (flag)
+		if (showVIP)
 		{
 			this.selectables.Add(new DataSelectableVIP());
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < packIds.Count; i++)
 		{
-			this.selectables.Add(new DataSelectablePack(list[i]));
+			this.selectables.Add(new DataSelectablePack(packIds[i]));
 		}
 		// Captured before the reload so IsSelected compares against it while cells are set up.
 		this.playerSelectedCellIdentifier = this.selectionViewController.GetCurrentSelectedSkinIdentifier();
@@ -255,12 +255,12 @@ public sealed class SelectableTableViewHandler : MonoBehaviour, IEnhancedScrolle
 	private int GetCellIndexByIdentifier(string identifier)
 	{
 		// An unknown identifier maps to index 0, so a jump goes to the first cell.
-		int num = this.selectables.FindIndex((DataSelectable i) => i.identifier == identifier);
-		if (num == -1)
+		int index = this.selectables.FindIndex((DataSelectable i) => i.identifier == identifier);
+		if (index == -1)
 		{
-			num = 0;
+			index = 0;
 		}
-		return num;
+		return index;
 	}
 
 	private void JumpToCell(string identifier, bool instant)

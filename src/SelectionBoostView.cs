@@ -238,40 +238,40 @@ public class SelectionBoostView : BoostView
 
 	private void SetNormalTexts()
 	{
-		string value = string.Empty;
-		string value2 = string.Empty;
-		string value3 = string.Empty;
-		string value4 = string.Empty;
+		string title = string.Empty;
+		string message = string.Empty;
+		string attributeOne = string.Empty;
+		string attributeTwo = string.Empty;
 		// Stat numbers outside 1 to 3 leave every text empty. Character stat 3 sets no second
 		// attribute, so statUpgradeTwo gets an empty title.
 		if (this.currentType == SelectionType.Character)
 		{
-			int num = this.currentStatNumber;
-			if (num != 1)
+			int statNumber = this.currentStatNumber;
+			if (statNumber != 1)
 			{
-				if (num != 2)
+				if (statNumber != 2)
 				{
-					if (num == 3)
+					if (statNumber == 3)
 					{
-						value = TSLocalization.GetTranslation("menu_charselect_special_txt", true);
-						value2 = TSLocalization.GetTranslation("menu_stat_special_description_txt", true);
-						value3 = TSLocalization.GetTranslation("menu_stat_special_attribute_1_txt", false);
+						title = TSLocalization.GetTranslation("menu_charselect_special_txt", true);
+						message = TSLocalization.GetTranslation("menu_stat_special_description_txt", true);
+						attributeOne = TSLocalization.GetTranslation("menu_stat_special_attribute_1_txt", false);
 					}
 				}
 				else
 				{
-					value = TSLocalization.GetTranslation("menu_charselect_boost_txt", true);
-					value2 = TSLocalization.GetTranslation("menu_stat_boost_description_txt", true);
-					value3 = TSLocalization.GetTranslation("menu_stat_boost_attribute_1_txt", false);
-					value4 = TSLocalization.GetTranslation("menu_stat_boost_attribute_2_txt", false);
+					title = TSLocalization.GetTranslation("menu_charselect_boost_txt", true);
+					message = TSLocalization.GetTranslation("menu_stat_boost_description_txt", true);
+					attributeOne = TSLocalization.GetTranslation("menu_stat_boost_attribute_1_txt", false);
+					attributeTwo = TSLocalization.GetTranslation("menu_stat_boost_attribute_2_txt", false);
 				}
 			}
 			else
 			{
-				value = TSLocalization.GetTranslation("menu_charselect_balancing_txt", true);
-				value2 = TSLocalization.GetTranslation("menu_stat_balance_description_txt", true);
-				value3 = TSLocalization.GetTranslation("menu_stat_balance_attribute_1_txt", false);
-				value4 = TSLocalization.GetTranslation("menu_stat_balance_attribute_2_txt", false);
+				title = TSLocalization.GetTranslation("menu_charselect_balancing_txt", true);
+				message = TSLocalization.GetTranslation("menu_stat_balance_description_txt", true);
+				attributeOne = TSLocalization.GetTranslation("menu_stat_balance_attribute_1_txt", false);
+				attributeTwo = TSLocalization.GetTranslation("menu_stat_balance_attribute_2_txt", false);
 			}
 		}
 		else if (this.currentType == SelectionType.Ride)
@@ -279,40 +279,40 @@ public class SelectionBoostView : BoostView
 			switch (this.currentStatNumber)
 			{
 			case 1:
-				value = TSLocalization.GetTranslation("menu_rideselect_acceleration_txt", true);
-				value2 = TSLocalization.GetTranslation("menu_stat_acceleration_description_txt", true);
-				value3 = TSLocalization.GetTranslation("menu_stat_acceleration_attribute_1_txt", false);
-				value4 = TSLocalization.GetTranslation("menu_stat_acceleration_attribute_2_txt", false);
+				title = TSLocalization.GetTranslation("menu_rideselect_acceleration_txt", true);
+				message = TSLocalization.GetTranslation("menu_stat_acceleration_description_txt", true);
+				attributeOne = TSLocalization.GetTranslation("menu_stat_acceleration_attribute_1_txt", false);
+				attributeTwo = TSLocalization.GetTranslation("menu_stat_acceleration_attribute_2_txt", false);
 				break;
 			case 2:
-				value = TSLocalization.GetTranslation("menu_rideselect_speed_txt", true);
-				value2 = TSLocalization.GetTranslation("menu_stat_speed_description_txt", true);
-				value3 = TSLocalization.GetTranslation("menu_stat_speed_attribute_1_txt", false);
-				value4 = TSLocalization.GetTranslation("menu_stat_speed_attribute_2_txt", false);
+				title = TSLocalization.GetTranslation("menu_rideselect_speed_txt", true);
+				message = TSLocalization.GetTranslation("menu_stat_speed_description_txt", true);
+				attributeOne = TSLocalization.GetTranslation("menu_stat_speed_attribute_1_txt", false);
+				attributeTwo = TSLocalization.GetTranslation("menu_stat_speed_attribute_2_txt", false);
 				break;
 			case 3:
-				value = TSLocalization.GetTranslation("menu_rideselect_strength_txt", true);
-				value2 = TSLocalization.GetTranslation("menu_stat_strength_description_txt", true);
-				value3 = TSLocalization.GetTranslation("menu_stat_strength_attribute_1_txt", false);
-				value4 = TSLocalization.GetTranslation("menu_stat_strength_attribute_2_txt", false);
+				title = TSLocalization.GetTranslation("menu_rideselect_strength_txt", true);
+				message = TSLocalization.GetTranslation("menu_stat_strength_description_txt", true);
+				attributeOne = TSLocalization.GetTranslation("menu_stat_strength_attribute_1_txt", false);
+				attributeTwo = TSLocalization.GetTranslation("menu_stat_strength_attribute_2_txt", false);
 				break;
 			}
 		}
 		if (this.textTitle != null)
 		{
-			this.textTitle.text = value;
+			this.textTitle.text = title;
 		}
 		if (this.textMessage != null)
 		{
-			this.textMessage.text = value2;
+			this.textMessage.text = message;
 		}
 		if (this.statUpgradeOne != null)
 		{
-			this.statUpgradeOne.SetTitle(value3);
+			this.statUpgradeOne.SetTitle(attributeOne);
 		}
 		if (this.statUpgradeTwo != null)
 		{
-			this.statUpgradeTwo.SetTitle(value4);
+			this.statUpgradeTwo.SetTitle(attributeTwo);
 		}
 	}
 
@@ -363,16 +363,16 @@ public class SelectionBoostView : BoostView
 			return;
 		}
 		// A false result leaves the view open and input enabled.
-		bool flag = false;
+		bool purchased = false;
 		if (this.currentType == SelectionType.Character)
 		{
-			flag = this.PlayerData.CharacterUnlocks.PurchaseStatWithGold(this.currentSelectable.identifier, upgradeRecord.characterStatType, DaltavikWalletUtil.Reason_ItemUpgrade, "Character Selection");
+			purchased = this.PlayerData.CharacterUnlocks.PurchaseStatWithGold(this.currentSelectable.identifier, upgradeRecord.characterStatType, DaltavikWalletUtil.Reason_ItemUpgrade, "Character Selection");
 		}
 		else if (this.currentType == SelectionType.Ride)
 		{
-			flag = this.PlayerData.RideUnlocks.PurchaseStatWithGold(this.currentSelectable.identifier, upgradeRecord.rideStatType, DaltavikWalletUtil.Reason_ItemUpgrade, "Ride Selection");
+			purchased = this.PlayerData.RideUnlocks.PurchaseStatWithGold(this.currentSelectable.identifier, upgradeRecord.rideStatType, DaltavikWalletUtil.Reason_ItemUpgrade, "Ride Selection");
 		}
-		if (flag)
+		if (purchased)
 		{
 			this.ignoreInput = true;
 			// Order on success: save, hide, advance tutorial 12 to 13, then the purchase callback;

@@ -50,23 +50,23 @@ public class SpringDynamics : MonoBehaviour
 
 	public void UpdateLPosition()
 	{
-		Vector3 vector = base.transform.position - target.position;
-		Vector3 vector2 = vector + Time.deltaTime * lVelocity;
+		Vector3 offset = base.transform.position - target.position;
+		Vector3 newOffset = offset + Time.deltaTime * lVelocity;
 		// The offset shrinks by exp(-dt * spring) each step. dt 0.02 with linearSpring 10 gives a
 		// factor of 0.82.
-		float num = Mathf.Exp((0f - Time.deltaTime) * linearSpring);
-		vector2 *= num;
-		float num2 = vector2.magnitude;
-		if (num2 > linearLimit)
+		float springFactor = Mathf.Exp(-Time.deltaTime * linearSpring);
+		newOffset *= springFactor;
+		float offsetLength = newOffset.magnitude;
+		if (offsetLength > linearLimit)
 		{
-			vector2 *= linearLimit / num2;
-			num2 = linearLimit;
+			newOffset *= linearLimit / offsetLength;
+			offsetLength = linearLimit;
 		}
-		base.transform.position = target.position + vector2;
-		float num3 = Mathf.Exp((0f - Time.deltaTime) * linearDamping);
+		base.transform.position = target.position + newOffset;
+		float dampingFactor = Mathf.Exp(-Time.deltaTime * linearDamping);
 		// Velocity is the displacement this step actually made, scaled by exp(-dt * damping).
 		// Clamping the offset therefore also cuts the velocity.
-		lVelocity = (vector2 - vector) * num3 / Time.deltaTime;
+		lVelocity = (newOffset - offset) * dampingFactor / Time.deltaTime;
 		LocalPosition = target.transform.worldToLocalMatrix.MultiplyPoint3x4(base.transform.position);
 	}
 
@@ -74,19 +74,19 @@ public class SpringDynamics : MonoBehaviour
 	{
 		// The rotation relative to target as a Vector3, so it can be decayed and clamped the same
 		// way as the linear offset.
-		Vector3 vector = (Quaternion.Inverse(target.rotation) * base.transform.rotation).AngularMomentum();
-		Vector3 vector2 = vector + Time.deltaTime * aVelocity;
-		float num = Mathf.Exp((0f - Time.deltaTime) * angularSpring);
-		vector2 *= num;
-		float num2 = vector2.magnitude;
-		if (num2 > angularLimit)
+		Vector3 offset = (Quaternion.Inverse(target.rotation) * base.transform.rotation).AngularMomentum();
+		Vector3 newOffset = offset + Time.deltaTime * aVelocity;
+		float springFactor = Mathf.Exp(-Time.deltaTime * angularSpring);
+		newOffset *= springFactor;
+		float offsetLength = newOffset.magnitude;
+		if (offsetLength > angularLimit)
 		{
-			vector2 *= angularLimit / num2;
-			num2 = angularLimit;
+			newOffset *= angularLimit / offsetLength;
+			offsetLength = angularLimit;
 		}
-		base.transform.rotation = target.rotation * vector2.Quaternion();
-		float num3 = Mathf.Exp((0f - Time.deltaTime) * angularDamping);
-		aVelocity = (vector2 - vector) * num3 / Time.deltaTime;
+		base.transform.rotation = target.rotation * newOffset.Quaternion();
+		float dampingFactor = Mathf.Exp(-Time.deltaTime * angularDamping);
+		aVelocity = (newOffset - offset) * dampingFactor / Time.deltaTime;
 		LocalRotation = Quaternion.Inverse(target.rotation) * base.transform.rotation;
 	}
 }

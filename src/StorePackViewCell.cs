@@ -55,51 +55,46 @@ public class StorePackViewCell : DataDrivenEnhancedCell<StorePackViewCellData>
 		packContents.SetData(new PackContentsLineData(newValue.pack));
 		DataRewards byId = DataSheet.Rewards.GetById(newValue.pack.packRewardKey);
 		string datasheetCommaValues = (string)byId.rewardData.otherPrizes;
-		string[] array = datasheetCommaValues.DatasheetSplit();
+		string[] prizes = datasheetCommaValues.DatasheetSplit();
 		productTitleText.text = TSLocalization.GetTranslation(newValue.pack.titleKey);
 		amountContainer.SetActive(newValue.pack.shouldShowBanner);
 		// Shows the number of entries in the pack reward's otherPrizes list, not a quantity.
-		amountText.text = array.Length.ToString();
+		amountText.text = prizes.Length.ToString();
 		// An active cooldown on limitedOfferKey shows the on-sale parts and hides the rest. Null
 		// array entries are skipped.
-		bool flag = PlayerData.CooldownTimes.IsOnCooldown(newValue.pack.limitedOfferKey);
-		if (flag)
+		if (PlayerData.CooldownTimes.IsOnCooldown(newValue.pack.limitedOfferKey))
 		{
 			int timeLeftInSecondsOnCooldown = PlayerData.CooldownTimes.GetTimeLeftInSecondsOnCooldown(newValue.pack.limitedOfferKey);
 			DateTime dateTime = DateTime.Now.AddSeconds(timeLeftInSecondsOnCooldown);
-			GameObject[] array2 = onSaleComponents;
-			foreach (GameObject gameObject in array2)
+			foreach (GameObject part in onSaleComponents)
 			{
-				if (gameObject != null)
+				if (part != null)
 				{
-					gameObject.SetActive(value: true);
+					part.SetActive(value: true);
 				}
 			}
-			array2 = notOnSaleComponents;
-			foreach (GameObject gameObject2 in array2)
+			foreach (GameObject part in notOnSaleComponents)
 			{
-				if (gameObject2 != null)
+				if (part != null)
 				{
-					gameObject2.SetActive(value: false);
+					part.SetActive(value: false);
 				}
 			}
 		}
 		else
 		{
-			GameObject[] array3 = onSaleComponents;
-			foreach (GameObject gameObject3 in array3)
+			foreach (GameObject part in onSaleComponents)
 			{
-				if (gameObject3 != null)
+				if (part != null)
 				{
-					gameObject3.SetActive(value: false);
+					part.SetActive(value: false);
 				}
 			}
-			array3 = notOnSaleComponents;
-			foreach (GameObject gameObject4 in array3)
+			foreach (GameObject part in notOnSaleComponents)
 			{
-				if (gameObject4 != null)
+				if (part != null)
 				{
-					gameObject4.SetActive(value: true);
+					part.SetActive(value: true);
 				}
 			}
 		}
