@@ -72,11 +72,11 @@ public class DataUserLevelModel
             return 1f;
         }
 
-        DataUserLevel dataUserLevel = userLevels[userLevelIndexByXP];
-        DataUserLevel dataUserLevel2 = userLevels[userLevelIndexByXP + 1];
-        float num = dataUserLevel2.requiredXp - dataUserLevel.requiredXp;
-        float num2 = totalExperience - dataUserLevel.requiredXp;
-        return num2 / num;
+        DataUserLevel currentLevel = userLevels[userLevelIndexByXP];
+        DataUserLevel nextLevel = userLevels[userLevelIndexByXP + 1];
+        float levelXp = nextLevel.requiredXp - currentLevel.requiredXp;
+        float xpIntoLevel = totalExperience - currentLevel.requiredXp;
+        return xpIntoLevel / levelXp;
     }
 
     public DataReward GetRewardsForLevel(int level)

@@ -133,8 +133,8 @@ public sealed class DownloadLevelCreatorViewController : LevelCreatorViewControl
         {
             // A negative result rejects the level and asks for an app update. The cache is
             // dropped, so a retry downloads again.
-            int num = VersionComparer.CompareVersions(Application.version, content.uclViewData.AppVersion);
-            if (num < 0)
+            int versionOrder = VersionComparer.CompareVersions(Application.version, content.uclViewData.AppVersion);
+            if (versionOrder < 0)
             {
                 this.latestContent = null;
                 PopupUtil.Show("PopupUCLAppUpdate", null, true);

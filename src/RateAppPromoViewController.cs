@@ -39,8 +39,8 @@ public sealed class RateAppPromoViewController : TSViewController
 
 	private void Awake()
 	{
-		bool flag = true;
-		bool active = false;
+		bool showAndroidObjects = true;
+		bool showIosObjects = false;
 		// RateAppView.IsNewRatingSupported always returns false, so the image path always runs.
 		iosSupportsNewRatingApp = RateAppView.IsNewRatingSupported();
 		// The Android objects are shown and the iOS ones hidden whatever the current platform is.
@@ -52,7 +52,7 @@ public sealed class RateAppPromoViewController : TSViewController
 				{
 					if (androidOnlyObjects[i] != null)
 					{
-						androidOnlyObjects[i].SetActive(flag);
+						androidOnlyObjects[i].SetActive(showAndroidObjects);
 					}
 				}
 			}
@@ -62,7 +62,7 @@ public sealed class RateAppPromoViewController : TSViewController
 				{
 					if (iosOnlyObjects[j] != null)
 					{
-						iosOnlyObjects[j].SetActive(active);
+						iosOnlyObjects[j].SetActive(showIosObjects);
 					}
 				}
 			}

@@ -10,11 +10,11 @@ public class SelectionRecommendedDisplay : MonoBehaviour
 	/// </summary>
 	public void UpdateDisplay(SelectionType selectionType, LevelSelectionType levelType, string identifier, bool forced, bool disableThumbs = false)
 	{
-		bool flag = false;
+		bool meetsRecommendation = false;
 		string smallImagePath = null;
 		if (selectionType == SelectionType.Character)
 		{
-			flag = this.DataSheet.Characters.CheckRecommendedStats(identifier, (int)this.PlayerData.selectedLevelIndex);
+			meetsRecommendation = this.DataSheet.Characters.CheckRecommendedStats(identifier, (int)this.PlayerData.selectedLevelIndex);
 			ShadingType overrideMaterialForIdentfier = this.DataSheet.Characters.GetOverrideMaterialForIdentfier(identifier);
 			this.selectedImage.material = overrideMaterialForIdentfier.GetMaterial();
 			DataCharacter characterByIdentifier = this.DataSheet.Characters.GetCharacterByIdentifier(identifier);
@@ -22,7 +22,7 @@ public class SelectionRecommendedDisplay : MonoBehaviour
 		}
 		else if (selectionType == SelectionType.Ride)
 		{
-			flag = this.DataSheet.Rides.CheckRecommendedStats(identifier, (int)this.PlayerData.selectedLevelIndex);
+			meetsRecommendation = this.DataSheet.Rides.CheckRecommendedStats(identifier, (int)this.PlayerData.selectedLevelIndex);
 			ShadingType overrideMaterialForIdentfier2 = this.DataSheet.Rides.GetOverrideMaterialForIdentfier(identifier);
 			this.selectedImage.material = overrideMaterialForIdentfier2.GetMaterial();
 			DataRide rideByIdentifier = this.DataSheet.Rides.GetRideByIdentifier(identifier);
@@ -42,8 +42,8 @@ public class SelectionRecommendedDisplay : MonoBehaviour
 			}
 			else
 			{
-				this.objectThumbsUp.SetActive(flag);
-				this.objectThumbsDown.SetActive(!flag);
+				this.objectThumbsUp.SetActive(meetsRecommendation);
+				this.objectThumbsDown.SetActive(!meetsRecommendation);
 			}
 		}
 		// The image is hidden and cleared until the new sprite arrives, so the previous item's

@@ -103,15 +103,15 @@ public class StatBlocksContainer : MonoBehaviour
 		textStatName.text = statName;
 		if (hasButtonsToUpdate)
 		{
-			int num = goldUpgradeCost;
+			int goldCost = goldUpgradeCost;
 			if (objectGoldPrizeContainer != null)
 			{
-				objectGoldPrizeContainer.SetActive(num != 0);
+				objectGoldPrizeContainer.SetActive(goldCost != 0);
 			}
 			coinIcon.SetActive(!active);
 			// Shows the gold cost only when it is positive and no ad is offered; otherwise shows
 			// the localized earn label.
-			textUpgradePrice.text = ((num > 0 && !active) ? num.ToString() : TSLocalization.GetTranslation("common_monotize_earn_btn"));
+			textUpgradePrice.text = ((goldCost > 0 && !active) ? goldCost.ToString() : TSLocalization.GetTranslation("common_monotize_earn_btn"));
 			objectUpgradeNotOwned.SetActive(!playerOwned);
 			objectUpgradeOwned.SetActive(playerOwned);
 			// Level 20 is the cap, matching 20 blocks of 0.05 fill each.

@@ -45,10 +45,10 @@ public class TrackContainer : MonoBehaviour
 	public bool CheckHalfWay(Vector3 worldPos, out float progress)
 	{
 		progress = this.CalculateProgress(worldPos);
-		bool flag = progress > 0.5f;
-		if (this.IsHalfWay != flag)
+		bool isHalfWay = progress > 0.5f;
+		if (this.IsHalfWay != isHalfWay)
 		{
-			this.IsHalfWay = flag;
+			this.IsHalfWay = isHalfWay;
 			return true;
 		}
 		return false;

@@ -437,8 +437,8 @@ public class TrackManager : SingleSceneSingleton<TrackManager>
 				{
 					if (delta < 1f)
 					{
-						float num = Mathf.Lerp(this.timeTrialOffsets[cont.Index], this.timeTrialOffsets[cont.Index + 1], delta);
-						SingleSceneSingleton<BackgroundCamera>.Instance.Offset = Vector3.up * num;
+						float offset = Mathf.Lerp(this.timeTrialOffsets[cont.Index], this.timeTrialOffsets[cont.Index + 1], delta);
+						SingleSceneSingleton<BackgroundCamera>.Instance.Offset = Vector3.up * offset;
 					}
 				}
 			}

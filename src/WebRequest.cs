@@ -63,12 +63,12 @@ public class WebRequest<T> : CustomYieldInstruction where T : class
             break;
          case HttpRequestMethod.POST:
             // Built by hand so the body goes out as raw UTF-8 JSON with an explicit Content-Type.
-            var request2 = new UnityWebRequest (url, "POST");
-            byte[] bytes2 = Encoding.UTF8.GetBytes (data);
-            request2.uploadHandler = new UploadHandlerRaw (bytes2);
-            request2.downloadHandler = new DownloadHandlerBuffer ();
-            request2.SetRequestHeader ("Content-Type", "application/json");
-            this.currentRequest = request2;
+            var postRequest = new UnityWebRequest (url, "POST");
+            byte[] body = Encoding.UTF8.GetBytes (data);
+            postRequest.uploadHandler = new UploadHandlerRaw (body);
+            postRequest.downloadHandler = new DownloadHandlerBuffer ();
+            postRequest.SetRequestHeader ("Content-Type", "application/json");
+            this.currentRequest = postRequest;
             break;
          case HttpRequestMethod.PUT:
             this.currentRequest = UnityWebRequest.Put (url, data);
