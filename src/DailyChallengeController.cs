@@ -616,7 +616,7 @@ internal class DailyChallengeController : Singleton<DailyChallengeController>
         matchmakingRequest.DayIdentifier = dayIdentifier;
         matchmakingRequest.GameVersion = Application.version;
 
-        matchmakingWebRequest = new WebRequest<DailyChallengeMatchResponse>("dailychallenge/matchmaking", HttpRequestMethod.POST, matchmakingRequest, false, 10);
+        matchmakingWebRequest = new WebRequest<DailyChallengeMatchResponse>("dailychallenge/matchmaking", HttpRequestMethod.POST, matchmakingRequest, false, Constants.C_MAX_TIMEOUT_WEBREQUESTS);
         while (!matchmakingWebRequest.IsDone())
         {
             yield return null;
@@ -753,7 +753,7 @@ internal class DailyChallengeController : Singleton<DailyChallengeController>
         ghostRequest.UserId = otherUserId;
         ghostRequest.DayIdentifier = dayIdentifier;
 
-        getGhostWebrequest = new WebRequest<GhostResponse>("dailychallenge/downloadghostdata", HttpRequestMethod.POST, ghostRequest, false, 10);
+        getGhostWebrequest = new WebRequest<GhostResponse>("dailychallenge/downloadghostdata", HttpRequestMethod.POST, ghostRequest, false, Constants.C_MAX_TIMEOUT_WEBREQUESTS);
         while (!getGhostWebrequest.IsDone())
         {
             yield return null;

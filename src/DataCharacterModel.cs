@@ -174,6 +174,6 @@ public class DataCharacterModel
 
 	private static bool HasEnough(int value, int recommendedValue)
 	{
-		return value >= recommendedValue || value >= 20;
+		return value >= recommendedValue || value >= Constants.C_TotalStatCount;
 	}
 }

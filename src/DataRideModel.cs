@@ -337,7 +337,7 @@ public class DataRideModel
 	private static bool HasEnough(int rideValue, int recommendedValue)
 	{
 		bool result = true;
-		for (int i = 0; i < 20; i++)
+		for (int i = 0; i < Constants.C_TotalStatCount; i++)
 		{
 			bool isMissing = false;
 			int levelsLeft = rideValue - i;

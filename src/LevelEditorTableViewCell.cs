@@ -124,7 +124,7 @@ public class LevelEditorTableViewCell : EnhancedScrollerCellView,
 
         int totalBlocksUsed = TrackManager.Instance.GetTotalBlocksUsed();
         // Live builds cap a level at 100 pieces in total.
-        int maxBlocksPerLevel = 100;
+        int maxBlocksPerLevel = Constants.C_LEVELEDITOR_MAXPIECES;
 
         if (maxBlocksPerLevel - totalBlocksUsed <= 0)
         {

@@ -115,7 +115,7 @@ public class StatBlocksContainer : MonoBehaviour
 			objectUpgradeNotOwned.SetActive(!playerOwned);
 			objectUpgradeOwned.SetActive(playerOwned);
 			// Level 20 is the cap, matching 20 blocks of 0.05 fill each.
-			bool hasMaxStats = currentUpgradeLevel >= 20;
+			bool hasMaxStats = currentUpgradeLevel >= Constants.C_TotalStatCount;
 			UpdateButtons(hasMaxStats, active);
 		}
 		if (fillingBlocksRoutine != null)

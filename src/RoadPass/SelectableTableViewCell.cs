@@ -266,7 +266,7 @@ namespace RoadPass
 									if(hasOverride) {
 										// With an icon override, the width is fixed at 256 and the
 										// height follows the texture.
-										mainImage.rectTransform.sizeDelta = new Vector2(256, sprite.texture.height);
+										mainImage.rectTransform.sizeDelta = new Vector2(Constants.C_FIXED_CHARACTER_WIDTH, sprite.texture.height);
 									} else {
 										// Width and height are swapped for the rotated sprite, so
 										// 512×256 becomes 256×512. OnDisable restores the designed
