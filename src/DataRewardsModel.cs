@@ -190,12 +190,13 @@ public class DataRewardsModel
   
   /// <summary>
   /// Counts thresholds met in order and stops at the first miss. For Normal and UserCreated a lower
-  /// value is better: thresholds 60, 45, 30 with value 50 give 1 star.
+  /// value is better: thresholds 60, 45, 30 with value 50 give 1 star. UserCreated reads the
+  /// settings' thresholds, every other mode those of the selected level.
   /// </summary>
   public int GetStarsRewarded(GameMode levelType, float value)
   {
     long[] starThresholds = null;
-    if (levelType == GameMode.Normal)
+    if (levelType != GameMode.UserCreated)
     {
       starThresholds = DataSheet.Levels.GetStarScoreRequirements((int)PlayerData.selectedLevelIndex);
     }

@@ -195,6 +195,9 @@ namespace Tests.Game
 				Assert.Equal(50, (int)PlayerData.Experience.data.experience);
 				Assert.Equal(best, PlayerData.LevelScores.GetLevelFastestTimeById(1));
 			}
+
+			// Other modes count stars by the level's thresholds too, a value at or above each.
+			Assert.Equal(3, GameController.DataSheet.Rewards.GetStarsRewarded(GameMode.Bonus, 60f));
 		}
 
 		[Theory]
