@@ -22,6 +22,11 @@ public class IPImageSwitcher : MonoBehaviour
             Debug.LogError("TR Sprite is not set in IPImageSwitcher on Object: " + gameObject.name, this);
         }
 
-        imageComponent.sprite = TRSprite;
+        switch (Constants.GAME_TYPE)
+        {
+            case GameType.Original: imageComponent.sprite = OGSprite; break;
+            case GameType.USA: imageComponent.sprite = USASprite; break;
+            default: imageComponent.sprite = TRSprite; break;
+        }
     }
 }
