@@ -35,8 +35,6 @@ public class TriggerableAnimator : Triggerable
 
     public override void Start()
     {
-        base.Start();
-
         // A paused animator would give zero; falling back to 1 keeps OnStart able to resume
         // playback.
         originalSpeed = (animator.speed > 0f) ? animator.speed : 1f;
@@ -46,6 +44,9 @@ public class TriggerableAnimator : Triggerable
 
         if (animatorStateNameHash == 0)
             animatorStateNameHash = animator.GetCurrentAnimatorStateInfo(0).fullPathHash;
+
+        // Runs once the speed and state are known, since an always-on piece starts playing here.
+        base.Start();
 
         // Freezes the animator until the first trigger.
         if(!AlwaysOn)

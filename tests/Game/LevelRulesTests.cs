@@ -115,6 +115,15 @@ namespace Tests.Game
 				Assert.Null(race.Level.currentCheckpointIdentifier);
 				Object.Destroy(ball);
 
+				// An always-on animated piece plays from its start, without a trigger.
+				GameObject spinner = new GameObject("Spinner");
+				TriggerableAnimator spin = spinner.AddComponent<TriggerableAnimator>();
+				Scene.Set(spin, "animator", spinner.AddComponent<Animator>());
+				spin.AlwaysOn = true;
+				EngineLoop.StandInRun(1);
+				Assert.Equal(1f, spinner.GetComponent<Animator>().speed);
+				Object.Destroy(spinner);
+
 				int gold = PlayerData.Currencies.currencyData.goldAmount;
 				race.CrashHeadFirst();
 				race.Level.GameOver(GameOverReason.BelowLevel);
