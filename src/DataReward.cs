@@ -620,6 +620,8 @@ public class DataReward
       case ("PU_SuperHero"):
       case ("PU_Shield"):
       case ("PU_CoinDoubler"):
+        ressourceIconPath = "GUI/General/{0}/{1}";
+        resType = ResourceType.SHARED;
         break;
       case ("character"):
         {

@@ -637,23 +637,7 @@ public class RewardManager : SingleSceneSingleton<RewardManager>
 			return null;
 		}
 
-		string path;
-		switch (type)
-		{
-			case RewardIdentifiers.POWERUP_COINDOUBLER:
-			case RewardIdentifiers.POWERUP_SHIELD:
-			case RewardIdentifiers.POWERUP_SUPERHERO:
-			case RewardIdentifiers.POWERUP_TURBO:
-				// Powerups have no entry in the reward icon paths; their icons sit with the shared
-				// reward icons under their identifier.
-				path = ResourceType.SHARED.GetDirectoryPath() + "GUI/General/" + (size == SpriteSize.Small ? "Small" : "Large") + "/" + type;
-				break;
-
-			default:
-				path = DataReward.GetRewardIconPathByType(size, type, string.IsNullOrEmpty(value) ? type : value);
-				break;
-		}
-		return Resources.Load<Sprite>(path);
+		return Resources.Load<Sprite>(DataReward.GetRewardIconPathByType(size, type, string.IsNullOrEmpty(value) ? type : value));
 	}
 
 	#endregion
