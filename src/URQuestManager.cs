@@ -449,46 +449,42 @@ public class URQuestManager : TSQuestManager<URQuest, DataQuest, URQuestManagerS
         List<DataQuest> possibleDataQuests = new List<DataQuest>(DataSheet.QuestModel.data.Count);
         possibleDataQuests.AddRange(DataSheet.QuestModel.data);
 
-        // Only filter the pool when there are active quests
-        if (quests.Count != 0)
+        // RemoveAt(i--) steps back after each removal, so the element shifted into slot i is
+        // still checked.
+        for (int i = 0; i < possibleDataQuests.Count; i++)
         {
-            // RemoveAt(i--) steps back after each removal, so the element shifted into slot i is
-            // still checked.
-            for (int i = 0; i < possibleDataQuests.Count; i++)
-            {
-                DataQuest quest = possibleDataQuests[i];
+            DataQuest quest = possibleDataQuests[i];
 
-                if (HasActiveQuest(quest.identifier))
-                {
-                    // Remove quests that are already on the list from being withing the pool for random gen
-                    possibleDataQuests.RemoveAt(i--);
-                }
-                // Remove quests that don't have our required level
-                else if(!HasRequiredLevel(quest.requiredRank))
-                {
-                    possibleDataQuests.RemoveAt(i--);
-                }
-                else if (QuestIsOnCooldown(quest.identifier))
-                {
-                    possibleDataQuests.RemoveAt(i--);
-                }
-                else if (!HasValidAmountOfTypesActive(quest.type))
-                {
-                    possibleDataQuests.RemoveAt(i--);
-                }
-                else if (!HasValidDurationsActive(quest.duration))
-                {
-                    possibleDataQuests.RemoveAt(i--);
-                }
-                else if (!IsQuestEligible(quest))
-                {
-                    // Remove quests that will not have any effect on the quest progress
-                    possibleDataQuests.RemoveAt(i--);
-                }
-                else if (!QuestConditionIsDoable(quest.conditionIdentifier))
-                {
-                    possibleDataQuests.RemoveAt(i--);
-                }
+            if (HasActiveQuest(quest.identifier))
+            {
+                // Remove quests that are already on the list from being withing the pool for random gen
+                possibleDataQuests.RemoveAt(i--);
+            }
+            // Remove quests that don't have our required level
+            else if(!HasRequiredLevel(quest.requiredRank))
+            {
+                possibleDataQuests.RemoveAt(i--);
+            }
+            else if (QuestIsOnCooldown(quest.identifier))
+            {
+                possibleDataQuests.RemoveAt(i--);
+            }
+            else if (!HasValidAmountOfTypesActive(quest.type))
+            {
+                possibleDataQuests.RemoveAt(i--);
+            }
+            else if (!HasValidDurationsActive(quest.duration))
+            {
+                possibleDataQuests.RemoveAt(i--);
+            }
+            else if (!IsQuestEligible(quest))
+            {
+                // Remove quests that will not have any effect on the quest progress
+                possibleDataQuests.RemoveAt(i--);
+            }
+            else if (!QuestConditionIsDoable(quest.conditionIdentifier))
+            {
+                possibleDataQuests.RemoveAt(i--);
             }
         }
 
@@ -602,7 +598,7 @@ public class URQuestManager : TSQuestManager<URQuest, DataQuest, URQuestManagerS
                 amountOfTypesCounter++;
         }
         // With the setting at 1, at most one quest per type is active. A setting of 0 rules out
-        // every type whenever any quest is active.
+        // every type.
         return amountOfTypesCounter < maxAmountOfTypes;
     }
 

@@ -281,7 +281,7 @@ namespace Tests.Quests
 		}
 
 		[Fact]
-		public void ADraw_NeverRepeatsAQuest_KeepsTheDurationCaps_AndKeepsQuestsOnCooldownOutOfLaterSlots()
+		public void ADraw_NeverRepeatsAQuest_KeepsTheDurationCaps_AndKeepsQuestsOnCooldownOut()
 		{
 			QuestMenu.Load();
 			URQuest done = QuestMenu.StartDayWith("Q_Experience");
@@ -296,8 +296,7 @@ namespace Tests.Quests
 				Assert.Equal(new[] { 0, 1, 2 }, drawn.Select(q => q.SlotIndex).OrderBy(i => i));
 				Assert.True(drawn.Count(q => q.QuestDuration == QuestDuration.LONG) <= 1);
 				Assert.True(drawn.Count(q => q.QuestDuration == QuestDuration.MEDIUM) <= 2);
-				// Only the first quest of a day is drawn from the whole sheet.
-				Assert.DoesNotContain(drawn, q => q.Identifier == done.Identifier && q.SlotIndex != 0);
+				Assert.DoesNotContain(drawn, q => q.Identifier == done.Identifier);
 			}
 		}
 
