@@ -244,7 +244,7 @@ public class PlayerLevelScoreModel
 
     public int GetFinishedLevelCountForWorld( int selectedWorldIndex )
     {
-        return this.levelScores.Count;
+        return this.levelScores.FindAll( score => score != null && DataSheet.Levels.GetWorldIndexForLevelIndex( score.levelIdentifier ) == selectedWorldIndex ).Count;
     }
 
     public int GetLastUnlockedLevelBasedOnPlayerLevelAndScores()

@@ -39,6 +39,8 @@ namespace Tests.World
 				// The race of level 3 ends: its time is recorded and saved; the race returns to the
 				// menu, which opens the map.
 				player.LevelScores.SetLevelScore(3, 900, 52f, false);
+				Assert.Equal(3, player.LevelScores.GetFinishedLevelCountForWorld(1));
+				Assert.Equal(0, player.LevelScores.GetFinishedLevelCountForWorld(2));
 				Singleton<GameController>.Instance.SavePlayerData();
 				Assert.DoesNotContain(4, PlayerSetup.SavedPlayerData().WorldmapUnlocks.unlockedLevels);
 				Singleton<GameController>.Instance.InitializeNormalGameMode();
