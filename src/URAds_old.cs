@@ -15,8 +15,7 @@ using System.Collections;
 public sealed class URAds_old : Singleton<URAds_old>
 {
 	/// <summary>
-	/// Starts true and is changed only by SetGDPR. ShowInternal takes the provider path only while
-	/// this is false.
+	/// Starts true and is changed only by SetGDPR. The ad requests log it.
 	/// </summary>
 	static bool showNonPersonalizedAds = true;
 	static Dictionary<string, string> inmobiConsentObj = new Dictionary<string, string>();
@@ -439,8 +438,7 @@ public sealed class URAds_old : Singleton<URAds_old>
 			return;
 		}
 
-        // The provider path is taken only when non-personalized ads are off.
-        if (IsAdAvailable(adType, true, optionalProvider) && !showNonPersonalizedAds)
+        if (IsAdAvailable(adType, true, optionalProvider))
         {
 			switch (adType)
 			{

@@ -82,7 +82,8 @@ namespace Tests.Services
 			List<bool> answers = new List<bool>();
 			try
 			{
-				// Non-personalised ads (the default) are not shown by a network: the caller goes on.
+				// Non-personalised ads (the default) are shown by a network too: without a provider
+				// none is shown.
 				URAds_old.ShowInterstitial(answers.Add);
 				Assert.True(ads.IsAdAvailable(adType.Interstitial, false, InterstitialProvider.AdMob));
 
@@ -94,7 +95,7 @@ namespace Tests.Services
 				URAds_old.RequestAvailable(adType.Interstitial, answers.Add);
 				Assert.False(ads.IsAdAvailable(adType.Interstitial, false, InterstitialProvider.Chartboost));
 				Assert.False(ads.IsAdAvailable(adType.RewardVideo, false));
-				Assert.Equal(new[] { true, false, false, false }, answers);
+				Assert.Equal(new[] { false, false, false, false }, answers);
 
 				// A rewarded ad goes ahead while ads are off; with no network and no cross promotion
 				// nothing answers, so nothing is rewarded.
